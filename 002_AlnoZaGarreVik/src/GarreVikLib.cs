@@ -256,6 +256,22 @@ namespace AlnoZa.GarreVik{
         void Complete();
     }
     /// <summary>
+    /// The coclass interface: it shares the default interface's GUID, and CoClass lets
+    /// `new CVideoDownloader()` create a CVideoDownloaderClass.
+    /// </summary>
+    [ComImport]
+    [Guid("E2B6C6B9-FCBC-4DB9-94BB-1E55B3C341B0")]
+    [CoClass(typeof(CVideoDownloaderClass))]
+    public interface CVideoDownloader : IGarreVik, IGarreVik_Events_Event {
+    }
+    /// <summary>
+    /// The managed face of the IGarreVik_Events source interface; hidden from COM.
+    /// </summary>
+    [ComVisible(false)]
+    [TypeLibType(TypeLibTypeFlags.FHidden)]
+    public interface IGarreVik_Events_Event {
+    }
+    /// <summary>
     /// This delegate is hidden from COM. It serves only the managed event wiring for Complete.
     /// </summary>
     [ComVisible(false)]

@@ -4,6 +4,81 @@ namespace AlnoZa.GarreVik {
     using System.Runtime.CompilerServices;
     
     
+    /// <summary>
+    /// Dual, so the member order fixes the vtable slots; it follows VideoPlaylistClass. The
+    /// files at hand do not carry this interface's IID: the GUID below is a placeholder and
+    /// must be replaced by the registered type library's before the COM class is used.
+    /// </summary>
+    [Guid("5942F46B-7A6A-42D5-BD55-410B74659F2F")]
+    [TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
+    [ComImport()]
+    public interface IVideoPlaylist {
+
+        [DispId(1)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        void Open([In, MarshalAs(UnmanagedType.BStr)] string sUrl);
+        
+        [DispId(2)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        uint OpenEx([In, MarshalAs(UnmanagedType.BStr)] string bstrUrl);
+        
+        [DispId(3)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        void Close();
+        
+        [DispId(4)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        void WaitForOpenComplete();
+        
+        [DispId(5)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        void SetProxy([In, MarshalAs(UnmanagedType.BStr)] string Server, [In] int Port, [In, MarshalAs(UnmanagedType.BStr)] string Login, [In, MarshalAs(UnmanagedType.BStr)] string Password);
+        
+        [DispId(6)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        void SetProxyEx([In, MarshalAs(UnmanagedType.BStr)] string Server, [In] int Port, [In, MarshalAs(UnmanagedType.BStr)] string Login, [In, MarshalAs(UnmanagedType.BStr)] string Password, [In] TProxyType nProxyType);
+        
+        [DispId(60)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        TInternalErrorCode ToInternalErrorCode([In] uint nErrorCode);
+        
+        [DispId(220)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        void SetProperty([In, MarshalAs(UnmanagedType.BStr)] string bstrName, [In, MarshalAs(UnmanagedType.BStr)] string bstrValue);
+        
+        [DispId(221)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        string GetProperty([In, MarshalAs(UnmanagedType.BStr)] string bstrName);
+        
+        [DispId(320)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        uint GetLastErrorCode();
+        
+        [DispId(321)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        string GetLastErrorMessage();
+        
+        [DispId(420)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        void SetPropertyForPlaylistItem([In] uint nPlaylistItemIndex, [In, MarshalAs(UnmanagedType.BStr)] string bstrName, [In, MarshalAs(UnmanagedType.BStr)] string bstrValue);
+        
+        [DispId(421)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        string GetPropertyForPlaylistItem([In] uint nPlaylistItemIndex, [In, MarshalAs(UnmanagedType.BStr)] string bstrName);
+        
+        [DispId(520)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        uint GetLastErrorCodeForPlaylistItem([In] uint nPlaylistItemIndex);
+        
+        [DispId(521)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        string GetLastErrorMessageForPlaylistItem([In] uint nPlaylistItemIndex);
+    }
+    
     [Guid("0C6349BF-72DE-4BB0-8021-47E9F1AA7E48")]
     [StructLayout(LayoutKind.Sequential, Pack=2)]
     public struct TItemDate {
@@ -160,6 +235,16 @@ namespace AlnoZa.GarreVik {
         POSSIBLY_EMBEDDED_VIDEO = 8192,
     }
     
+    /// <summary>
+    /// The coclass interface: it shares IVideoPlaylist's GUID, and CoClass lets
+    /// `new VideoPlaylist()` create a VideoPlaylistClass.
+    /// </summary>
+    [Guid("5942F46B-7A6A-42D5-BD55-410B74659F2F")]
+    [CoClass(typeof(VideoPlaylistClass))]
+    [ComImport()]
+    public interface VideoPlaylist : IVideoPlaylist, _IVideoPlaylistEvents_Event {
+    }
+    
     [Guid("799FF7A5-2219-4894-B4DF-24FE88705222")]
     [ClassInterface(ClassInterfaceType.None)]
     [TypeLibType(TypeLibTypeFlags.FCanCreate)]
@@ -300,6 +385,14 @@ namespace AlnoZa.GarreVik {
         [DispId(2)]
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void Complete();
+    }
+
+    /// <summary>
+    /// The managed face of the _IVideoPlaylistEvents source interface; hidden from COM.
+    /// </summary>
+    [ComVisible(false)]
+    [TypeLibType(TypeLibTypeFlags.FHidden)]
+    public interface _IVideoPlaylistEvents_Event {
     }
 
     [ComVisible(false)]
