@@ -281,6 +281,9 @@ namespace PrerequisiteCheck
 			// The culture is applied before the timer starts, so that the first ProcessStatus
 			// writes localized strings over the resource texts.
 			locMgr.ApplyCultureForAll((string)null);
+			fixPackLink.Links.Add(0, AmdDriverLink.Length, AmdDriverLink);
+			installKLiteLink.Links.Add(0, KLiteDownloadLink.Length, KLiteDownloadLink);
+			prerequisiteWebsiteLink.Links.Add(0, KLiteDownloadLink.Length, KLiteDownloadLink);
 			// initialHeight is recorded before any status update resizes the form.
 			initialHeight = Height;
 			// The check is deferred to the first timer tick so the form can finish loading and

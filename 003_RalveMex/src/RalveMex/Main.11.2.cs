@@ -287,7 +287,7 @@ namespace RalveMex
 			return curItem;
 		}
 
-		void OnPollTimerTick(object sender, EventArgs e)
+		void OnQueueUrlTimerTick(object sender, EventArgs e)
 		{
 			string str;
 

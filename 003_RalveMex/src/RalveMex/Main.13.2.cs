@@ -173,32 +173,6 @@ namespace RalveMex
             if (DvsMain.Log.IsDebugEnabled) Log.Debug(_logPrefix + "RefreshState():Done");
         }
 
-        private void SetItemProgress(DliItem item, float progress, bool noSubItems = false)
-        {
-            if ((item.State == DliItem.ItemState.Downloading)
-                || (item.State == DliItem.ItemState.Converting)
-                || (item.State == DliItem.ItemState.Processing)
-                || ((item.State == DliItem.ItemState.Opening) && item.IsMultiItem && !noSubItems)
-            )
-            {
-                // Progress never drops below 1, e.g. 0.4 becomes 1.0. This keeps an active item
-                // from showing zero progress.
-                item.Progress = (progress > 1.0f) ? progress : 1.0f;
-            }
-        }
-
-
-        private void UpdateConversionProgress(DliItem item)
-        {
-            float progress = 0.0f;
-            if (!item.IsMultiItem)
-                return;
-            progress = (float)ProgressAvg(item, GetProvider().GetBool(PrefNames.ConversionNeeded.ToString()));
-            // Negative averages are clamped to 0, but the status text is formatted from the
-            // unclamped value.
-            item.Progress = (progress > 0.0) ? progress : 0.0f;
-            item.Status = string.Format("{0}%", progress);
-        }
 
         private void ProcessVisibleItems()
         {
@@ -214,24 +188,6 @@ namespace RalveMex
                 return;
             }
             PauseProgress();
-        }
-
-        private void QueueItemsForDownload()
-        {
-            var tempDl = new List<DliItem>();
-            foreach (DliItem item in downloadView.Items)
-            {
-                // Only finished states are skipped, so items already downloading are passed on as
-                // well.
-                if (item.State == DliItem.ItemState.Completed) continue;
-                if (item.State == DliItem.ItemState.Cancelled) continue;
-                if (item.State == DliItem.ItemState.Failed) continue;
-
-                tempDl.Add(item);
-            }
-            int quality = GetProvider().GetInt(PN.DesiredVideoQuality.ToString());
-            if (Log.IsDebugEnabled) Log.Debug(_logPrefix + "SetFilterDownloadingForProcess, desired video quality: " + quality);
-            ApplyPresetToItems(tempDl, quality);
         }
 
         private bool HasSelectedItemsMatchingPreset(AlnoZa.Presets.Preset preset)

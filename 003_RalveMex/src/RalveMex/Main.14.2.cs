@@ -17,12 +17,12 @@ using System.Windows.Forms;
 using TagAdapter;
 namespace RalveMex
 {
-    public partial class Main : BrareniaMain
+    public partial class Main : DvsMain
     {
         /// <summary>
         /// This method is called whenever the context menu of <see cref="downloadView"/> has to be built.
         /// </summary>
-        void UpdateMenuStates()
+        void UpdateContextMenuStates()
         {
             var selCount = downloadView.SelectedItems.Count;
             var singleSelectionState = false;           // True if the single selected item is completed
@@ -109,35 +109,6 @@ namespace RalveMex
             return false;
         }
 
-        void RebuildPresetMenu()
-        {
-            menuPresets.DropDownItems.Clear();
-
-            List<Preset> enres = new List<Preset>();
-            foreach (Preset phelp in presets.Presets)
-            {
-                // Presets with no selected item matching them are left out of the submenu.
-                if (!HasSelectedItemsMatchingPreset(phelp)) continue;
-                // Guards against the same preset instance appearing twice in presets.Presets,
-                // which would add a duplicate menu entry.
-                if (enres.IndexOf(phelp) >= 0) continue;
-                enres.Add(phelp);
-
-                ToolStripMenuItem tsmitem;
-                CreatePresetMenuItem(phelp.Name, out tsmitem);
-                // The Tag carries the Preset back to OnPresetMenuClick, which resolves it to an
-                // index by reference.
-                tsmitem.Tag = phelp;
-                tsmitem.Click += OnPresetMenuClick;
-                menuPresets.DropDownItems.Add(tsmitem);
-            }
-
-            // The submenu stays disabled when no preset matched, so an empty dropdown is never
-            // shown.
-            if (menuPresets.DropDownItems.Count == 0)
-                menuPresets.Enabled = false;
-        }
-
         /// <summary>
         /// Builds a friendly description for a preset.
         /// </summary>
@@ -181,54 +152,6 @@ namespace RalveMex
 
             ApplyPresetToItems(downloadView.SelectedItems, selectedIndex);
             return;
-        }
-
-        private void ApplyPresetToItems(IList<DliItem> items, int newFormatID)
-        {
-            if (newFormatID < 0)
-                return;
-
-            DliItemInfo vssItem;
-
-            foreach (DliItem item in items)
-            {
-                // Items that SharedTables reports as active are skipped, so a preset change never
-                // touches a download in progress.
-                if (SharedTables.IsItemActive(item))
-                    continue;
-
-                SharedTables.SelectBestStream(presets.Presets, newFormatID, item,
-                    GetProvider().GetBool(PrefNames.PreferMP4.ToString()));
-
-                // Playlist items additionally get their DefaultFormatForPlaylist property changed.
-                if (item.IsMultiItem)
-                {
-                    // Only playlist items with stored item info get the new default; the index is
-                    // kept as the position in presets.Presets, so reordering that list changes
-                    // which preset it refers to.
-                    if (SharedTables.TryGetItemInfo(item, out vssItem))
-                    {
-                        vssItem.DefaultFormatForPlaylist = newFormatID;
-                        SharedTables.UpdateEstimatedSize(item, false);
-                    }
-                }
-            }
-        }
-
-        /// <summary>
-        /// Helper function for <see cref="RebuildPresetMenu"/> which creates
-        /// a <see cref="ToolStripMenuItem"/> for the presets menu.
-        /// </summary>
-        void CreatePresetMenuItem(string text,
-                                            out ToolStripMenuItem item)
-        {
-            item = new ToolStripMenuItem();
-
-            item.Text = text;
-            item.Size = new Size(164, 22);
-
-            // The toolstripmenuitems for presets menu need a unique name.
-            item.Name = string.Format(PresetNameFormat, menuPresets.DropDownItems.Count + 1);
         }
 
         /// <summary>

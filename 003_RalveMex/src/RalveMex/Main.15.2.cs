@@ -62,14 +62,6 @@ namespace RalveMex
 			UpdateControlsState();
 		}
 
-		private void OnContextMenuOpening( object sender, CancelEventArgs e )
-		{
-			// Selects the row under the cursor before the menu opens, so a right click acts on
-			// that row even if it was not selected before.
-			downloadView.SelectItemAtPoint( WinApi.GetCursorPos() );
-			_ItemExternalEditHandler();
-		}
-
 		void OnToolbarAction( object sender, EventArgs e )
 		{
 			_MenuItemExternalEditHandler();
@@ -95,36 +87,6 @@ namespace RalveMex
 			}
 
 			QueueUrls( buffer, false, false, false, false );
-		}
-
-		private void OnCopyTitlesClick( object sender, EventArgs e )
-		{
-			if( downloadView.SelectedItems.Count() == 0 )
-			{
-				return;
-			}
-
-			try
-			{
-				var buffer = "";
-
-				foreach( DliItem item in downloadView.SelectedItems )
-				{
-					if( !string.IsNullOrEmpty( buffer ) )
-					{
-						buffer += "\r\n";
-					}
-
-					buffer += item.Title;
-				}
-
-				Clipboard.SetText( buffer );
-			}
-			catch( Exception )
-			{
-
-			}
-
 		}
 
 		private void _CopyDownloadUrl( object sender, EventArgs e )
@@ -176,32 +138,6 @@ namespace RalveMex
 				{
 					DvsMain.Log.Error( string.Concat( "UrlOpenError: ", url, "." ) );
 				}
-			}
-		}
-
-		void OnOpenOutputFileClick( object sender, EventArgs e )
-		{
-			if( downloadView.SelectedItems.Count() == 0 )
-			{
-				return;
-			}
-
-			foreach( DliItem item in downloadView.SelectedItems )
-			{
-				string outputFileName = ( item.UserData as DliItemInfo ).OutputFileNameAfterDownloading;
-
-				// An item without a downloaded file name ends the loop, so later selected items
-				// are not opened.
-				if( string.IsNullOrEmpty( outputFileName ) )
-				{
-					return;
-				}
-
-				ProcessStartInfo psi = new ProcessStartInfo( outputFileName );
-
-				psi.WindowStyle = ProcessWindowStyle.Maximized;
-
-				Process.Start( psi );
 			}
 		}
 
@@ -312,39 +248,6 @@ namespace RalveMex
 
 			RemoveItems( new List<DliItem>{item} );
 			ShowPleaseWaitForm();
-		}
-
-		private void RetryFailedDownloads( bool silent = false )
-		{
-			// The helper mode is set before any task is added, so every task added below uses
-			// only-failed mode.
-			GetDownloadHelper().mode = PlaylistDownloadHelper.Mode.DownloadOnlyFailed;
-
-			foreach( DliItem item in downloadView.Items )
-			{
-				// A multi item is queued once, as a whole, as soon as one of its sub items has
-				// failed; the break keeps it from being added twice.
-				if( item.IsMultiItem )
-				{
-					DliItemInfo itemInfo = item.UserData as DliItemInfo;
-					if( ( itemInfo != null ) && ( itemInfo.SubItems != null ) && ( itemInfo.SubItems.Count > 0 ) )
-					{
-						foreach( DliItem item1 in itemInfo.SubItems )
-						{
-							if( item1.State != DliItem.ItemState.Failed )
-							{
-								continue;
-							}
-							GetDownloadHelper().AddTask( item, -1 );
-							break;
-						}
-					}
-				}
-				else if( item.State == DliItem.ItemState.Failed )
-				{
-					GetDownloadHelper().AddTask( item, -1 );
-				}
-			}
 		}
 
 		private void OnRetryFailedClick( object sender, EventArgs e )

@@ -18,7 +18,7 @@ using App.Native;
 using DownloadHelpers;
 
 namespace RalveMex {
-    public partial class Main : BrareniaMain {
+    public partial class Main : DvsMain {
 
 		#region UI event handlers
 

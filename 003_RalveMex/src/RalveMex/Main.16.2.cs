@@ -147,29 +147,6 @@ namespace RalveMex
             ShowPrerequisiteForm();
         }
 
-        private void CheckBrowserCookies()
-        {
-            bool isShow = false;
-            // Any other browser type leaves isShow false, so nothing is logged.
-            switch (currentBrowser)
-            {
-                case BrowserType.ChromeBrowser:
-                    isShow = !ChromeBrowser.CookiesEnabled;
-                    break;
-                case BrowserType.FirefoxBrowser:
-                    isShow = !FirefoxBrowser.CookiesEnabled;
-                    break;
-                case BrowserType.IEBrowser:
-                    isShow = !IEBrowser.CookiesEnabled;
-                    break;
-            }
-            if (isShow)
-            {
-                string msgtrace = "Cookie  {0} Disabled!";
-                Log.Warning(string.Format(msgtrace, currentBrowser));
-            }
-        }
-
         private void LayoutControls2()
         {
             // This centres the panel vertically inside downloadView. For example, view Top 40,

@@ -229,32 +229,6 @@ namespace RalveMex
             return false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)] private bool HasFailedItems()
-        {
-            foreach (DliItem dli in downloadView.Items)
-            {
-                // For groups only the children are checked; the parent's own state is ignored.
-                if (dli.IsMultiItem)
-                {
-                    DliItemInfo tag = dli.UserData as DliItemInfo;
-                    if (tag != null
-                        && tag.SubItems != null)
-                    {
-                        foreach (DliItem subDli in tag.SubItems)
-                        {
-                            if (subDli.State == DliItem.ItemState.Failed)
-                            {
-                                return true;
-                            }
-                        }
-                    }
-                }
-                else if (dli.State == DliItem.ItemState.Failed)
-                    return true;
-            }
-            return false;
-        }
-
 
         [MethodImpl(MethodImplOptions.NoInlining)] private IList<string> GetCompletedOutputFiles()
         {

@@ -42,7 +42,7 @@ namespace RalveMex
             this.premiumSubscription.CloseSubscription += new VoidDelegate(this.OnCloseSubscription);
             this.premiumSubscription.Visible = false;
 
-            // A first layout pass runs here, and LayoutControls runs again after texts change,
+            // A first layout pass runs here, and LayoutToolbar runs after texts change,
             // since localized strings can change control sizes.
             this.LayoutControls2();
 
@@ -80,7 +80,7 @@ namespace RalveMex
             this.BuildPresetsMenu();
             this.BuildMoreProgramsMenu();
             this.ApplyLocalizedTexts();
-            this.LayoutControls();
+            this.LayoutToolbar();
             this.SetComboBoxEnabled(true);
 
             if (Log.IsDebugEnabled)
@@ -97,73 +97,6 @@ namespace RalveMex
 
             this.UpdateProgramUi();
             this.LayoutControls2();
-        }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void ApplyLocalizedTexts()
-        {
-            ApplyResource(this.localizedItem1, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1140)));
-            ApplyResource(this.localizedItem2, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1164)));
-            ApplyResource(this.localizedItem3, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1194)));
-            ApplyResource(this.localizedItem4, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1226)));
-            ApplyResource(this.localizedItem5, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1258)));
-            ApplyResource(this.localizedItem6, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1286)));
-            ApplyResource(this.localizedItem7, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1318)));
-            ApplyResource(this.localizedItem8, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1356)));
-            ApplyResource(this.localizedItem9, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1396)));
-            ApplyResource(this.localizedItem10, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1420)));
-            ApplyResource(this.localizedItem11, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1464)));
-            ApplyResource(this.localizedItem12, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1490)));
-            ApplyResource(this.localizedItem13, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1518)));
-            ApplyResource(this.localizedItem14, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1560)));
-            ApplyResource(this.localizedItem15, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1600)));
-            ApplyResource(this.localizedItem16, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1644)));
-            ApplyResource(this.localizedItem17, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1686)));
-            ApplyResource(this.localizedItem18, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1720)));
-            ApplyResource(this.localizedItem19, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1744)));
-            ApplyResource(this.localizedItem20, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1786)));
-            ApplyResource(this.localizedItem21, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1826)));
-            ApplyResource(this.localizedItem22, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1862)));
-            ApplyResource(this.localizedItem23, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1886)));
-            ApplyResource(this.localizedItem24, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1912)));
-            ApplyResource(this.localizedItem25, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1948)));
-            ApplyResource(this.localizedItem26, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(1988)));
-            ApplyResource(this.localizedItem27, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(2022)));
-            ApplyResource(this.localizedItem28, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(2058)));
-            ApplyResource(this.localizedItem29, ResourceWrapper.GetResourceObject(StringTable.Strings2.Get(2098)));
-        }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void BuildMoreProgramsMenu()
-        {
-            string key = StringTable.Strings2.Get(2148) + PrefNames.MoreYTPrograms.ToString();
-
-            // With no such key in the properties the menu keeps only its designer items.
-            if (!this.propman.ContainsKey(key))
-                return;
-
-            // Empty entries from doubled or trailing semicolons are dropped.
-            IList<string> cmd = this.propman[key].Split(new String[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
-
-            foreach (string s in cmd)
-            {
-                // Entries that are not a known program ID or whose executable is not on disk are
-                // skipped, so the menu lists only installed programs.
-                if (Programs.GetProgramID(s) == Programs.ID.Unknown)
-                    continue;
-                if (!File.Exists(Programs.GetAppPath(s)))
-                    continue;
-
-                // A separator is added only when the first listed entry passes both checks; if
-                // that entry is skipped, no separator is added.
-                if (cmd.IndexOf(s) == 0)
-                    this.moreProgramsMenuItem.DropDownItems.Add(new ToolStripSeparator());
-
-                ToolStripMenuItem tsmi = new ToolStripMenuItem(Programs.GetHumanName(s));
-                tsmi.Tag = Programs.GetAppPath(s);
-                tsmi.Click += new EventHandler(OnProgramMenuClick);
-                this.moreProgramsMenuItem.DropDownItems.Add(tsmi);
-            }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -11,18 +11,6 @@ using AlnoZa.Utils;
 
 namespace RalveMex {
 public partial class Main : DvsMain {
-	private void ApplyWindowState (bool _Apply) {
-		FormWindowState SavedState = new FormWindowState ();
-
-		MaximizedModeMaxWidth = (int)preferences.Get (1);
-		SavedState = WindowState;
-		// Passing through Minimized and back forces a window-state change, so state-change
-		// handling runs again with the new MaximizedModeMaxWidth while the user ends up in the
-		// same state.
-		WindowState = FormWindowState.Minimized;
-		WindowState = SavedState;
-	} // ApplyWindowState
-
 	private void InitializeWindow () {
 		if (Log.IsDebugEnabled) Log.Debug (NativeInterop.GetResourceString (1984));
 		MaximizedModeMaxWidth = (int)preferences.Get (1);

@@ -27,7 +27,7 @@ using Resources = AlnoZa.Resources;
 
 namespace RalveMex
 {
-    public partial class Main : BrareniaMain
+    public partial class Main : DvsMain
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowDownloadErrorDialog(DliItem item)
@@ -142,55 +142,6 @@ namespace RalveMex
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private IPlaylist EnsurePlaylistForm()
-        {
-            // The form is created lazily and its handlers are attached only once;
-            // settingsForConvert disposes it and nulls the field, so the next call builds a fresh
-            // one.
-            if (null == riehn9woLB)
-            {
-                riehn9woLB = new PlaylistForm(GetProvider());
-                riehn9woLB.Blind = GetProvider().GetBool(PrefNames.NonVisualAccessSupport.ToString());
-                riehn9woLB.Icon = Icon;
-                riehn9woLB.CancelActionClick += new TaskActionClickDelegate(OnCancelClick);
-                riehn9woLB.TagsButtonClick += new TagsClickDelegate(EditTagsForItems);
-                riehn9woLB.LearnMoreActionClick += new TaskActionClickDelegate(OnLearnMoreClick);
-                riehn9woLB.RedownloadActionClick += new VoidStringDelegate(OnRedownloadClick);
-            }
-            return riehn9woLB;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void EditTagsForItems(IList<DliItem> items)
-        {
-            // Tags can be edited only when every selected item has completed; a single unfinished
-            // item blocks the whole batch. An empty list passes this check.
-            bool bConverted = true;
-            foreach (DliItem item in items)
-                if (item.State != DliItem.ItemState.Completed)
-                {
-                    bConverted = false;
-                    break;
-                }
-            if (!bConverted)
-            {
-                MessageBox.Show(Resources.CommonData.BeAbleSetTagsAfterDownloadComplete, Resources.CommonData.Information, MessageBoxButtons.OK);
-                return;
-            }
-            TagsFormStateData data;
-            IList<ConversionInfo> l = ConvInfoBase.GetConversionInfos(items, out data);
-            TagsFormStateData result;
-            if (SPInvoke.TagsForm.ShowModal(this, l, out result, data, true))
-            {
-                ConvInfoBase.StoreConversionInfos(l, result);
-                // The conversion runs on a separate thread so the UI stays responsive; the items
-                // list is passed as its start argument.
-                Thread t = new Thread(ConvertSelectedItems);
-                t.Start(items);
-            }
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void settingsForConvert(DliItem item)
         {
             DliItemInfo ii;
@@ -242,20 +193,6 @@ namespace RalveMex
             if (Log.IsDebugEnabled)
                 Log.Debug(StringTable.Strings2.jnyy4PdsTv(14624) + error);
             CancelItem(item, false);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        void OnRedownloadClick(string item)
-        {
-            if (Log.IsDebugEnabled)
-                Log.Debug(StringTable.Strings2.jnyy4PdsTv(14736));
-            QueueUrls(item, false, true, false, false);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        void OnLearnMoreClick(DliItem item, ulong error)
-        {
-            ShowDownloadErrorDialog(item);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -5,7 +5,7 @@ namespace RalveMex
     /// <summary>
     ///   the converter.main portion for ralvemex
     /// </summary>
-    public partial class Main : AlnoZa.AppFx.BrareniaMain
+    public partial class Main : AlnoZa.AppFx.DvsMain
     {
         /// <summary>
         ///   Attempts to retrieve the tags of the track being converted.
@@ -38,28 +38,6 @@ namespace RalveMex
         private void RunTagLookupThread (object item)
         {
             LookupTagsForItem (item as AlnoZa.Utils.ConversionItem);
-        }
-        /// <summary>
-        ///   attempt to get the tags...
-        /// </summary>
-        [MethodImpl (MethodImplOptions.NoInlining)]
-        private void ShowTagsDialog (AlnoZa.Utils.ConversionItem item)
-        {
-            if (!System.IO.File.Exists (item.OutFileName)) {
-                return;
-            }
-            System.Threading.Thread thread = new System.Threading.Thread (
-                    new System.Threading.ParameterizedThreadStart (
-                        this.RunTagLookupThread));
-            // The worker thread is started before the modal dialog is created, and
-            // LookupTagsForItem closes that dialog when it finishes.
-            thread.Start (item);
-            // ShowModal blocks until the dialog is closed; if the lookup finishes before this
-            // field is set, an earlier form or null is what gets closed.
-            gettingTagsForm = new AlnoZa.DialogForms.GettingTagsForm ((
-                        System.Windows.Forms.Form) qG2kj0O49());
-            gettingTagsForm.ShowModal ((string) Sc38JMgFXawVByPoMts (
-                        item.OutFileName));
         }
         /// <summary>
         ///   Applies the recognized tags and reports a failed recognition...
@@ -258,61 +236,6 @@ namespace RalveMex
                 savedFileName = null;
             }
             return savedFileName;
-        }
-        /// <summary>
-        ///   Checks that the output drive has room for the given item, or for
-        ///   all unfinished items when no item is given.
-        /// </summary>
-        [MethodImpl (MethodImplOptions.NoInlining)]
-        private bool HasEnoughDiskSpace (AlnoZa.Utils.DliItem item,
-                out ulong requiredSize)
-        {
-            requiredSize = 0;
-            AlnoZa.Utils.DliItemInfo info = null;
-            if (item != null) {
-                // An item with no entry in the shared table is treated as fitting, and true is
-                // returned without checking the drive.
-                if (!DownloadHelpers.SharedTables.TryGetItemInfo (item, out info)) {
-                    return true;
-                }
-                requiredSize = info.SelectedVideosSize;
-            } else {
-                foreach (AlnoZa.Utils.DliItem other in downloadView.Items) {
-                    // With no item given, only items that are not yet completed, failed or
-                    // cancelled add to the required size.
-                    if (other.State == AlnoZa.Utils.DliItem.ItemState.Completed
-                            || other.State == AlnoZa.Utils.DliItem.ItemState.Failed
-                            || other.State == AlnoZa.Utils.DliItem.ItemState.Cancelled) {
-                        continue;
-                    }
-                    AlnoZa.Utils.DliItemInfo otherInfo;
-                    if (DownloadHelpers.SharedTables.TryGetItemInfo (other,
-                                out otherInfo)) {
-                        requiredSize = requiredSize + otherInfo.SelectedVideosSize;
-                    }
-                }
-            }
-            ulong freeSpace;
-            // A single item is checked against its own output folder; otherwise the general output
-            // folder is used.
-            if (item != null && info != null) {
-                freeSpace = AlnoZa.Utils.FileUtils.GetFreeSpaceOnDriveEx (
-                        info.OutputFolder);
-            } else {
-                freeSpace = AlnoZa.Utils.FileUtils.GetFreeSpaceOnDriveEx (
-                        GetOutputFolder());
-            }
-            // A free space of zero is taken to mean the folder is not usable, so the setting is
-            // reset to the default output folder and the space is measured again there.
-            if (freeSpace == 0) {
-                GetProvider().Set (AlnoZa.AppFxApi.Defs.PN.OutputFolder.
-                        ToString(), defaultOutputFolder);
-                freeSpace = AlnoZa.Utils.FileUtils.GetFreeSpaceOnDriveEx (
-                        GetOutputFolder());
-            }
-            // The comparison is strict, so free space exactly equal to the required size counts as
-            // not enough.
-            return freeSpace > requiredSize;
         }
         /// <summary>
         ///   Tells whether the item info can be processed; always true.

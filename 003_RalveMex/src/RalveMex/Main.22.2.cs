@@ -56,29 +56,6 @@ namespace RalveMex
 			}
 		}
 
-		private Version ParseVersion(string sVersion)
-		{
-			Version version = null;
-
-			try
-			{
-				version = new Version(sVersion);
-			}
-			catch
-			{
-				try
-				{
-					version = new Version(sVersion.Replace(',', '.'));
-				}
-				catch (Exception e)
-				{
-					Log.Error("Main.GetVersion. Catched exception" + e.ToString());
-				}
-			}
-
-			return version;
-		}
-
 		private int CopyUpdateFile(string updateFile, string targetFileName, bool notify = true)
 		{
 			Log.Debug("Main.SaveUpdateFile. Invoked.");

@@ -185,17 +185,6 @@ namespace RalveMex
             ExitApplication();
         }
 
-        private void OnSupportLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
-        {
-            string url = DvsUrls.SupportUrl;
-
-            // A nonzero return counts as failure. It is only logged, and the user is not told.
-            if (AlnoZa.Utils.NetUtils.OpenUrlInBrowser(url) != 0)
-            {
-                Main.Log.Error(NativeInterop.GetResourceString(16036) + url + NativeInterop.GetResourceString(16078));
-            }
-        }
-
 	    private void OnProxySettingsLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 	    {
             // The tab and proxy focus are set before ApplySettings runs, with a null event

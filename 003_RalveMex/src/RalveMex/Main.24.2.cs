@@ -50,7 +50,7 @@ namespace RalveMex
             FileUtils.OpenDirectory(GetOutputFolder());
         }
 
-        private void UpdateMenuStates(object sender, EventArgs e)
+        private void UpdateFileMenuStates(object sender, EventArgs e)
         {
             // After activation, the license item stays checked and can no longer be chosen.
             licenseMenuItem.Enabled = !m_bIsActivated;
@@ -151,14 +151,6 @@ namespace RalveMex
             AlnoZa.Troubleshooter.Troubleshooter tr = new AlnoZa.Troubleshooter.Troubleshooter(GetProvider(), Log);
             tr.ChangeProxy += new VoidDelegate(ApplyProxySettings);
             tr.ShowDialog(this);
-        }
-
-        private void ApplyProxySettings()
-        {
-            // The settings are stored first and then applied in the running process. Keep this
-            // order.
-            WriteProxySettingsToRegistry();
-            UpdateProxySettings();
         }
 
         private void OpenCompanyWebsite(Object sender, EventArgs e)

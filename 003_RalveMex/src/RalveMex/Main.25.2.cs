@@ -151,28 +151,6 @@ namespace RalveMex
 			ApplyLanguage(language);
 		}
 
-		private ToolStripMenuItem BuildPresetsMenu()
-		{
-			Gecc1Hh2Xj = new ToolStripMenuItem(ResourceManager.GetString("MSG_QUALITY"));
-
-			Gecc1Hh2Xj.DropDownItemClicked += new ToolStripItemClickedEventHandler(OnPresetItemClicked);
-			Gecc1Hh2Xj.DropDownOpening += new EventHandler(RefreshPresetChecks);
-
-			ResourceManager presetNameResourceManager = new ResourceManager(StringTable.Strings2.jnyy4PdsTv(26866), typeof(AlnoZa.Resources.CommonData).Assembly);
-
-			foreach (Preset preset in presets.Presets)
-			{
-				string translatedPresetName = presetNameResourceManager.GetString(preset.Name);
-
-				// When a preset name has no translation, the untranslated name is shown. Each
-				// item's Tag holds its Preset, which RefreshPresetChecks reads.
-				ToolStripItem item = Gecc1Hh2Xj.DropDownItems.Add(string.IsNullOrEmpty(translatedPresetName) ? preset.Name : translatedPresetName);
-				item.Tag = preset;
-			}
-
-			return Gecc1Hh2Xj;
-		}
-
 		private void RefreshPresetChecks(object sender, EventArgs e)
 		{
 			foreach (ToolStripItem item in Gecc1Hh2Xj.DropDownItems)
@@ -232,50 +210,6 @@ namespace RalveMex
 			Update();
 			Application.DoEvents();
 			Functions.LaunchTool(Programs.ToolID.DVSSysReport, StringTable.Strings2.jnyy4PdsTv(27082), false);
-		}
-
-		private void StartTagging(object sender, EventArgs e)
-		{
-			IList<DliItem> itemsList = new List<DliItem>();
-
-			foreach(DliItem item in downloadView.Items)
-			{
-				// A multi-item with sub-items contributes only its completed sub-items and never
-				// itself. A multi-item without UserData or sub-items falls through and is judged
-				// by its own state.
-				if(item.IsMultiItem && item.UserData != null && (item.UserData as DliItemInfo).SubItems.Count != 0)
-				{
-					foreach(DliItem subItem in (item.UserData as DliItemInfo).SubItems)
-					{
-						if(subItem.State == DliItem.ItemState.Completed)
-						{
-							itemsList.Add(subItem);
-						}
-					}
-
-					continue;
-				}
-
-				if(item.State == DliItem.ItemState.Completed)
-				{
-					itemsList.Add(item);
-				}
-			}
-
-			if(itemsList.Count > 0)
-			{
-				gettingTagsForm = new GettingTagsForm(this);
-				gettingTagsForm.IsAutoClosing = false;
-
-				// Tags are fetched on a separate thread while the modal form blocks the UI. The
-				// form is not auto-closing, and its caption shows the first collected item's
-				// title.
-				Thread tagsGetItemsCompleted = new Thread(new ParameterizedThreadStart(threadTagsGetItemsCompleted));
-
-				tagsGetItemsCompleted.Start(itemsList);
-
-				gettingTagsForm.ShowModal(itemsList[0].Title);
-			}
 		}
 
 		private void ConfigurePopularList(object sender, EventArgs e)

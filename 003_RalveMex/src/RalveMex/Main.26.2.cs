@@ -162,37 +162,7 @@ namespace RalveMex
 
             return l;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void RefreshPopularList()
-        {
-            // The configure dialog is refreshed only while it is open; otherwise it gets the list
-            // when it is next shown.
-            if (configurePopularListForm.Visible)
-            {
-                configurePopularListForm.UpdatePopularList(GetPopularListItems());
-            }
-        }        
         
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleDragDrop(object sender, DragEventArgs e)
-        {            
-            // A file drop takes precedence; text is read only when the data holds no file list.
-            String[] dropStrings = e.Data.GetData(DataFormats.FileDrop) as String[];
-
-            if (dropStrings != null)
-            {
-                for (int i = 0; i < dropStrings.Length; ++i)
-                {
-                    OpenOutputFile(dropStrings[i], true);
-                }
-                return;
-            }
-
-            // The text is passed as is, and is null if the drop carried no text either.
-            String url = e.Data.GetData(DataFormats.Text) as String;
-            QueueUrls(url, false, false, true, false);
-        }
-
         /// <summary>
         /// Copy is offered for every drag, whatever the data; HandleDragDrop decides what is used.
         /// </summary>
@@ -306,32 +276,7 @@ namespace RalveMex
             return (false);
         }
 
-        
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ReportMediaItemAdded(int iOpId)
-        {
-            if (!IsStatsReady())
-                return;
-            try
-            {
-                statManager.onMediaItemAdded(iOpId);
-            }
-            catch (StatMgrException x)
-            {
-                if (Log.IsErrorEnabled)
-                    Log.Error(String.Concat(new String[] { "::mediaItemDialogStarted..StatMgrException|SystemError: ", x.SystemError.ToString()
-															,"|CustomError: ", x.CustomError.ToString()
-															,"|Exception: ", x.ToString()
-														}));
-            }
-            catch (Exception x)
-            {
-                if (Log.IsErrorEnabled)
-                    Log.Error(String.Concat("::mediaItemDialogStarted..Exception|Exception:", x.ToString()));
-            }
-        }
 
-        
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ReportMediaItemAddedWithSize(int iOpId, long lItems)
         {

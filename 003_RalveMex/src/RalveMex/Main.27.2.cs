@@ -11,60 +11,8 @@ using AlnoZa.Utils;
 
 namespace RalveMex
 {
-	public partial class Main : BrareniaMain
+	public partial class Main : DvsMain
 	{
-		/// <summary>
-		/// Statistics failures are logged and swallowed, so reporting never interrupts downloading
-		/// or conversion.
-		/// </summary>
-		void ReportMediaItemDownloaded(int errorCode)
-		{
-			if(!IsStatsReady())
-				return;
-						
-			try
-			{
-				statManager.onMediaItemDownloaded( errorCode );
-			}
-			catch (AlnoZa.SlibPinv.StatMgrException ex)
-			{
-				if(Log.IsErrorEnabled)
-					Log.Error("Statistics: StatMgr::onMediaItemDownloaded() failed. \n" +
-					          "SystemError = " + ex.SystemError + "\n" +
-					          "CustomError = " + ex.CustomError + "\n" +
-					          "BreakpointNumber = " + ex);
-			}
-			catch (System.Exception ex)
-			{
-				if(Log.IsErrorEnabled)
-					Log.Error("Statistics: StatMgr::onMediaItemDownloaded() failed: " + ex.ToString());
-			}			
-		}
-
-		public void statistics_onMediaItemDownloaded(int urlType, long downloadedBytes)
-		{
-			if(!IsStatsReady())
-				return;
-						
-			try
-			{
-				statManager.onMediaItemDownloaded( urlType, downloadedBytes );
-			}
-			catch (AlnoZa.SlibPinv.StatMgrException ex)
-			{
-				if(Log.IsErrorEnabled)
-					Log.Error("Statistics: StatMgr::onMediaItemDownloaded() failed. \n" +
-					          "SystemError = " + ex.SystemError + "\n" +
-					          "CustomError = " + ex.CustomError + "\n" +
-					          "BreakpointNumber = " + ex);
-			}
-			catch (System.Exception ex)
-			{
-				if(Log.IsErrorEnabled)
-					Log.Error("Statistics: StatMgr::onMediaItemDownloaded() failed: " + ex.ToString());
-			}			
-		}
-
 		void ReportMediaItemDownloadedWithName(int mediaItemNumber, string fileFormatProfileKey) 
 		{
 			if(!IsStatsReady())
@@ -151,58 +99,6 @@ namespace RalveMex
 			}			
 		}
 		
-		public void statistics_onConvertMediaItemFailed(int errorCode)
-		{
-			if(!IsStatsReady())
-				return;
-						
-			try
-			{
-				statManager.onConvertMediaItemFailed( errorCode );
-			}
-			catch (AlnoZa.SlibPinv.StatMgrException ex)
-			{
-				if(Log.IsErrorEnabled)
-					Log.Error("Statistics: StatMgr::onConvertMediaItemFailed() failed. \n" +
-					          "SystemError = " + ex.SystemError + "\n" +
-					          "CustomError = " + ex.CustomError + "\n" +
-					          "BreakpointNumber = " + ex);
-			}
-			catch (System.Exception ex)
-			{
-				if(Log.IsErrorEnabled)
-					Log.Error("Statistics: StatMgr::onConvertMediaItemFailed() failed: " + ex.ToString());
-			}			
-		}	
-		
-		/// <summary>
-		/// Returns without doing anything when statistics are not ready; errors are logged like
-		/// those of the report calls.
-		/// </summary>
-		void FlushStatistics()
-		{
-			if(!IsStatsReady())
-				return;
-					
-			try
-			{
-				statManager.flushStatistics();
-			}
-			catch (AlnoZa.SlibPinv.StatMgrException ex)
-			{
-				if(Log.IsErrorEnabled)
-					Log.Error("Statistics: StatMgr::flushStatistics() failed. \n" +
-					          "SystemError = " + ex.SystemError + "\n" +
-					          "CustomError = " + ex.CustomError + "\n" +
-					          "BreakpointNumber = " + ex);
-			}
-			catch (System.Exception ex)
-			{
-				if(Log.IsErrorEnabled)
-					Log.Error("Statistics: StatMgr::flushStatistics() failed: " + ex.ToString());
-			}			
-		}		
-
 		/// <summary>
 		/// Hides all download progress and stops the install helper.
 		/// </summary>
@@ -213,40 +109,6 @@ namespace RalveMex
 			progressBar.Visible = false;
 			
 			GetInstallHelper().Stop();
-		}
-
-		void UpdateLayout(bool downloading = false)
-		{
-			if(downloading)
-			{
-				progressPanel.Visible = true;
-				// While downloading, the panel sits just above the header label and anchors to the
-				// bottom; otherwise it aligns with the download view and anchors to the top.
-				progressPanel.Top = headerLabel.Top - progressPanel.Height;
-				percentLabel.Top = progressPanel.Top - 1;
-				progressBar.Position = 1;
-				progressBar.Visible = true;
-				loadingPictureBox.Visible = false;
-				QawaAIALG4.Text = "Downloading update...";
-				progressPanel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-				percentLabel.Anchor = progressPanel.Anchor;
-			}
-			else
-			{
-				QawaAIALG4.Text = "New version is available";
-				progressPanel.Top = downloadView.Top;
-				loadingPictureBox.Visible = true;
-				percentLabel.Top = progressPanel.Top + progressPanel.Height + 1;
-				if(updateChecker != null)
-				{
-					// Outside a download the panel and percent label stay visible only while the
-					// last check result reports an available update.
-					progressPanel.Visible = updateChecker.Result == UpdateCheckResult.UpdateIsAvailable;
-					percentLabel.Visible = updateChecker.Result == UpdateCheckResult.UpdateIsAvailable;
-				}
-				progressPanel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-				percentLabel.Anchor = progressPanel.Anchor;
-			}
 		}
 
 		protected override void OnUpdateCheckerComplete(UpdateCheckResult result)
@@ -277,19 +139,6 @@ namespace RalveMex
 		}
 		
 		#region Installation
-		private DownloadInstallHelper GetInstallHelper()
-		{
-			// The helper is created lazily once and reused, so its three event handlers are wired
-			// exactly once.
-			if(downloadInstallHelper == null)
-			{
-				downloadInstallHelper = new DownloadInstallHelper(Log, legacyBrareniaProgId);
-				downloadInstallHelper.errorEventHandler = new DownloadInstallHelper.OnErrorEventHandler(OnInstallError);
-				downloadInstallHelper.completedEventHandler = new DownloadInstallHelper.OnCompletedEventHandler(OnInstallCompleted);
-				downloadInstallHelper.progressEventHandler = new DownloadInstallHelper.OnProgressEventHandler(OnProgressChanged);
-			}
-			return downloadInstallHelper;
-		}
 
 		private void OnInstallCompleted()
 		{

@@ -433,7 +433,7 @@ namespace RalveMex
             // the timers is enabled in this method, so each one stays idle until code elsewhere
             // starts it.
             this.pollTimer.Interval = 25000;
-            this.pollTimer.Tick += new EventHandler(this.OnPollTimerTick);
+            this.pollTimer.Tick += new EventHandler(this.OnQueueUrlTimerTick);
 
             // No interval is set here, so this timer keeps the default of 100 ms unless code
             // elsewhere sets one before starting it.
@@ -578,7 +578,7 @@ namespace RalveMex
             resources.ApplyResources(this.fileMenu, StringTable.Strings2.Get(34666));
             // DropDownOpened runs after the list is already visible. State changes made in it may
             // show only after the items repaint.
-            this.fileMenu.DropDownOpened += new EventHandler(this.UpdateMenuStates);
+            this.fileMenu.DropDownOpened += new EventHandler(this.UpdateFileMenuStates);
 
             this.browseMenuItem.Name = StringTable.Strings2.Get(34684);
             resources.ApplyResources(this.browseMenuItem, StringTable.Strings2.Get(34712));

@@ -41,39 +41,6 @@ namespace RalveMex
             (presetComboBox.Items[0] as AlnoZa.Utils.ComboBoxItem<AlnoZa.Presets.Preset>).Value = selectedPreset;
         }
 
-        public void SetActionComboItems(IList<Preset> presets)
-        {
-            if (DvsMain.Log.IsTraceEnabled)
-            {
-                DvsMain.Log.Trace("[SetActionComboItems]");
-            }
-
-            // The handler is detached while items are added so that filling the list does not fire
-            // InitializePresetSelection. It is attached again after the loop.
-            presetComboBox.SelectedIndexChanged -= InitializePresetSelection;
-
-            var resManager = new ResourceManager("AlnoZa.Resources.StringsCommon", typeof(CommonData).Assembly);
-            foreach (var p in presets)
-            {
-                string nameLocal = string.Format("{0}_{1}_{2}", AlnoZa.AppFxApi.Defs.ACT.PresetItem, p.Category, p.Name);
-                // Presets whose name contains "SaveAs" use the MI_SaveAs resource key and all
-                // others use MI_Name. For example, category "Video" and name "HD" look up
-                // "Presets_Video_MI_Name". If no text is found, the label is
-                // "<PresetItem>_Video_HD".
-                string saveas = p.Name.Contains("SaveAs") ? "MI_SaveAs" : "MI_Name";
-                string locForCat = string.Format("Presets_{0}_{1}", p.Category, saveas);
-                string locFormat = resManager.GetString(locForCat);
-                presetComboBox.Items.Add(new AlnoZa.Utils.ComboBoxItem<Preset>(p, String.IsNullOrEmpty(locFormat) ? nameLocal : locFormat));
-            }
-
-            presetComboBox.SelectedIndexChanged += InitializePresetSelection;
-
-            if (DvsMain.Log.IsTraceEnabled)
-            {
-                DvsMain.Log.Trace("[SetActionComboItems] done");
-            }
-        }
-
         private void SelectComboIndex(int index)
         {
             if (DvsMain.Log.IsTraceEnabled)

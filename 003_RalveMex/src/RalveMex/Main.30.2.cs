@@ -207,12 +207,6 @@ namespace RalveMex
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetDontAskAgainText()
-        {
-            return CommonData.DontAskAgain;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ExitApplication()
         {
             // Application.Exit asks every open form to close and then returns. Code after the call
@@ -303,13 +297,6 @@ namespace RalveMex
         {
             // The path ends with a directory separator, so a file name can be appended directly.
             return Path.GetTempPath();
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ChangeFileExtension(object path, object extension)
-        {
-            // A null extension removes the existing one; "a.flv" with ".mp4" gives "a.mp4".
-            return Path.ChangeExtension((string)path, (string)extension);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -513,21 +500,9 @@ namespace RalveMex
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetUrlNotSupportedMessage()
-        {
-            return Strings.URLNotSupported;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool IsSupportedUrlType(UrlType urlType)
         {
             return SharedTables.IsSupportedUrlType(urlType);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void CloseForm(object form)
-        {
-            ((Form)form).Close();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -543,13 +518,6 @@ namespace RalveMex
             // Returns -1 when the character is absent. For "clip.part.mp4" and '.', it returns 9,
             // and SubstringFrom(text, 10) gives "mp4".
             return ((string)text).LastIndexOf(value);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object SubstringFrom(object text, int start)
-        {
-            // A start equal to the length gives an empty string; a larger start throws.
-            return ((string)text).Substring(start);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -585,38 +553,10 @@ namespace RalveMex
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ListToArray(object list)
-        {
-            // ToArray copies, so later changes to the list do not reach the array.
-            return ((List<string>)list).ToArray();
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object SplitString(object text, object separators, StringSplitOptions options)
-        {
-            // RemoveEmptyEntries drops blanks, so "a,,b" split on "," gives two parts instead of
-            // three.
-            return ((string)text).Split((string[])separators, options);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static char GetCharAt(object text, int index)
-        {
-            // An index outside the text throws IndexOutOfRangeException.
-            return ((string)text)[index];
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool StartsWithText(object text, object value)
         {
             // StartsWith(string) is also culture-sensitive.
             return ((string)text).StartsWith((string)value);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetListCount(object list)
-        {
-            return ((List<string>)list).Count;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -646,12 +586,6 @@ namespace RalveMex
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void ActivateForm(object form)
-        {
-            ((Form)form).Activate();
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetVideoPartOfPlaylistMessage()
         {
             return Strings.VideoMaybePartOfPlaylist;
@@ -664,40 +598,15 @@ namespace RalveMex
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetVideoAlreadyInListMessage()
-        {
-            return CommonData.VideoAlreadyInList;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetReDownloadUrlMessage()
         {
             return Strings.ReDownloadUrl;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetTimerTag(object timer)
-        {
-            return ((System.Windows.Forms.Timer)timer).Tag;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetNotEnoughSpaceMessage()
-        {
-            return Strings.NotEnoughSpaceForUrls;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetHelperObject(ulong size, bool flag)
         {
             return SharedTables.FormatFileSize(size, flag);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetDirectoryRootPath(object path)
-        {
-            // "C:\videos\a.mp4" gives "C:\".
-            return Directory.GetDirectoryRoot((string)path);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -729,42 +638,6 @@ namespace RalveMex
         internal static void ReleaseMutexHandle(object mutex)
         {
             ((System.Threading.Mutex)mutex).ReleaseMutex();
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetTimerEnabled(object timer, bool enabled)
-        {
-            ((System.Windows.Forms.Timer)timer).Enabled = enabled;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsControlEnabled(object control)
-        {
-            return ((Control)control).Enabled;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsToolStripItemVisible(object item)
-        {
-            return ((ToolStripItem)item).Visible;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetPlayDownloadedVideoText()
-        {
-            return CommonData.PlayDownloadedVideo;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetToolStripItemText(object item, object text)
-        {
-            ((ToolStripItem)item).Text = (string)text;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetPlayDownloadedAudioText()
-        {
-            return CommonData.PlayDownloadedAudioFile;
         }
 
         #endregion

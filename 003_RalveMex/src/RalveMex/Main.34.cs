@@ -101,21 +101,6 @@ namespace RalveMex
 			}
 		}
 
-		private void OnDragEnter(object sender, DragEventArgs e)
-		{
-			// Every drag is accepted as a copy, whatever its data.
-			e.Effect = DragDropEffects.Copy;
-		}
-
-		private void OnDragOver(object sender, DragEventArgs e)
-		{
-			e.Effect = DragDropEffects.Copy;
-		}
-
-		private void OnDragDrop(object sender, DragEventArgs e)
-		{
-			HandleDragDrop(sender, e);
-		}
 		#endregion
 
 		#region StartupControl

@@ -11,7 +11,7 @@ using App.Native;
 
 namespace RalveMex
 {
-	public partial class Main : AlnoZa.AppFx.BrareniaMain
+	public partial class Main : AlnoZa.AppFx.DvsMain
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private DownloadInstallHelper GetInstallHelper()

@@ -8,7 +8,7 @@ using App.Native;
 
 namespace RalveMex
 {
-    public partial class Main : BrareniaMain
+    public partial class Main : DvsMain
     {
         /// <summary>
         /// Builds every control and handler; layout stays suspended until all are added.

@@ -367,12 +367,6 @@ namespace RalveMex
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool IsToolStripItemEnabled(object item)
-		{
-			return ((ToolStripItem)item).Enabled;
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void ClearToolStripItems(object items)
 		{
 			((ToolStripItemCollection)items).Clear();

@@ -33,28 +33,12 @@ namespace RalveMex
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static DialogResult ShowMessageBoxWithOwner(object owner, object text, object caption) => MessageBox.Show((IWin32Window)owner, (string)text, (string)caption);
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetCantFindTagsText() => CommonData.CantFindTags;
-
-        /// <summary>
-        /// Convert.ToDateTime parses with the current culture and throws FormatException on
-        /// unreadable text. A null string yields DateTime.MinValue rather than an error.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static DateTime ParseDateTime(object value) => Convert.ToDateTime((string)value);
-
         /// <summary>
         /// Load fetches the image synchronously and blocks the calling thread until it arrives. It
         /// throws if the address cannot be read or the data is not an image.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void LoadPictureBox(object pictureBox, object url) => ((PictureBox)pictureBox).Load((string)url);
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetPictureImage(object pictureBox) => ((PictureBox)pictureBox).Image;
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ReplaceChar(object text, char oldChar, char newChar) => ((string)text).Replace(oldChar, newChar);
 
         /// <summary>
         /// DownloadString blocks until the whole response is read and throws WebException on
@@ -94,12 +78,6 @@ namespace RalveMex
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetThreadUICulture(object thread, object culture) => ((Thread)thread).CurrentUICulture = (System.Globalization.CultureInfo)culture;
 
-        /// <summary>
-        /// A Thread can be started only once; a second Start throws ThreadStateException.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void StartThread(object thread) => ((Thread)thread).Start();
-
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void RunPendingTask(object store) => ((WWcaABA87circ51RAp.DownloadListStore)store).Load();
 
@@ -107,20 +85,7 @@ namespace RalveMex
         internal static object ReadTargetState(object store) => ((WWcaABA87circ51RAp.DownloadListStore)store).GetPlaylistPath();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool FocusControl(object control) => ((Control)control).Focus();
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ForwardToRelay(object first, object second) => DownloadHelpers.DownloadUtilities.ShowActivationResult(first, second);
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsThreadAlive(object thread) => ((Thread)thread).IsAlive;
-
-        /// <summary>
-        /// Abort raises ThreadAbortException inside the target and does not wait for it. Finally
-        /// blocks may still run, so IsThreadAlive can stay true for a while afterwards.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void AbortThread(object thread) => ((Thread)thread).Abort();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ResetWorker(object store) => ((WWcaABA87circ51RAp.DownloadListStore)store).DeleteBackupFile();
@@ -189,21 +154,11 @@ namespace RalveMex
         internal static void SetProcessArguments(object startInfo, object arguments) => ((ProcessStartInfo)startInfo).Arguments = (string)arguments;
 
         /// <summary>
-        /// This blocks with no timeout until the process ends, so a process that never exits hangs
-        /// the caller.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void WaitForProcessExit(object process) => ((Process)process).WaitForExit();
-
-        /// <summary>
         /// ExitCode throws InvalidOperationException until the process has exited. Wait for the
         /// exit before reading it.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int GetProcessExitCode(object process) => ((Process)process).ExitCode;
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetNativeErrorCode(object exception) => ((Win32Exception)exception).NativeErrorCode;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetInternetExplorerClosedMessage() => CommonData.InternetExplorerHasToBeClosed;

@@ -17,7 +17,7 @@ using System.Diagnostics;
 using System.Windows.Forms;
 
     /// <summary>Main window</summary>
-    public partial class Main : BrareniaMain
+    public partial class Main : DvsMain
     {
         /// <summary>Writes a record about a finished item to the extra log file when extra debug logs are enabled</summary>
         private void LogDownloadItem(DliItem item)
@@ -55,10 +55,6 @@ using System.Windows.Forms;
                 {
                 }
             }
-        }
-
-        public void OnCategoryChanged()
-        {
         }
 
         /// <summary>Queues the item and, once all items are finished, passes completed files to iTunes</summary>
@@ -233,52 +229,6 @@ using System.Windows.Forms;
                 }
             }
             return hasUnsupported;
-        }
-
-        /// <summary>Adds the item's output file if iTunes supports it; returns true if it does not</summary>
-        private bool CollectItemFile(DliItem item, IList<string> fileNames)
-        {
-            bool unsupported = false;
-            DliItemInfo info = item.UserData as DliItemInfo;
-            // The converted file is preferred when it exists; otherwise the downloaded file is
-            // used, so a failed or skipped conversion still yields a candidate.
-            string fileName = File.Exists(info.OutputFileNameAfterConversion) ? info.OutputFileNameAfterConversion : info.OutputFileNameAfterDownloading;
-            // Only items of Kind 0 are checked; any other kind is neither added nor reported as
-            // unsupported.
-            if (item.Kind == 0 && item.State == DliItem.ItemState.Completed)
-            {
-                // The extension comparison ignores case, so upper-case and lower-case extensions
-                // match alike.
-                if (string.Compare(Path.GetExtension(fileName), StringTable.Strings2.jnyy4PdsTv(4852), true) == 0
-                    || string.Compare(Path.GetExtension(fileName), StringTable.Strings2.jnyy4PdsTv(4864), true) == 0
-                    || string.Compare(Path.GetExtension(fileName), StringTable.Strings2.jnyy4PdsTv(4876), true) == 0)
-                {
-                    fileNames.Add(fileName);
-                }
-                else
-                {
-                    unsupported = true;
-                }
-            }
-            return unsupported;
-        }
-
-        /// <summary>Checks that no item is waiting, downloading, processing, paused or converting</summary>
-        private bool AreAllItemsFinished()
-        {
-            bool allFinished = true;
-            foreach (DliItem item in downloadView.Items)
-            {
-                Log.Debug(StringTable.Strings2.jnyy4PdsTv(4888) + item.Url + StringTable.Strings2.jnyy4PdsTv(4898) + item.State.ToString());
-                // Completed, Cancelled and Failed items count as finished. Any state that is not
-                // in this list also counts as finished.
-                allFinished &= item.State != DliItem.ItemState.Enqueued
-                    && item.State != DliItem.ItemState.Downloading
-                    && item.State != DliItem.ItemState.Processing
-                    && item.State != DliItem.ItemState.Paused
-                    && item.State != DliItem.ItemState.Converting;
-            }
-            return allFinished;
         }
 
         /// <summary>Shuts the computer down when the option is set and the user confirms</summary>

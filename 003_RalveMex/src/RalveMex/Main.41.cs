@@ -18,7 +18,7 @@ using DefsPN = AlnoZa.AppFxApi.Defs.PN;
 
 namespace RalveMex
 {
-	public partial class Main : BrareniaMain
+	public partial class Main : DvsMain
 	{
 		private void SaveProperties()
 		{

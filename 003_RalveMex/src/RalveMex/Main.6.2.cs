@@ -18,41 +18,6 @@ namespace RalveMex
    public partial class Main : DvsMain
    {
     [MethodImpl(MethodImplOptions.NoInlining)]
-    protected override bool AskAboutProxyLogin(
-    ref bool bRememberPasswd,
-    ref string userName,
-    ref string passwd,
-    string proxyServer)
-    {
-     Log.Debug(jnyy4PdsTv(7598));
-     bool result;
-     if (InvokeRequired)
-     {
-      object[] m = new object[4];
-      m[0] = bRememberPasswd;
-      m[1] = userName;
-      m[2] = passwd;
-      m[3] = proxyServer;
-      // Invoke moves the dialog onto the UI thread. The ref values travel in the argument array,
-      // so they are read back from it afterwards.
-      result = (bool) Invoke(new AskAboutProxyLoginDelegate(AskAboutProxyLogin), m);
-      bRememberPasswd = (bool) m[0];
-      userName = (string) m[1];
-      passwd = (string) m[2];
-     }
-     else
-     {
-      AuthenticationForm authenticationForm = new AuthenticationForm(this);
-      // Any result other than Cancel counts as consent, including No or Abort.
-      result = authenticationForm.ShowAuthenticationForm(ref userName,
-       ref passwd, proxyServer, ref bRememberPasswd) != DialogResult.Cancel;
-     }
-
-     Log.Debug(jnyy4PdsTv(7646));
-     return result;
-    }
-
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private bool TryFindItem(
     ulong conversionId,
     out DliItem item)
@@ -111,23 +76,6 @@ namespace RalveMex
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private bool TryFindItemById(
-    ulong videoId,
-    out DliItem item)
-    {
-     foreach (DliItem dliItem in (IEnumerable) this.downloadView.Items)
-     {
-      if ((dliItem.UserData as DliItemInfo).Id == videoId)
-      {
-       item = dliItem;
-       return true;
-      }
-     }
-     item = (DliItem) null;
-     return false;
-    }
-
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private IList<DliItem> GetDownloadableItems()
     {
      IList<DliItem> dliItemList = (IList<DliItem>) new List<DliItem>();
@@ -173,36 +121,6 @@ namespace RalveMex
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void LogItemDetails(
-    string localProcedureName,
-    DliItem item)
-    {
-     if (!Log.IsDebugEnabled)
-      return;
-     StringBuilder stringBuilder = new StringBuilder();
-     stringBuilder.AppendFormat(jnyy4PdsTv(7732), localProcedureName);
-     if (item != null)
-      stringBuilder.AppendFormat(jnyy4PdsTv(7792), (item.UserData as DliItemInfo).Id);
-     else
-      stringBuilder.AppendFormat(jnyy4PdsTv(7770), new object[0]);
-     Log.Debug(stringBuilder.ToString());
-     // Setting Capacity to 0 releases the builder's buffer.
-     stringBuilder.Length = 0;
-     stringBuilder.Capacity = 0;
-    }
-
-    [MethodImpl(MethodImplOptions.NoInlining)]
-    private void LogCurrentPreset()
-    {
-     if (!Log.IsDebugEnabled)
-      return;
-     Preset currentPreset = this.GetSelectedPreset();
-     if (currentPreset == null)
-      return;
-     Log.Debug(jnyy4PdsTv(7822) + currentPreset.AsString());
-    }
-
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private bool ValidateItemForConversion(DliItem item, bool useAdvancedItemInfo)
     {
      // Only Ready, Paused or PreReady items can be converted.
@@ -221,66 +139,5 @@ namespace RalveMex
      return false;
     }
     
-    [MethodImpl(MethodImplOptions.NoInlining)]
-    private double GetSelectedDuration()
-    {
-     double num = 0.0;
-     foreach (DliItem dliItem in (IEnumerable) this.downloadView.Items)
-     {
-      // Pending items count even after they are unchecked, which keeps this total in line with
-      // GetOverallProgress.
-      if (dliItem.Checked || this.pendingItems.Contains(dliItem))
-      {
-       if (dliItem.IsMultiItem)
-       {         
-           num += (dliItem.UserData as DliItemInfo).SelectedVideosDuration;
-       }
-       else
-        num += dliItem.Duration;
-      }
-     }
-     return num;
-    }
-
-    [MethodImpl(MethodImplOptions.NoInlining)]
-    private float GetOverallProgress()
-    {
-     float num1 = 0.0f;
-     try
-     {
-      float num2 = (float) this.GetSelectedDuration();
-      foreach (DliItem dliItem1 in (IEnumerable) this.downloadView.Items)
-      {
-       if (!dliItem1.Checked && !this.pendingItems.Contains(dliItem1))
-        continue;
-
-       double num;
-       if (dliItem1.IsMultiItem)
-       {
-           num = (dliItem1.UserData as DliItemInfo).SelectedVideosDuration;
-       }
-       else
-        num = dliItem1.Duration;
-       // This turns the item's duration into its share of the whole selection. If the selected
-       // duration is zero, the share becomes NaN or infinity rather than throwing.
-       num /= (double) num2;
-
-       float num3;
-       if (!dliItem1.Checked)
-        num3 = 100f;
-       else if (!dliItem1.IsMultiItem && GetProvider().GetBool(PrefNames.ConversionNeeded.ToString()))
-        num3 = 50f * ((dliItem1.State == DliItem.ItemState.Converting ? 1 : 0) + dliItem1.Progress / 100f);
-       else
-        num3 = dliItem1.Progress;
-       // The weighted shares add up to 0..100 when every item's progress is within 0..100.
-       num1 += (float) (num3 * num);
-      }
-     }
-     catch (Exception ex)
-     {
-      Log.Error(jnyy4PdsTv(7860) + ex.Message);
-     }
-     return num1;
-    }
    }
 }

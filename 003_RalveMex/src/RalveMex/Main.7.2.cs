@@ -38,17 +38,6 @@ namespace RalveMex
             item.State = DliItem.ItemState.Failed;
         }
 
-        private void SetDownloadDate(DliItem item, DateTime date)
-        {
-            (item.UserData as DliItemInfo).DownloadDate = date;
-        }
-
-        private void StampDownloadDate(DliItem item)
-        {
-            (item.UserData as DliItemInfo).DownloadDate = DateTime.Now;
-            item.Status = (item.UserData as DliItemInfo).DownloadDate.ToString(StringTable.Strings2.Get(7926));
-        }
-
         private void ApplyPreferredPreset(DliItem item)
         {
             if (DvsMain.Log.IsDebugEnabled)
@@ -56,72 +45,6 @@ namespace RalveMex
 
             int quality = GetProvider().GetInt(Defs.PN.DesiredVideoQuality.ToString());
             DownloadHelpers.SharedTables.SelectBestStream(presets.Presets, quality, item, GetProvider().GetBool(PrefNames.PreferMP4.ToString()));
-        }
-
-        private void OpenOutputFolder()
-        {
-            if (DvsMain.Log.IsDebugEnabled)
-                DvsMain.Log.Debug(StringTable.Strings2.Get(8024));
-
-            // With exactly one item selected, that item's folder is opened through the click
-            // handler, which gets null sender and args.
-            if (downloadView.SelectedItems.Count == 1)
-            {
-                OnOpenFolderClick(null, null);
-                return;
-            }
-
-            try
-            {
-                string outputFolder = GetProvider().GetString(Defs.PN.OutputFolder.ToString());
-                // CreateDirectory does nothing if the folder already exists. Any failure here or
-                // in Process.Start, such as an empty path, is swallowed.
-                Directory.CreateDirectory(outputFolder);
-                if (Directory.Exists(GetProvider().GetString(Defs.PN.OutputFolder.ToString())))
-                {
-                    ProcessStartInfo startInfo = new ProcessStartInfo(GetProvider().GetString(Defs.PN.OutputFolder.ToString()));
-                    Process.Start(startInfo);
-                }
-            }
-            catch
-            {
-            }
-        }
-
-        protected override void WriteProviderValues()
-        {
-            string managerRegKey = Programs.DVS_REG_ROOT + Programs.ID.Manager.ToString();
-
-            // A missing registry value reads as 1, so an absent key counts as enabled. Each
-            // setting is written only when it differs from the stored value.
-            bool storedUseCookies = Regedit.ReadInt(false, managerRegKey, Defs.CommonPN.UseCookies.ToString(), 1) > 0;
-            bool storedParseDMPlaylists = Regedit.ReadInt(false, managerRegKey, PrefNames.ParseDMPlaylists.ToString(), 1) > 0;
-
-            bool useCookies = GetProvider().Get<bool>(Defs.CommonPN.UseCookies.ToString(), true);
-            if (storedUseCookies != useCookies)
-                Regedit.WriteValue(false, Programs.GetRegKey(Programs.ID.Manager), Defs.CommonPN.UseCookies.ToString(), useCookies ? 1 : 0);
-
-            bool parseDMPlaylists = GetProvider().Get<bool>(PrefNames.ParseDMPlaylists.ToString(), true);
-            if (storedParseDMPlaylists != parseDMPlaylists)
-                Regedit.WriteValue(false, Programs.GetRegKey(Programs.ID.Manager), PrefNames.ParseDMPlaylists.ToString(), parseDMPlaylists ? 1 : 0);
-
-            WriteProxySettingsToRegistry();
-            base.WriteProviderValues();
-
-            // This runs after the proxy and base writes, so the flag is reset to 0 only if those
-            // calls returned without throwing.
-            Regedit.WriteValue(false, Programs.GetRegKey(Programs.ID.Manager), Defs.PN.ProgramTerminatedUnexpectedly.ToString(), 0);
-        }
-
-        private void InitializeBanner()
-        {
-            webBanner = new WebBanner();
-            webBanner.Visible = false;
-            webBanner.Font = new Font(Font, FontStyle.Regular);
-            webBanner.onLinkClicked += new EventHandler<LinkLabelLinkClickedEventArgs>(OnBannerLinkClicked);
-            webBanner.onCloseBanner += new EventHandler<EventArgs>(OnBannerClosed);
-            webBanner.onBannerReady += new EventHandler<EventArgs>(OnBannerReady);
-            webBanner.onPageLoaded += new VoidStringDelegate(OnPageLoaded);
         }
 
         private void OnPageLoaded(string url)

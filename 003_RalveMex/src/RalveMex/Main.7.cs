@@ -169,16 +169,6 @@ namespace RalveMex
 			return (float)(result / 1024.0);
 		}
 		
-		public static double GetEstimatedSize(double commonDuration, int audioBitrate, int videoBitrate)
-		{
-			double result = 0.0;
-			// Each stream costs bitrate/8 plus 1 per second of duration; e.g. 60 s at audio 128
-			// and video 1000 gives 60 × (16 + 1 + 125 + 1) = 8580, then divided by 1024 by the
-			// caller.
-			result = commonDuration * (audioBitrate / 8.0 +	1 + videoBitrate / 8.0 +	1);
-			return result;
-		}
-		
 		private void LogItemDetails(string e, DliItem m)
 		{
 			StringBuilder o = null;

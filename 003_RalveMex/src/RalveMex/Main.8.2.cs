@@ -15,7 +15,7 @@ using pai = AlnoZa.AppFxApi.Defs.PN;
 
 namespace RalveMex
 {
-    public partial class Main : BrareniaMain
+    public partial class Main : DvsMain
     {
         /// <summary>
         /// Adds the links found in the given text to the download list and starts their detection.
@@ -384,16 +384,6 @@ namespace RalveMex
                 }
             }
             return true;
-        }
-
-        /// <summary>
-        /// Stores whether cookies are used.
-        /// </summary>
-        /// <param name="yn"></param>
-        private void SetUseCookies(bool yn)
-        {
-            Regedit.WriteValue(false, Programs.GetRegKey(Programs.ID.Manager), Defs.CommonPN.UseCookies.ToString(), yn ? 1 : 0);
-            cookiePromptPending = true;
         }
 
         /// <summary>

@@ -100,22 +100,6 @@ namespace RalveMex {
         }
 
 
-        /// <summary>
-        /// Constructs new Playlist Parser and assigns the handlers
-        /// </summary>
-        /// <returns></returns>
-        PlaylistParser GetPlaylistParser()
-        {
-            if (null == playlistParser)
-            {
-                playlistParser = new PlaylistParser();
-                playlistParser.completedEventHandler = new PlaylistParser.OnCompletedEventHandler(ProcessPlaylistResult);
-                
-            }
-
-            return playlistParser;
-        }
-
         #endregion
 
         #region Private methods

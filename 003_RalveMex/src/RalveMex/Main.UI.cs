@@ -190,19 +190,6 @@ namespace RalveMex
 
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void OnProxySettingsLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
-		{
-			// The Advanced tab is selected before focus is moved to the proxy options, because
-			// those options sit on that tab.
-			OptionsForm.GetInstance(this).SetNecessaryTab(OptionsForm.TabType.Advanced);
-
-			OptionsForm.GetInstance(this).SetFocusToProxyOptions();
-
-			ApplySettings(this, null);
-		}
-
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnLinkTagClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
 			string url = null;
@@ -219,7 +206,7 @@ namespace RalveMex
 
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void OnOpenFolderLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+		private void OnOpenDeviceFolderLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
 			string device = null;
 

@@ -209,37 +209,6 @@ namespace RalveMex
       StoredSettings = (SettingsMode)Convert.ToInt32(propman.GetObject(NativeInterop.GetResourceString(1936)) as string);
     }
 
-    /// <summary>
-    /// Returns null when nothing is selected or the item matches neither supported form.
-    /// </summary>
-    private Preset GetSelectedPreset ()
-    {
-      if (presetComboBox.SelectedItem == null)
-      {
-        return null;
-      }
-
-      Preset preset = null;
-      try
-      {
-        // When the item is not a ComboBoxItem<Preset>, the "as" cast gives null and .Value throws;
-        // the catch then tries the custom list form.
-        preset = (presetComboBox.SelectedItem as ComboBoxItem<Preset>).Value;
-      }
-      catch
-      {
-        try
-        {
-          // Yields null when the wrapped object is not a Preset. Any exception here is swallowed,
-          // so preset stays null.
-          preset = (presetComboBox.SelectedItem as ComboBoxItem<CustomListItem<CustomListItemRow>>).Value.Object as Preset;
-        }
-        catch
-        {
-        }
-      }
-      return preset;
-    }
     #endregion
   }
 }

@@ -62,37 +62,6 @@ namespace RalveMex
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnPlaylistCompleted(ulong dlid)
-        {
-            if (base.InvokeRequired)
-            {
-                PlaylistDownloadHelper.OnPlaylistCompletedEventHandler method = new PlaylistDownloadHelper.OnPlaylistCompletedEventHandler(OnPlaylistCompleted);
-                base.Invoke(method, new object[] { dlid });
-                return;
-            }
-            DliItem dliItem = null;
-            if (!this.TryFindItemById(dlid, out dliItem))
-            {
-                return;
-            }
-            if (!dliItem.IsMultiItem)
-            {
-                return;
-            }
-            // The duration and estimated size are refreshed on every completion event, even when
-            // queuing is put off.
-            dliItem.Duration = (int) (dliItem.UserData as DliItemInfo).SelectedVideosDuration;
-            ExternalLinks.SharedTables.UpdateEstimatedSize(dliItem, true);
-            // The playlist is queued only once every checked entry has completed, failed or been
-            // cancelled. Until then, each event returns here.
-            if (this.HasUnfinishedSubItems(dliItem))
-            {
-                return;
-            }
-            this.QueueItem(dliItem);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool HasUnfinishedSubItems(DliItem item)
         {
             DliItemInfo userData = item.UserData as DliItemInfo;

@@ -105,22 +105,6 @@ namespace RalveMex
 			}
 		}
 
-		void ResumeItem2(DliItem item)
-		{
-			if (Log.IsDebugEnabled)
-			{
-				Log.Debug("ActionResumeDownload");
-			}
-			// RequeueItem runs even when ResumeItem returns an error, so the item's state is moved
-			// on either way and the error is only logged.
-			int errorCode = GetDownloader().ResumeItem(item);
-			RequeueItem(item);
-			if (errorCode != 0)
-			{
-				Log.Debug(string.Format("ResumeItem returns error code {0}", errorCode));
-			}
-		}
-
 		void ResumeSubItemById(DliItem item, ulong id)
 		{
 			DliItemInfo itemInfo;
@@ -143,45 +127,6 @@ namespace RalveMex
 			{
 				item.State = DliItem.ItemState.Downloading;
 				ResumeItem2(item);
-			}
-		}
-
-		void RequeueItem(DliItem item)
-		{
-			if (Log.IsDebugEnabled)
-			{
-				Log.Debug("RequeueItem");
-			}
-			// A single item needs no part handling and returns after its own state change.
-			if (item.Kind == DliItem.ItemKind.Single)
-			{
-				if (item.State == DliItem.ItemState.Paused)
-				{
-					item.State = DliItem.ItemState.Downloading;
-				}
-				else if (item.State == DliItem.ItemState.Ready)
-				{
-					item.State = DliItem.ItemState.Enqueued;
-				}
-				return;
-			}
-			// A multi-part item is marked Processing whatever state it had. Paused parts resume
-			// and Ready parts are queued.
-			item.State = DliItem.ItemState.Processing;
-			DliItemInfo itemInfo;
-			if (SharedTables.TryGetItemInfo(item, out itemInfo) && itemInfo.SubItems != null)
-			{
-				foreach (DliItem subitem in itemInfo.CheckedSubItems)
-				{
-					if (subitem.State == DliItem.ItemState.Paused)
-					{
-						subitem.State = DliItem.ItemState.Downloading;
-					}
-					else if (subitem.State == DliItem.ItemState.Ready)
-					{
-						subitem.State = DliItem.ItemState.Enqueued;
-					}
-				}
 			}
 		}
 

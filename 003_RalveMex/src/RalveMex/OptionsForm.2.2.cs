@@ -13,32 +13,6 @@ namespace RalveMex
 {
     public partial class OptionsForm : AlnoZa.DialogForms.OptionsFormBase
     {
-        private void LoadAccelerationOptions()
-        {
-            bool bIsActivated = provider.Get<bool>(PN.IsActivated.ToString(), false);
-
-            connectionLimitUpDown.Value = Main.MAX_NR_OF_CONNECTIONS_WITH_ACCELERATION;
-            proxyConnectionsNumeric.Value = Main.MAX_NR_OF_CONNECTIONS_WITH_ACCELERATION;
-
-            EGpuTranscoder eAvailableTranscoders = (EGpuTranscoder)provider.Get<int>(PN.TranscoderAvailableType.ToString(), 0);
-            SystemHelper.ETranscoderAvailability eAvailability = (SystemHelper.ETranscoderAvailability)provider.Get<int>(PN.TranscoderAvailability.ToString(), -1);
-            bool bForbidAccelerate = provider.Get<bool>(PN.ForbidAccelerateEncodingOption.ToString(), false);
-
-            // Acceleration is offered only when it isn't forbidden, availability equals the enum's
-            // default value (the value a zero stored int casts to) and a GPU transcoder type is
-            // known. A missing availability setting reads as -1, so it never passes.
-            bool bAccelerationAvailable = !bForbidAccelerate && eAvailability == default(SystemHelper.ETranscoderAvailability) && (eAvailableTranscoders != EGpuTranscoder.kGpu_None);
-
-            // The saved preference is applied only while acceleration is available, so a stored
-            // true cannot re-enable encoding on an unsupported machine.
-            accelerateEncodingCheckBox.Checked = bAccelerationAvailable && provider.Get<bool>(PN.AccelerateEncoding.ToString());
-            // The info link is shown exactly when the checkbox cannot be used.
-            accelerationInfoLink.Visible = !bAccelerationAvailable;
-
-            RefreshGpuStatus();
-            UpdateGpuIcon(true);
-        }
-
         private void RefreshGpuStatus()
         {
             SystemHelper.ETranscoderAvailability eAvailability = (SystemHelper.ETranscoderAvailability)provider.Get<int>(PN.TranscoderAvailability.ToString(), -1);

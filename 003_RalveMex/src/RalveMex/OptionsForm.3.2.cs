@@ -54,16 +54,6 @@ namespace RalveMex
         }
 
         /// <summary>
-        /// Puts the default output folder into the output folder box.
-        /// </summary>
-        /// <param name="sender">Not used.</param>
-        /// <param name="e">Not used.</param>
-        private void ResetOutputFolder(object sender, EventArgs e)
-        {
-            outputFolderBox.Text = (parent as Main).GetDefaultOutputFolder();
-        }
-
-        /// <summary>
         /// Enables the connection limit only while the limit is switched on.
         /// </summary>
         /// <param name="sender">Not used.</param>
@@ -145,22 +135,6 @@ namespace RalveMex
             // The parent stays checked while at least one sub option is checked, and is unchecked
             // only when all three are clear.
             parentCheck.Checked = notifyCheck.Checked || autoUpdateCheck.Checked || shortcutCheck.Checked;
-        }
-
-        /// <summary>
-        /// Lets the user choose the output folder.
-        /// </summary>
-        /// <param name="sender">Not used.</param>
-        /// <param name="e">Not used.</param>
-        private void BrowseOutputFolder(object sender, EventArgs e)
-        {
-            // The dialog starts in the current folder only when that folder exists; otherwise it
-            // keeps its own starting path.
-            if (Directory.Exists(outputFolderBox.Text))
-                folderDialog.SelectedPath = outputFolderBox.Text;
-
-            if (folderDialog.ShowDialog() == DialogResult.OK)
-                pPUYo3GHWJ(folderDialog.SelectedPath);
         }
 
         /// <summary>

@@ -306,10 +306,6 @@ namespace RalveMex
             ((Thread) thread).Start(parameter);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsControlVisible(object control) =>
-            ((System.Windows.Forms.Control) control).Visible;
-
         /// <summary>
         /// Like FileExists, any failure to reach the path reads as false, so a folder that is only
         /// unreachable looks absent.
@@ -674,10 +670,6 @@ namespace RalveMex
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Color GetControlTextColor() => 
-            SystemColors.ControlText;
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddControlTextChanged(object control, object handler)
         {
             ((System.Windows.Forms.Control) control).TextChanged += (EventHandler) handler;
@@ -688,10 +680,6 @@ namespace RalveMex
         {
             ((System.Windows.Forms.Control) control).ContextMenuStrip = (ContextMenuStrip) menu;
         }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetHandCursor() => 
-            Cursors.Hand;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetControlCursor(object control, object cursor)

@@ -17,15 +17,6 @@ namespace RalveMex
     public partial class OptionsForm : OptionsFormBase
     {
         /// <summary>
-        /// These are the kinds of link shown in the dialog.
-        /// </summary>
-        public enum LinkType
-        {
-            BuySubscription,
-            InstallToolbar
-        }
-
-        /// <summary>
         /// Grows the item list and the panels near it at high DPI and moves a few controls slightly
         /// so nothing is clipped, always measuring from the baseline values recorded in Init.
         /// </summary>
@@ -180,12 +171,6 @@ namespace RalveMex
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetPictureBoxTabStop(object e, bool m)
-        {
-            ((PictureBox)e).TabStop = m;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetTabHotTrack(object e, bool m)
         {
             ((TabControl)e).HotTrack = m;
@@ -316,36 +301,5 @@ namespace RalveMex
             DailyMotion
         }
 
-        /// <summary>
-        /// These are the parts that can make up a saved file's name.
-        /// </summary>
-        public enum NamePart
-        {
-            Numbering,
-            Title,
-            DownloadDate,
-            UploadDate,
-            Author,
-            ResolutionStandard
-        }
-
-        public delegate ActivationResult PerformRegistrationDelegate(
-            ActivationData data);
-
-        /// <summary>
-        /// These are the dialog's tabs. If SelectedIndex follows this order, changing the order or
-        /// inserting members changes which page opens.
-        /// </summary>
-        public enum TabType
-        {
-            General,
-            Output,
-            Filename,
-            Tags,
-            Advanced,
-            Proxy,
-            Performance,
-            Accounts
-        }
     }
 }

@@ -38,18 +38,8 @@ namespace RalveMex {
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetTabSelectedIndex(object control, int value) {
-			((TabControl)control).SelectedIndex = value;
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void SetFormAcceptButton(object form, object button) {
 			((Form)form).AcceptButton = (IButtonControl)button;
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetAutoScaleMode(object control, AutoScaleMode value) {
-			((ContainerControl)control).AutoScaleMode = value;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -73,11 +63,6 @@ namespace RalveMex {
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetControlName(object control, object name) {
-			((Control)control).Name = (string)name;
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void SetFormShowInTaskbar(object form, bool value) {
 			((Form)form).ShowInTaskbar = value;
 		}
@@ -85,11 +70,6 @@ namespace RalveMex {
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void AddFormActivatedHandler(object form, object handler) {
 			((Form)form).Activated += (EventHandler)handler;
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void AddFormClosingHandler(object form, object handler) {
-			((Form)form).FormClosing += (FormClosingEventHandler)handler;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -110,11 +90,6 @@ namespace RalveMex {
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void ResumeControlLayoutSilently(object control, bool performLayout) {
 			((Control)control).ResumeLayout(performLayout);
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void PerformControlLayout(object control) {
-			((Control)control).PerformLayout();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

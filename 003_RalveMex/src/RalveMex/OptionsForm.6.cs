@@ -75,31 +75,6 @@ namespace RalveMex
             sourceCombo.SelectedIndex = 0;
         }
 
-        /// <summary>
-        /// Converts a stored cookie policy value into a combo index. Stored 0..4 map to indexes
-        /// 0,2,3,4,5; stored 100 maps to index 1; any other value falls back to index 0.
-        /// </summary>
-        private int MapCookiePolicy(int policy)
-        {
-            switch (policy)
-            {
-                case 0:
-                    return 0;
-                case 1:
-                    return 2;
-                case 2:
-                    return 3;
-                case 3:
-                    return 4;
-                case 4:
-                    return 5;
-                default:
-                    if (policy == 100)
-                        return 1;
-                    return 0;
-            }
-        }
-
         private void LoadCookiePolicy()
         {
             // A selection that already exists is kept across a reload, so the stored preference is
@@ -148,44 +123,6 @@ namespace RalveMex
             clearHistoryCombo.Items.Add(GetClearHistoryText2());
             clearHistoryCombo.Items.Add(GetClearHistoryText3());
             clearHistoryCombo.SelectedIndex = index >= 0 && index < clearHistoryCombo.Items.Count ? index : 0;
-        }
-
-        private void OnActivationDoWork(object sender, DoWorkEventArgs e)
-        {
-            // Without ActivationData the work ends with a null Result, and the completion handler
-            // then shows no message.
-            if (!(e.Argument is ActivationData))
-                return;
-
-            ActivationData data = (ActivationData)e.Argument;
-            
-            try
-            {
-                // If no callback is set, Result stays null and no message box appears.
-                if (RegistrationCallback != null)
-                    e.Result = RegistrationCallback(data);
-            }
-            catch (SubscriptionMgrException x)
-            {
-                ActivationResult error = new ActivationResult();
-                error.ResultCode = (int)x.ErrCode;
-                error.ErrorCode = (int)x.ErrCodeByTroubleShooter;
-                e.Result = error;
-
-                Log.Debug("Subscriber registration operation finished with code " + x.ErrCode.ToString() +
-                    ". Error code by TS = " + x.ErrCodeByTroubleShooter.ToString() + ". Full error description is " + x.ToString());
-            }
-            catch (Exception x)
-            {
-                ActivationResult error = new ActivationResult();
-                // 100001 marks any failure that is not a SubscriptionMgrException; both codes
-                // carry it, so the message lookup gets a nonzero value.
-                error.ResultCode = 100001;
-                error.ErrorCode = 100001;
-                e.Result = error;
-
-                Log.Debug("SubscriptionMgrException is " + x.ToString());
-            }
         }
 
         private void OnActivationCompleted(object sender, RunWorkerCompletedEventArgs e)

@@ -20,21 +20,6 @@ namespace RalveMex
     public partial class PlaylistForm : LocalizableForm, IPlaylist
     {
         /// <summary>
-        /// NoInlining on every wrapper keeps each one a real call. Here it also stops the JIT from
-        /// folding a caller's branch on the constant result.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool AlwaysTrue()
-        {
-            return true;
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool AlwaysFalse()
-        {
-            return false;
-        }
-
-        /// <summary>
         /// Returns the other argument when one is null, and null when both are. Throws
         /// ArgumentException if the two delegates are of different types.
         /// </summary>
@@ -59,24 +44,9 @@ namespace RalveMex
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Type GetObjectType(object e)
-        {
-            return e.GetType();
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetMemberName(object e)
-        {
-            return ((MemberInfo)e).Name;
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static Type GetTypeFromHandle(RuntimeTypeHandle e)
         {
             return Type.GetTypeFromHandle(e);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetControlTop(object e)
-        {
-            return ((Control)e).Top;
         }
         /// <summary>
         /// A zero width or height means that dimension has no limit.
@@ -93,17 +63,6 @@ namespace RalveMex
             return Marshal.PtrToStructure(e, m);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsDifferentPointer(IntPtr e, IntPtr m)
-        {
-            return e != m;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetPrimaryScreen()
-        {
-            return Screen.PrimaryScreen;
-        }
         /// <summary>
         /// Bounds cover the whole screen, including the taskbar area.
         /// </summary>
@@ -134,28 +93,6 @@ namespace RalveMex
             return ((Control)e).Focus();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetTimerEnabled(object e, bool m)
-        {
-            ((System.Windows.Forms.Timer)e).Enabled = m;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static FormWindowState GetWindowState(object e)
-        {
-            return ((Form)e).WindowState;
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetControlTop(object e, int m)
-        {
-            ((Control)e).Top = m;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetControlHeight(object e, int m)
-        {
-            ((Control)e).Height = m;
-        }
         /// <summary>
         /// Invalidates the control and repaints it at once, before the call returns.
         /// </summary>
@@ -218,11 +155,6 @@ namespace RalveMex
             ((ListViewItem)e).Checked = m;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetListViewItems(object e)
-        {
-            return ((ListView)e).Items;
-        }
         /// <summary>
         /// Throws ArgumentException if the item already belongs to a list; an item can sit in only
         /// one ListView.
@@ -249,12 +181,6 @@ namespace RalveMex
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetEnumeratorCurrent(object e)
-        {
-            return ((IEnumerator)e).Current;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetItemTag(object e)
         {
             return ((ListViewItem)e).Tag;
@@ -267,11 +193,6 @@ namespace RalveMex
         internal static object GetSubItemAt(object e, int m)
         {
             return ((ListViewItem.ListViewSubItemCollection)e)[m];
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetSubItemText(object e, object m)
-        {
-            ((ListViewItem.ListViewSubItem)e).Text = (string)m;
         }
         /// <summary>
         /// Every placeholder must have an argument. A format containing {1} with only one value
@@ -319,26 +240,11 @@ namespace RalveMex
             ((IDisposable)e).Dispose();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetCheckedItem(object e)
-        {
-            return ((ItemCheckedEventArgs)e).Item;
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool IsItemChecked(object e)
         {
             return ((ListViewItem)e).Checked;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetCheckEventIndex(object e)
-        {
-            return ((ItemCheckEventArgs)e).Index;
-        }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetListViewItemAt(object e, int m)
-        {
-            return ((ListView.ListViewItemCollection)e)[m];
-        }
         /// <summary>
         /// ItemCheck fires before the change is applied, so CurrentValue still holds the old state.
         /// Writing NewValue replaces the change the user asked for, for example setting it back to
@@ -355,11 +261,6 @@ namespace RalveMex
             ((ItemCheckEventArgs)e).NewValue = m;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetClickedColumn(object e)
-        {
-            return ((ColumnClickEventArgs)e).Column;
-        }
         /// <summary>
         /// Uses the current culture, so the result can differ between locales. For a
         /// case-insensitive search, lower both strings before calling ContainsText.
@@ -404,25 +305,9 @@ namespace RalveMex
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetDliItemCount(object e)
-        {
-            return ((List<DliItem>)e).Count;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetCommonDataOf()
-        {
-            return AlnoZa.Resources.CommonData.Of;
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetCommonDataVideos()
         {
             return AlnoZa.Resources.CommonData.Videos;
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetDiscSpaceString()
-        {
-            return Strings.DiscSpace;
         }
         /// <summary>
         /// The array supplies the arguments by position. A null array throws ArgumentNullException.
@@ -431,20 +316,6 @@ namespace RalveMex
         internal static object FormatWithArray(object e, object m)
         {
             return string.Format((string)e, (object[])m);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetControlText(object e, object m)
-        {
-            ((Control)e).Text = (string)m;
-        }
-
-        /// <summary>
-        /// Carries out any layout that was held while suspended.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void ResumeControlLayout(object e)
-        {
-            ((Control)e).ResumeLayout();
         }
 
         /// <summary>
@@ -458,11 +329,6 @@ namespace RalveMex
             Monitor.Enter(e);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetControlText(object e)
-        {
-            return ((Control)e).Text;
-        }
         /// <summary>
         /// Culture-sensitive search. Returns -1 when the text is not found and 0 for an empty
         /// search string.
@@ -481,12 +347,6 @@ namespace RalveMex
         internal static void ExitMonitor(object e)
         {
             Monitor.Exit(e);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsCheckBoxChecked(object e)
-        {
-            return ((CheckBox)e).Checked;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -518,11 +378,6 @@ namespace RalveMex
         internal static object GetUrlProcessingMessage()
         {
             return Strings.UrlIsProcessing;
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetStopProcessQuestion()
-        {
-            return Strings.StopProcessQuestion;
         }
 
         /// <summary>
@@ -556,17 +411,6 @@ namespace RalveMex
             return ((ICollection<DliItem>)e).Count;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetToolStripItemEnabled(object e, bool m)
-        {
-            ((ToolStripItem)e).Enabled = m;
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsToolStripItemEnabled(object e)
-        {
-            return ((ToolStripItem)e).Enabled;
-        }
-
         /// <summary>
         /// Needs an STA thread. Throws ExternalException if another process holds the clipboard.
         /// </summary>
@@ -586,11 +430,6 @@ namespace RalveMex
         {
             return ((CommonDialog)e).ShowDialog((IWin32Window)m);
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object AppendFormattedText(object e, object m, object o)
-        {
-            return ((StringBuilder)e).AppendFormat((string)m, o);
-        }
 
         /// <summary>
         /// Empty when the user picked no file.
@@ -599,11 +438,6 @@ namespace RalveMex
         internal static object GetDialogFileName(object e)
         {
             return ((FileDialog)e).FileName;
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void WriteText(object e, object m)
-        {
-            ((TextWriter)e).Write((string)m);
         }
         /// <summary>
         /// Flushes buffered text and closes the stream beneath the writer. Further writes throw
@@ -615,14 +449,6 @@ namespace RalveMex
             ((TextWriter)e).Close();
         }
 
-        /// <summary>
-        /// Setting Length to 0 empties the builder but keeps its allocated capacity.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetBuilderLength(object e, int m)
-        {
-            ((StringBuilder)e).Length = m;
-        }
         /// <summary>
         /// Capacity may not drop below the current Length, or ArgumentOutOfRangeException is
         /// thrown. Set Length first: with Length 500, setting Length to 0 and then Capacity to 16
@@ -645,22 +471,6 @@ namespace RalveMex
         internal static int GetListViewItemIndex(object e)
         {
             return ((ListViewItem)e).Index;
-        }
-
-        /// <summary>
-        /// Later items move down one index after each removal. To remove several items, go from the
-        /// highest index to the lowest.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void RemoveListViewItemAt(object e, int m)
-        {
-            ((ListView.ListViewItemCollection)e).RemoveAt(m);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void ClearListViewItems(object e)
-        {
-            ((ListView.ListViewItemCollection)e).Clear();
         }
 
         /// <summary>
@@ -693,23 +503,6 @@ namespace RalveMex
             ((List<Preset>)e).Clear();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetToolStripItemVisible(object e, bool m)
-        {
-            ((ToolStripItem)e).Visible = m;
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetControlEnabled(object e, bool m)
-        {
-            ((Control)e).Enabled = m;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetStreamDefCount(object e)
-        {
-            return ((List<StreamDef>)e).Count;
-        }
-
         /// <summary>
         /// The point is in screen coordinates, not client coordinates.
         /// </summary>
@@ -718,22 +511,7 @@ namespace RalveMex
         {
             ((ToolStripDropDown)e).Show(m);
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetToolStripItems(object e)
-        {
-            return ((ToolStrip)e).Items;
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void ClearToolStripItems(object e)
-        {
-            ((ToolStripItemCollection)e).Clear();
-        }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetControlTag(object e, object m)
-        {
-            ((Control)e).Tag = m;
-        }
         /// <summary>
         /// Each call adds another subscription, so adding the same handler twice makes it run twice
         /// per click.
@@ -743,17 +521,7 @@ namespace RalveMex
         {
             ((ToolStripItem)e).Click += (EventHandler)m;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetToolStripItemTag(object e, object m)
-        {
-            ((ToolStripItem)e).Tag = m;
-        }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetMenuItemChecked(object e, bool m)
-        {
-            ((ToolStripMenuItem)e).Checked = m;
-        }
         /// <summary>
         /// Returns the index the item was added at.
         /// </summary>
@@ -779,11 +547,6 @@ namespace RalveMex
             return ((List<Preset>)e).Count;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetDropDownItems(object e)
-        {
-            return ((ToolStripDropDownItem)e).DropDownItems;
-        }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetArrangedElementsEnumerator(object e)
         {

@@ -37,22 +37,6 @@ namespace RalveMex
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object CombineHandlers(object source, object value)
-		{
-			// A null source returns value unchanged. Both delegates must be of the same type, or
-			// ArgumentException is thrown.
-			return Delegate.Combine((Delegate)source, (Delegate)value);
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object RemoveHandler(object source, object value)
-		{
-			// Only the last matching occurrence is removed. The result is null once the list
-			// becomes empty, so callers must handle null.
-			return Delegate.Remove((Delegate)source, (Delegate)value);
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void RunHostTask()
 		{
 			AppHost.Bootstrap.Initialize();
@@ -110,13 +94,6 @@ namespace RalveMex
 			return Screen.PrimaryScreen;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static Rectangle GetScreenBounds(object target)
-		{
-			// Bounds covers the whole screen, including the taskbar. WorkingArea excludes it.
-			return ((Screen)target).Bounds;
-		}
-
 		/// <summary>
 		/// With deleteOld true, Marshal.StructureToPtr first frees what the old structure at the
 		/// pointer refers to. Pass true only when that memory already holds a valid instance of the
@@ -126,14 +103,6 @@ namespace RalveMex
 		internal static void WriteStructureToPointer(object structure, IntPtr pointer, bool deleteOld)
 		{
 			Marshal.StructureToPtr(structure, pointer, deleteOld);
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool FocusControl(object target)
-		{
-			// Returns false when the control cannot take focus, such as when it is hidden or
-			// disabled.
-			return ((Control)target).Focus();
 		}
 
 		/// <summary>
@@ -166,12 +135,6 @@ namespace RalveMex
 		internal static void SetControlHeight(object target, int value)
 		{
 			((Control)target).Height = value;
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void RefreshControl(object target)
-		{
-			((Control)target).Refresh();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -232,20 +195,6 @@ namespace RalveMex
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object AddListViewItem(object target, object value)
-		{
-			return ((ListView.ListViewItemCollection)target).Add((ListViewItem)value);
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool IsControlVisible(object target)
-		{
-			// Visible reads false whenever any parent is hidden, even if the control's own flag is
-			// set.
-			return ((Control)target).Visible;
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object GetListViewItemEnumerator(object target)
 		{
 			return ((ListView.ListViewItemCollection)target).GetEnumerator();
@@ -265,25 +214,9 @@ namespace RalveMex
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetSubItemAt(object target, int index)
-		{
-			// Index 0 is the item's own Text. Added subitems start at index 1, and an index at or
-			// past Count throws ArgumentOutOfRangeException.
-			return ((ListViewItem.ListViewSubItemCollection)target)[index];
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void SetSubItemText(object target, object value)
 		{
 			((ListViewItem.ListViewSubItem)target).Text = (string)value;
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object FormatText(object format, object arg)
-		{
-			// A null arg formats as an empty string. A placeholder above {0} throws
-			// FormatException.
-			return string.Format((string)format, arg);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -313,12 +246,6 @@ namespace RalveMex
 		internal static bool AdvanceEnumerator(object target)
 		{
 			return ((IEnumerator)target).MoveNext();
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void DisposeObject(object target)
-		{
-			((IDisposable)target).Dispose();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -369,15 +296,6 @@ namespace RalveMex
 			return ((ColumnClickEventArgs)args).Column;
 		}
 
-		/// <summary>
-		/// ToLower uses the current culture, so results can differ between user locales.
-		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object ToLowerText(object text)
-		{
-			return ((string)text).ToLower();
-		}
-
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static bool TextContains(object text, object value)
 		{
@@ -390,18 +308,6 @@ namespace RalveMex
 		internal static object FormatTextPair(object format, object first, object second)
 		{
 			return string.Format((string)format, first, second);
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetCheckBoxState(object target, CheckState value)
-		{
-			((CheckBox)target).CheckState = value;
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SuspendControlLayout2(object target)
-		{
-			((Control)target).SuspendLayout();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -605,15 +511,6 @@ namespace RalveMex
 		}
 
 		/// <summary>
-		/// Close also disposes the writer, and later writes throw ObjectDisposedException.
-		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void CloseWriter(object writer)
-		{
-			((TextWriter)writer).Close();
-		}
-
-		/// <summary>
 		/// A shorter Length truncates the text and keeps the capacity. Length 0 empties the builder
 		/// for reuse.
 		/// </summary>
@@ -621,16 +518,6 @@ namespace RalveMex
 		internal static void SetBuilderLength(object builder, int value)
 		{
 			((StringBuilder)builder).Length = value;
-		}
-
-		/// <summary>
-		/// Capacity below the current Length throws ArgumentOutOfRangeException, so shrink Length
-		/// first.
-		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetBuilderCapacity(object builder, int value)
-		{
-			((StringBuilder)builder).Capacity = value;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -667,12 +554,6 @@ namespace RalveMex
 		internal static bool DirectoryExistsAt(object path)
 		{
 			return Directory.Exists((string)path);
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetFormDialogResult(object target, DialogResult value)
-		{
-			((Form)target).DialogResult = value;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -745,12 +626,6 @@ namespace RalveMex
 		internal static void SetMenuItemChecked(object target, bool value)
 		{
 			((ToolStripMenuItem)target).Checked = value;
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static int AddToolStripItem(object target, object item)
-		{
-			return ((ToolStripItemCollection)target).Add((ToolStripItem)item);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -67,21 +67,6 @@ namespace RalveMex
             return AlnoZa.YouTubeResources.Strings.ShowAllFormatsForThisVideo;
         }
 
-        internal static object GetControlTag(object e)
-        {
-            return ((Control)e).Tag;
-        }
-
-        internal static object GetToolStripItemTag(object e)
-        {
-            return ((ToolStripItem)e).Tag;
-        }
-
-        internal static int GetPresetCount(object e)
-        {
-            return ((List<Preset>)e).Count;
-        }
-
         internal static MediaFormatHelper.SortType GetSortType(object e)
         {
             return ((DliItemComparer)e).SortKind;

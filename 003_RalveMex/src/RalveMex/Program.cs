@@ -12,7 +12,7 @@ using Strings = AlnoZa.YouTubeResources.Strings;
 
 namespace RalveMex
 {
-    public partial class Main : BrareniaMain
+    public partial class Main : DvsMain
     {
         private partial class DpiLayoutAdjuster : LayoutAdjusterBase
         {

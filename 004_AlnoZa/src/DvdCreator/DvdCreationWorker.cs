@@ -232,8 +232,9 @@ namespace DvdCreator
 				}
 			}
 
-			// On cancel, creationSucceeded stays false and resultMessage is left unset.
-			if (cancelled)
+			// On cancel, creationSucceeded stays false and resultMessage is left unset. An error reported
+			// through OnStatus keeps its failure result.
+			if (cancelled || resultMessage != null)
 				return;
 
 			creationSucceeded = true;

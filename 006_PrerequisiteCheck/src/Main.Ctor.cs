@@ -1,0 +1,10 @@
+namespace PrerequisiteCheck
+{
+	public partial class Main
+	{
+		public Main()
+		{
+			InitializeComponent();
+		}
+	}
+}
