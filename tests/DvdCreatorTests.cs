@@ -23,6 +23,12 @@ namespace Tests
             public bool IsErrorEnabled { get { return true; } }
             public void Debug(string message) { }
             public void Error(string message) { Errors.Add(message); }
+            public bool IsWarningEnabled { get { return true; } }
+            public bool IsInfoEnabled { get { return true; } }
+            public bool IsTraceEnabled { get { return true; } }
+            public void Warning(string message) { }
+            public void Info(string message) { }
+            public void Trace(string message) { }
         }
 
         readonly string folder = Path.Combine(Path.GetTempPath(), "DvdCreatorTests-" + Guid.NewGuid());

@@ -19,6 +19,12 @@ namespace DvdCreatorExample
             public bool IsErrorEnabled { get { return true; } }
             public void Debug(string message) { Console.WriteLine("debug: " + message); }
             public void Error(string message) { Console.WriteLine("error: " + message); }
+            public bool IsWarningEnabled { get { return true; } }
+            public bool IsInfoEnabled { get { return true; } }
+            public bool IsTraceEnabled { get { return false; } }
+            public void Warning(string message) { Console.WriteLine("warning: " + message); }
+            public void Info(string message) { Console.WriteLine("info: " + message); }
+            public void Trace(string message) { }
         }
 
         [STAThread]

@@ -3,6 +3,8 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Threading;
 using System.Windows.Forms;
+using AlnoZa.AppFxApi;
+using AlnoZa.Utils;
 
 namespace AlnoZa.AppFx
 {
@@ -18,6 +20,31 @@ namespace AlnoZa.AppFx
             forms.Add(mainForm);
         }
 
+        /// <summary>The name of the user-interface culture ("de-DE").</summary>
+        public string CurrentCulture
+        {
+            get { return Thread.CurrentThread.CurrentUICulture.Name; }
+        }
+
+        /// <summary>Adds a window that later culture changes apply to.</summary>
+        public void Add(Form form)
+        {
+            if (!forms.Contains(form))
+                forms.Add(form);
+        }
+
+        /// <summary>A string of the main window's resources by name (the plain text of the name when they don't hold it).</summary>
+        public string GetResString(string name)
+        {
+            return new AlnoZa.Resources.TextResourceManager(forms[0].GetType()).GetString(name);
+        }
+
+        /// <summary>Stores the current culture as the one the suite's programs start in.</summary>
+        public void WriteCurrentCulture()
+        {
+            Regedit.WriteValue(false, Programs.GetRegKey(Programs.ID.Manager), Defs.PN.CurrentCulture.ToString(), CurrentCulture);
+        }
+
         /// <summary>Makes a culture ("de-DE"; null for the current one) the thread's UI culture and applies it to every window.</summary>
         public void ApplyCultureForAll(string culture)
         {
@@ -28,6 +55,9 @@ namespace AlnoZa.AppFx
                 ComponentResourceManager resources = new ComponentResourceManager(form.GetType());
                 resources.ApplyResources(form, "$this", info);
                 ApplyToControls(resources, form.Controls, info);
+                LocalizableForm localizable = form as LocalizableForm;
+                if (localizable != null)
+                    localizable.SetCulture(info.Name);
             }
         }
 

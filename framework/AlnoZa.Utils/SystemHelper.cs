@@ -34,5 +34,11 @@ namespace AlnoZa.Utils
                     Type.GetType("AlnoZa.VideoFileToIPOD_EXTERN.GpuProbe, Stubs", true), "GetAvailability");
             return Probe(transcoder);
         }
+
+        /// <summary>The native crash handler has no counterpart here; the handle stays zero.</summary>
+        public static void createCrashHandler(ref IntPtr handler)
+        {
+            handler = IntPtr.Zero;
+        }
     }
 }

@@ -26,9 +26,9 @@ using AlnoZa.DialogForms;
 using App.Native;
 
 namespace DownloadHelpers {
-  class DownloadUtilities {
-    internal static object ImageFileExtension = NativeInterop.GetResourceString(64466);
-    internal static object ArchiveFileExtension = NativeInterop.GetResourceString(64514);
+  partial class DownloadUtilities {
+    internal static string ImageFileExtension = NativeInterop.GetResourceString(64466);
+    internal static string ArchiveFileExtension = NativeInterop.GetResourceString(64514);
     internal static object TemporaryFileSuffix = NativeInterop.GetResourceString(64570);
     internal static IList<string> BlockedTerms = new List<string> {
         NativeInterop.GetResourceString(64640),

@@ -13,10 +13,10 @@ using YouTubeStrings = AlnoZa.YouTubeResources.Strings;
 
 namespace DownloadHelpers
 {
-    internal static class SharedTables
+    internal static partial class SharedTables
     {
         internal static object PrimaryHost = "v";
-        internal static object SecondaryHost;
+        internal static string SecondaryHost;
         internal static IList<string> KnownUrlPrefixes;
         internal static readonly object FileSuffix;
         private static object BestStreamParams;

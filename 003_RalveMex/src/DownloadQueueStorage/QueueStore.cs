@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using System.Xml;
 
 using AlnoZa.Utils;
-using AlnoZa.Controls.Dl2View;
+using static AlnoZa.Controls.Dl2View;
 using AlnoZa.AppFx;
 using Strings = AlnoZa.YouTubeResources.Strings;
 
@@ -16,7 +16,7 @@ namespace DownloadQueueStorage
 	/// <summary>
 	/// Stores the download queue, the completed downloads and the popular list in xml files and reads them back.
 	/// </summary>
-	internal class QueueStore
+	internal partial class QueueStore
 	{
 		public static readonly string RootElementName = Res( 69458 );
 		public static readonly string VersionAttributeName = Res( 69476 );

@@ -65,11 +65,10 @@ namespace FreeYouTubeToiPodConverter
                 case 2:
                     try
                     {
-                        // Duration text must parse as a TimeSpan, e.g. "0:03:25" gives 205
-                        // seconds; if either fails to parse, both count as equal.
-                        TimeSpan first = TimeSpan.Parse(e.Duration);
+                        // Durations are whole seconds, e.g. 205 for 0:03:25.
+                        TimeSpan first = TimeSpan.FromSeconds(e.Duration);
                         double t = first.TotalSeconds;
-                        TimeSpan second = TimeSpan.Parse(m.Duration);
+                        TimeSpan second = TimeSpan.FromSeconds(m.Duration);
                         double u = second.TotalSeconds;
                         n = t < u ? -1 : (t > u ? 1 : 0);
                     }

@@ -20,7 +20,7 @@ using Sorting;
 #endregion
 
 namespace RalveMex {
-  public class HistoryForm: LocalizableForm {
+  public partial class HistoryForm: LocalizableForm {
     const int WmGetMinMaxInfo = 0x24;
 
     Form _owner;

@@ -5,6 +5,7 @@ using System.Media;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using AlnoZa.Utils;
+using TestResult = AlnoZa.TroubleShooter.Defs.TestResult;
 using System.Collections.Generic;
 using RtmpDownloader;
 using AlnoZa.SubscriptionMgr2;

@@ -86,7 +86,7 @@ namespace RalveMex
                     {
                         MessageBox.Show(
                             string.Format(
-                                AlnoZa.Resources.Strings.NotEnoughDiskSpace.Replace(
+                                AlnoZa.YouTubeResources.Strings.NotEnoughDiskSpace.Replace(
                                     StringTable.Strings2.jnyy4PdsTv(10416),
                                     StringTable.Strings2.jnyy4PdsTv(10424)),
                                 SysUtils.GetSizeString(requiredSpace, false),

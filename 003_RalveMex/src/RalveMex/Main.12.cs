@@ -8,6 +8,7 @@ using AlnoZa.Controls;
 using AlnoZa.Presets;
 using AlnoZa.VideoUtils;
 using AlnoZa.Utils;
+using TestResult = AlnoZa.TroubleShooter.Defs.TestResult;
 using AlnoZa.AppFx;
 using AlnoZa.AppFxApi;
 using AlnoZa.AdsHelper;

@@ -2,7 +2,7 @@ using AlnoZa.AppFx;
 using AlnoZa.Controls;
 using AlnoZa.Presets;
 using AlnoZa.Utils;
-using AlnoZa.Utils.VssHelpers;
+using static AlnoZa.Utils.VssHelpers;
 using DownloadHelpers;
 using System;
 using System.Collections.Generic;

@@ -7,6 +7,7 @@ using DownloadHelpers;
 using AlnoZa.AppFx;
 using AlnoZa.AppFxApi;
 using AlnoZa.Utils;
+using TestResult = AlnoZa.TroubleShooter.Defs.TestResult;
 
 namespace RalveMex
 {

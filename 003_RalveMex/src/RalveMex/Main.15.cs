@@ -11,6 +11,7 @@ using AlnoZa.AppFx;
 using AlnoZa.DialogForms;
 using AlnoZa.Controls;
 using AlnoZa.Utils;
+using TestResult = AlnoZa.TroubleShooter.Defs.TestResult;
 using AlnoZa.VideoUtils;
 using AlnoZa.Resources;
 using AlnoZa.Presets;

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 using AlnoZa.Utils;
 using AlnoZa.AppFx;
-using AlnoZa.AppFxApi.Defs;
+using static AlnoZa.AppFxApi.Defs;
 using DownloadHelpers;
 
 #endregion

@@ -50,7 +50,7 @@ namespace RalveMex
 
 						if(null != convItem)
 						{
-							Convert(convItem);
+							ConvertItem(convItem);
 						}
 					}
 
@@ -61,7 +61,7 @@ namespace RalveMex
 
 				if(null != ci)
 				{
-					Convert(ci);
+					ConvertItem(ci);
 				}
 			}
 		}

@@ -23,12 +23,12 @@ namespace RalveMex
             if (Log.IsDebugEnabled)
                 Log.Debug("Main.StartApp()");
 
-            this.MaximizedModeMaxWidth = (int)this.valueStore.Get(1);
+            MaximizedModeMaxWidth = (int)this.valueStore.Get(1);
 
             Rectangle screen_rect = Screen.PrimaryScreen.Bounds;
             // Centres a window of the current width horizontally on the primary screen; e.g. a
             // 1920-wide screen and an 800-wide form give 560.
-            this.MaximizedModeLeft = screen_rect.Width / 2 - this.Width / 2;
+            MaximizedModeLeft = screen_rect.Width / 2 - this.Width / 2;
 
             // Stored before the subscription panel and layout change the form, so it reflects the
             // unmaximized height at start-up.

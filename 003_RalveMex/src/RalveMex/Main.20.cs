@@ -1,6 +1,7 @@
 namespace RalveMex
 {
     using App.Native;
+    using dlhpr_extern = AlnoZa.dlhpr_extern;
     using DownloadHelpers;
     using AlnoZa;
     using AlnoZa.AppFx;
@@ -141,11 +142,11 @@ namespace RalveMex
                         // Uses the converted file when it exists and falls back to the downloaded
                         // file otherwise. UserData must hold a DliItemInfo.
                         aa = (m.Item.UserData as DliItemInfo).OutputFileNameAfterConversion;
-                        if (!this.FileExists(aa))
+                        if (!FileExists(aa))
                         {
                             aa = (m.Item.UserData as DliItemInfo).OutputFileNameAfterDownloading;
                         }
-                        this.CloseHelperSession(aa);
+                        CloseHelperSession(aa);
                     }
                     break;
                 }
@@ -233,7 +234,7 @@ namespace RalveMex
             // menu.
             ClearToolStripItems(GetMenuItems(this.contextMenuStrip));
             // The click handler reads the item info back from this tag.
-            this.SetControlTag(this.contextMenuStrip, e);
+            SetControlTag(this.contextMenuStrip, e);
             m = e.GetSelectedFormat();
             // The best audio size goes into every stream label. It is 0 when there is no audio
             // stream.
@@ -286,7 +287,7 @@ namespace RalveMex
         {
             DliItemInfo o;
             ulong x;
-            o = this.GetControlTag(this.contextMenuStrip) as DliItemInfo;
+            o = GetControlTag(this.contextMenuStrip) as DliItemInfo;
             // Clicks are ignored unless the menu holds item info and the clicked entry carries a
             // StreamDef tag.
             if (o != null)

@@ -72,7 +72,7 @@ namespace RalveMex
                 B5JdmsQjaPCsvmfASJt (qG2kj0O49(), Yjv8FuQ5XhN594D2o4P(),
                         xg9bG1g1dMObIcmnR5p());
             }
-            AlnoZa.AppFx.BrareniaMain.Log.Error (string.Concat (
+            AlnoZa.AppFx.DvsMain.Log.Error (string.Concat (
                         new object[] {
                             StringTable.Strings2.jnyy4PdsTv (14888),
                             tags.Title,
@@ -252,8 +252,8 @@ namespace RalveMex
         [MethodImpl (MethodImplOptions.NoInlining)]
         private void ProcessItemState (AlnoZa.Utils.DliItem item)
         {
-            if (AlnoZa.AppFx.BrareniaMain.Log.IsDebugEnabled) {
-                AlnoZa.AppFx.BrareniaMain.Log.Debug (
+            if (AlnoZa.AppFx.DvsMain.Log.IsDebugEnabled) {
+                AlnoZa.AppFx.DvsMain.Log.Debug (
                         StringTable.Strings2.jnyy4PdsTv (14992));
             }
             ulong requiredSize;

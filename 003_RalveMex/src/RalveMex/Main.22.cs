@@ -10,7 +10,7 @@ using System.Threading;
 using System.Windows.Forms;
 using AlnoZa.AppFx;
 using AlnoZa.AppFxApi;
-using AlnoZa.AppFxApi.Defs;
+using static AlnoZa.AppFxApi.Defs;
 using AlnoZa.Controls;
 using AlnoZa.DialogForms;
 using AlnoZa.Presets;

@@ -9,7 +9,7 @@ using AlnoZa.AppFxApi;
 using AlnoZa.DialogForms;
 using AlnoZa.Utils;
 using AlnoZa.Presets;
-using AlnoZa.Utils.MediaFormatHelper;
+using static AlnoZa.Utils.MediaFormatHelper;
 using System.Resources;
 
 namespace RalveMex

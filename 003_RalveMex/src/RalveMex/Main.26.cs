@@ -8,6 +8,7 @@ using AlnoZa.Presets;
 using AlnoZa.Resources;
 using AlnoZa.SlibPinv;
 using AlnoZa.Utils;
+using ItemKind = AlnoZa.Utils.DliItem.ItemKind;
 using AlnoZa.YouTubeResources;
 using AlnoZa.AppFxApi;
 using AlnoZa.Controls;

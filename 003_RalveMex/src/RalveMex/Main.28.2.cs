@@ -175,7 +175,7 @@ namespace RalveMex
             this.systemReportMenuItem = new ToolStripMenuItem();
             this.presetComboBox = new ComboBox();
             this.actionButton3 = new Button();
-            this.actionButton2 = new Button();
+            this.actionButton2 = new IconButton();
             this.downloadView = new Dl2View();
             this.bannerTimer = new Timer(this.components);
             this.trayIcon = new NotifyIcon(this.components);

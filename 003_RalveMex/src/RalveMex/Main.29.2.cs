@@ -216,9 +216,9 @@ namespace RalveMex
         /// <summary>
         /// All missing parent directories are created. An existing directory is left as is.
         /// </summary>
-        internal static object EnsureDirectory(object e)
+        internal static string EnsureDirectory(object e)
         {
-            return System.IO.Directory.CreateDirectory((string)e);
+            return System.IO.Directory.CreateDirectory((string)e).FullName;
         }
 
         internal static object GetSpecialFolderPath(System.Environment.SpecialFolder e)

@@ -62,7 +62,7 @@ namespace RalveMex
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetBuyJustForTemplate()
+        internal static string GetBuyJustForTemplate()
         {
             return CommonData.BuyJustFor_template;
         }
@@ -195,13 +195,13 @@ namespace RalveMex
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetInformationText()
+        internal static string GetInformationText()
         {
             return CommonData.Information;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetUnsupportedFilesMessage()
+        internal static string GetUnsupportedFilesMessage()
         {
             return Strings.UnsupportedFilesByiTunesExist;
         }
@@ -425,7 +425,7 @@ namespace RalveMex
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetNoValidUrlsMessage()
+        internal static string GetNoValidUrlsMessage()
         {
             return Strings.NoValidUrlsInClipboard;
         }

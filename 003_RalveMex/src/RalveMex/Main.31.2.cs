@@ -17,7 +17,7 @@ using AlnoZa.SubscriptionMgr2;
 using AlnoZa.VideoUtils;
 using AlnoZa.Dialogs;
 using AlnoZa.Utils;
-using AlnoZa.Utils.VssHelpers;
+using static AlnoZa.Utils.VssHelpers;
 using AlnoZa.PresetsManager;
 using AlnoZa.Updaters;
 using AlnoZa.YouTubeResources;

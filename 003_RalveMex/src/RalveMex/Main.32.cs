@@ -81,7 +81,7 @@ namespace RalveMex
         [MethodImpl(MethodImplOptions.NoInlining)]
         void OnOpenCompanyWebsite(object sender, EventArgs e)
         {
-            var locale = App.Presets.CurrentLocale;
+            var locale = locMgr.CurrentCulture;
             // Three locale values are folded into one before the URL is built; every other locale
             // passes through unchanged.
             if (locale == NativeInterop.GetResourceString(22346)
@@ -107,7 +107,7 @@ namespace RalveMex
         [MethodImpl(MethodImplOptions.NoInlining)]
         void OnOpenSupportWebsite(object sender, EventArgs e)
         {
-            var locale = App.Presets.CurrentLocale;
+            var locale = locMgr.CurrentCulture;
             // Same folding rule as the company site, using separate resource strings.
             if (locale == NativeInterop.GetResourceString(22502)
                 || locale == NativeInterop.GetResourceString(22516)

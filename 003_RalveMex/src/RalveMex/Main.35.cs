@@ -19,7 +19,7 @@ namespace RalveMex
 			// Built on first use and reused afterwards, so the three handlers are set only once.
 			if( installHelper == null )
 			{
-				installHelper = new DownloadInstallHelper(BrareniaMain.Log, legacyBrareniaProgId);
+				installHelper = new DownloadInstallHelper(DvsMain.Log, legacyBrareniaProgId);
 				installHelper.progressEventHandler = new DownloadInstallHelper.OnProgressEventHandler(OnDownloadProgress);
 				installHelper.completedEventHandler = new DownloadInstallHelper.OnCompletedEventHandler(downloadInstallHelper_completedEventHandler);
 				installHelper.errorEventHandler = new DownloadInstallHelper.OnErrorEventHandler(downloadInstallHelper_errorEventHandler);
@@ -137,7 +137,7 @@ namespace RalveMex
 				}
 				catch( Exception ex )
 				{
-					BrareniaMain.Log.Error("vistafixes showUpdateAvailable exception: " + ex.ToString());
+					DvsMain.Log.Error("vistafixes showUpdateAvailable exception: " + ex.ToString());
 				}
 				// Only answer 3 starts the install at once. Every other answer, including 0 from a
 				// failed dialog, leaves the update bar showing.
@@ -190,13 +190,13 @@ namespace RalveMex
 			{
 				// The IsErrorEnabled check avoids building the long message when error logging is
 				// off.
-				if( BrareniaMain.Log.IsErrorEnabled )
-					BrareniaMain.Log.Error( "StatMgrException in statMgr.onMediaItemAdded :\r\n" + "SystemError = " + se.SystemError.ToString() + "; CustomError = " + se.CustomError.ToString() + "; exception = " + se.ToString() ); 
+				if( DvsMain.Log.IsErrorEnabled )
+					DvsMain.Log.Error( "StatMgrException in statMgr.onMediaItemAdded :\r\n" + "SystemError = " + se.SystemError.ToString() + "; CustomError = " + se.CustomError.ToString() + "; exception = " + se.ToString() ); 
 			}
 			catch( System.Exception ge )
 			{
-				if( BrareniaMain.Log.IsErrorEnabled )
-					BrareniaMain.Log.Error( "Exception in statMgr.onMediaItemAdded :\r\n" + ge.ToString() ); 
+				if( DvsMain.Log.IsErrorEnabled )
+					DvsMain.Log.Error( "Exception in statMgr.onMediaItemAdded :\r\n" + ge.ToString() ); 
 			}
 		}
 
@@ -211,13 +211,13 @@ namespace RalveMex
 			}
 			catch( StatMgrException se )
 			{
-				if( BrareniaMain.Log.IsErrorEnabled )
-					BrareniaMain.Log.Error( "StatMgrException in statMgr.onMediaItemAdded :\r\n" + "SystemError = " + se.SystemError.ToString() + "; CustomError = " + se.CustomError.ToString() + "; exception = " + se.ToString() ); 
+				if( DvsMain.Log.IsErrorEnabled )
+					DvsMain.Log.Error( "StatMgrException in statMgr.onMediaItemAdded :\r\n" + "SystemError = " + se.SystemError.ToString() + "; CustomError = " + se.CustomError.ToString() + "; exception = " + se.ToString() ); 
 			}
 			catch( System.Exception ge )
 			{
-				if( BrareniaMain.Log.IsErrorEnabled )
-					BrareniaMain.Log.Error( "Exception in statMgr.onMediaItemAdded :\r\n" + ge.ToString() ); 
+				if( DvsMain.Log.IsErrorEnabled )
+					DvsMain.Log.Error( "Exception in statMgr.onMediaItemAdded :\r\n" + ge.ToString() ); 
 			}
 		}
 
@@ -232,13 +232,13 @@ namespace RalveMex
 			}
 			catch( StatMgrException se )
 			{
-				if( BrareniaMain.Log.IsErrorEnabled )
-					BrareniaMain.Log.Error( "StatMgrException in statMgr.onMediaItemDownloaded :\r\n" + "SystemError = " + se.SystemError.ToString() + "; CustomError = " + se.CustomError.ToString() + "; exception = " + se.ToString() );
+				if( DvsMain.Log.IsErrorEnabled )
+					DvsMain.Log.Error( "StatMgrException in statMgr.onMediaItemDownloaded :\r\n" + "SystemError = " + se.SystemError.ToString() + "; CustomError = " + se.CustomError.ToString() + "; exception = " + se.ToString() );
 			}
 			catch( System.Exception ge )
 			{
-				if( BrareniaMain.Log.IsErrorEnabled )
-					BrareniaMain.Log.Error( "Exception in statMgr.onMediaItemDownloaded :\r\n" + ge.ToString() );
+				if( DvsMain.Log.IsErrorEnabled )
+					DvsMain.Log.Error( "Exception in statMgr.onMediaItemDownloaded :\r\n" + ge.ToString() );
 			}
 		}
 
@@ -253,13 +253,13 @@ namespace RalveMex
 			}
 			catch( StatMgrException se )
 			{
-				if( BrareniaMain.Log.IsErrorEnabled )
-					BrareniaMain.Log.Error( "StatMgrException in statMgr.onMediaItemDownloaded :\r\n" + "SystemError = " + se.SystemError.ToString() + "; CustomError = " + se.CustomError.ToString() + "; exception = " + se.ToString() );
+				if( DvsMain.Log.IsErrorEnabled )
+					DvsMain.Log.Error( "StatMgrException in statMgr.onMediaItemDownloaded :\r\n" + "SystemError = " + se.SystemError.ToString() + "; CustomError = " + se.CustomError.ToString() + "; exception = " + se.ToString() );
 			}
 			catch( System.Exception ge )
 			{
-				if( BrareniaMain.Log.IsErrorEnabled )
-					BrareniaMain.Log.Error( "Exception in statMgr.onMediaItemDownloaded :\r\n" + ge.ToString() );
+				if( DvsMain.Log.IsErrorEnabled )
+					DvsMain.Log.Error( "Exception in statMgr.onMediaItemDownloaded :\r\n" + ge.ToString() );
 			}
 		}
 
@@ -274,13 +274,13 @@ namespace RalveMex
 			}
 			catch( StatMgrException se )
 			{
-				if( BrareniaMain.Log.IsErrorEnabled )
-					BrareniaMain.Log.Error( "StatMgrException in statMgr.onMediaItemDownloaded :\r\n" + "SystemError = " + se.SystemError.ToString() + "; CustomError = " + se.CustomError.ToString() + "; exception = " + se.ToString() );
+				if( DvsMain.Log.IsErrorEnabled )
+					DvsMain.Log.Error( "StatMgrException in statMgr.onMediaItemDownloaded :\r\n" + "SystemError = " + se.SystemError.ToString() + "; CustomError = " + se.CustomError.ToString() + "; exception = " + se.ToString() );
 			}
 			catch( System.Exception ge )
 			{
-				if( BrareniaMain.Log.IsErrorEnabled )
-					BrareniaMain.Log.Error( "Exception in statMgr.onMediaItemDownloaded :\r\n" + ge.ToString() );
+				if( DvsMain.Log.IsErrorEnabled )
+					DvsMain.Log.Error( "Exception in statMgr.onMediaItemDownloaded :\r\n" + ge.ToString() );
 			}
 		}
 
@@ -295,13 +295,13 @@ namespace RalveMex
 			}
 			catch( StatMgrException se )
 			{
-				if( BrareniaMain.Log.IsErrorEnabled )
-					BrareniaMain.Log.Error( "StatMgrException in statMgr.onMediaItemDownloaded :\r\n" + "SystemError = " + se.SystemError.ToString() + "; CustomError = " + se.CustomError.ToString() + "; exception = " + se.ToString() );
+				if( DvsMain.Log.IsErrorEnabled )
+					DvsMain.Log.Error( "StatMgrException in statMgr.onMediaItemDownloaded :\r\n" + "SystemError = " + se.SystemError.ToString() + "; CustomError = " + se.CustomError.ToString() + "; exception = " + se.ToString() );
 			}
 			catch( System.Exception ge )
 			{
-				if( BrareniaMain.Log.IsErrorEnabled )
-					BrareniaMain.Log.Error( "Exception in statMgr.onMediaItemDownloaded :\r\n" + ge.ToString() );
+				if( DvsMain.Log.IsErrorEnabled )
+					DvsMain.Log.Error( "Exception in statMgr.onMediaItemDownloaded :\r\n" + ge.ToString() );
 			}
 		}
 
@@ -316,13 +316,13 @@ namespace RalveMex
 			}
 			catch( StatMgrException se )
 			{
-				if( BrareniaMain.Log.IsErrorEnabled )
-					BrareniaMain.Log.Error( "StatMgrException in statMgr.onMediaItemDownloaded :\r\n" + "SystemError = " + se.SystemError.ToString() + "; CustomError = " + se.CustomError.ToString() + "; exception = " + se.ToString() );
+				if( DvsMain.Log.IsErrorEnabled )
+					DvsMain.Log.Error( "StatMgrException in statMgr.onMediaItemDownloaded :\r\n" + "SystemError = " + se.SystemError.ToString() + "; CustomError = " + se.CustomError.ToString() + "; exception = " + se.ToString() );
 			}
 			catch( System.Exception ge )
 			{
-				if( BrareniaMain.Log.IsErrorEnabled )
-					BrareniaMain.Log.Error( "Exception in statMgr.onMediaItemDownloaded :\r\n" + ge.ToString() );
+				if( DvsMain.Log.IsErrorEnabled )
+					DvsMain.Log.Error( "Exception in statMgr.onMediaItemDownloaded :\r\n" + ge.ToString() );
 			}
 		}
 
@@ -345,13 +345,13 @@ namespace RalveMex
 			}
 			catch( StatMgrException se )
 			{
-				if( BrareniaMain.Log.IsErrorEnabled )
-					BrareniaMain.Log.Error( "StatMgrException in statMgr.onMediaItemFailed :\r\n" + "SystemError = " + se.SystemError.ToString() + "; CustomError = " + se.CustomError.ToString() + "; exception = " + se.ToString() );
+				if( DvsMain.Log.IsErrorEnabled )
+					DvsMain.Log.Error( "StatMgrException in statMgr.onMediaItemFailed :\r\n" + "SystemError = " + se.SystemError.ToString() + "; CustomError = " + se.CustomError.ToString() + "; exception = " + se.ToString() );
 			}
 			catch( System.Exception ge )
 			{
-				if( BrareniaMain.Log.IsErrorEnabled )
-					BrareniaMain.Log.Error( "Exception in statMgr.onMediaItemFailed :\r\n" + ge.ToString() );
+				if( DvsMain.Log.IsErrorEnabled )
+					DvsMain.Log.Error( "Exception in statMgr.onMediaItemFailed :\r\n" + ge.ToString() );
 			}
 		}
 
@@ -366,13 +366,13 @@ namespace RalveMex
 			}
 			catch( StatMgrException se )
 			{
-				if( BrareniaMain.Log.IsErrorEnabled )
-					BrareniaMain.Log.Error( "StatMgrException in statMgr.onMediaItemFailed :\r\n" + "SystemError = " + se.SystemError.ToString() + "; CustomError = " + se.CustomError.ToString() + "; exception = " + se.ToString() );
+				if( DvsMain.Log.IsErrorEnabled )
+					DvsMain.Log.Error( "StatMgrException in statMgr.onMediaItemFailed :\r\n" + "SystemError = " + se.SystemError.ToString() + "; CustomError = " + se.CustomError.ToString() + "; exception = " + se.ToString() );
 			}
 			catch( System.Exception ge )
 			{
-				if( BrareniaMain.Log.IsErrorEnabled )
-					BrareniaMain.Log.Error( "Exception in statMgr.onMediaItemFailed :\r\n" + ge.ToString() );
+				if( DvsMain.Log.IsErrorEnabled )
+					DvsMain.Log.Error( "Exception in statMgr.onMediaItemFailed :\r\n" + ge.ToString() );
 			}
 		}
 
@@ -387,13 +387,13 @@ namespace RalveMex
 			}
 			catch( StatMgrException se )
 			{
-				if( BrareniaMain.Log.IsErrorEnabled )
-					BrareniaMain.Log.Error( "StatMgrException in statMgr.flushStatistics :\r\n" + "SystemError = " + se.SystemError.ToString() + "; CustomError = " + se.CustomError.ToString() + "; exception = " + se.ToString() );
+				if( DvsMain.Log.IsErrorEnabled )
+					DvsMain.Log.Error( "StatMgrException in statMgr.flushStatistics :\r\n" + "SystemError = " + se.SystemError.ToString() + "; CustomError = " + se.CustomError.ToString() + "; exception = " + se.ToString() );
 			}
 			catch( System.Exception ge )
 			{
-				if( BrareniaMain.Log.IsErrorEnabled )
-					BrareniaMain.Log.Error( "Exception in statMgr.flushStatistics :\r\n" + ge.ToString() );
+				if( DvsMain.Log.IsErrorEnabled )
+					DvsMain.Log.Error( "Exception in statMgr.flushStatistics :\r\n" + ge.ToString() );
 			}
 		}
 	}

@@ -171,7 +171,7 @@ namespace RalveMex
             this.sitePage29MenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.presetComboBox = new System.Windows.Forms.ComboBox();
             this.sessionButton = new System.Windows.Forms.Button();
-            this.actionButton = new System.Windows.Forms.Button();
+            this.actionButton = new AlnoZa.Controls.IconButton();
             this.downloadView = new AlnoZa.Controls.Dl2View();
             this.bannerTimer = new System.Windows.Forms.Timer(this.components);
             this.trayIcon = new System.Windows.Forms.NotifyIcon(this.components);

@@ -277,7 +277,7 @@ namespace RalveMex
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetNotEnoughSpaceMessage()
+		internal static string GetNotEnoughSpaceMessage()
 		{
 			return Strings.NotEnoughSpaceForUrls;
 		}
@@ -456,7 +456,7 @@ namespace RalveMex
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetWarningText()
+		internal static string GetWarningText()
 		{
 			return CommonData.Warning;
 		}
@@ -793,13 +793,13 @@ namespace RalveMex
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetLatestFromText()
+		internal static string GetLatestFromText()
 		{
 			return Strings.LatestFrom;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetLatestFunnyFromText()
+		internal static string GetLatestFunnyFromText()
 		{
 			return Strings.LatestFunnyFrom;
 		}

@@ -283,16 +283,16 @@ namespace RalveMex
         internal static AnchorStyles GetControlAnchor(object control) => ((Control)control).Anchor;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetNewVersionAvailableText() => CommonData.ANewVersionIsAvailable;
+        internal static string GetNewVersionAvailableText() => CommonData.ANewVersionIsAvailable;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetDownloadItNowText() => CommonData.DownloadItNow;
+        internal static string GetDownloadItNowText() => CommonData.DownloadItNow;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetVersionUpToDateText() => CommonData.VersionIsUpToDate;
+        internal static string GetVersionUpToDateText() => CommonData.VersionIsUpToDate;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetUpdateCheckFailedText() => CommonData.UpdateCheckFailed;
+        internal static string GetUpdateCheckFailedText() => CommonData.UpdateCheckFailed;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object OpenRegistrySubKeyReadOnly(object key, object name) => ((RegistryKey)key).OpenSubKey((string)name);

@@ -88,13 +88,13 @@ namespace RalveMex
         [MethodImpl(MethodImplOptions.NoInlining)] internal static object GetNetworkConnectionRefusedText() { return Strings.NetworkConnectionRefused; }
         [MethodImpl(MethodImplOptions.NoInlining)] internal static void SetControlTabIndex(object e, int m) { ((Control)e).TabIndex = m; }
         [MethodImpl(MethodImplOptions.NoInlining)] internal static object GetDescriptionText() { return Strings.Description; }
-        [MethodImpl(MethodImplOptions.NoInlining)] internal static object GetResolutionText() { return Strings.Resolution; }
-        [MethodImpl(MethodImplOptions.NoInlining)] internal static object GetTryYtDownloaderLiteText() { return Strings.TryYTDownloaderLite; }
+        [MethodImpl(MethodImplOptions.NoInlining)] internal static string GetResolutionText() { return Strings.Resolution; }
+        [MethodImpl(MethodImplOptions.NoInlining)] internal static string GetTryYtDownloaderLiteText() { return Strings.TryYTDownloaderLite; }
         [MethodImpl(MethodImplOptions.NoInlining)] internal static void SetLinkLabelLinkArea(object e, LinkArea m) { ((LinkLabel)e).LinkArea = m; }
         [MethodImpl(MethodImplOptions.NoInlining)] internal static object GetToDownloadSingleLinkText() { return Strings.ToDownloadSingleLink; }
         [MethodImpl(MethodImplOptions.NoInlining)] internal static void SetLinkLabelUseCompatibleTextRendering(object e, bool m) { ((LinkLabel)e).UseCompatibleTextRendering = m; }
-        [MethodImpl(MethodImplOptions.NoInlining)] internal static object GetMakeSureYouCanSuccessfullyText() { return Strings.MakeSureYouCanSuccessfully; }
-        [MethodImpl(MethodImplOptions.NoInlining)] internal static object GetAccessVideoWithBrowserText() { return Strings.AccessVideoWithBrowser; }
+        [MethodImpl(MethodImplOptions.NoInlining)] internal static string GetMakeSureYouCanSuccessfullyText() { return Strings.MakeSureYouCanSuccessfully; }
+        [MethodImpl(MethodImplOptions.NoInlining)] internal static string GetAccessVideoWithBrowserText() { return Strings.AccessVideoWithBrowser; }
         [MethodImpl(MethodImplOptions.NoInlining)] internal static object GetLinkLabelLinks(object e) { return ((LinkLabel)e).Links; }
         /// <summary>
         /// The arguments are start, length and link data, in that order, and the new Link is
@@ -102,12 +102,12 @@ namespace RalveMex
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)] internal static object AddLinkLabelLink(object e, int m, int o, object x) { return ((LinkLabel.LinkCollection)e).Add(m, o, x); }
         [MethodImpl(MethodImplOptions.NoInlining)] internal static object GetTemporarilyDisableSoftwareText() { return Strings.TemporarilyDisableSoftware; }
-        [MethodImpl(MethodImplOptions.NoInlining)] internal static object GetIfNetworkBehindProxyText() { return Strings.IfNetworkBehindProxy; }
-        [MethodImpl(MethodImplOptions.NoInlining)] internal static object GetConfigureOurSoftwareText() { return Strings.ConfigureOurSoftware; }
-        [MethodImpl(MethodImplOptions.NoInlining)] internal static object GetToUseProxyText() { return Strings.ToUseProxy; }
-        [MethodImpl(MethodImplOptions.NoInlining)] internal static object GetContactSupportTeamText() { return Strings.ContactSupportTeam; }
+        [MethodImpl(MethodImplOptions.NoInlining)] internal static string GetIfNetworkBehindProxyText() { return Strings.IfNetworkBehindProxy; }
+        [MethodImpl(MethodImplOptions.NoInlining)] internal static string GetConfigureOurSoftwareText() { return Strings.ConfigureOurSoftware; }
+        [MethodImpl(MethodImplOptions.NoInlining)] internal static string GetToUseProxyText() { return Strings.ToUseProxy; }
+        [MethodImpl(MethodImplOptions.NoInlining)] internal static string GetContactSupportTeamText() { return Strings.ContactSupportTeam; }
         [MethodImpl(MethodImplOptions.NoInlining)] internal static object GetDescribeProblemText() { return Strings.DescribeProblem; }
-        [MethodImpl(MethodImplOptions.NoInlining)] internal static object GetContactInternetProviderText() { return Strings.ContactInternetProvider; }
+        [MethodImpl(MethodImplOptions.NoInlining)] internal static string GetContactInternetProviderText() { return Strings.ContactInternetProvider; }
         private partial class DpiLayoutAdjuster : LayoutAdjusterBase
         {
             private object host;

@@ -24,7 +24,7 @@ namespace RalveMex
 		{
 			// The window title is written straight to the provider from the configured title, not
 			// queued as a storable default like the values below.
-			GetProvider().Set(DefsPN.AppTitle.ToString(), propman[BrareniaMain.App_Title_PN.ToString()]);
+			GetProvider().Set(DefsPN.AppTitle.ToString(), propman[DvsMain.App_Title_PN.ToString()]);
 
 			IPropsSaveToHelper propsSaver = GetPropsSaver();
 			propsSaver.AddStorableValue(DefsPN.DontShowSubscriptionExpiredMsg.ToString(), false);

@@ -10,6 +10,7 @@ using AlnoZa.Controls;
 using AlnoZa.DialogForms;
 using AlnoZa.Presets;
 using AlnoZa.Utils;
+using TestResult = AlnoZa.TroubleShooter.Defs.TestResult;
 using AlnoZa.VideoUtils;
 
 using RalveMex;

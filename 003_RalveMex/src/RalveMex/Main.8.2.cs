@@ -9,6 +9,7 @@ using AlnoZa;
 using AlnoZa.AppFx;
 using AlnoZa.AppFxApi;
 using AlnoZa.Utils;
+using dlhpr_extern = AlnoZa.dlhpr_extern;
 using DownloadHelpers;
 
 using pai = AlnoZa.AppFxApi.Defs.PN;

@@ -150,7 +150,7 @@ namespace RalveMex {
                 float encodingProgress = parentItem.GetOverallProgress(GetProvider().GetBool(PrefNames.ConversionNeeded.ToString()));
 
                 parentItem.Progress = encodingProgress > 0 ? encodingProgress : 0;
-                parentItem.Status = Defs.FormatResString(Strings.idsConvertingForDevice, encodingProgress);
+                parentItem.Status = Defs.FormatResString(AlnoZa.YouTubeResources.Strings.idsConvertingForDevice, encodingProgress);
                 parentItem.State = DliItem.ItemState.Processing;
                 // Multi items return before UpdateProgress, so the overall progress refresh
                 // happens only for single items.

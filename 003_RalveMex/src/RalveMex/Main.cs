@@ -8,7 +8,8 @@ using AlnoZa.Presets;
 using AlnoZa.TroubleShooter;
 using AlnoZa.AppFx;
 using AlnoZa.AppFxApi;
-using RalveMex.Resources;
+using PN = AlnoZa.AppFxApi.Defs.PN;
+using static RalveMex.Resources;
 using App.Native;
 
 namespace RalveMex

@@ -53,7 +53,7 @@ namespace RalveMex
                 DliItem dliItem = userData.SubItems[(int) subitemindex];
                 dliItem.State = DliItem.ItemState.Downloading;
                 dliItem.Progress = (float) progressValue;
-                float progress = DliItem.CalculateProgress(arpValue, DvsMain.GetProvider().GetBool(PrefNames.ConversionNeeded.ToString()));
+                float progress = DliItem.CalculateProgress(arpValue, DvsMain.this_.GetProvider().GetBool(PrefNames.ConversionNeeded.ToString()));
                 arpValue.Progress = progress;
                 arpValue.Status = string.Format(StringTable.Strings2.jnyy4PdsTv(9338), progress);
                 arpValue.State = DliItem.ItemState.Processing;

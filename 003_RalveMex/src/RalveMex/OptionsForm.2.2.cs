@@ -4,7 +4,7 @@ using System.Resources;
 using AlnoZa.Utils;
 using AlnoZa.VideoFileToIPOD_EXTERN;
 using System.Drawing;
-using AlnoZa.AppFxApi.Defs;
+using static AlnoZa.AppFxApi.Defs;
 using AlnoZa.Resources;
 using System.Reflection;
 using AlnoZa.SubscriptionMgr;

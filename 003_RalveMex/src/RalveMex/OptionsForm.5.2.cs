@@ -20,7 +20,7 @@ namespace RalveMex
         /// Grows the item list and the panels near it at high DPI and moves a few controls slightly
         /// so nothing is clipped, always measuring from the baseline values recorded in Init.
         /// </summary>
-        private class OptionsFormLayoutAdjuster : LayoutAdjusterBase
+        private partial class OptionsFormLayoutAdjuster : LayoutAdjusterBase
         {
             /// <summary>
             /// Records the unscaled sizes and positions that AdjustOnDpiChange builds on. It must

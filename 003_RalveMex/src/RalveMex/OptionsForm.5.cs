@@ -181,6 +181,7 @@ namespace RalveMex {
 			/// Покупка подписки.
 			/// </summary>
 			BuySubscription,
+			Store = BuySubscription,
 			/// <summary>
 			/// Установка тулбара.
 			/// </summary>

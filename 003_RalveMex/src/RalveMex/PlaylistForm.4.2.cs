@@ -14,7 +14,7 @@ namespace RalveMex
     using AlnoZa.AppFx;
     using AlnoZa.Presets;
     using AlnoZa.Utils;
-    using AlnoZa.Utils.VssHelpers;
+    using static AlnoZa.Utils.VssHelpers;
     using AlnoZa.YouTubeResources;
 
     public partial class PlaylistForm : LocalizableForm, IPlaylist

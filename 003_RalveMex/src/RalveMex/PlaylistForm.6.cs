@@ -7,7 +7,7 @@ using AlnoZa.Utils;
 using AlnoZa.VideoUtils;
 using AlnoZa.AppFx;
 using AlnoZa.Controls;
-using AlnoZa.Controls.Dl2View;
+using static AlnoZa.Controls.Dl2View;
 using AlnoZa.TroubleShooter;
 using AlnoZa.PInvoke;
 using AlnoZa.SubscriptionMgr2;

@@ -9,7 +9,7 @@ namespace Sorting
     /// <summary>
     /// Compares the items of the download list
     /// </summary>
-    internal class DliItemComparer : IComparer<DliItem>
+    internal partial class DliItemComparer : IComparer<DliItem>
     {
         #region Private members
 

@@ -27,6 +27,7 @@ namespace Startup
 
         #region Main
 
+        [STAThread]
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void Main()
         {

@@ -1,5 +1,5 @@
 namespace VideoFileSorting {
-    using AlnoZa.Utils.YoutubeRelatedTypes;
+    using static AlnoZa.Utils.YoutubeRelatedTypes;
     using System;
     using System.Collections.Generic;
     using System.Windows.Forms;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using AlnoZa.Utils;
-using AlnoZa.Utils.YoutubeRelatedTypes;
+using static AlnoZa.Utils.YoutubeRelatedTypes;
 
 namespace VideoSorting
 {

@@ -18,7 +18,7 @@ namespace WWcaABA87circ51RAp
 	/// <summary>
 	/// Stores the download list and the list of popular videos in XML files.
 	/// </summary>
-	internal class DownloadListStore
+	internal partial class DownloadListStore
 	{
 		public static readonly object RootElement;
 		public static readonly object VersionAttribute;

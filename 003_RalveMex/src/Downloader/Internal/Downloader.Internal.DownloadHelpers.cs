@@ -811,7 +811,7 @@ namespace Downloader.Internal
             {
                 diItem = new DliItem(videoLink);
                 diItem.Title = videoTitle;
-                diItem.Duration = videoDuration;
+                diItem.Duration = Convert.ToInt32(videoDuration);
                 diItem.Status = itemStatus;
                 // The first format is used as the default selection; a null formats list throws
                 // inside the try and leaves the item partly filled.

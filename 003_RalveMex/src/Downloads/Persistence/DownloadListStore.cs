@@ -403,7 +403,7 @@ namespace Downloads.Persistence
 			uint lastError = 0;
 
 			dliItem.Title = title;
-			dliItem.Duration = duration;
+			dliItem.Duration = Convert.ToInt32(duration);
 			dliItem.SelectedFormat = selectedFormat;
 			dliItem.EstimatedSize = estimatedSize;
 
@@ -529,7 +529,7 @@ namespace Downloads.Persistence
 			dliItem.Title = title;
 			dliItem.VideoCount = videoCount;
 			dliItem.CheckedVideoCount = checkedVideoCount;
-			dliItem.Duration = duration;
+			dliItem.Duration = Convert.ToInt32(duration);
 			dliItem.EstimatedSize = estimatedSize;
 			dliItem.SelectedFormat = selectedFormat;
 			dliItem.State = dliItemStateFromString(_manifestReader.GetAttribute(StateAttributeName));
@@ -794,7 +794,7 @@ namespace Downloads.Persistence
 					writer.WriteAttributeString(StateAttributeName, subItem.State.ToString());
 					writer.WriteAttributeString(UrlAttributeName, subItem.Url);
 					writer.WriteAttributeString(TitleAttributeName, subItem.Title);
-					writer.WriteAttributeString(DurationAttributeName, subItem.Duration);
+					writer.WriteAttributeString(DurationAttributeName, subItem.Duration.ToString());
 					writer.WriteAttributeString(SelectedFormatAttributeName, subItem.SelectedFormat);
 					writer.WriteAttributeString(EstimatedSizeAttributeName, subItem.EstimatedSize);
 
@@ -862,7 +862,7 @@ namespace Downloads.Persistence
 				writer.WriteAttributeString(StateAttributeName, DliItem.ItemState.Ready.ToString());
 				writer.WriteAttributeString(UrlAttributeName, dliItem.Url);
 				writer.WriteAttributeString(TitleAttributeName, dliItem.Title);
-				writer.WriteAttributeString(DurationAttributeName, dliItem.Duration);
+				writer.WriteAttributeString(DurationAttributeName, dliItem.Duration.ToString());
 				writer.WriteAttributeString(SelectedFormatAttributeName, dliItem.SelectedFormat);
 				writer.WriteAttributeString(OutputFileAttributeName, string.Empty);
 				writer.WriteAttributeString(StatusAttributeName, string.Empty);
@@ -893,12 +893,12 @@ namespace Downloads.Persistence
 				// CheckedVideoCount, not the list itself.
 				writer.WriteAttributeString(CheckedSubItemsAttributeName,
 					null != dliItemInfo.CheckedSubItems ? dliItemInfo.CheckedSubItems.Count.ToString() : "0");
-				writer.WriteAttributeString(DurationAttributeName, dliItem.Duration);
+				writer.WriteAttributeString(DurationAttributeName, dliItem.Duration.ToString());
 				writer.WriteAttributeString(DefaultFormatAttributeName, dliItemInfo.DefaultFormatForPlaylist.ToString());
 			}
 			else
 			{
-				writer.WriteAttributeString(DurationAttributeName, dliItem.Duration);
+				writer.WriteAttributeString(DurationAttributeName, dliItem.Duration.ToString());
 				writer.WriteAttributeString(SelectedFormatAttributeName, dliItem.SelectedFormat);
 			}
 

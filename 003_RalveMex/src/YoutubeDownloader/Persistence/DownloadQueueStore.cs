@@ -9,7 +9,7 @@ namespace YoutubeDownloader.Persistence
     using System.Xml;
 
     using AlnoZa.AppFx;
-    using AlnoZa.Controls.Dl2View;
+    using static AlnoZa.Controls.Dl2View;
     using AlnoZa.Utils;
 
     using YoutubeResources = AlnoZa.YouTubeResources;
@@ -848,7 +848,7 @@ namespace YoutubeDownloader.Persistence
             uint lastError = 0u;
 
             item.Title = title;
-            item.Duration = duration;
+            item.Duration = Convert.ToInt32(duration);
             item.SelectedFormat = selectedFormat;
             item.EstimatedSize = estimatedSize;
             item.ImagePath = imagePath;
@@ -982,7 +982,7 @@ namespace YoutubeDownloader.Persistence
             item.Title = title;
             item.VideoCount = videoCount;
             item.CheckedVideoCount = checkedVideoCount;
-            item.Duration = duration;
+            item.Duration = Convert.ToInt32(duration);
             item.EstimatedSize = estimatedSize;
             item.SelectedFormat = selectedFormat;
             item.ImagePath = imagePath;
@@ -1115,7 +1115,7 @@ namespace YoutubeDownloader.Persistence
                 writer.WriteAttributeString(StateAttribute, DliItem.ItemState.Ready.ToString());
                 writer.WriteAttributeString(UrlAttribute, item.Url);
                 writer.WriteAttributeString(TitleAttribute, item.Title);
-                writer.WriteAttributeString(DurationAttribute, item.Duration);
+                writer.WriteAttributeString(DurationAttribute, item.Duration.ToString());
                 writer.WriteAttributeString(SelectedFormatAttribute, item.SelectedFormat);
                 writer.WriteAttributeString(ImagePathAttribute, string.Empty);
                 writer.WriteAttributeString(StatusAttribute, string.Empty);
@@ -1148,12 +1148,12 @@ namespace YoutubeDownloader.Persistence
                     info.CheckedSubItems != null
                         ? info.CheckedSubItems.Count.ToString()
                         : item.CheckedVideoCount.ToString());
-                writer.WriteAttributeString(DurationAttribute, item.Duration);
+                writer.WriteAttributeString(DurationAttribute, item.Duration.ToString());
                 writer.WriteAttributeString(DefaultFormatAttribute, info.DefaultFormatForPlaylist.ToString());
             }
             else
             {
-                writer.WriteAttributeString(DurationAttribute, item.Duration);
+                writer.WriteAttributeString(DurationAttribute, item.Duration.ToString());
                 writer.WriteAttributeString(SelectedFormatAttribute, item.SelectedFormat);
             }
 

@@ -1,0 +1,13 @@
+namespace StringLiterals
+{
+    /// <summary>
+    /// Hidden string table of the start-up code: each string is handed back as "s" + key.
+    /// </summary>
+    internal static class LiteralTable
+    {
+        internal static string jU3GbpYnRM(int key)
+        {
+            return "s" + key;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace AlnoZa.Utils
+{
+    /// <summary>How an update check ended.</summary>
+    public enum UpdateCheckResult
+    {
+        NoUpdates,
+        NoUpdatesFound = NoUpdates,
+        UpdateIsAvailable,
+        NoConnection,
+    }
+}

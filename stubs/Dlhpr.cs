@@ -1,0 +1,302 @@
+// Stands in for the native download helper dlhpr.dll (URL detection, page and playlist parsing, media info, subtitles and
+// downloads) and for its download manager dlmgr.dll. Their parsers for the video sites can't be had here. This stand-in takes
+// a link to a media file (http, https or file, known media extension) as one video, reads the links to media files out of a
+// page or a text, and downloads over HTTP on a worker thread per download.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using AlnoZa.MediaDownloaderEngine;
+
+namespace AlnoZa.Utils
+{
+    public static class dlhpr
+    {
+        public const string s_pszConfig_downloadThreadCount = "downloadThreadCount";
+        public const string s_pszConfig_maxDownloadSpeed = "maxDownloadSpeed";
+        public const string s_pszConfig_instagramType = "instagramType";
+        public const string s_pszConfig_optionsShow3DFormats = "optionsShow3DFormats";
+        public const string s_pszConfig_videoCountLimitForPlaylists = "videoCountLimitForPlaylists";
+
+        /// <summary>The code 003 gets when a link holds nothing to download (it retries it once).</summary>
+        public const int ErrCantFindContent = 100014;
+        /// <summary>A single video, and a page whose media links are read out (003's URLTYPE_PAGE_WITH_EMBEDDED_LINKS).</summary>
+        public const int UrlTypeVideo = 0, UrlTypePageWithEmbeddedLinks = 8192;
+
+        static readonly string[] MediaExtensions = { ".mp4", ".m4v", ".m4a", ".webm", ".flv", ".3gp", ".mkv", ".avi", ".mov", ".mp3", ".ogg", ".wav" };
+        static readonly Regex LinkPattern = new Regex(@"(https?|file)://[^\s""'<>]+", RegexOptions.IgnoreCase);
+        static readonly object sync = new object();
+        static readonly Dictionary<string, string> properties = new Dictionary<string, string>();
+        static readonly Dictionary<uint, string> jobs = new Dictionary<uint, string>();
+        static readonly Dictionary<uint, HttpDownload> downloads = new Dictionary<uint, HttpDownload>();
+        static volatile bool playlistStopped;
+        static uint lastId;
+        static IWebProxy proxy;
+
+        /// <summary>Sets the proxy later requests go through; an empty address means none.</summary>
+        public static void init(string address, string port, string userName, string password)
+        {
+            int p;
+            proxy = string.IsNullOrEmpty(address) ? null
+                : new WebProxy(address, int.TryParse(port, out p) ? p : 80) { Credentials = string.IsNullOrEmpty(userName) ? null : new NetworkCredential(userName, password) };
+        }
+
+        public static void setProperty(string name, string value)
+        {
+            lock (sync)
+                properties[name] = value;
+        }
+
+        internal static int GetIntProperty(string name)
+        {
+            string value;
+            int n;
+            lock (sync)
+                return properties.TryGetValue(name, out value) && int.TryParse(value, out n) ? n : 0;
+        }
+
+        /// <summary>
+        /// Opens a job for a link. A media file is a video; any other web page is a page with embedded links and its address
+        /// goes into the buffer. Anything else can't be downloaded here.
+        /// </summary>
+        public static int addJob_raw(string url, StringBuilder info, uint infoSize, ref int urlType, ref uint urlSubtype, ref uint jobId)
+        {
+            Uri uri;
+            if (!Uri.TryCreate((url ?? "").Trim(), UriKind.Absolute, out uri) || (uri.Scheme != "http" && uri.Scheme != "https" && uri.Scheme != "file"))
+                return ErrCantFindContent;
+            urlSubtype = 0;
+            urlType = IsMediaFile(uri) ? UrlTypeVideo : uri.IsFile ? -1 : UrlTypePageWithEmbeddedLinks;
+            if (urlType < 0)
+                return ErrCantFindContent;
+            info.Length = 0;
+            if (urlType == UrlTypePageWithEmbeddedLinks)
+                info.Append(uri.AbsoluteUri);
+            lock (sync)
+            {
+                jobId = ++lastId;
+                jobs[jobId] = uri.AbsoluteUri;
+            }
+            return 0;
+        }
+
+        public static void dlhpr_removeJob(uint jobId)
+        {
+            lock (sync)
+                jobs.Remove(jobId);
+        }
+
+        static bool IsMediaFile(Uri uri)
+        {
+            return MediaExtensions.Contains(Path.GetExtension(uri.AbsolutePath).ToLowerInvariant());
+        }
+
+        /// <summary>Reads the page and puts its links to media files, one a line, into the buffer.</summary>
+        public static void parsePageWithEmbeddedLinks(string pageUrl, StringBuilder links, uint linksSize)
+        {
+            links.Length = 0;
+            try
+            {
+                Uri page = new Uri(pageUrl);
+                foreach (Match m in LinkPattern.Matches(Fetch(page)))
+                    if (IsMediaFile(new Uri(m.Value)))
+                        links.Append(m.Value).Append('\n');
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        /// <summary>Finds the links in a text and puts them, one a line, into the buffer.</summary>
+        public static void parseUrlsFromText(string text, StringBuilder links, uint linksSize)
+        {
+            links.Length = 0;
+            foreach (Match m in LinkPattern.Matches(text ?? ""))
+                links.Append(m.Value).Append('\n');
+        }
+
+        /// <summary>Only links the stand-in takes as videos reach here, and none is a playlist: nothing to normalise.</summary>
+        public static int normalizePlaylistUrl(uint jobId, string url, ref int urlType, ref int urlSubtype, StringBuilder normalized, uint normalizedSize)
+        {
+            return ErrCantFindContent;
+        }
+
+        /// <summary>Reads the media links of a playlist page (at most videoCountLimitForPlaylists of them), one a line.</summary>
+        public static int parsePlaylist(string url, int urlType, int urlSubtype, StringBuilder urls, uint urlsSize, StringBuilder info, uint infoSize)
+        {
+            playlistStopped = false;
+            parsePageWithEmbeddedLinks(url, urls, urlsSize);
+            int limit = GetIntProperty(s_pszConfig_videoCountLimitForPlaylists);
+            string[] found = urls.ToString().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            urls.Length = 0;
+            urls.Append(string.Join("\n", limit > 0 ? found.Take(limit) : found));
+            return found.Length == 0 || playlistStopped ? ErrCantFindContent : 0;
+        }
+
+        /// <summary>Stops the playlist being parsed: its result is dropped.</summary>
+        public static void stopParsingPlaylist(string url)
+        {
+            playlistStopped = true;
+        }
+
+        /// <summary>
+        /// Writes the job's media info as JSON (title, duration, and one stream: the file itself, with its size when the
+        /// server tells it). A link that doesn't answer gives its error code and an "error_text:" line.
+        /// </summary>
+        public static int getMediaUrlInfo_raw(uint jobId, StringBuilder info, uint infoSize)
+        {
+            string url;
+            lock (sync)
+                if (!jobs.TryGetValue(jobId, out url))
+                    return ErrCantFindContent;
+            info.Length = 0;
+            long size;
+            int error = HttpDownload.GetSize(new Uri(url), proxy, out size);
+            if (error != 0)
+            {
+                info.Append("error_text:\"" + HttpDownload.Describe(error) + "\"");
+                return error;
+            }
+            Uri uri = new Uri(url);
+            info.Append(new Newtonsoft.Json.Linq.JObject(
+                new Newtonsoft.Json.Linq.JProperty("title", Path.GetFileNameWithoutExtension(uri.LocalPath)),
+                new Newtonsoft.Json.Linq.JProperty("duration", 0),
+                new Newtonsoft.Json.Linq.JProperty("streams", new Newtonsoft.Json.Linq.JArray(new Newtonsoft.Json.Linq.JObject(
+                    new Newtonsoft.Json.Linq.JProperty("url", url),
+                    new Newtonsoft.Json.Linq.JProperty("extension", Path.GetExtension(uri.AbsolutePath).TrimStart('.').ToLowerInvariant()),
+                    new Newtonsoft.Json.Linq.JProperty("size", size))))).ToString(Newtonsoft.Json.Formatting.None));
+            return 0;
+        }
+
+        /// <summary>Subtitle tracks come only from the site parsers: a plain media link has none.</summary>
+        public static int getCcUrls(uint jobId, StringBuilder urls, uint urlsSize)
+        {
+            urls.Length = 0;
+            return ErrCantFindContent;
+        }
+
+        /// <summary>Starts downloading a link into a file (its path as UTF-16 bytes) and gives the download's id.</summary>
+        public static uint download(string url, byte[] fileName, string cookies)
+        {
+            var d = new HttpDownload(new Uri(url), DecodePath(fileName), cookies, proxy, GetIntProperty(s_pszConfig_maxDownloadSpeed));
+            uint id;
+            lock (sync)
+            {
+                id = ++lastId;
+                downloads[id] = d;
+            }
+            d.Start();
+            return id;
+        }
+
+        /// <summary>Downloads a subtitle file and waits for it; 0 when it is saved.</summary>
+        public static int downloadCcFile(string url, byte[] fileName, string cookies)
+        {
+            var d = new HttpDownload(new Uri(url), DecodePath(fileName), cookies, proxy, 0);
+            d.Run();
+            return d.Error;
+        }
+
+        static string DecodePath(byte[] fileName)
+        {
+            return Encoding.Unicode.GetString(fileName).TrimEnd('\0');
+        }
+
+        static HttpDownload Find(uint id)
+        {
+            HttpDownload d;
+            lock (sync)
+                return downloads.TryGetValue(id, out d) ? d : null;
+        }
+
+        public static void getProgress(uint downloadId, ref long downloaded, ref int error, ref bool completed)
+        {
+            HttpDownload d = Find(downloadId);
+            if (d == null)
+            {
+                error = ErrCantFindContent;
+                return;
+            }
+            downloaded = d.Downloaded;
+            error = d.Error;
+            completed = d.Completed;
+        }
+
+        public static int pauseDownload(uint downloadId)
+        {
+            HttpDownload d = Find(downloadId);
+            if (d == null)
+                return ErrCantFindContent;
+            d.Paused = true;
+            return 0;
+        }
+
+        public static int resumeDownload(uint downloadId)
+        {
+            HttpDownload d = Find(downloadId);
+            if (d == null)
+                return ErrCantFindContent;
+            d.Paused = false;
+            return 0;
+        }
+
+        public static void stop(uint downloadId)
+        {
+            HttpDownload d = Find(downloadId);
+            if (d != null)
+                d.Stop();
+            lock (sync)
+                downloads.Remove(downloadId);
+        }
+
+        static string Fetch(Uri page)
+        {
+            if (page.IsFile)
+                return File.ReadAllText(page.LocalPath);
+            using (var client = new WebClient { Proxy = proxy })
+                return client.DownloadString(page);
+        }
+    }
+
+    /// <summary>The download manager of dlhpr: how many downloads run at once.</summary>
+    public static class dlmgr
+    {
+        public static void dlmgr_setDownloadThreadCount(uint count)
+        {
+            dlhpr.setProperty(dlhpr.s_pszConfig_downloadThreadCount, count.ToString());
+        }
+    }
+}
+
+namespace AlnoZa.dlhpr_extern
+{
+    /// <summary>The link kinds the helper tells apart beyond a single video; -5 needs preprocessing (as in the engine's URLType).</summary>
+    public enum UrlType
+    {
+        k_YT_REQUIRES_PREPROCESSING = -5,
+        k_YT_USER = 1000,
+        k_YT_USER_CHANNEL,
+        k_YT_USER_FEED,
+        k_YT_USER_PLISTS,
+        k_YT_USER_VIDEOS,
+        k_YT_USER_LIKED_VIDEOS,
+        k_YT_USER_WATCH_LATER_LIST,
+        k_YT_SHORT_CHANNEL_SYNTAX,
+        k_YT_SIDELIST_PLIST,
+        k_YT_STACK_PLIST,
+        k_YT_PRIVATE_PLIST,
+        k_YT_RESOLVABLE_BY_RSS,
+        k_YT_SHOW_CHANNEL,
+        k_YT_CHANNEL_VIDEOS,
+        k_YT_CHANNEL_SW_VIDEOS,
+        k_YT_CHANNEL_AUTOGENERATED,
+        k_YT_SEARCH_RESULTS,
+        k_DM_URL_PLIST = 2000,
+        k_COUB_PLIST = 2100,
+        k_INSTAGRAM_PLIST = 2200,
+        k_INSTAGRAM_VIDEO,
+        k_INSTAGRAM_PHOTO,
+    }
+}

@@ -1,0 +1,81 @@
+// Stands in for the vendor's tag writer library (AlnoZa.TagAdapter.MediaTagsWriter behind IMediaTagsWriter, with its
+// TagAdapter and TagAdapterLib namespaces) that writes ID3/MP4 tags and artwork into converted files. It hands on to
+// TagLibSharp (NuGet).
+using System.IO;
+using AlnoZa.Utils;
+
+namespace AlnoZa.Utils
+{
+    /// <summary>Writes a converted file's tags.</summary>
+    public interface IMediaTagsWriter
+    {
+        bool Initialized { get; }
+        void Init(string key);
+        void Write(string filePath, ConversionInfo info);
+    }
+}
+
+namespace AlnoZa.TagAdapter
+{
+    public class MediaTagsWriter : IMediaTagsWriter
+    {
+        public bool Initialized { get; private set; }
+
+        /// <summary>The library's key unlocked the vendor's writer; TagLibSharp needs none.</summary>
+        public void Init(string key)
+        {
+            Initialized = true;
+        }
+
+        /// <summary>Writes title, artist, album, genre, year, track and the artwork file (if any) into the file.</summary>
+        public void Write(string filePath, ConversionInfo info)
+        {
+            using (TagLib.File file = TagLib.File.Create(filePath))
+            {
+                TagLib.Tag tag = file.Tag;
+                tag.Title = info.Title;
+                tag.Performers = string.IsNullOrEmpty(info.Artist) ? new string[0] : new[] { info.Artist };
+                tag.Album = info.Album;
+                tag.Genres = string.IsNullOrEmpty(info.Genre) ? new string[0] : new[] { info.Genre };
+                uint year;
+                tag.Year = uint.TryParse(info.Year, out year) ? year : 0;
+                tag.Track = info.Track > 0 ? (uint)info.Track : 0;
+                if (!string.IsNullOrEmpty(info.ArtworkFileName) && File.Exists(info.ArtworkFileName))
+                    tag.Pictures = new TagLib.IPicture[] { new TagLib.Picture(info.ArtworkFileName) };
+                file.Save();
+            }
+        }
+    }
+}
+
+namespace TagAdapter
+{
+    // 003 imports this namespace (a using directive) and calls nothing of it; this keeps the namespace in the assembly.
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace TagAdapter.Comment
+{
+    // 003 imports this namespace (a using directive) and calls nothing of it; this keeps the namespace in the assembly.
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace TagAdapter.Elements
+{
+    // 003 imports this namespace (a using directive) and calls nothing of it; this keeps the namespace in the assembly.
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace TagAdapterLib
+{
+    // 003 imports this namespace (a using directive) and calls nothing of it; this keeps the namespace in the assembly.
+    internal static class NamespaceMarker
+    {
+    }
+}
