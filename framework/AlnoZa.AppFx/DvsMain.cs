@@ -47,14 +47,13 @@ namespace AlnoZa.AppFx
         /// <summary>True when a subscription is active; nothing here sets it (the licence service refuses every key).</summary>
         protected bool m_bActivated;
         protected bool m_bIsActivated;
-        /// <summary>True when the program has no settings stored yet.</summary>
-        protected readonly bool m_bRunningFirstTimeAfterInstallation;
         /// <summary>Set when CheckProxy finds another proxy than the one in use.</summary>
         protected bool m_bProxyIsChanged;
 
         private PropsProvider provider;
         private Splash splash;
         private string proxyInUse;
+        private bool? firstRun;
 
         public DvsMain()
         {
@@ -66,8 +65,6 @@ namespace AlnoZa.AppFx
             propman[App_Title_PN] = Application.ProductName;
             controller = new AppController(propman);
             ResourceManager = new TextResourceManager(GetType());
-            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(appRegKey))
-                m_bRunningFirstTimeAfterInstallation = key == null;
             updateChecker = new UpdateChecker(DvsUrls.UpdateDirectoryUrl + "update.txt", program.GetName().Version);
             updateChecker.Completed += OnUpdateChecked;
         }
@@ -76,6 +73,18 @@ namespace AlnoZa.AppFx
         protected Programs.ID legacyBrareniaProgId { get { return legacyDvsProgId; } }
         /// <summary>The HKCU key of the program's settings.</summary>
         protected string appRegKey { get { return Programs.GetRegKey(legacyDvsProgId); } }
+
+        /// <summary>True when the program had no settings stored when this was first asked.</summary>
+        protected bool m_bRunningFirstTimeAfterInstallation
+        {
+            get
+            {
+                if (firstRun == null)
+                    using (RegistryKey key = Registry.CurrentUser.OpenSubKey(appRegKey))
+                        firstRun = key == null;
+                return firstRun.Value;
+            }
+        }
 
         /// <summary>The program's settings; the storable ones are read from and saved under appRegKey.</summary>
         public PropsProvider GetProvider()
@@ -112,6 +121,13 @@ namespace AlnoZa.AppFx
             if (splash != null && !splash.IsDisposed)
                 splash.Close();
             splash = null;
+        }
+
+        /// <summary>The splash closes when the window is up, before the window's Shown handlers run.</summary>
+        protected override void OnShown(EventArgs e)
+        {
+            CloseSplash();
+            base.OnShown(e);
         }
 
         protected string getAppTitleWithVersion()
@@ -341,8 +357,9 @@ namespace AlnoZa.AppFx
         }
 
         /// <summary>
-        /// Starts a program of the suite found beside this one, or elsewhere under the folder two levels up (the build
-        /// output keeps each program in a folder of its own); under Mono it is run by mono. Null when it isn't found.
+        /// Starts a program of the suite found beside this one, or elsewhere under the folder two levels up (an artifacts
+        /// build keeps each program in bin/&lt;project&gt;/&lt;config&gt;), or in the same build folder of a sibling part (the
+        /// default build: &lt;part&gt;/bin/&lt;Config&gt;/&lt;framework&gt;); under Mono it is run by mono. Null when it isn't found.
         /// </summary>
         protected static Process StartProgram(string exeName, string arguments)
         {
@@ -353,6 +370,11 @@ namespace AlnoZa.AppFx
                 DirectoryInfo root = new DirectoryInfo(folder).Parent;
                 root = root == null ? null : root.Parent;
                 string[] found = root == null ? new string[0] : Directory.GetFiles(root.FullName, exeName, SearchOption.AllDirectories);
+                if (found.Length == 0 && root != null && root.Name == "bin" && root.Parent.Parent != null)
+                {
+                    string build = Path.Combine("bin", folder.Substring(root.FullName.Length + 1), exeName);
+                    found = Array.FindAll(Array.ConvertAll(Directory.GetDirectories(root.Parent.Parent.FullName), part => Path.Combine(part, build)), File.Exists);
+                }
                 if (found.Length == 0)
                 {
                     Log.Error(exeName + " not found near " + folder);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
+using System.Resources;
 using System.Threading;
 using System.Windows.Forms;
 using AlnoZa.AppFxApi;
@@ -53,8 +54,15 @@ namespace AlnoZa.AppFx
             foreach (Form form in forms)
             {
                 ComponentResourceManager resources = new ComponentResourceManager(form.GetType());
-                resources.ApplyResources(form, "$this", info);
-                ApplyToControls(resources, form.Controls, info);
+                try
+                {
+                    resources.ApplyResources(form, "$this", info);
+                    ApplyToControls(resources, form.Controls, info);
+                }
+                catch (MissingManifestResourceException)
+                {
+                    // A window built in code has no resources to apply.
+                }
                 LocalizableForm localizable = form as LocalizableForm;
                 if (localizable != null)
                     localizable.SetCulture(info.Name);

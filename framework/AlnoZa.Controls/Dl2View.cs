@@ -92,20 +92,24 @@ namespace AlnoZa.Controls
             {
                 base.InsertItem(index, item);
                 item.TitleEditRequested += owner.OnTitleEditRequested;
+                item.RemoveRequested += OnRemoveRequested;
                 owner.OnItemCountChanged();
             }
 
             protected override void SetItem(int index, DliItem item)
             {
                 this[index].TitleEditRequested -= owner.OnTitleEditRequested;
+                this[index].RemoveRequested -= OnRemoveRequested;
                 base.SetItem(index, item);
                 item.TitleEditRequested += owner.OnTitleEditRequested;
+                item.RemoveRequested += OnRemoveRequested;
                 owner.Invalidate();
             }
 
             protected override void RemoveItem(int index)
             {
                 this[index].TitleEditRequested -= owner.OnTitleEditRequested;
+                this[index].RemoveRequested -= OnRemoveRequested;
                 base.RemoveItem(index);
                 owner.OnItemCountChanged();
             }
@@ -113,9 +117,18 @@ namespace AlnoZa.Controls
             protected override void ClearItems()
             {
                 foreach (DliItem item in this)
+                {
                     item.TitleEditRequested -= owner.OnTitleEditRequested;
+                    item.RemoveRequested -= OnRemoveRequested;
+                }
                 base.ClearItems();
                 owner.OnItemCountChanged();
+            }
+
+            /// <summary>DliItem.Remove(): the item leaves this list.</summary>
+            private void OnRemoveRequested(object sender, EventArgs e)
+            {
+                Remove((DliItem)sender);
             }
         }
 

@@ -28,15 +28,15 @@ namespace AlnoZa.Utils
             return int.TryParse(text, out value) ? value : defaultValue;
         }
 
-        /// <summary>The two numbers of a stored size or position ("800x600", "10,20"); false, the values untouched, when
-        /// the text holds fewer than two.</summary>
+        /// <summary>The last two numbers of a stored size or position ("800x600", "10,20", after a prefix that may hold
+        /// digits too: "s1818{Width=800, Height=600}"); false, the values untouched, when the text holds fewer than two.</summary>
         public static bool ParseSizeString(string text, ref int first, ref int second)
         {
             MatchCollection numbers = Regex.Matches(text ?? string.Empty, "-?\\d+");
             if (numbers.Count < 2)
                 return false;
-            first = int.Parse(numbers[0].Value);
-            second = int.Parse(numbers[1].Value);
+            first = int.Parse(numbers[numbers.Count - 2].Value);
+            second = int.Parse(numbers[numbers.Count - 1].Value);
             return true;
         }
 

@@ -46,11 +46,16 @@ public partial class Main : DvsMain {
 		actionButton2.ImageNorm = (System.Drawing.Image)Resources.ResourceManager.GetObject (NativeInterop.GetResourceString (2064));
 		iconPicture.Image = (System.Drawing.Image)Resources.ResourceManager.GetObject (NativeInterop.GetResourceString (2086));
 
+		// This window keeps the Popular menu in the main menu, not under servicesMenuItem. Mono's Remove
+		// would still detach the item from the main menu (it is then not painted), so it runs only when
+		// the item is there to remove.
+		if (servicesMenuItem.DropDownItems.Contains (popularMenuItem)) {
 		if (legacyDvsProgId == Programs.ID.FreeDailymotionDownload
 			|| legacyDvsProgId == Programs.ID.FreeNicoVideoDownload
 			|| legacyDvsProgId == Programs.ID.FreeInstagramDownload)
 			servicesMenuItem.DropDownItems.Remove (popularMenuItem);
 		servicesMenuItem.DropDownItems.Remove (popularMenuItem);
+		}
 
 		RebuildPresetMenu ();
 		BuildMoreProgramsMenu ();

@@ -25,10 +25,10 @@ namespace RalveMex
         {
             if (Log.IsDebugEnabled)
                 Log.Debug(NativeInterop.GetResourceString(4890));
-            // Default properties are written and settings loaded before the extender lookup and
-            // InitProperties, which read from propman.
-            WriteDefaultProperties();
+            // Settings are loaded, then default properties written (they copy the loaded slot and
+            // connection counts), before the extender lookup and InitProperties, which read from propman.
             LoadSettings();
+            WriteDefaultProperties();
             // When the property manager yields nothing usable as IAppExtender, a DummyExtender is
             // used instead, so the Init and DoAction calls below always have an object to call.
             appExtender = propman.GetCodeObject(NativeInterop.GetResourceString(4940)) as IAppExtender;

@@ -38,7 +38,7 @@ namespace RalveMex
 			int
 				nPresetCount;
 
-			nPresetCount = GetPresetCount(presetComboBox);
+			nPresetCount = GetPresetCount(presetCollection.Presets);
 			switch (Programs.GetProgramID(Id))
 			{
 				case Programs.ID.FreeYouTubeToiPhoneConverter:

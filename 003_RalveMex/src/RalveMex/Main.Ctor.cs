@@ -15,7 +15,8 @@ namespace RalveMex
     {
         /// <summary>
         /// Builds the window (Main.36.cs), the preset list and the download list store, then the
-        /// settings, the extender and the window setup that read them.
+        /// settings, the extender and the window setup that read them, then the preset combo and
+        /// the bottom row (InitializeInterface).
         /// </summary>
         public Main()
         {
@@ -28,6 +29,7 @@ namespace RalveMex
             FormClosing += OnMainFormClosing;
             InitializeAppExtender();
             InitializeWindow();
+            InitializeInterface();
         }
 
         /// <summary>
