@@ -59,7 +59,7 @@ namespace AlnoZa.Utils
         }
 
         /// <summary>
-        /// Opens a job for a link. A media file is a video; any other web page is a page with embedded links and its address
+        /// Opens a job for a link. A media file is a video; any other web page is a page with embedded links. Its address
         /// goes into the buffer. Anything else can't be downloaded here.
         /// </summary>
         public static int addJob_raw(string url, StringBuilder info, uint infoSize, ref int urlType, ref uint urlSubtype, ref uint jobId)
@@ -72,8 +72,7 @@ namespace AlnoZa.Utils
             if (urlType < 0)
                 return ErrCantFindContent;
             info.Length = 0;
-            if (urlType == UrlTypePageWithEmbeddedLinks)
-                info.Append(uri.AbsoluteUri);
+            info.Append(uri.AbsoluteUri);
             lock (sync)
             {
                 jobId = ++lastId;

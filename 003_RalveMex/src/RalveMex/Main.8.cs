@@ -481,16 +481,16 @@ namespace RalveMex
 			int
 				nNewLinePos;
 
-			// Returns true only for at least 5 characters, with a newline at index 3 or later and
-			// text after it. For example, "abc\nd" has its newline at 3, and 5 - 3 = 2, so it
-			// passes.
+			// Returns true only for at least 5 characters, with a scheme separator "://" at index 3
+			// or later and text after it. For example, "ftp://a" has its separator at 3, and
+			// 7 - 3 = 4, so it passes.
 			if (strUrl.Length < 5)
 				return false;
-			nNewLinePos = strUrl.IndexOf("\n");
+			nNewLinePos = strUrl.IndexOf("://");
 			if (nNewLinePos < 3)
 				return false;
 
-			return strUrl.Length - nNewLinePos >= 2;
+			return strUrl.Length - nNewLinePos >= 4;
 		}
 
 		/// <summary>
