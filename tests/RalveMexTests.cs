@@ -23,7 +23,7 @@ namespace Tests
         [Fact]
         public void FirstStartShowsMenusEmptyListAndDownloadButtonAndClosingSavesTheDefaults()
         {
-            string settings = Programs.GetRegKey(Programs.ID.FreeYTVDownloader);
+            string settings = RalveMexWindow.SettingsKey;
             RalveMexWindow.ClearSettings();
             using (var window = new RalveMexWindow())
             {

@@ -54,10 +54,13 @@ namespace Tests
             return (T)typeof(RalveMex.Main).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Main);
         }
 
+        /// <summary>The program's settings key (HKCU), under the Id its constructor sets.</summary>
+        public static readonly string SettingsKey = Programs.GetRegKey(Programs.ID.FreeYTVDownloader);
+
         /// <summary>Removes the program's stored settings, so the window starts as on a new machine.</summary>
         public static void ClearSettings()
         {
-            Registry.CurrentUser.DeleteSubKeyTree(Programs.GetRegKey(Programs.ID.FreeYTVDownloader), false);
+            Registry.CurrentUser.DeleteSubKeyTree(SettingsKey, false);
         }
 
         public void Dispose()
