@@ -109,6 +109,8 @@ namespace AlnoZa.VideoUtils
         public static int acceleratorActivated;
         static readonly List<string> presetArgs = new List<string>();
         static readonly List<string> audioArgs = new List<string>();
+        /// <summary>ffmpeg's output formats by the preset's container number.</summary>
+        static readonly string[] ContainerFormats = { "mp4", "webm", "mp3" };
 
         public OnProgressEventHandler progressEventHandler;
         public OnCompletedEventHandler completedEventHandler;
@@ -149,14 +151,18 @@ namespace AlnoZa.VideoUtils
         }
 
         /// <summary>
-        /// Video options of the preset (values of 0 or less keep the source's). The codec and container follow the output
-        /// file's extension, which the caller names from the preset.
+        /// Video options of the preset (values of 0 or less keep the source's). The container (0 MP4, 1 WebM, 2 MP3) names
+        /// the output format, whatever the output file is called; codec 0 leaves the picture out.
         /// </summary>
         public static void setVideoPreset(int codec, int container, double frameRate, int bitrate, int width, int height, bool keepAspect)
         {
             lock (presetArgs)
             {
                 presetArgs.Clear();
+                if (container >= 0 && container < ContainerFormats.Length)
+                    presetArgs.AddRange(new[] { "-f", ContainerFormats[container] });
+                if (codec == 0)
+                    presetArgs.Add("-vn");
                 if (width > 0 && height > 0)
                     presetArgs.AddRange(new[] { "-vf", keepAspect ? string.Format("scale={0}:{1}:force_original_aspect_ratio=decrease", width, height) : string.Format("scale={0}:{1}", width, height) });
                 if (bitrate > 0) presetArgs.AddRange(new[] { "-b:v", bitrate + "k" });

@@ -1,7 +1,9 @@
 // Stands in for the vendor's tag writer library (AlnoZa.TagAdapter.MediaTagsWriter behind IMediaTagsWriter, with its
 // TagAdapter and TagAdapterLib namespaces) that writes ID3/MP4 tags and artwork into converted files. It hands on to
-// TagLibSharp (NuGet).
+// TagLibSharp (NuGet), which is told the file's format by ffprobe (the files are named without an extension).
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using AlnoZa.Utils;
 
 namespace AlnoZa.Utils
@@ -27,10 +29,10 @@ namespace AlnoZa.TagAdapter
             Initialized = true;
         }
 
-        /// <summary>Writes title, artist, album, genre, year, track and the artwork file (if any) into the file.</summary>
+        /// <summary>Writes title, artist, album, genre, year, track and, when asked, the artwork file (if any) into the file.</summary>
         public void Write(string filePath, ConversionInfo info)
         {
-            using (TagLib.File file = TagLib.File.Create(filePath))
+            using (TagLib.File file = MediaFile.Open(filePath))
             {
                 TagLib.Tag tag = file.Tag;
                 tag.Title = info.Title;
@@ -40,10 +42,36 @@ namespace AlnoZa.TagAdapter
                 uint year;
                 tag.Year = uint.TryParse(info.Year, out year) ? year : 0;
                 tag.Track = info.Track > 0 ? (uint)info.Track : 0;
-                if (!string.IsNullOrEmpty(info.ArtworkFileName) && File.Exists(info.ArtworkFileName))
+                if (info.AttachPicture && !string.IsNullOrEmpty(info.ArtworkFileName) && File.Exists(info.ArtworkFileName))
                     tag.Pictures = new TagLib.IPicture[] { new TagLib.Picture(info.ArtworkFileName) };
                 file.Save();
             }
+        }
+    }
+}
+
+namespace AlnoZa.TagAdapter
+{
+    /// <summary>Opens a media file in TagLibSharp by its content, whatever its name: ffprobe names the format.</summary>
+    internal static class MediaFile
+    {
+        public static TagLib.File Open(string filePath)
+        {
+            var info = new ProcessStartInfo("ffprobe", "-v error -show_entries format=format_name -of csv=p=0 \"" + filePath + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                CreateNoWindow = true,
+            };
+            string formats;
+            using (Process process = Process.Start(info))
+            {
+                formats = process.StandardOutput.ReadToEnd().Trim();
+                process.WaitForExit();
+            }
+            // "mov,mp4,m4a,..." gives TagLib's "taglib/mp4", "mp3" its "taglib/mp3"; none known: TagLib refuses the file.
+            string mimeType = formats.Split(',').Select(f => "taglib/" + f).FirstOrDefault(TagLib.FileTypes.AvailableTypes.ContainsKey) ?? "taglib/" + formats;
+            return TagLib.File.Create(new TagLib.File.LocalFileAbstraction(filePath), mimeType, TagLib.ReadStyle.Average);
         }
     }
 }

@@ -1,6 +1,6 @@
 // Stands in for the audio-fingerprint tag lookup (AlnoZa.RockIdHelper over the native RockId library and its web service),
 // which names the artist, title, album, genre, year, track and artwork of a song from its sound. That service can't be had
-// here: the stand-in reads the tags the file already carries, through TagLibSharp (NuGet).
+// here: the stand-in reads the tags the file already carries, through TagLibSharp (NuGet), opening it by its content.
 using System;
 using System.Collections.Generic;
 using AlnoZa.RockId_EXTERN;
@@ -71,7 +71,7 @@ namespace AlnoZa.RockIdHelper
         {
             try
             {
-                using (TagLib.File file = TagLib.File.Create(fileName))
+                using (TagLib.File file = AlnoZa.TagAdapter.MediaFile.Open(fileName))
                 {
                     TagLib.Tag tag = file.Tag;
                     entries.Set(RockIdEntryIds.Artist, tag.FirstPerformer);

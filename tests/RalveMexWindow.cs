@@ -55,7 +55,7 @@ namespace Tests
         }
 
         /// <summary>The program's settings key (HKCU), under the Id its constructor sets.</summary>
-        public static readonly string SettingsKey = Programs.GetRegKey(Programs.ID.FreeYTVDownloader);
+        public static readonly string SettingsKey = Programs.GetRegKey(Programs.ID.FreeYouTubeToiPodConverter);
 
         /// <summary>Removes the program's stored settings, so the window starts as on a new machine.</summary>
         public static void ClearSettings()

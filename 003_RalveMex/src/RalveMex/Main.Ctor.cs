@@ -20,7 +20,7 @@ namespace RalveMex
         /// </summary>
         public Main()
         {
-            Id = Programs.ID.FreeYTVDownloader.ToString();
+            Id = Programs.ID.FreeYouTubeToiPodConverter.ToString();
             InitializeComponent();
             presetCollection = new PresetCollection();
             downloadQueue = new DownloadListStore(downloadView.Items, Path.Combine(FileUtils.GetDvsPath(FileUtils.DvsFolderType.AppData), ProductName));
