@@ -13,20 +13,22 @@ namespace Tests
     /// <summary>003: downloads converted with the chosen preset, their tags, the M3U after the batch, the stream menu.</summary>
     public class RalveMexConversionTests
     {
-        /// <summary>Pastes the link, waits for its row, chooses the first preset making that kind of file, clicks Download
-        /// and waits until the row has ended; the row.</summary>
-        static DliItem Download(RalveMexWindow window, string url, string extension)
+        /// <summary>Pastes the links one by one, waits for their rows, chooses the first preset making that kind of file,
+        /// clicks Download and waits until every row has ended; the rows.</summary>
+        static DliItem[] Download(RalveMexWindow window, string extension, params string[] urls)
         {
-            Clipboard.SetText(url);
-            window.Get<Button>("browseButton").PerformClick();
             Dl2View list = window.Get<Dl2View>("downloadView");
-            RalveMexWindow.Pump(() => list.Items.Cast<DliItem>().Any(i => (i.UserData as DliItemInfo).OriginalUrl == url && i.State == DliItem.ItemState.Ready), 10);
-            DliItem item = list.Items.Cast<DliItem>().First(i => (i.UserData as DliItemInfo).OriginalUrl == url);
+            foreach (string url in urls)
+            {
+                Clipboard.SetText(url);
+                window.Get<Button>("browseButton").PerformClick();
+                RalveMexWindow.Pump(() => list.Items.Cast<DliItem>().Any(i => (i.UserData as DliItemInfo).OriginalUrl == url && i.State == DliItem.ItemState.Ready), 10);
+            }
             ComboBox presets = window.Get<ComboBox>("presetComboBox");
             presets.SelectedIndex = presets.Items.Cast<ComboBoxItem<Preset>>().ToList().FindIndex(p => p.Value != null && p.Value.Extension == extension);
             window.Get<Button>("sessionButton").PerformClick();
-            RalveMexWindow.Pump(() => item.State == DliItem.ItemState.Completed || item.State == DliItem.ItemState.Failed, 20);
-            return item;
+            RalveMexWindow.Pump(() => list.Items.Cast<DliItem>().All(i => i.State == DliItem.ItemState.Completed || i.State == DliItem.ItemState.Failed), 20);
+            return urls.Select(url => list.Items.Cast<DliItem>().Single(i => (i.UserData as DliItemInfo).OriginalUrl == url)).ToArray();
         }
 
         static string Probe(string entries, string file)
@@ -54,7 +56,7 @@ namespace Tests
             using (var window = new RalveMexWindow())
             {
                 string url = server.Ffmpeg("-f lavfi -i testsrc=duration=1:size=160x120:rate=10 -f lavfi -i sine=duration=1 -shortest", "clip.mp4");
-                DliItem item = Download(window, url, "mp3");
+                DliItem item = Download(window, "mp3", url)[0];
                 Assert.Equal(DliItem.ItemState.Completed, item.State);
                 string converted = (item.UserData as DliItemInfo).OutputFileNameAfterConversion;
                 Assert.Equal(new[] { converted }, Directory.GetFiles(folder));
@@ -73,8 +75,29 @@ namespace Tests
             using (var window = new RalveMexWindow())
             {
                 File.WriteAllText(Path.Combine(server.Root, "text.mp4"), "not a video");
-                DliItem item = Download(window, server.Url("text.mp4"), "mp3");
+                DliItem item = Download(window, "mp3", server.Url("text.mp4"))[0];
                 Assert.Equal(DliItem.ItemState.Failed, item.State);
+            }
+            Directory.Delete(folder, true);
+        }
+
+        /// <summary>With the M3U option on (and conversion after all downloads), the end of a batch of two clips converted
+        /// to MP3 writes Playlist.m3u in the output folder, listing both converted files.</summary>
+        [Fact]
+        public void BatchEndWritesM3UOfTheConvertedFiles()
+        {
+            string folder = NewOutputFolder();
+            Regedit.WriteValue(false, RalveMexWindow.SettingsKey, "CreateM3UPlaylist", "True");
+            Regedit.WriteValue(false, RalveMexWindow.SettingsKey, "ConversionAfterDownload", "True");
+            using (var server = new LocalServer())
+            using (var window = new RalveMexWindow())
+            {
+                string clip = "-f lavfi -i testsrc=duration=1:size=160x120:rate=10 -f lavfi -i sine=duration=1 -shortest";
+                DliItem[] items = Download(window, "mp3", server.Ffmpeg(clip, "one.mp4"), server.Ffmpeg(clip, "two.mp4"));
+                string[] converted = items.Select(i => (i.UserData as DliItemInfo).OutputFileNameAfterConversion).ToArray();
+                Assert.All(converted, file => Assert.Equal("mp3", Probe("format=format_name", file)));
+                string[] listed = File.ReadAllLines(Path.Combine(folder, "Playlist.m3u")).Where(line => !line.StartsWith("#")).ToArray();
+                Assert.Equal(converted.OrderBy(f => f), listed.OrderBy(f => f));
             }
             Directory.Delete(folder, true);
         }

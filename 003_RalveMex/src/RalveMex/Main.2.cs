@@ -58,6 +58,8 @@ public partial class Main : DvsMain {
 		}
 
 		RebuildPresetMenu ();
+		BuildPresetsMenu ();
+		CreateExtraMenuItem ();
 		BuildMoreProgramsMenu ();
 		ApplyLocalizedTexts ();
 		RefreshControls ();

@@ -92,10 +92,13 @@ namespace RalveMex
                 return;
 
             DliItemInfo dii = item.UserData as DliItemInfo;
-            // Items with no downloaded file name are left out. If TotalDuration has a fraction,
-            // the int cast drops it, so 125.9 becomes 125.
+            // Items with no downloaded file name are left out. The converted file is listed when it
+            // exists. If TotalDuration has a fraction, the int cast drops it, so 125.9 becomes 125.
             if (dii != null && !string.IsNullOrEmpty(dii.OutputFileNameAfterDownloading))
-                m3uPlaylist.AddTrack(Path.GetFileNameWithoutExtension(dii.OutputFileNameAfterDownloading), dii.OutputFileNameAfterDownloading, (int)dii.TotalDuration);
+            {
+                string filePath = File.Exists(dii.OutputFileNameAfterConversion) ? dii.OutputFileNameAfterConversion : dii.OutputFileNameAfterDownloading;
+                m3uPlaylist.AddTrack(Path.GetFileNameWithoutExtension(filePath), filePath, (int)dii.TotalDuration);
+            }
         }
 
         private void PromptAndCreateItunesPlaylist()
