@@ -108,12 +108,16 @@ namespace AlnoZa.Utils
             }
         }
 
-        /// <summary>Finds the links in a text and puts them, one a line, into the buffer.</summary>
+        /// <summary>
+        /// Puts the links of a text into the buffer, and each line that holds none as it is (the caller tells links from the
+        /// rest), separated by the string the caller splits on.
+        /// </summary>
         public static void parseUrlsFromText(string text, StringBuilder links, uint linksSize)
         {
             links.Length = 0;
-            foreach (Match m in LinkPattern.Matches(text ?? ""))
-                links.Append(m.Value).Append('\n');
+            foreach (string line in (text ?? "").Split('\r', '\n').Where(l => l.Trim().Length > 0))
+                foreach (string entry in LinkPattern.IsMatch(line) ? LinkPattern.Matches(line).Cast<Match>().Select(m => m.Value) : new[] { line.Trim() })
+                    links.Append(entry).Append(App.Native.NativeInterop.GetResourceString(11890));
         }
 
         /// <summary>Only links the stand-in takes as videos reach here, and none is a playlist: nothing to normalise.</summary>

@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using AlnoZa.Controls;
+using AlnoZa.Utils;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The ways a video gets into 003's list: paste, import, command line, playlists.</summary>
+    public class RalveMexAddingTests
+    {
+        const string Clip = "-f lavfi -i testsrc=duration=1:size=320x240:rate=25 -f lavfi -i sine=duration=1 -shortest";
+
+        /// <summary>The window with an empty list: the list kept from an earlier run is removed first.</summary>
+        static RalveMexWindow EmptyWindow()
+        {
+            string store = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "AlnoZa", "RalveMex");
+            if (Directory.Exists(store))
+                Directory.Delete(store, true);
+            return new RalveMexWindow();
+        }
+
+        static DliItem[] Rows(RalveMexWindow window)
+        {
+            return window.Get<Dl2View>("downloadView").Items.Cast<DliItem>().ToArray();
+        }
+
+        /// <summary>Puts the text on the clipboard and clicks Paste.</summary>
+        static void Paste(RalveMexWindow window, string text)
+        {
+            Clipboard.SetText(text);
+            window.Get<Button>("browseButton").PerformClick();
+        }
+
+        /// <summary>Clicks the button with that text in the next other window that opens (a message box), as a user answers it.</summary>
+        static Func<bool> Answer(string button)
+        {
+            bool answered = false;
+            EventHandler click = null;
+            click = delegate
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal))
+                    foreach (Button b in form.Controls.OfType<Button>().Where(b => b.Text == button && b.Visible))
+                    {
+                        Application.Idle -= click;
+                        answered = true;
+                        b.PerformClick();
+                        return;
+                    }
+            };
+            Application.Idle += click;
+            return () => answered;
+        }
+
+        [Fact]
+        public void PastedLinkGivesAReadyRowWithTitleAndAddressAndTheSameLinkAgainAsksAndAddsNone()
+        {
+            using (var server = new LocalServer())
+            using (var window = EmptyWindow())
+            {
+                string url = server.Ffmpeg(Clip, "clip.mp4");
+                Paste(window, url);
+                RalveMexWindow.Pump(() => Rows(window).Length == 1 && Rows(window)[0].State == DliItem.ItemState.Ready, 20);
+                DliItem row = Rows(window)[0];
+                Assert.Equal("clip", row.Title);
+                Assert.Equal(url, row.Url);
+
+                Func<bool> asked = Answer("No");
+                Paste(window, url);
+                Assert.True(asked());
+                RalveMexWindow.Pump(() => true, 1);
+                Assert.Single(Rows(window));
+            }
+        }
+
+        /// <summary>Two links pasted at once give a row each; text that holds no link adds none and says so.</summary>
+        [Fact]
+        public void TwoPastedLinksGiveTwoRowsAndTextWithNoLinkNone()
+        {
+            using (var server = new LocalServer())
+            using (var window = EmptyWindow())
+            {
+                string a = server.Ffmpeg(Clip, "a.mp4"), b = server.Ffmpeg(Clip, "b.mp4");
+                Paste(window, a + "\n" + b + "\n");
+                RalveMexWindow.Pump(() => Rows(window).Count(r => r.State == DliItem.ItemState.Ready) == 2, 20);
+                Assert.Equal(new[] { a, b }, Rows(window).Select(r => r.Url).OrderBy(u => u));
+
+                Func<bool> told = Answer("OK");
+                Paste(window, "no link here");
+                Assert.True(told());
+                Assert.Equal(2, Rows(window).Length);
+            }
+        }
+    }
+}
