@@ -4,11 +4,14 @@
 // page or a text, and downloads over HTTP on a worker thread per download.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
 using AlnoZa.MediaDownloaderEngine;
 
 namespace AlnoZa.Utils
@@ -145,8 +148,9 @@ namespace AlnoZa.Utils
         }
 
         /// <summary>
-        /// Writes the job's media info as JSON (title, duration, and one stream: the file itself, with its size when the
-        /// server tells it). A link that doesn't answer gives its error code and an "error_text:" line.
+        /// Writes the job's media info as JSON: title, duration and the file's streams, video and audio, with their codecs and
+        /// frame sizes, as Debian's ffprobe reads them from the served file; one stream, the file itself, when ffprobe can't
+        /// read it. A link that doesn't answer gives its error code and an "error_text:" line.
         /// </summary>
         public static int getMediaUrlInfo_raw(uint jobId, StringBuilder info, uint infoSize)
         {
@@ -163,14 +167,80 @@ namespace AlnoZa.Utils
                 return error;
             }
             Uri uri = new Uri(url);
-            info.Append(new Newtonsoft.Json.Linq.JObject(
-                new Newtonsoft.Json.Linq.JProperty("title", Path.GetFileNameWithoutExtension(uri.LocalPath)),
-                new Newtonsoft.Json.Linq.JProperty("duration", 0),
-                new Newtonsoft.Json.Linq.JProperty("streams", new Newtonsoft.Json.Linq.JArray(new Newtonsoft.Json.Linq.JObject(
-                    new Newtonsoft.Json.Linq.JProperty("url", url),
-                    new Newtonsoft.Json.Linq.JProperty("extension", Path.GetExtension(uri.AbsolutePath).TrimStart('.').ToLowerInvariant()),
-                    new Newtonsoft.Json.Linq.JProperty("size", size))))).ToString(Newtonsoft.Json.Formatting.None));
+            JObject probe = Probe(uri);
+            var streams = new JArray();
+            double duration = 0;
+            if (probe != null)
+            {
+                string extension = ContainerOf(probe);
+                double.TryParse((string)probe["format"]["duration"], NumberStyles.Float, CultureInfo.InvariantCulture, out duration);
+                var media = probe["streams"].Where(t => ((string)t["codec_type"] == "video" && (int?)t["disposition"]?["attached_pic"] != 1) || (string)t["codec_type"] == "audio").ToList();
+                bool hasVideo = media.Any(t => (string)t["codec_type"] == "video");
+                foreach (JToken t in media)
+                {
+                    // A video stream brings the whole file; an audio stream beside video is its own share of it.
+                    long bitRate;
+                    bool share = hasVideo && (string)t["codec_type"] == "audio" && long.TryParse((string)t["bit_rate"], out bitRate) && duration > 0;
+                    streams.Add(new JObject(
+                        new JProperty("url", url),
+                        new JProperty("index", (int)t["index"]),
+                        new JProperty("type", (string)t["codec_type"]),
+                        new JProperty("codec", (string)t["codec_name"]),
+                        new JProperty("extension", extension),
+                        new JProperty("width", (int?)t["width"] ?? 0),
+                        new JProperty("height", (int?)t["height"] ?? 0),
+                        new JProperty("size", share ? (long)(long.Parse((string)t["bit_rate"]) * duration / 8) : size)));
+                }
+            }
+            if (streams.Count == 0)
+                streams.Add(new JObject(
+                    new JProperty("url", url),
+                    new JProperty("extension", Path.GetExtension(uri.AbsolutePath).TrimStart('.').ToLowerInvariant()),
+                    new JProperty("size", size)));
+            info.Append(new JObject(
+                new JProperty("title", Path.GetFileNameWithoutExtension(uri.LocalPath)),
+                new JProperty("duration", (int)Math.Round(duration)),
+                new JProperty("streams", streams)).ToString(Newtonsoft.Json.Formatting.None));
             return 0;
+        }
+
+        /// <summary>ffprobe's JSON of the file's format and streams; null when it can't read it.</summary>
+        static JObject Probe(Uri uri)
+        {
+            try
+            {
+                var start = new ProcessStartInfo("ffprobe", "-v error -rw_timeout 15000000 -show_format -show_streams -of json \"" + (uri.IsFile ? uri.LocalPath : uri.AbsoluteUri) + "\"")
+                {
+                    UseShellExecute = false,
+                    RedirectStandardOutput = true,
+                    RedirectStandardError = true,
+                };
+                using (System.Diagnostics.Process p = System.Diagnostics.Process.Start(start))
+                {
+                    p.ErrorDataReceived += delegate { };
+                    p.BeginErrorReadLine();
+                    string output = p.StandardOutput.ReadToEnd();
+                    p.WaitForExit();
+                    JObject probe = p.ExitCode == 0 ? JObject.Parse(output) : null;
+                    return probe != null && probe["format"] != null && probe["streams"] != null ? probe : null;
+                }
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>The container as a file extension, from the content: the format ffprobe found and, for MP4, its brand.</summary>
+        static string ContainerOf(JObject probe)
+        {
+            string format = (string)probe["format"]["format_name"] ?? "";
+            if (format.Contains("mp4"))
+                return ((string)probe["format"]["tags"]?["major_brand"] ?? "").StartsWith("3g") ? "3gp"
+                    : probe["streams"].All(t => (string)t["codec_type"] != "video") ? "m4a" : "mp4";
+            if (format.Contains("webm"))
+                return probe["streams"].All(t => new[] { "vp8", "vp9", "av1", "opus", "vorbis" }.Contains((string)t["codec_name"])) ? "webm" : "mkv";
+            return format.Split(',')[0];
         }
 
         /// <summary>Subtitle tracks come only from the site parsers: a plain media link has none.</summary>

@@ -1,6 +1,7 @@
 // Stands in for the reader of the native download helper's media info (VideoInfoDeserializer of dlhpr's wrapper): it reads
 // the JSON that dlhpr.getMediaUrlInfo_raw writes (stubs/Dlhpr.cs) into a settings provider, each value under its key and
-// under "from_json_" + key (the two names 003's two download helpers read), and its streams into m_vStreams.
+// under "from_json_" + key (the two names 003's two download helpers read), and its streams into m_vStreams: an audio stream
+// is audio, a video stream has the container's format and its frame size, and the stream's number in the file is its FormatId.
 using System;
 using System.Collections.Generic;
 using AlnoZa.dlhpr_extern;
@@ -51,8 +52,11 @@ namespace AlnoZa.Utils
                 m_vStreams.Add(new VssHelpers.StreamDef
                 {
                     StreamUrl = (string)s["url"],
+                    FormatId = (int?)s["index"] ?? 0,
                     Size = (ulong)Math.Max(0, (long?)s["size"] ?? 0),
-                    VideoFormat = FormatOf((string)s["extension"]),
+                    VideoFormat = (string)s["type"] == "audio" ? WebMediaFormatType.MEDIA_FORMAT_TYPE_AUDIO : FormatOf((string)s["extension"]),
+                    FrameWidth = (int?)s["width"] ?? 0,
+                    FrameHeight = (int?)s["height"] ?? 0,
                 });
             return 0;
         }

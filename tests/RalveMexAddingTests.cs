@@ -9,17 +9,22 @@ using Xunit;
 namespace Tests
 {
     /// <summary>The ways a video gets into 003's list: paste, import, command line, playlists.</summary>
-    public class RalveMexAddingTests
+    public class RalveMexAddingTests : IDisposable
     {
         const string Clip = "-f lavfi -i testsrc=duration=1:size=320x240:rate=25 -f lavfi -i sine=duration=1 -shortest";
 
-        /// <summary>The window with an empty list: the list kept from an earlier run is removed first.</summary>
-        static RalveMexWindow EmptyWindow()
+        static readonly string store = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "AlnoZa", "RalveMex");
+
+        /// <summary>Each test starts with an empty list and leaves none behind (the window keeps its list between runs).</summary>
+        public RalveMexAddingTests()
         {
-            string store = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "AlnoZa", "RalveMex");
+            Dispose();
+        }
+
+        public void Dispose()
+        {
             if (Directory.Exists(store))
                 Directory.Delete(store, true);
-            return new RalveMexWindow();
         }
 
         static DliItem[] Rows(RalveMexWindow window)
@@ -58,7 +63,7 @@ namespace Tests
         public void PastedLinkGivesAReadyRowWithTitleAndAddressAndTheSameLinkAgainAsksAndAddsNone()
         {
             using (var server = new LocalServer())
-            using (var window = EmptyWindow())
+            using (var window = new RalveMexWindow())
             {
                 string url = server.Ffmpeg(Clip, "clip.mp4");
                 Paste(window, url);
@@ -66,6 +71,11 @@ namespace Tests
                 DliItem row = Rows(window)[0];
                 Assert.Equal("clip", row.Title);
                 Assert.Equal(url, row.Url);
+                // The media info comes from the file: its frame size, duration and both streams (ffprobe).
+                Assert.Equal("MP4 320x240", row.SelectedFormat);
+                Assert.Equal(1, row.Duration);
+                Assert.NotEmpty(row.EstimatedSize);
+                Assert.Equal(new[] { "MP4 320x240", "Audio" }, ((DliItemInfo)row.UserData).StreamDefs.Select(d => d.ToLongString()));
 
                 Func<bool> asked = Answer("No");
                 Paste(window, url);
@@ -80,7 +90,7 @@ namespace Tests
         public void TwoPastedLinksGiveTwoRowsAndTextWithNoLinkNone()
         {
             using (var server = new LocalServer())
-            using (var window = EmptyWindow())
+            using (var window = new RalveMexWindow())
             {
                 string a = server.Ffmpeg(Clip, "a.mp4"), b = server.Ffmpeg(Clip, "b.mp4");
                 Paste(window, a + "\n" + b + "\n");
