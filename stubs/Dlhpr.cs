@@ -176,15 +176,18 @@ namespace AlnoZa.Utils
                 double.TryParse((string)probe["format"]["duration"], NumberStyles.Float, CultureInfo.InvariantCulture, out duration);
                 var media = probe["streams"].Where(t => ((string)t["codec_type"] == "video" && (int?)t["disposition"]?["attached_pic"] != 1) || (string)t["codec_type"] == "audio").ToList();
                 bool hasVideo = media.Any(t => (string)t["codec_type"] == "video");
+                // With several video or several audio streams each is a link of its own (its number after '#'): the
+                // download keeps only that stream, and a video stream is joined with an audio stream after it.
+                bool split = media.Count(t => (string)t["codec_type"] == "video") > 1 || media.Count(t => (string)t["codec_type"] == "audio") > 1;
                 foreach (JToken t in media)
                 {
                     // A video stream brings the whole file; an audio stream beside video is its own share of it.
                     long bitRate;
                     bool share = hasVideo && (string)t["codec_type"] == "audio" && long.TryParse((string)t["bit_rate"], out bitRate) && duration > 0;
                     streams.Add(new JObject(
-                        new JProperty("url", url),
+                        new JProperty("url", split ? url + "#" + (int)t["index"] : url),
                         new JProperty("index", (int)t["index"]),
-                        new JProperty("type", (string)t["codec_type"]),
+                        new JProperty("type", split && (string)t["codec_type"] == "video" ? "video_only" : (string)t["codec_type"]),
                         new JProperty("codec", (string)t["codec_name"]),
                         new JProperty("extension", extension),
                         new JProperty("width", (int?)t["width"] ?? 0),

@@ -66,6 +66,50 @@ namespace AlnoZa.AVConverter
             }
         }
 
+        /// <summary>Keeps only the stream of that number in the file, in the file's own container; 0 when done.</summary>
+        public static int TakeStream(string path, string stream)
+        {
+            string taken = path + ".stream";
+            int result = Run(new[] { "-i", path, "-map", "0:" + stream, "-c", "copy", "-f", MuxerOf(path), taken });
+            if (result == 0)
+            {
+                File.Delete(path);
+                File.Move(taken, path);
+            }
+            return result;
+        }
+
+        /// <summary>ffmpeg's muxer for the file's own container, read from its content: MP4 where that is one of its names.</summary>
+        public static string MuxerOf(string path)
+        {
+            string[] names = FormatNames(path);
+            return names.Contains("mp4") ? "mp4" : names[0];
+        }
+
+        /// <summary>The names ffprobe gives the file's format ("mov,mp4,m4a,..."); one empty name when it can't read it.</summary>
+        public static string[] FormatNames(string path)
+        {
+            var info = new ProcessStartInfo("ffprobe", "-v error -show_entries format=format_name -of csv=p=0 \"" + path + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                CreateNoWindow = true,
+            };
+            try
+            {
+                using (Process process = Process.Start(info))
+                {
+                    string names = process.StandardOutput.ReadToEnd().Trim();
+                    process.WaitForExit();
+                    return names.Split(',');
+                }
+            }
+            catch (Win32Exception)
+            {
+                return new[] { "" };
+            }
+        }
+
         static double Seconds(Match m)
         {
             return int.Parse(m.Groups[1].Value) * 3600 + int.Parse(m.Groups[2].Value) * 60 + double.Parse(m.Groups[3].Value, CultureInfo.InvariantCulture);
@@ -78,10 +122,10 @@ namespace AlnoZa.VideoUtils
     /// <summary>Joins downloaded streams and re-wraps audio without re-encoding.</summary>
     public static class mmconv
     {
-        /// <summary>Muxes a video-only and an audio-only file into one; 0 when done.</summary>
+        /// <summary>Muxes a video-only and an audio-only file into one, in the video file's container; 0 when done.</summary>
         public static int uniteStreams(string videoPath, string audioPath, string outputPath)
         {
-            return Ffmpeg.Run(new[] { "-i", videoPath, "-i", audioPath, "-map", "0:v", "-map", "1:a", "-c", "copy", outputPath });
+            return Ffmpeg.Run(new[] { "-i", videoPath, "-i", audioPath, "-map", "0:v", "-map", "1:a", "-c", "copy", "-f", Ffmpeg.MuxerOf(videoPath), outputPath });
         }
 
         /// <summary>Copies the audio stream of a file into the container of the output's extension; 0 when done.</summary>

@@ -87,7 +87,10 @@ namespace AlnoZa.MediaDownloaderEngine
                             Thread.Sleep((int)(Downloaded / 1024.0 / maxSpeedKb * 1000 - clock.ElapsedMilliseconds));
                     }
                 }
-                Completed = !stopRequested;
+                // A link to one stream of the file (its number after '#') keeps only that stream; ffmpeg's code when it can't.
+                if (!stopRequested && url.Fragment.Length > 1)
+                    Error = AlnoZa.AVConverter.Ffmpeg.TakeStream(fileName, url.Fragment.Substring(1));
+                Completed = !stopRequested && Error == 0;
             }
             catch (Exception e)
             {

@@ -1,7 +1,6 @@
 // Stands in for the vendor's tag writer library (AlnoZa.TagAdapter.MediaTagsWriter behind IMediaTagsWriter, with its
 // TagAdapter and TagAdapterLib namespaces) that writes ID3/MP4 tags and artwork into converted files. It hands on to
 // TagLibSharp (NuGet), which is told the file's format by ffprobe (the files are named without an extension).
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using AlnoZa.Utils;
@@ -57,20 +56,9 @@ namespace AlnoZa.TagAdapter
     {
         public static TagLib.File Open(string filePath)
         {
-            var info = new ProcessStartInfo("ffprobe", "-v error -show_entries format=format_name -of csv=p=0 \"" + filePath + "\"")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                CreateNoWindow = true,
-            };
-            string formats;
-            using (Process process = Process.Start(info))
-            {
-                formats = process.StandardOutput.ReadToEnd().Trim();
-                process.WaitForExit();
-            }
+            string[] formats = AlnoZa.AVConverter.Ffmpeg.FormatNames(filePath);
             // "mov,mp4,m4a,..." gives TagLib's "taglib/mp4", "mp3" its "taglib/mp3"; none known: TagLib refuses the file.
-            string mimeType = formats.Split(',').Select(f => "taglib/" + f).FirstOrDefault(TagLib.FileTypes.AvailableTypes.ContainsKey) ?? "taglib/" + formats;
+            string mimeType = formats.Select(f => "taglib/" + f).FirstOrDefault(TagLib.FileTypes.AvailableTypes.ContainsKey) ?? "taglib/" + formats[0];
             return TagLib.File.Create(new TagLib.File.LocalFileAbstraction(filePath), mimeType, TagLib.ReadStyle.Average);
         }
     }

@@ -1,7 +1,8 @@
 // Stands in for the reader of the native download helper's media info (VideoInfoDeserializer of dlhpr's wrapper): it reads
 // the JSON that dlhpr.getMediaUrlInfo_raw writes (stubs/Dlhpr.cs) into a settings provider, each value under its key and
 // under "from_json_" + key (the two names 003's two download helpers read), and its streams into m_vStreams: an audio stream
-// is audio, a video stream has the container's format and its frame size, and the stream's number in the file is its FormatId.
+// is audio, a video stream has the container's format (video only when it is to be joined with audio) and its frame size,
+// and the stream's number in the file is its FormatId.
 using System;
 using System.Collections.Generic;
 using AlnoZa.dlhpr_extern;
@@ -54,7 +55,8 @@ namespace AlnoZa.Utils
                     StreamUrl = (string)s["url"],
                     FormatId = (int?)s["index"] ?? 0,
                     Size = (ulong)Math.Max(0, (long?)s["size"] ?? 0),
-                    VideoFormat = (string)s["type"] == "audio" ? WebMediaFormatType.MEDIA_FORMAT_TYPE_AUDIO : FormatOf((string)s["extension"]),
+                    VideoFormat = (string)s["type"] == "audio" ? WebMediaFormatType.MEDIA_FORMAT_TYPE_AUDIO
+                        : (string)s["type"] == "video_only" ? WebMediaFormatType.MEDIA_FORMAT_TYPE_VIDEO_ONLY : FormatOf((string)s["extension"]),
                     FrameWidth = (int?)s["width"] ?? 0,
                     FrameHeight = (int?)s["height"] ?? 0,
                 });

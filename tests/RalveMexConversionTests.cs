@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using AlnoZa.Controls;
 using AlnoZa.Presets;
@@ -98,6 +100,47 @@ namespace Tests
                 Assert.All(converted, file => Assert.Equal("mp3", Probe("format=format_name", file)));
                 string[] listed = File.ReadAllLines(Path.Combine(folder, "Playlist.m3u")).Where(line => !line.StartsWith("#")).ToArray();
                 Assert.Equal(converted.OrderBy(f => f), listed.OrderBy(f => f));
+            }
+            Directory.Delete(folder, true);
+        }
+
+        /// <summary>A served file with two video streams and one audio stream: a click on the row's format text opens the
+        /// stream menu listing all three; the larger picture chosen there is what gets downloaded (kept beside the MP3 with
+        /// "save original files"), joined with the audio.</summary>
+        [Fact]
+        public void StreamMenuOffersEveryStreamAndTheChosenOneIsDownloaded()
+        {
+            string folder = NewOutputFolder();
+            Regedit.WriteValue(false, RalveMexWindow.SettingsKey, "SaveOriginalFiles", "True");
+            using (var server = new LocalServer())
+            using (var window = new RalveMexWindow())
+            {
+                string url = server.Ffmpeg("-f lavfi -i testsrc=duration=1:size=160x120:rate=10 -f lavfi -i testsrc=duration=1:size=320x240:rate=10 "
+                    + "-f lavfi -i sine=duration=1 -map 0 -map 1 -map 2 -shortest", "two.mp4");
+                Clipboard.SetText(url);
+                window.Get<Button>("browseButton").PerformClick();
+                Dl2View list = window.Get<Dl2View>("downloadView");
+                RalveMexWindow.Pump(() => list.Items.Count == 1 && list.Items[0].State == DliItem.ItemState.Ready, 10);
+                DliItem item = list.Items[0];
+                ComboBox presets = window.Get<ComboBox>("presetComboBox");
+                presets.SelectedIndex = presets.Items.Cast<ComboBoxItem<Preset>>().ToList().FindIndex(p => p.Value != null && p.Value.Extension == "mp3");
+
+                Point format = list.PointToClient(list.GetRowSpecialPoint(item));
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 1, format.X, format.Y, 0) });
+                ContextMenuStrip menu = window.Get<ContextMenuStrip>("contextMenuStrip");
+                RalveMexWindow.Pump(() => menu.Visible, 5);
+                ToolStripItem[] streams = menu.Items.Cast<ToolStripItem>().Where(i => i.Tag is VssHelpers.StreamDef).ToArray();
+                Assert.Equal(3, streams.Length);
+                Assert.Contains(streams, i => i.Text.Contains("160x120"));
+                streams.Single(i => i.Text.Contains("320x240")).PerformClick();
+                menu.Close();
+
+                window.Get<Button>("sessionButton").PerformClick();
+                RalveMexWindow.Pump(() => item.State == DliItem.ItemState.Completed || item.State == DliItem.ItemState.Failed, 20);
+                Assert.Equal(DliItem.ItemState.Completed, item.State);
+                string downloaded = (item.UserData as DliItemInfo).OutputFileNameAfterDownloading;
+                Assert.Equal("320,240", Probe("stream=width,height -select_streams v", downloaded).Replace("\n", ","));
+                Assert.Equal("audio", Probe("stream=codec_type -select_streams a", downloaded));
             }
             Directory.Delete(folder, true);
         }
