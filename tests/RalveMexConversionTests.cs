@@ -68,6 +68,33 @@ namespace Tests
             Directory.Delete(folder, true);
         }
 
+        /// <summary>Automatic tagging (Downloads menu) looks up the converted file's tags and writes them: the artist and
+        /// album another tagger put in the file after conversion end up in the row's tags and stay in the file.</summary>
+        [Fact]
+        public void AutomaticTaggingWritesTheTagsItLooksUp()
+        {
+            string folder = NewOutputFolder();
+            using (var server = new LocalServer())
+            using (var window = new RalveMexWindow())
+            {
+                DliItem item = Download(window, "mp3", server.Ffmpeg("-f lavfi -i sine=duration=1", "song.mp3"))[0];
+                string converted = (item.UserData as DliItemInfo).OutputFileNameAfterConversion;
+                using (TagLib.File file = TagLib.File.Create(new TagLib.File.LocalFileAbstraction(converted), "taglib/mp3", TagLib.ReadStyle.Average))
+                {
+                    file.Tag.Performers = new[] { "Band" };
+                    file.Tag.Album = "Record";
+                    file.Save();
+                }
+                ToolStripMenuItem autoTags = window.Get<ToolStripMenuItem>("startMenuItem2");
+                ((ToolStripMenuItem)autoTags.OwnerItem).ShowDropDown();
+                autoTags.PerformClick();
+                RalveMexWindow.Pump(() => ((item.UserData as DliItemInfo).ConvItem.Info as ConversionInfo).Artist == "Band", 5);
+                RalveMexWindow.Pump(() => Probe("format_tags=album", converted) == "Record" && Probe("format_tags=title", converted) == "song", 5);
+                Assert.Equal("Band", Probe("format_tags=artist", converted));
+            }
+            Directory.Delete(folder, true);
+        }
+
         /// <summary>A text file served as .mp4 downloads, but the converter can't read it: the row ends Failed.</summary>
         [Fact]
         public void FileTheConverterCannotReadEndsFailed()

@@ -128,12 +128,11 @@ namespace RalveMex
 
         private void WriteTagsWithRetry(AlnoZa.Utils.TagsInfo e, int result, AlnoZa.RockIdHelper.DictHelper d, bool isUpdate)
         {
-            // This method is reached from the analysis worker thread. BeginInvoke only queues the
-            // call on the UI thread and returns at once, so the caller goes on to close the tags
-            // form before the tags are filled.
+            // This method is reached from the analysis worker thread. The tags are filled on the UI
+            // thread before the worker goes on to clear the entries and write the file.
             if (this.InvokeRequired)
             {
-                this.BeginInvoke((Delegate)new Main.TagWriteCallback(this.WriteTagsWithRetry), new object[4]
+                this.Invoke((Delegate)new Main.TagWriteCallback(this.WriteTagsWithRetry), new object[4]
                 {
                     (object) e,
                     (object) result,
