@@ -13,8 +13,24 @@ using Xunit;
 namespace Tests
 {
     /// <summary>003: downloads converted with the chosen preset, their tags, the M3U after the batch, the stream menu.</summary>
-    public class RalveMexConversionTests
+    public class RalveMexConversionTests : IDisposable
     {
+        /// <summary>The output folder of each test, set in settings that start as on a new machine and are removed after.</summary>
+        readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+
+        public RalveMexConversionTests()
+        {
+            Directory.CreateDirectory(folder);
+            RalveMexWindow.ClearSettings();
+            Regedit.WriteValue(false, RalveMexWindow.SettingsKey, "OutputFolder", folder);
+        }
+
+        public void Dispose()
+        {
+            RalveMexWindow.ClearSettings();
+            Directory.Delete(folder, true);
+        }
+
         /// <summary>Pastes the links one by one, waits for their rows, chooses the first preset making that kind of file,
         /// clicks Download and waits until every row has ended; the rows.</summary>
         static DliItem[] Download(RalveMexWindow window, string extension, params string[] urls)
@@ -39,21 +55,11 @@ namespace Tests
                 return p.StandardOutput.ReadToEnd().Trim();
         }
 
-        static string NewOutputFolder()
-        {
-            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            RalveMexWindow.ClearSettings();
-            Regedit.WriteValue(false, RalveMexWindow.SettingsKey, "OutputFolder", folder);
-            return folder;
-        }
-
         /// <summary>A served clip, pasted and downloaded with an MP3 preset, ends as an MP3 file (no longer the MP4) that
         /// carries the row's title as its title tag.</summary>
         [Fact]
         public void PastedClipConvertedWithMp3PresetIsMp3AndCarriesItsTitle()
         {
-            string folder = NewOutputFolder();
             using (var server = new LocalServer())
             using (var window = new RalveMexWindow())
             {
@@ -65,7 +71,6 @@ namespace Tests
                 Assert.Equal("mp3", Probe("format=format_name", converted));
                 Assert.Equal("clip", Probe("format_tags=title", converted));
             }
-            Directory.Delete(folder, true);
         }
 
         /// <summary>Automatic tagging (Downloads menu) looks up the converted file's tags and writes them: the artist and
@@ -73,7 +78,6 @@ namespace Tests
         [Fact]
         public void AutomaticTaggingWritesTheTagsItLooksUp()
         {
-            string folder = NewOutputFolder();
             using (var server = new LocalServer())
             using (var window = new RalveMexWindow())
             {
@@ -92,14 +96,12 @@ namespace Tests
                 RalveMexWindow.Pump(() => Probe("format_tags=album", converted) == "Record" && Probe("format_tags=title", converted) == "song", 5);
                 Assert.Equal("Band", Probe("format_tags=artist", converted));
             }
-            Directory.Delete(folder, true);
         }
 
         /// <summary>A text file served as .mp4 downloads, but the converter can't read it: the row ends Failed.</summary>
         [Fact]
         public void FileTheConverterCannotReadEndsFailed()
         {
-            string folder = NewOutputFolder();
             using (var server = new LocalServer())
             using (var window = new RalveMexWindow())
             {
@@ -107,7 +109,6 @@ namespace Tests
                 DliItem item = Download(window, "mp3", server.Url("text.mp4"))[0];
                 Assert.Equal(DliItem.ItemState.Failed, item.State);
             }
-            Directory.Delete(folder, true);
         }
 
         /// <summary>With the M3U option on (and conversion after all downloads), the end of a batch of two clips converted
@@ -115,7 +116,6 @@ namespace Tests
         [Fact]
         public void BatchEndWritesM3UOfTheConvertedFiles()
         {
-            string folder = NewOutputFolder();
             Regedit.WriteValue(false, RalveMexWindow.SettingsKey, "CreateM3UPlaylist", "True");
             Regedit.WriteValue(false, RalveMexWindow.SettingsKey, "ConversionAfterDownload", "True");
             using (var server = new LocalServer())
@@ -128,16 +128,14 @@ namespace Tests
                 string[] listed = File.ReadAllLines(Path.Combine(folder, "Playlist.m3u")).Where(line => !line.StartsWith("#")).ToArray();
                 Assert.Equal(converted.OrderBy(f => f), listed.OrderBy(f => f));
             }
-            Directory.Delete(folder, true);
         }
 
         /// <summary>A served file with two video streams and one audio stream: a click on the row's format text opens the
-        /// stream menu listing all three; the larger picture chosen there is what gets downloaded (kept beside the MP3 with
-        /// "save original files"), joined with the audio.</summary>
+        /// stream menu listing all three; the smaller picture chosen there instead of the larger one is what gets downloaded
+        /// (kept beside the MP3 with "save original files"), joined with the audio.</summary>
         [Fact]
         public void StreamMenuOffersEveryStreamAndTheChosenOneIsDownloaded()
         {
-            string folder = NewOutputFolder();
             Regedit.WriteValue(false, RalveMexWindow.SettingsKey, "SaveOriginalFiles", "True");
             using (var server = new LocalServer())
             using (var window = new RalveMexWindow())
@@ -158,18 +156,17 @@ namespace Tests
                 RalveMexWindow.Pump(() => menu.Visible, 5);
                 ToolStripItem[] streams = menu.Items.Cast<ToolStripItem>().Where(i => i.Tag is VssHelpers.StreamDef).ToArray();
                 Assert.Equal(3, streams.Length);
-                Assert.Contains(streams, i => i.Text.Contains("160x120"));
-                streams.Single(i => i.Text.Contains("320x240")).PerformClick();
+                Assert.Contains(streams, i => i.Text.Contains("320x240") && ((ToolStripMenuItem)i).Checked);
+                streams.Single(i => i.Text.Contains("160x120")).PerformClick();
                 menu.Close();
 
                 window.Get<Button>("sessionButton").PerformClick();
                 RalveMexWindow.Pump(() => item.State == DliItem.ItemState.Completed || item.State == DliItem.ItemState.Failed, 20);
                 Assert.Equal(DliItem.ItemState.Completed, item.State);
                 string downloaded = (item.UserData as DliItemInfo).OutputFileNameAfterDownloading;
-                Assert.Equal("320,240", Probe("stream=width,height -select_streams v", downloaded).Replace("\n", ","));
+                Assert.Equal("160,120", Probe("stream=width,height -select_streams v", downloaded).Replace("\n", ","));
                 Assert.Equal("audio", Probe("stream=codec_type -select_streams a", downloaded));
             }
-            Directory.Delete(folder, true);
         }
     }
 }
