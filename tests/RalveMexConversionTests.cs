@@ -15,20 +15,29 @@ namespace Tests
     /// <summary>003: downloads converted with the chosen preset, their tags, the M3U after the batch, the stream menu.</summary>
     public class RalveMexConversionTests : IDisposable
     {
-        /// <summary>The output folder of each test, set in settings that start as on a new machine and are removed after.</summary>
+        /// <summary>The output folder of each test, set in settings that start as on a new machine; they, the stored
+        /// download list and the folder are removed after the test.</summary>
         readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        static readonly string downloadList = FileUtils.GetDvsPath(FileUtils.DvsFolderType.AppData, "RalveMex");
 
         public RalveMexConversionTests()
         {
+            StartAsNew();
             Directory.CreateDirectory(folder);
-            RalveMexWindow.ClearSettings();
             Regedit.WriteValue(false, RalveMexWindow.SettingsKey, "OutputFolder", folder);
         }
 
         public void Dispose()
         {
-            RalveMexWindow.ClearSettings();
+            StartAsNew();
             Directory.Delete(folder, true);
+        }
+
+        static void StartAsNew()
+        {
+            RalveMexWindow.ClearSettings();
+            if (Directory.Exists(downloadList))
+                Directory.Delete(downloadList, true);
         }
 
         /// <summary>Pastes the links one by one, waits for their rows, chooses the first preset making that kind of file,
