@@ -148,7 +148,7 @@ namespace AlnoZa.Utils
         }
 
         /// <summary>
-        /// Writes the job's media info as JSON: title, duration and the file's streams, video and audio, with their codecs and
+        /// Writes the job's media info as JSON: title, duration, thumbnail and the file's streams, video and audio, with their codecs and
         /// frame sizes, as Debian's ffprobe reads them from the served file; one stream, the file itself, when ffprobe can't
         /// read it. A link that doesn't answer gives its error code and an "error_text:" line.
         /// </summary>
@@ -200,9 +200,13 @@ namespace AlnoZa.Utils
                     new JProperty("url", url),
                     new JProperty("extension", Path.GetExtension(uri.AbsolutePath).TrimStart('.').ToLowerInvariant()),
                     new JProperty("size", size)));
+            // A picture served beside the file (its name, .jpg) is its thumbnail, as a site serves one.
+            Uri picture = new Uri(uri, Path.GetFileNameWithoutExtension(uri.LocalPath) + ".jpg");
+            long pictureSize;
             info.Append(new JObject(
                 new JProperty("title", Path.GetFileNameWithoutExtension(uri.LocalPath)),
                 new JProperty("duration", (int)Math.Round(duration)),
+                new JProperty("thumbnail_url", HttpDownload.GetSize(picture, proxy, out pictureSize) == 0 ? picture.AbsoluteUri : ""),
                 new JProperty("streams", streams)).ToString(Newtonsoft.Json.Formatting.None));
             return 0;
         }

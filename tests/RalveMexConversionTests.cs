@@ -64,21 +64,23 @@ namespace Tests
                 return p.StandardOutput.ReadToEnd().Trim();
         }
 
-        /// <summary>A served clip, pasted and downloaded with an MP3 preset, ends as an MP3 file (no longer the MP4) that
-        /// carries the row's title as its title tag.</summary>
+        /// <summary>A served clip, pasted and downloaded with an MP3 preset, ends as an MP3 file in place of the download,
+        /// carrying the row's title as its title tag and the picture served beside the clip as its artwork.</summary>
         [Fact]
-        public void PastedClipConvertedWithMp3PresetIsMp3AndCarriesItsTitle()
+        public void PastedClipConvertedWithMp3PresetIsMp3AndCarriesItsTitleAndArtwork()
         {
             using (var server = new LocalServer())
             using (var window = new RalveMexWindow())
             {
                 string url = server.Ffmpeg("-f lavfi -i testsrc=duration=1:size=160x120:rate=10 -f lavfi -i sine=duration=1 -shortest", "clip.mp4");
+                server.Ffmpeg("-f lavfi -i testsrc=size=64x48 -frames:v 1", "clip.jpg");
                 DliItem item = Download(window, "mp3", url)[0];
                 Assert.Equal(DliItem.ItemState.Completed, item.State);
                 string converted = (item.UserData as DliItemInfo).OutputFileNameAfterConversion;
-                Assert.Equal(new[] { converted }, Directory.GetFiles(folder));
+                Assert.False(File.Exists((item.UserData as DliItemInfo).OutputFileNameAfterDownloading));
                 Assert.Equal("mp3", Probe("format=format_name", converted));
                 Assert.Equal("clip", Probe("format_tags=title", converted));
+                Assert.Equal("mjpeg,64,48", Probe("stream=codec_name,width,height -select_streams v", converted).Replace("\n", ","));
             }
         }
 
