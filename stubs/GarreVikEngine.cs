@@ -57,7 +57,9 @@ namespace Stubs
         {
             if (openedUrl == null || ulItem != 0)
             {
-                lastError = TInternalErrorCode.K_INVALID_PARAMETER;
+                // After a failed Open, its error stands.
+                if (openedUrl != null || lastError == TInternalErrorCode.K_SUCCESS)
+                    lastError = TInternalErrorCode.K_INVALID_PARAMETER;
                 return;
             }
             try

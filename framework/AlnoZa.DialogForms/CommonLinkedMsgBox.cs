@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
+using AlnoZa.Utils;
 
 namespace AlnoZa.DialogForms
 {
@@ -43,7 +43,7 @@ namespace AlnoZa.DialogForms
                 if (!(control is LinkLabel) && !string.IsNullOrEmpty(address))
                 {
                     control.Cursor = Cursors.Hand;
-                    control.Click += delegate { Process.Start(address); };
+                    control.Click += delegate { NetUtils.OpenUrlInBrowser(address); };
                 }
                 Controls.Add(control);
             }

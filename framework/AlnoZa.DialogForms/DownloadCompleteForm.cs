@@ -1,6 +1,6 @@
-using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
+using AlnoZa.Utils;
 
 namespace AlnoZa.DialogForms
 {
@@ -25,7 +25,7 @@ namespace AlnoZa.DialogForms
             openButton.Text = "Open folder";
             openButton.DialogResult = DialogResult.OK;
             openButton.SetBounds(148, 65, 95, 23);
-            openButton.Click += delegate { Process.Start(folder); };
+            openButton.Click += delegate { FileUtils.OpenDirectory(folder); };
             Button closeButton = new Button();
             closeButton.Text = "Close";
             closeButton.DialogResult = DialogResult.Cancel;

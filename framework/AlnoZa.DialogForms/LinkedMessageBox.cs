@@ -1,6 +1,6 @@
-using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
+using AlnoZa.Utils;
 
 namespace AlnoZa.DialogForms
 {
@@ -21,7 +21,7 @@ namespace AlnoZa.DialogForms
             ClientSize = new Size(400, 150);
             textLabel.SetBounds(12, 12, 376, 80);
             link.SetBounds(12, 95, 376, 20);
-            link.LinkClicked += delegate { Process.Start((string)link.Tag); };
+            link.LinkClicked += delegate { NetUtils.OpenUrlInBrowser((string)link.Tag); };
             Button okButton = new Button();
             okButton.Text = "OK";
             okButton.DialogResult = DialogResult.OK;

@@ -157,7 +157,7 @@ namespace AlnoZa.Utils
         /// <summary>Opens the folder in the file manager.</summary>
         public static void OpenDirectory(string folder)
         {
-            Process.Start(folder);
+            ProcUtils.ShellOpen(folder);
         }
 
         /// <summary>Opens the folder that holds the file (on Windows with the file selected).</summary>

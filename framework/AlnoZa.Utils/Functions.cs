@@ -74,13 +74,11 @@ namespace AlnoZa.Utils
             return false;
         }
 
-        /// <summary>Turns the computer off (powerOff) or restarts it; force closes programs that do not end by themselves.</summary>
+        /// <summary>Turns the computer off (powerOff) or restarts it; force closes programs that do not end by themselves. The
+        /// host's shutdown is a stand-in here (stubs/SystemShutdown.cs): it records the request.</summary>
         public static void Shutdown(bool force, bool powerOff)
         {
-            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
-                Process.Start("shutdown", (powerOff ? "/s" : "/r") + (force ? " /f" : "") + " /t 0");
-            else
-                Process.Start("shutdown", (powerOff ? "-h" : "-r") + " now");
+            SystemShutdown.Request(force, powerOff);
         }
 
         /// <summary>Plays the system sound that tells a job ended well (Asterisk) or badly (Hand).</summary>

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 
 namespace AlnoZa.Utils
 {
@@ -21,7 +20,7 @@ namespace AlnoZa.Utils
         {
             try
             {
-                Process.Start(url);
+                ProcUtils.ShellOpen(url);
                 return 0;
             }
             catch (Exception)

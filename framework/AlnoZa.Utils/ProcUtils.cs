@@ -27,5 +27,15 @@ namespace AlnoZa.Utils
             }
             return false;
         }
+
+        /// <summary>Opens an address, a file or a folder with the program the desktop has for it: through the shell on
+        /// Windows, elsewhere through xdg-open (Mono can't shell-open them). Throws when it can't be handed over.</summary>
+        public static void ShellOpen(string target)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                Process.Start(target);
+            else
+                Process.Start(new ProcessStartInfo("xdg-open", "\"" + target + "\"") { UseShellExecute = false });
+        }
     }
 }
