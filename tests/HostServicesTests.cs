@@ -52,11 +52,13 @@ namespace Tests
                 Assert.Single(File.ReadAllLines(record));
                 Assert.Contains("power off", File.ReadAllText(record));
             }
+            File.Delete(record);
+            RalveMexWindow.ClearSettings();
         }
 
         /// <summary>
         /// With no row selected the list's open-folder item opens the output folder, and the Help menu's website item its
-        /// page: both are handed to xdg-open (here a stand-in on the PATH that writes down what it is given), and the
+        /// page: both are handed to xdg-open (here a script on the PATH that writes down what it is given), and the
         /// window stays up.
         /// </summary>
         [Fact]
@@ -87,6 +89,7 @@ namespace Tests
             {
                 Environment.SetEnvironmentVariable("PATH", path);
                 Directory.Delete(bin, true);
+                RalveMexWindow.ClearSettings();
             }
         }
 
