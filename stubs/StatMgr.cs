@@ -1,8 +1,10 @@
 // Stands in for the usage-statistics client (AlnoZa.SlibPinv.StatMgr over the native statistics library) that reports added,
 // downloaded and failed items, ad and signature errors to the vendor's statistics web service. That service can't be had
-// here: the stand-in keeps the reports on this machine, in Events, and sends nothing.
+// here: the stand-in keeps the reports on this machine, in Events and as lines of statistics.log in the temporary folder,
+// and sends nothing.
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace AlnoZa.SlibPinv
 {
@@ -26,6 +28,9 @@ namespace AlnoZa.SlibPinv
         public const int NotInitialized = 1;
         readonly List<string> events = new List<string>();
         bool initialized;
+
+        /// <summary>The file each report is added to as a line.</summary>
+        public static readonly string LogPath = Path.Combine(Path.GetTempPath(), "statistics.log");
 
         /// <summary>The reports made so far, one line each: the event's name and its values.</summary>
         public IList<string> Events
@@ -69,8 +74,12 @@ namespace AlnoZa.SlibPinv
         {
             if (!initialized)
                 throw new StatMgrException(0, NotInitialized, "The statistics manager is not initialized.");
+            string line = name + " " + string.Join(" ", values);
             lock (events)
-                events.Add(name + " " + string.Join(" ", values));
+            {
+                events.Add(line);
+                File.AppendAllText(LogPath, DateTime.Now.ToString("s") + " " + line + Environment.NewLine);
+            }
         }
     }
 }

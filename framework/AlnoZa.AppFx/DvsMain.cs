@@ -49,11 +49,14 @@ namespace AlnoZa.AppFx
         protected bool m_bIsActivated;
         /// <summary>Set when CheckProxy finds another proxy than the one in use.</summary>
         protected bool m_bProxyIsChanged;
+        /// <summary>When set, minimising hides the window; the program's tray icon brings it back.</summary>
+        protected bool minimizeToTray;
 
         private PropsProvider provider;
         private Splash splash;
         private string proxyInUse;
         private bool? firstRun;
+        private bool showing;
 
         public DvsMain()
         {
@@ -65,7 +68,7 @@ namespace AlnoZa.AppFx
             propman[App_Title_PN] = Application.ProductName;
             controller = new AppController(propman);
             ResourceManager = new TextResourceManager(GetType());
-            updateChecker = new UpdateChecker(DvsUrls.UpdateDirectoryUrl + "update.txt", program.GetName().Version);
+            updateChecker = new UpdateChecker(DvsUrls.UpdateDirectoryUrl + "update.txt", GetType().Assembly.GetName().Version);
             updateChecker.Completed += OnUpdateChecked;
         }
 
@@ -109,6 +112,22 @@ namespace AlnoZa.AppFx
         {
             WriteProviderValues();
             base.OnFormClosed(e);
+        }
+
+        /// <summary>Minimised with minimizeToTray set, the window is hidden (to the tray icon); not while it is being shown
+        /// again, when it may still be minimised.</summary>
+        protected override void OnResize(EventArgs e)
+        {
+            base.OnResize(e);
+            if (minimizeToTray && !showing && WindowState == FormWindowState.Minimized)
+                Hide();
+        }
+
+        protected override void SetVisibleCore(bool value)
+        {
+            showing = value;
+            base.SetVisibleCore(value);
+            showing = false;
         }
 
         public void SetSplash(Splash splash)

@@ -16,7 +16,12 @@ namespace AlnoZa.Utils
         public const string SupportUrl = CompanyRootUrl + "support/";
         public const string DonateUrl = CompanyRootUrl + "donate/";
         public const string StoreUrl = CompanyRootUrl + "{0}store/";
-        public const string UpdateDirectoryUrl = CompanyRootUrl + "update/";
+        /// <summary>The folder of the update files: the site's "update/", or the address the setting UpdateDirectoryUrl
+        /// names (HKCU, the Free Studio key the suite's programs share), e.g. an update server on this machine.</summary>
+        public static string UpdateDirectoryUrl
+        {
+            get { return Regedit.ReadString(false, Programs.GetRegKey(Programs.ID.FreeStudio), "UpdateDirectoryUrl", CompanyRootUrl + "update/"); }
+        }
         public const string TwitterRedirectUrlTemplate = CompanyRootUrl + "{0}social/twitter/";
         public const string FacebookRedirectUrlTemplate = CompanyRootUrl + "{0}social/facebook/";
         public const string GooglePlusRedirectUrlTemplate = CompanyRootUrl + "{0}social/googleplus/";

@@ -103,6 +103,8 @@ namespace RalveMex
             {
             }
             popularMenuItem.Visible = GetProvider().getBool(PreferenceKeys.ShowPopularMenu.ToString());
+            minimizeToTray = GetProvider().getBool(PreferenceKeys.MinimizeToSystemTray.ToString());
+            trayIcon.Visible = minimizeToTray;
         }
 
         private void HandleHelpRequest(object sender, HelpEventArgs e)

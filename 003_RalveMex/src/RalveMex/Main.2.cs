@@ -27,6 +27,7 @@ public partial class Main : DvsMain {
 		startupControl.Parent = downloadView;
 		startupControl.onClose += OnStartupClosed;
 		startupControl.Visible = false;
+		InitializeBanner ();
 
 		LayoutControls ();
 
@@ -58,6 +59,7 @@ public partial class Main : DvsMain {
 		}
 
 		RebuildPresetMenu ();
+		BuildLanguageMenu ();
 		BuildMoreProgramsMenu ();
 		ApplyLocalizedTexts ();
 		RefreshControls ();

@@ -69,6 +69,25 @@ namespace RalveMex
                 SyncMenuChecks(s);
             }
 
+            /// <summary>
+            /// Fills the language menu: the culture the program runs in and the languages of the suite's site, the
+            /// culture name in each item's Tag; the current one is checked.
+            /// </summary>
+            void BuildLanguageMenu()
+            {
+                List<string> cultures = new List<string>(LocaleUtils.CulturesSupportedOnSite);
+                if (!cultures.Contains(locMgr.CurrentCulture))
+                    cultures.Insert(0, locMgr.CurrentCulture);
+                foreach (string culture in cultures)
+                {
+                    ToolStripMenuItem item = new ToolStripMenuItem(new System.Globalization.CultureInfo(culture).NativeName);
+                    item.Tag = culture;
+                    item.Checked = culture == locMgr.CurrentCulture;
+                    item.Click += OnPresetMenuItemClick;
+                    formatMenu.DropDownItems.Add(item);
+                }
+            }
+
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         ToolStripMenuItem BuildPresetsMenu()

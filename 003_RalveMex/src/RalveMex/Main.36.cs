@@ -497,6 +497,7 @@ namespace RalveMex
             // 
             // refreshTimer
             // 
+            this.refreshTimer.Interval = 86400000;
             this.refreshTimer.Tick += new System.EventHandler(this.OnFormLoad2);
             // 
             // settingsButton

@@ -25,6 +25,7 @@ namespace RalveMex
         {
             if (Log.IsDebugEnabled)
                 Log.Debug(NativeInterop.GetResourceString(4890));
+            StatsReady = InitializeStatManager();
             // Settings are loaded, then default properties written (they copy the loaded slot and
             // connection counts), before the extender lookup and InitProperties, which read from propman.
             LoadSettings();

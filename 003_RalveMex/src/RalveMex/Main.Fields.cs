@@ -169,7 +169,6 @@ namespace RalveMex
         private bool notifyPending;
         private bool stopRequested;
         private bool bAuthRequired;
-        private bool minimizeToTray;
         private bool audioOnlyOptimizedDetection;
         private bool m_bShowOfferScreen;
         private int InfoDownloadSlots;

@@ -198,6 +198,7 @@ namespace RalveMex
         private void OnOptionMenuItem5CheckedChanged(object sender, EventArgs e)
         {
             minimizeToTray = optionMenuItem5.Checked;
+            trayIcon.Visible = minimizeToTray;
             GetProvider().set(PreferenceKeys.MinimizeToSystemTray.ToString(), minimizeToTray);
         }
 

@@ -335,6 +335,7 @@ namespace RalveMex
 
         private void OnFormShownCore(object sender, EventArgs e)
         {
+            Show();
             if (WindowState == FormWindowState.Minimized)
                 WindowState = FormWindowState.Normal;
             Activate();
