@@ -31,10 +31,9 @@ namespace Tests
                 {
                     Dl2View list = window.Get<Dl2View>("downloadView");
                     list.Items.Clear();
-                    Clipboard.SetText(url);
-                    window.Get<Button>("browseButton").PerformClick();
+                    Paste(window, url);
                     RalveMexWindow.Pump(() => list.Items.Count == 1 && list.Items[0].State == DliItem.ItemState.Ready, 20);
-                    Assert.Contains(File.ReadAllLines(StatMgr.LogPath).Skip(reports), line => line.Contains("onMediaItemAdded"));
+                    Assert.Contains(File.ReadAllLines(StatMgr.LogPath).Skip(reports), line => line.Contains(" onMediaItemAdded "));
                 }
                 using (var window = new RalveMexWindow())
                 {
@@ -42,6 +41,12 @@ namespace Tests
                     RalveMexWindow.Pump(() => list.Items.Cast<DliItem>().Any(item => item.Url == url && item.State == DliItem.ItemState.Ready), 20);
                 }
             }
+        }
+
+        static void Paste(RalveMexWindow window, string url)
+        {
+            Clipboard.SetText(url);
+            window.Get<Button>("browseButton").PerformClick();
         }
 
         /// <summary>
