@@ -39,6 +39,7 @@ namespace Tests
                 {
                     Dl2View list = window.Get<Dl2View>("downloadView");
                     RalveMexWindow.Pump(() => list.Items.Cast<DliItem>().Any(item => item.Url == url && item.State == DliItem.ItemState.Ready), 20);
+                    list.Items.Clear();
                 }
             }
         }
