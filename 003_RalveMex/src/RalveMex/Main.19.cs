@@ -104,6 +104,7 @@ namespace RalveMex
             }
             popularMenuItem.Visible = GetProvider().getBool(PreferenceKeys.ShowPopularMenu.ToString());
             minimizeToTray = GetProvider().getBool(PreferenceKeys.MinimizeToSystemTray.ToString());
+            trayIcon.Icon = Icon;
             trayIcon.Visible = minimizeToTray;
         }
 
