@@ -89,7 +89,7 @@ namespace AlnoZa.AVConverter
         /// <summary>The names ffprobe gives the file's format ("mov,mp4,m4a,..."); one empty name when it can't read it.</summary>
         public static string[] FormatNames(string path)
         {
-            var info = new ProcessStartInfo("ffprobe", "-v error -show_entries format=format_name -of csv=p=0 \"" + path + "\"")
+            var info = new ProcessStartInfo("ffprobe", "-v error -show_entries format=format_name -of default=nw=1:nk=1 \"" + path + "\"")
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
@@ -128,10 +128,10 @@ namespace AlnoZa.VideoUtils
             return Ffmpeg.Run(new[] { "-i", videoPath, "-i", audioPath, "-map", "0:v", "-map", "1:a", "-c", "copy", "-f", Ffmpeg.MuxerOf(videoPath), outputPath });
         }
 
-        /// <summary>Copies the audio stream of a file into the container of the output's extension; 0 when done.</summary>
+        /// <summary>Copies the audio stream of a file into the file's own container, read from its content; 0 when done.</summary>
         public static int audioConvRaw(string inputPath, string outputPath)
         {
-            return Ffmpeg.Run(new[] { "-i", inputPath, "-vn", "-c:a", "copy", outputPath });
+            return Ffmpeg.Run(new[] { "-i", inputPath, "-vn", "-c:a", "copy", "-f", Ffmpeg.MuxerOf(inputPath), outputPath });
         }
     }
 
