@@ -19,8 +19,8 @@ namespace AlnoZa.AppFx
             Trace,
         }
 
-        /// <summary>The most detailed level written, for every logger.</summary>
-        public static LogLevel Level = LogLevel.Info;
+        /// <summary>The most detailed level written, for every logger: the suite's logging setting (LogLevel under its Logger key), Info when unset.</summary>
+        public static LogLevel Level = (LogLevel)Regedit.ReadInt(false, Programs.DVS_REG_ROOT + AppFxApi.Defs.PN.Logger, AppFxApi.Defs.PN.LogLevel.ToString(), (int)LogLevel.Info);
         /// <summary>The file every logger appends to.</summary>
         public static string FilePath = Path.Combine(Path.GetTempPath(), AppDomain.CurrentDomain.FriendlyName + ".log");
         private static readonly object fileLock = new object();

@@ -15,6 +15,13 @@ namespace RalveMex
             _owner = owner;
             _itemsToRemove = new List<DliItem>();
             InitializeComponent();
+            textBoxSearch.TextChanged += SearchTextChanged;
+            // The output folder, as a link in the search bar that opens it.
+            outputFolderLink = new LinkLabel { AutoSize = true, Location = new System.Drawing.Point(labelTitle.Right + 16, labelTitle.Top) };
+            outputFolderLink.LinkClicked += OutputFolderLinkClicked;
+            panelSearch.Controls.Add(outputFolderLink);
         }
+
+        LinkLabel outputFolderLink;
     }
 }

@@ -99,7 +99,7 @@ namespace RalveMex {
 
     public void ShowHistory(IList<DliItem> historyItems, PropsProvider provider) {
       _provider = provider;
-      _historyItems = historyItems;
+      _historyItems = historyItems == null ? null : filterHistory(historyItems);
 
       dl2View.Items.Clear();
 
@@ -108,8 +108,9 @@ namespace RalveMex {
         return;
       }
 
-      MyStandardSortHistoryItems(historyItems);
-      dl2View.SetItems(historyItems);
+      MyStandardSortHistoryItems(_historyItems);
+      dl2View.SetItems(_historyItems);
+      outputFolderLink.Text = _provider.getString(Defs.PN.OutputFolder.ToString());
       Location = new Point(_owner.Left + 50, _owner.Top + 120);
       Height = MinimumSize.Height;
 
@@ -383,8 +384,7 @@ namespace RalveMex {
         folder = FileUtils.GetMyVideoFolderPath();
       }
 
-      ProcessStartInfo startInfo = new ProcessStartInfo(folder);
-      Process.Start(startInfo);
+      FileUtils.OpenDirectory(folder);
     }
 
     void Escape(object sender, KeyEventArgs e) {

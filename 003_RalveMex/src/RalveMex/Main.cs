@@ -126,6 +126,7 @@ namespace RalveMex
 
       pHelper.addStorableValue(PN.NicoVideoLogin.ToString(), "");
       pHelper.addStorableValue(PN.NicoVideoPasswd.ToString(), "");
+      pHelper.addStorableValue(Defs.CommonPN.CookiePolicy.ToString(), 0);
 
       // IndexOf returns -1 when the default category is not in the list; that case is stored as 0.
       int nCategoryIndex = rM6VabdO13.Categories.IndexOf(rM6VabdO13.DefaultCategory);

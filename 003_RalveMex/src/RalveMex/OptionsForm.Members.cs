@@ -24,7 +24,14 @@ namespace RalveMex
         private static readonly Dictionary<string, string> separatorLabels = new Dictionary<string, string>();
         private static readonly Dictionary<string, string> SeparatorNames = new Dictionary<string, string>();
 
+        /// <summary>The settings that include each file name part, in NamePart order.</summary>
+        private static readonly string[] namePartSettings = { Main.PreferenceKeys.EnumerateOutputFileNames.ToString(), Defs.PN.IncludeOriginalFileName.ToString(),
+            Defs.PN.IncludeDownloadDate.ToString(), Defs.PN.IncludeUploadDate.ToString(), Main.PreferenceKeys.IncludeAuthorName.ToString(),
+            Main.PreferenceKeys.IncludeResolutionStandard.ToString() };
+
         private readonly ILogWriter log = Log;
+        /// <summary>The controls that show a stored setting the program reads, with its name.</summary>
+        private Dictionary<Control, string> storedControls;
         private BackgroundWorker activationWorker;
         private OptionsFormLayoutAdjuster controller;
         private IList<Preset> presets;
@@ -86,11 +93,56 @@ namespace RalveMex
         {
             PopulateSeparatorLabels();
             LoadVideoSiteSettings();
+            comboBox2.Items.AddRange(new List<string>(separatorLabels.Values).ToArray());
+            foreach (Preset preset in presets)
+                presetComboBox.Items.Add(preset.Name);
+            // The designer lists the file name parts in NamePart order; each keeps its part when moved.
+            for (int i = 0; i < itemsListView.Items.Count; i++)
+                itemsListView.Items[i].Tag = i;
+            storedControls = new Dictionary<Control, string>
+            {
+                // General
+                { checkBox28, Defs.PN.AutoPasteUrl.ToString() }, { checkBox29, Main.PreferenceKeys.AutoDownload.ToString() },
+                { checkBox30, Main.PreferenceKeys.AskToPasteAddedUrls.ToString() }, { checkBox31, Main.PreferenceKeys.PasteAddedUrls.ToString() },
+                { checkBox32, Main.PreferenceKeys.AskToPastePlaylist.ToString() }, { checkBox33, Main.PreferenceKeys.PasteVideoAsPlaylist.ToString() },
+                { numericUpDown2, Main.PreferenceKeys.MaxVideoCountForPlaylist.ToString() }, { checkBox34, Main.PreferenceKeys.MinimizeToSystemTray.ToString() },
+                { checkBox35, Defs.PN.AutoStart.ToString() }, { checkBox36, Defs.PN.EnableSounds.ToString() },
+                { checkBox37, Main.PreferenceKeys.ShowPopularMenu.ToString() }, { videoCheckBox, Main.PreferenceKeys.AddToIECtxMenu.ToString() },
+                { audioCheckBox, Main.PreferenceKeys.AddToFFCtxMenu.ToString() },
+                // Output
+                { presetComboBox, Defs.PN.DesiredVideoQuality.ToString() }, { checkBox19, Main.PreferenceKeys.CreateFolderForPlaylist.ToString() },
+                { checkBox20, Main.PreferenceKeys.OverrideExistingFiles.ToString() }, { checkBox21, Defs.PN.SaveOriginalFiles.ToString() },
+                { checkBox22, Main.PreferenceKeys.LimitTitleSize.ToString() }, { numericUpDown1, Main.PreferenceKeys.MaxTitleLength.ToString() },
+                { checkBox23, Main.PreferenceKeys.ConversionAfterDownload.ToString() }, { checkBox24, Main.PreferenceKeys.PreferMP4.ToString() },
+                { checkBox25, Main.PreferenceKeys.DownloadSubtitles.ToString() }, { checkBox26, Defs.PN.CreateITunesPlaylist.ToString() },
+                { checkBox27, Defs.PN.CreateM3UPlaylist.ToString() },
+                // Filename
+                { comboBox2, Defs.PN.SeparatorIndex.ToString() }, { textBox6, Defs.PN.NamePrefix.ToString() }, { textBox7, Defs.PN.NamePostfix.ToString() },
+                { checkBox16, Main.PreferenceKeys.ReplaceUmlauts.ToString() }, { checkBox17, Main.PreferenceKeys.SeparateEnumeration.ToString() },
+                { checkBox18, Main.PreferenceKeys.ReverseEnumeration.ToString() },
+                // Tags
+                { textBox5, Defs.PN.DefaultComment.ToString() }, { checkBox11, Main.PreferenceKeys.UseYTTitle.ToString() },
+                { checkBox12, Defs.PN.WriteCurrentYearToTags.ToString() }, { checkBox13, Defs.PN.AutoCompleteTags.ToString() },
+                { checkBox14, Defs.PN.AutoNumberTracks.ToString() }, { checkBox15, Defs.PN.AddArtwork.ToString() },
+                // Advanced
+                { checkBox1, Main.PreferenceKeys.SaveHistory.ToString() }, { checkBox2, Main.PreferenceKeys.SaveCover.ToString() },
+                { checkBox3, Main.PreferenceKeys.AutoRedownloadFailedVideos.ToString() }, { checkBox4, Main.PreferenceKeys.FIFOProcessing.ToString() },
+                { checkBox5, Main.PreferenceKeys.FullDetection.ToString() }, { checkBox6, Main.PreferenceKeys.NotifyAboutRunningAvg.ToString() },
+                { checkBox7, Main.PreferenceKeys.LimitDownloadTo3threads.ToString() }, { checkBox8, Main.PreferenceKeys.NonVisualAccessSupport.ToString() },
+                { checkBox9, Main.PreferenceKeys.Show3DFormats.ToString() }, { checkBox10, Main.PreferenceKeys.SimplifiedPlaylist.ToString() },
+                // Proxy
+                { textBox1, Defs.PN.ProxyAddress.ToString() }, { textBox2, Defs.PN.ProxyPort.ToString() },
+                { textBox3, Defs.PN.ProxyUserName.ToString() }, { textBox4, Defs.PN.ProxyPassword.ToString() },
+                // Accounts
+                { checkBox40, Defs.CommonPN.UseCookies.ToString() }, { textBox8, Main.PreferenceKeys.NicoVideoLogin.ToString() },
+            };
         }
 
         /// <summary>GPU-accelerated encoding can be chosen only when a transcoder was found.</summary>
         private void EnableDisableAccelerationModeCheckbox()
         {
+            // Runs in the constructor, before ShowModal hands over the settings: they are the main window's.
+            provider = ((Main)parent).GetProvider();
             LoadAccelerationOptions();
         }
 
@@ -103,7 +155,23 @@ namespace RalveMex
             LoadClearHistorySettings();
             outputFolderTextBox.Text = provider.getString(Defs.PN.OutputFolder.ToString());
             logLevel = provider.get<int>(Defs.PN.LogLevel.ToString(), 5);
+            logEnabledCheckBox.Checked = logLevel > 0;
+            logLevelComboBox.SelectedIndex = GetComboIndexByLogLevel(logLevel);
             RefreshLogSettings(this, EventArgs.Empty);
+            foreach (KeyValuePair<Control, string> stored in storedControls)
+            {
+                if (stored.Key is CheckBox)
+                    ((CheckBox)stored.Key).Checked = provider.get<bool>(stored.Value, ((CheckBox)stored.Key).Checked);
+                else if (stored.Key is NumericUpDown)
+                    ((NumericUpDown)stored.Key).Value = Math.Min(((NumericUpDown)stored.Key).Maximum, Math.Max(((NumericUpDown)stored.Key).Minimum,
+                        provider.get<int>(stored.Value, (int)((NumericUpDown)stored.Key).Value)));
+                else if (stored.Key is ComboBox)
+                    SetComboSelectedIndex((ComboBox)stored.Key, provider.get<int>(stored.Value, 0));
+                else
+                    stored.Key.Text = provider.getString(stored.Value);
+            }
+            textBox9.Text = ecdc.make(provider.getString(Main.PreferenceKeys.NicoVideoPasswd.ToString()), Main.PreferenceKeys.NicoVideoPasswd.ToString(), false) ?? "";
+            LoadNameParts();
             ConnectionCountUpDown.Value = Math.Min(ConnectionCountUpDown.Maximum, Math.Max(ConnectionCountUpDown.Minimum,
                 provider.get<int>(Main.PreferenceKeys.NumberOfConnections.ToString(), Main.DEFAULT_NR_OF_CONNECTIONS)));
             AcceleratedConnectionCountUpDown.Value = Math.Min(AcceleratedConnectionCountUpDown.Maximum, Math.Max(AcceleratedConnectionCountUpDown.Minimum,
@@ -120,10 +188,56 @@ namespace RalveMex
             if (cookiePolicyCombo.SelectedIndex >= 0)
                 provider.set(Defs.CommonPN.CookiePolicy.ToString(), cookiePolicies[cookiePolicyCombo.SelectedIndex]);
             provider.set(Defs.PN.OutputFolder.ToString(), outputFolderTextBox.Text);
-            if (logLevelComboBox.SelectedIndex >= 0)
-                provider.set(Defs.PN.LogLevel.ToString(), logLevelComboBox.SelectedIndex + 1);
+            // Logging off is level 0; the logger and the next start take the level from the Logger key.
+            logLevel = logEnabledCheckBox.Checked ? logLevelComboBox.SelectedIndex + 1 : 0;
+            provider.set(Defs.PN.LogLevel.ToString(), logLevel);
+            Regedit.WriteValue(false, Programs.DVS_REG_ROOT + Defs.PN.Logger.ToString(), Defs.PN.LogLevel.ToString(), logLevel);
+            Logger.Level = (Logger.LogLevel)logLevel;
+            foreach (KeyValuePair<Control, string> stored in storedControls)
+            {
+                if (stored.Key is CheckBox)
+                    provider.set(stored.Value, ((CheckBox)stored.Key).Checked);
+                else if (stored.Key is NumericUpDown)
+                    provider.set(stored.Value, (int)((NumericUpDown)stored.Key).Value);
+                else if (stored.Key is ComboBox)
+                    provider.set(stored.Value, ((ComboBox)stored.Key).SelectedIndex);
+                else
+                    provider.set(stored.Value, stored.Key.Text);
+            }
+            provider.set(Main.PreferenceKeys.NicoVideoPasswd.ToString(), ecdc.make(textBox9.Text, Main.PreferenceKeys.NicoVideoPasswd.ToString(), true));
+            List<string> order = new List<string>();
+            foreach (ListViewItem part in itemsListView.Items)
+            {
+                order.Add(part.Tag.ToString());
+                provider.set(namePartSettings[(int)part.Tag], part.Checked);
+            }
+            provider.set(Main.PreferenceKeys.NameFormatOrder.ToString(), string.Join(",", order.ToArray()));
             provider.set(Main.PreferenceKeys.NumberOfConnections.ToString(), (int)ConnectionCountUpDown.Value);
             provider.set(Main.PreferenceKeys.NumberOfConnectionsThroughProxy.ToString(), (int)AcceleratedConnectionCountUpDown.Value);
+        }
+
+        /// <summary>The list's file name parts in the order DownloadUtilities.BuildFileName reads, each ticked by its setting.</summary>
+        private void LoadNameParts()
+        {
+            ListViewItem[] parts = new ListViewItem[namePartSettings.Length];
+            foreach (ListViewItem part in itemsListView.Items)
+                parts[(int)part.Tag] = part;
+            List<ListViewItem> ordered = new List<ListViewItem>();
+            foreach (string index in provider.getString(Main.PreferenceKeys.NameFormatOrder.ToString()).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                int i;
+                if (int.TryParse(index, out i) && i >= 0 && i < parts.Length && !ordered.Contains(parts[i]))
+                    ordered.Add(parts[i]);
+            }
+            foreach (ListViewItem part in parts)
+                if (!ordered.Contains(part))
+                    ordered.Add(part);
+            itemsListView.Items.Clear();
+            foreach (ListViewItem part in ordered)
+            {
+                part.Checked = provider.get<bool>(namePartSettings[(int)part.Tag], false);
+                itemsListView.Items.Add(part);
+            }
         }
 
         private void UpdateActivationControls()
@@ -246,6 +360,12 @@ namespace RalveMex
         {
             if (registrationInProgress)
                 e.Cancel = true;
+            else if (DialogResult != DialogResult.OK)
+            {
+                // Closed without OK: the next opening shows the stored values again.
+                checkForUpdatesCombo.SelectedIndex = cookiePolicyCombo.SelectedIndex = proxyCombo.SelectedIndex = clearHistoryCombo.SelectedIndex = -1;
+                UpdateControlValues();
+            }
         }
 
         private void OptionsFormKeyUp(object sender, KeyEventArgs e)

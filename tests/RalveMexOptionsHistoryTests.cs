@@ -1,0 +1,130 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using AlnoZa.Controls;
+using AlnoZa.Utils;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The Options and History dialogs, opened through their menu items of the real window.</summary>
+    public class RalveMexOptionsHistoryTests
+    {
+        static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>Clicks the menu item that opens the modal Options dialog and runs act on the dialog once it is up.</summary>
+        static void InOptions(RalveMexWindow window, Action<RalveMex.OptionsForm> act)
+        {
+            Exception error = null;
+            EventHandler idle = null;
+            idle = delegate
+            {
+                RalveMex.OptionsForm form = Application.OpenForms.OfType<RalveMex.OptionsForm>().FirstOrDefault(f => f.Visible);
+                if (form == null)
+                    return;
+                Application.Idle -= idle;
+                try { act(form); }
+                catch (Exception e) { error = e; form.Close(); }
+            };
+            Application.Idle += idle;
+            window.Get<ToolStripMenuItem>("applySettingsMenuItem").PerformClick();
+            Application.Idle -= idle;
+            if (error != null)
+                throw error;
+        }
+
+        /// <summary>Changes one value on each tab the program reads (General, Output, Filename, Tags, Advanced, Proxy, Accounts).</summary>
+        static void ChangeEachTab(RalveMex.OptionsForm form)
+        {
+            Field<CheckBox>(form, "checkBox28").Checked = true;                  // General: auto-paste
+            Field<CheckBox>(form, "checkBox20").Checked = true;                  // Output: overwrite
+            Field<TextBox>(form, "textBox6").Text = "pre";                       // Filename: prefix
+            Field<CheckBox>(form, "checkBox12").Checked = true;                  // Tags: current year
+            Field<ComboBox>(form, "clearHistoryCombo").SelectedIndex = 2;        // Advanced: clear history
+            Field<ComboBox>(form, "logLevelComboBox").SelectedIndex = 1;         // Advanced: warnings
+            Field<ComboBox>(form, "proxyCombo").SelectedIndex = 2;               // Proxy: manual
+            Field<TextBox>(form, "textBox1").Text = "127.0.0.1";
+            Field<TextBox>(form, "textBox2").Text = "8650";
+            Field<TextBox>(form, "textBox8").Text = "nico";                      // Accounts: login
+            Field<TextBox>(form, "textBox9").Text = "secret";
+            Field<ComboBox>(form, "cookiePolicyCombo").SelectedIndex = 3;
+        }
+
+        static readonly string[] changedNames =
+            { "AutoPasteUrl", "OverrideExistingFiles", "NamePrefix", "WriteCurrentYearToTags", "ClearHistoryIndex", "LogLevel", "UseProxy", "ProxyAddress", "ProxyPort", "NicoVideoLogin", "CookiePolicy" };
+
+        static string[] Stored(PropsProvider settings)
+        {
+            return changedNames.Select(name => settings.getAsString(name)).ToArray();
+        }
+
+        /// <summary>
+        /// Options opens from its menu item; Cancel keeps the settings and the next opening shows them; OK stores a changed
+        /// value of each tab under the name its reader uses (the proxy is in use, the logger writes warnings), and after a
+        /// restart the settings and the dialog still hold them.
+        /// </summary>
+        [Fact]
+        public void OptionsCancelStoresNothingAndOkStoresEachTabForTheProgramAndTheNextStart()
+        {
+            RalveMexWindow.ClearSettings();
+            Regedit.WriteValue(false, Programs.DVS_REG_ROOT + "Logger", "LogLevel", 3);
+            AlnoZa.AppFx.Logger.LogLevel level = AlnoZa.AppFx.Logger.Level;
+            try
+            {
+                using (var window = new RalveMexWindow())
+                {
+                    PropsProvider settings = window.Main.GetProvider();
+                    string[] before = null;
+                    InOptions(window, form =>
+                    {
+                        before = Stored(settings);
+                        Assert.Equal(6, Field<ListView>(form, "itemsListView").Items.Count);
+                        ChangeEachTab(form);
+                        Field<Button>(form, "cancelButton").PerformClick();
+                    });
+                    Assert.Equal(before, Stored(settings));
+                    InOptions(window, form =>
+                    {
+                        Assert.False(Field<CheckBox>(form, "checkBox28").Checked);
+                        Assert.Equal(1, Field<ComboBox>(form, "clearHistoryCombo").SelectedIndex);
+                        Assert.Equal(0, Field<ComboBox>(form, "proxyCombo").SelectedIndex);
+                        Assert.Equal("", Field<TextBox>(form, "textBox1").Text);
+                        ChangeEachTab(form);
+                        Field<Button>(form, "okButton").PerformClick();
+                    });
+                    Assert.Equal(new[] { "True", "True", "pre", "True", "2", "2", "2", "127.0.0.1", "8650", "nico", "3" }, Stored(settings));
+                    Assert.Equal(AlnoZa.AppFx.Logger.LogLevel.Warning, AlnoZa.AppFx.Logger.Level);
+                    Assert.Equal("http://127.0.0.1:8650/", window.Main.GetType().GetMethod("GetWebProxy", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(window.Main, null) is System.Net.WebProxy proxy ? proxy.Address.ToString() : null);
+                }
+                using (var window = new RalveMexWindow())
+                {
+                    Assert.Equal(new[] { "True", "True", "pre", "True", "2", "2", "2", "127.0.0.1", "8650", "nico", "3" }, Stored(window.Main.GetProvider()));
+                    InOptions(window, form =>
+                    {
+                        Assert.True(Field<CheckBox>(form, "checkBox12").Checked);
+                        Assert.Equal("pre", Field<TextBox>(form, "textBox6").Text);
+                        Assert.Equal("secret", Field<TextBox>(form, "textBox9").Text);
+                        Assert.Equal(3, Field<ComboBox>(form, "cookiePolicyCombo").SelectedIndex);
+                        Assert.Equal(1, Field<ComboBox>(form, "logLevelComboBox").SelectedIndex);
+                        Field<Button>(form, "cancelButton").PerformClick();
+                    });
+                }
+            }
+            finally
+            {
+                AlnoZa.AppFx.Logger.Level = level;
+                RalveMexWindow.ClearSettings();
+                foreach (string name in new[] { "UseProxy", "ProxyAddress", "ProxyPort", "ProxyUserName", "ProxyPassword" })
+                    using (var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(Programs.GetRegKey(Programs.ID.FreeStudio), true))
+                        if (key != null)
+                            key.DeleteValue(name, false);
+            }
+        }
+    }
+}
