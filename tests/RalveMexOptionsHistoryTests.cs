@@ -97,14 +97,16 @@ namespace Tests
                         ChangeEachTab(form);
                         Field<Button>(form, "okButton").PerformClick();
                     });
-                    Assert.Equal(new[] { "True", "True", "pre", "True", "2", "2", "2", "127.0.0.1", "8650", "nico", "3" }, Stored(settings));
+                    Assert.Equal(new[] { "True", "True", "pre", "True", "2", "2", "2", "127.0.0.1", "8650", "nico", "2" }, Stored(settings));
                     Assert.Equal(AlnoZa.AppFx.Logger.LogLevel.Warning, AlnoZa.AppFx.Logger.Level);
                     Assert.Equal("http://127.0.0.1:8650/", window.Main.GetType().GetMethod("GetWebProxy", BindingFlags.NonPublic | BindingFlags.Instance)
                         .Invoke(window.Main, null) is System.Net.WebProxy proxy ? proxy.Address.ToString() : null);
                 }
                 using (var window = new RalveMexWindow())
                 {
-                    Assert.Equal(new[] { "True", "True", "pre", "True", "2", "2", "2", "127.0.0.1", "8650", "nico", "3" }, Stored(window.Main.GetProvider()));
+                    // The log level lives in the suite's Logger key, which the logger and the dialog read.
+                    Assert.Equal(new[] { "True", "True", "pre", "True", "2", null, "2", "127.0.0.1", "8650", "nico", "2" }, Stored(window.Main.GetProvider()));
+                    Assert.Equal(2, Regedit.ReadInt(false, Programs.DVS_REG_ROOT + "Logger", "LogLevel", 0));
                     InOptions(window, form =>
                     {
                         Assert.True(Field<CheckBox>(form, "checkBox12").Checked);
@@ -119,6 +121,7 @@ namespace Tests
             finally
             {
                 AlnoZa.AppFx.Logger.Level = level;
+                Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(Programs.DVS_REG_ROOT + "Logger", false);
                 RalveMexWindow.ClearSettings();
                 foreach (string name in new[] { "UseProxy", "ProxyAddress", "ProxyPort", "ProxyUserName", "ProxyPassword" })
                     using (var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(Programs.GetRegKey(Programs.ID.FreeStudio), true))

@@ -257,7 +257,24 @@ namespace AlnoZa.AppFx
         /// </summary>
         protected bool CheckProxy(bool settingsChanged)
         {
+            bool ready = true, done = false;
+            // The check runs while the wait window is up (a posted call, as a modal wait blocks here) and ends it; a wait
+            // that does not block leaves it to the call after it.
+            MethodInvoker check = delegate
+            {
+                if (done)
+                    return;
+                done = true;
+                ready = CheckProxyNow(settingsChanged);
+            };
+            BeginInvoke(check);
             StartWaitForSomeActions();
+            check();
+            return ready;
+        }
+
+        private bool CheckProxyNow(bool settingsChanged)
+        {
             bool ready = true;
             WebProxy proxy = GetWebProxy();
             if (!settingsChanged && proxy != null)
