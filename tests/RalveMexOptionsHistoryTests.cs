@@ -129,5 +129,94 @@ namespace Tests
                             key.DeleteValue(name, false);
             }
         }
+            /// <summary>Pastes the served clip's address with the Paste button, downloads it with Download and waits for it to complete.</summary>
+        static DliItem Download(RalveMexWindow window, string url)
+        {
+            Dl2View list = window.Get<Dl2View>("downloadView");
+            Clipboard.SetText(url);
+            window.Get<Button>("browseButton").PerformClick();
+            DliItem item = null;
+            RalveMexWindow.Pump(() => (item = list.Items.Cast<DliItem>().FirstOrDefault(row => row.Url == url)) != null && item.State == DliItem.ItemState.Ready, 20);
+            window.Get<Button>("sessionButton").PerformClick();
+            RalveMexWindow.Pump(() => item.State == DliItem.ItemState.Completed, 30);
+            return item;
+        }
+
+        /// <summary>
+        /// The file name parts moved and ticked in the Options list are stored as the NamePart order and the include settings
+        /// DownloadUtilities.BuildFileName reads (its result is the hidden format string's key, so the order shows only
+        /// there), and the next opening lists them in that order.
+        /// </summary>
+        [Fact]
+        public void FileNameOrderChosenInOptionsIsTheOrderBuildFileNameReads()
+        {
+            RalveMexWindow.ClearSettings();
+            try
+            {
+                using (var window = new RalveMexWindow())
+                {
+                    InOptions(window, form =>
+                    {
+                        Field<TabControl>(form, "tabControl").SelectedIndex = (int)RalveMex.OptionsForm.TabType.Filename;
+                        ListView parts = Field<ListView>(form, "itemsListView");
+                        parts.Items.Cast<ListViewItem>().First(part => (int)part.Tag == (int)RalveMex.OptionsForm.NamePart.DownloadDate).Checked = true;
+                        parts.Items[1].Selected = true;                          // Title, moved below the download date
+                        Field<IconButton>(form, "moveButton").PerformClick();
+                        Field<Button>(form, "okButton").PerformClick();
+                    });
+                    PropsProvider settings = window.Main.GetProvider();
+                    Assert.Equal("0,2,1,3,4,5", settings.getString("NameFormatOrder"));
+                    Assert.True(settings.getBool("IncludeDownloadDate"));
+                    Assert.True(settings.getBool("IncludeOriginalFileName"));
+                    InOptions(window, form =>
+                    {
+                        Assert.Equal(new[] { 0, 2, 1, 3, 4, 5 }, Field<ListView>(form, "itemsListView").Items.Cast<ListViewItem>().Select(part => (int)part.Tag));
+                        Field<Button>(form, "cancelButton").PerformClick();
+                    });
+                }
+            }
+            finally
+            {
+                RalveMexWindow.ClearSettings();
+            }
+        }
+
+        /// <summary>
+        /// History (Downloads menu) lists the completed downloads newest first; its search narrows the list as the text is
+        /// typed; the clear link empties it and the program's list, so the next History shows nothing.
+        /// </summary>
+        [Fact]
+        public void HistoryListsCompletedDownloadsNewestFirstSearchNarrowsAndClearEmptiesIt()
+        {
+            RalveMexWindow.ClearSettings();
+            Directory.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "AlnoZa", "RalveMex"), true);
+            using (var server = new LocalServer())
+            using (var window = new RalveMexWindow())
+            {
+                Download(window, server.Ffmpeg(clip, "first.mp4"));
+                Download(window, server.Ffmpeg(clip, "second.mp4"));
+                window.Get<ToolStripMenuItem>("historyMenuItem").PerformClick();
+                RalveMex.HistoryForm history = Application.OpenForms.OfType<RalveMex.HistoryForm>().Single();
+                RalveMexWindow.Pump(() => history.Visible, 5);
+                Dl2View view = Field<Dl2View>(history, "dl2View");
+                Assert.Equal(new[] { "second", "first" }, view.Items.Cast<DliItem>().Select(item => item.Title));
+                Assert.True(view.Height > 0 && view.Bottom <= history.ClientSize.Height);
+
+                Field<SearchTextBox>(history, "textBoxSearch").Text = "FIR";
+                Assert.Equal(new[] { "first" }, view.Items.Cast<DliItem>().Select(item => item.Title));
+
+                Field<ToolStripMenuItem>(history, "clearHistoryToolStripMenuItem").PerformClick();
+                Assert.Empty(view.Items);
+                history.Close();
+                RalveMexWindow.Pump(() => !history.Visible, 5);
+                Assert.Empty(window.Get<Dl2View>("downloadView").Items);
+                window.Get<ToolStripMenuItem>("historyMenuItem").PerformClick();
+                RalveMexWindow.Pump(() => true, 1);
+                Assert.False(history.Visible);
+            }
+            RalveMexWindow.ClearSettings();
+        }
+
+        const string clip = "-f lavfi -i testsrc=duration=1:size=160x120:rate=10 -f lavfi -i sine=duration=1 -shortest";
     }
 }
