@@ -170,6 +170,7 @@ namespace RalveMex
                 else
                     stored.Key.Text = provider.getString(stored.Value);
             }
+            UpdateCombinedCheck(this, EventArgs.Empty);
             textBox9.Text = ecdc.make(provider.getString(Main.PreferenceKeys.NicoVideoPasswd.ToString()), Main.PreferenceKeys.NicoVideoPasswd.ToString(), false) ?? "";
             LoadNameParts();
             ConnectionCountUpDown.Value = Math.Min(ConnectionCountUpDown.Maximum, Math.Max(ConnectionCountUpDown.Minimum,
@@ -302,6 +303,7 @@ namespace RalveMex
         #endregion
 
         #region Names the other window version uses
+        private CheckBox s0BkcFftiW { get { return checkBox38; } }
         private PictureBox gpuLogoBox { get { return GpuLogoPictureBox; } }
         private PictureBox gpuIconBox { get { return StatusIconPictureBox; } }
         private CheckBox accelerateEncodingCheckBox { get { return AccelerateEncodingCheckBox; } }
@@ -319,7 +321,6 @@ namespace RalveMex
         #endregion
 
         #region Controls the code uses that the designer does not add to the window
-        private readonly CheckBox s0BkcFftiW = new CheckBox();
         private readonly CheckBox parentCheck = new CheckBox(), notifyCheck = new CheckBox(), autoUpdateCheck = new CheckBox(),
             shortcutCheck = new CheckBox(), keepOpenCheck = new CheckBox(), autoStartCheck = new CheckBox();
         private readonly ListViewItem videoItem = new ListViewItem(), audioItem = new ListViewItem(), extraItem = new ListViewItem(),
