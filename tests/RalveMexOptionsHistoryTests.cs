@@ -183,7 +183,7 @@ namespace Tests
 
         /// <summary>
         /// History (Downloads menu) lists the completed downloads newest first; its search narrows the list as the text is
-        /// typed; the clear link empties it and the program's list, so the next History shows nothing.
+        /// typed; clearing it by hand empties it and the program's list, so History after a restart shows nothing.
         /// </summary>
         [Fact]
         public void HistoryListsCompletedDownloadsNewestFirstSearchNarrowsAndClearEmptiesIt()
@@ -210,9 +210,12 @@ namespace Tests
                 history.Close();
                 RalveMexWindow.Pump(() => !history.Visible, 5);
                 Assert.Empty(window.Get<Dl2View>("downloadView").Items);
+            }
+            using (var window = new RalveMexWindow())
+            {
                 window.Get<ToolStripMenuItem>("historyMenuItem").PerformClick();
                 RalveMexWindow.Pump(() => true, 1);
-                Assert.False(history.Visible);
+                Assert.DoesNotContain(Application.OpenForms.OfType<RalveMex.HistoryForm>(), form => form.Visible);
             }
             RalveMexWindow.ClearSettings();
         }

@@ -20,9 +20,10 @@ namespace WWcaABA87circ51RAp
             LoadItemsFromBackup();
         }
 
-        /// <summary>Drops the history read into ItemsSnapshot.</summary>
+        /// <summary>Drops the queue (clearing the history empties it) and the history read into ItemsSnapshot.</summary>
         public void Cancel()
         {
+            Items.Clear();
             ItemsSnapshot.Clear();
         }
 
