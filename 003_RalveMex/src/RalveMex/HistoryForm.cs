@@ -99,7 +99,7 @@ namespace RalveMex {
 
     public void ShowHistory(IList<DliItem> historyItems, PropsProvider provider) {
       _provider = provider;
-      _historyItems = historyItems == null ? null : filterHistory(historyItems);
+      _historyItems = historyItems;
 
       dl2View.Items.Clear();
 
@@ -108,8 +108,8 @@ namespace RalveMex {
         return;
       }
 
-      MyStandardSortHistoryItems(_historyItems);
-      dl2View.SetItems(_historyItems);
+      MyStandardSortHistoryItems(historyItems);
+      dl2View.SetItems(historyItems);
       outputFolderLink.Text = _provider.getString(Defs.PN.OutputFolder.ToString());
       Location = new Point(_owner.Left + 50, _owner.Top + 120);
       Height = MinimumSize.Height;
