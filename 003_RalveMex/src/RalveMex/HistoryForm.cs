@@ -110,6 +110,7 @@ namespace RalveMex {
 
       MyStandardSortHistoryItems(historyItems);
       dl2View.SetItems(historyItems);
+      outputFolderLink.Text = _provider.getString(Defs.PN.OutputFolder.ToString());
       Location = new Point(_owner.Left + 50, _owner.Top + 120);
       Height = MinimumSize.Height;
 
@@ -383,8 +384,7 @@ namespace RalveMex {
         folder = FileUtils.GetMyVideoFolderPath();
       }
 
-      ProcessStartInfo startInfo = new ProcessStartInfo(folder);
-      Process.Start(startInfo);
+      FileUtils.OpenDirectory(folder);
     }
 
     void Escape(object sender, KeyEventArgs e) {
