@@ -18,26 +18,18 @@ namespace Tests
         /// <summary>The output folder of each test, set in settings that start as on a new machine; they, the stored
         /// download list and the folder are removed after the test.</summary>
         readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-        static readonly string downloadList = FileUtils.GetDvsPath(FileUtils.DvsFolderType.AppData, "RalveMex");
 
         public RalveMexConversionTests()
         {
-            StartAsNew();
+            RalveMexWindow.ClearSettings();
             Directory.CreateDirectory(folder);
             Regedit.WriteValue(false, RalveMexWindow.SettingsKey, "OutputFolder", folder);
         }
 
         public void Dispose()
         {
-            StartAsNew();
-            Directory.Delete(folder, true);
-        }
-
-        static void StartAsNew()
-        {
             RalveMexWindow.ClearSettings();
-            if (Directory.Exists(downloadList))
-                Directory.Delete(downloadList, true);
+            Directory.Delete(folder, true);
         }
 
         /// <summary>Pastes the links one by one, waits for their rows, chooses the first preset making that kind of file,

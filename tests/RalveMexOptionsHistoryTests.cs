@@ -189,7 +189,6 @@ namespace Tests
         public void HistoryListsCompletedDownloadsNewestFirstSearchNarrowsAndClearEmptiesIt()
         {
             RalveMexWindow.ClearSettings();
-            Directory.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "AlnoZa", "RalveMex"), true);
             using (var server = new LocalServer())
             using (var window = new RalveMexWindow())
             {

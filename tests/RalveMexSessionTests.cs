@@ -14,8 +14,18 @@ using Xunit;
 
 namespace Tests
 {
-    public class RalveMexSessionTests
+    public class RalveMexSessionTests : IDisposable
     {
+        public RalveMexSessionTests()
+        {
+            RalveMexWindow.ClearSettings();
+        }
+
+        public void Dispose()
+        {
+            RalveMexWindow.ClearSettings();
+        }
+
         /// <summary>
         /// A video pasted in one window becomes a Ready row and is reported to the statistics stand-in; closing saves the
         /// list, and the next window queues the row again.
@@ -30,7 +40,6 @@ namespace Tests
                 using (var window = new RalveMexWindow())
                 {
                     Dl2View list = window.Get<Dl2View>("downloadView");
-                    list.Items.Clear();
                     Paste(window, url);
                     RalveMexWindow.Pump(() => list.Items.Count == 1 && list.Items[0].State == DliItem.ItemState.Ready, 20);
                     Assert.Contains(File.ReadAllLines(StatMgr.LogPath).Skip(reports), line => line.Contains(" onMediaItemAdded "));
@@ -39,7 +48,6 @@ namespace Tests
                 {
                     Dl2View list = window.Get<Dl2View>("downloadView");
                     RalveMexWindow.Pump(() => list.Items.Cast<DliItem>().Any(item => item.Url == url && item.State == DliItem.ItemState.Ready), 20);
-                    list.Items.Clear();
                 }
             }
         }

@@ -57,10 +57,15 @@ namespace Tests
         /// <summary>The program's settings key (HKCU), under the Id its constructor sets.</summary>
         public static readonly string SettingsKey = Programs.GetRegKey(Programs.ID.FreeYouTubeToiPodConverter);
 
-        /// <summary>Removes the program's stored settings, so the window starts as on a new machine.</summary>
+        /// <summary>The folder of the program's stored download list and history.</summary>
+        public static readonly string ListStore = FileUtils.GetDvsPath(FileUtils.DvsFolderType.AppData, "RalveMex");
+
+        /// <summary>Removes the program's stored settings and download list, so the window starts as on a new machine.</summary>
         public static void ClearSettings()
         {
             Registry.CurrentUser.DeleteSubKeyTree(SettingsKey, false);
+            if (Directory.Exists(ListStore))
+                Directory.Delete(ListStore, true);
         }
 
         public void Dispose()
