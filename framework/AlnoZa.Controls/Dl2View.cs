@@ -93,6 +93,7 @@ namespace AlnoZa.Controls
                 base.InsertItem(index, item);
                 item.TitleEditRequested += owner.OnTitleEditRequested;
                 item.RemoveRequested += OnRemoveRequested;
+                item.Changed += owner.OnItemChanged;
                 owner.OnItemCountChanged();
             }
 
@@ -100,9 +101,11 @@ namespace AlnoZa.Controls
             {
                 this[index].TitleEditRequested -= owner.OnTitleEditRequested;
                 this[index].RemoveRequested -= OnRemoveRequested;
+                this[index].Changed -= owner.OnItemChanged;
                 base.SetItem(index, item);
                 item.TitleEditRequested += owner.OnTitleEditRequested;
                 item.RemoveRequested += OnRemoveRequested;
+                item.Changed += owner.OnItemChanged;
                 owner.Invalidate();
             }
 
@@ -110,6 +113,7 @@ namespace AlnoZa.Controls
             {
                 this[index].TitleEditRequested -= owner.OnTitleEditRequested;
                 this[index].RemoveRequested -= OnRemoveRequested;
+                this[index].Changed -= owner.OnItemChanged;
                 base.RemoveItem(index);
                 owner.OnItemCountChanged();
             }
@@ -120,6 +124,7 @@ namespace AlnoZa.Controls
                 {
                     item.TitleEditRequested -= owner.OnTitleEditRequested;
                     item.RemoveRequested -= OnRemoveRequested;
+                    item.Changed -= owner.OnItemChanged;
                 }
                 base.ClearItems();
                 owner.OnItemCountChanged();
@@ -168,10 +173,10 @@ namespace AlnoZa.Controls
             get { return items; }
         }
 
-        /// <summary>The selected rows, in the order they were selected.</summary>
+        /// <summary>The selected rows, in the order they were selected (a copy: callers may remove them while they go through it).</summary>
         public IList<DliItem> SelectedItems
         {
-            get { return selectedItems; }
+            get { return new List<DliItem>(selectedItems); }
         }
 
         public int FocusedIndex
@@ -313,6 +318,14 @@ namespace AlnoZa.Controls
         {
             if (RefreshUpdateOnItemCountChanged)
                 Refresh(true);
+        }
+
+        /// <summary>An item changed: its row is drawn again.</summary>
+        private void OnItemChanged(object sender, EventArgs e)
+        {
+            int index = items.IndexOf((DliItem)sender);
+            if (index >= 0)
+                Invalidate(RowBounds(index));
         }
 
         private void OnTitleEditRequested(object sender, EventArgs e)

@@ -10,6 +10,9 @@ namespace AlnoZa.Utils
     {
         private bool isChecked;
         private object userData;
+        private string title, status;
+        private ItemState state;
+        private float progress;
 
         public enum ItemState
         {
@@ -63,13 +66,16 @@ namespace AlnoZa.Utils
         /// <summary>Raised by Remove: the list that shows the item takes it out.</summary>
         public event EventHandler RemoveRequested;
 
+        /// <summary>Raised when what a list shows of the item (title, status, state, progress) changes.</summary>
+        public event EventHandler Changed;
+
         public string Url { get; set; }
-        public string Title { get; set; }
-        public string Status { get; set; }
-        public ItemState State { get; set; }
+        public string Title { get { return title; } set { title = value; OnChanged(); } }
+        public string Status { get { return status; } set { status = value; OnChanged(); } }
+        public ItemState State { get { return state; } set { state = value; OnChanged(); } }
         public ItemKind Kind { get; set; }
         /// <summary>0..100.</summary>
-        public float Progress { get; set; }
+        public float Progress { get { return progress; } set { progress = value; OnChanged(); } }
         public bool Checked
         {
             get { return isChecked; }
@@ -174,6 +180,13 @@ namespace AlnoZa.Utils
         public void Remove()
         {
             EventHandler handler = RemoveRequested;
+            if (handler != null)
+                handler(this, EventArgs.Empty);
+        }
+
+        private void OnChanged()
+        {
+            EventHandler handler = Changed;
             if (handler != null)
                 handler(this, EventArgs.Empty);
         }

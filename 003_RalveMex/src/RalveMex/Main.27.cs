@@ -171,9 +171,8 @@ namespace RalveMex
                     return;
                 }
 
-                // Items that already have videos go back to waiting for conversion instead of
-                // downloading again.
-                e.State = e.VideoCount > 0 ? DliItem.ItemState.WaitForConvert : DliItem.ItemState.Ready; 
+                // A playlist with videos is ready to start again; one without goes back to detection.
+                e.State = e.VideoCount > 0 ? DliItem.ItemState.Ready : DliItem.ItemState.PreReady; 
                 e.Progress = 0.0F;
 
                 foreach (DliItem reqItem in iInfo.CheckedSubItems)
@@ -189,7 +188,7 @@ namespace RalveMex
             }
             else
             {
-                e.State = iInfo.ItemsReadyToDownload ? DliItem.ItemState.WaitForConvert : DliItem.ItemState.Ready;         
+                e.State = iInfo.ItemsReadyToDownload ? DliItem.ItemState.Ready : DliItem.ItemState.PreReady;         
                 e.Progress = 0.0F;
             }
 		}

@@ -1187,6 +1187,8 @@ namespace RalveMex
             m.StartDownloadTime = DateTime.Now;
             log.Debug(NativeInterop.GetResourceString(68326));
 
+            // The helper-wide state may come from another item: this one resumes its audio phase only when it has one.
+            state = m.DownloadAudioId > 0 ? State.DownloadVideoSuccessful : State.DetectionSucceeded;
             CheckProgress(e);
 
             if (m.DownloadAudioId <= 0)
