@@ -1,7 +1,8 @@
 // Stands in for the native download helper dlhpr.dll (URL detection, page and playlist parsing, media info, subtitles and
 // downloads) and for its download manager dlmgr.dll. Their parsers for the video sites can't be had here. This stand-in takes
 // a link to a media file (http, https or file, known media extension) as one video, reads the links to media files out of a
-// page or a text, and downloads over HTTP on a worker thread per download.
+// page or a text, finds a web video's captions in the timed-text file served beside it, and downloads over HTTP on a worker
+// thread per download.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -169,11 +170,24 @@ namespace AlnoZa.Utils
             return 0;
         }
 
-        /// <summary>Subtitle tracks come only from the site parsers: a plain media link has none.</summary>
+        /// <summary>
+        /// The captions of a web video are the timed-text file served beside it (the same name with .xml); its address goes
+        /// into the buffer. None served: nothing to download.
+        /// </summary>
         public static int getCcUrls(uint jobId, StringBuilder urls, uint urlsSize)
         {
+            string url;
             urls.Length = 0;
-            return ErrCantFindContent;
+            lock (sync)
+                if (!jobs.TryGetValue(jobId, out url))
+                    return ErrCantFindContent;
+            UriBuilder captions = new UriBuilder(url);
+            captions.Path = Path.ChangeExtension(captions.Path, ".xml");
+            long size;
+            if (HttpDownload.GetSize(captions.Uri, proxy, out size) != 0)
+                return ErrCantFindContent;
+            urls.Append(captions.Uri.AbsoluteUri);
+            return 0;
         }
 
         /// <summary>Starts downloading a link into a file (its path as UTF-16 bytes) and gives the download's id.</summary>

@@ -30,7 +30,8 @@ namespace AlnoZa.MediaDownloaderEngine
 
     /// <summary>
     /// One transfer of a link (http, https or file) into a file, on its own thread: it can be paused, resumed and stopped, and
-    /// keeps to a speed limit in KB/s (0: none). Failures end as an HTTP status code or a WinInet code in Error.
+    /// keeps to a speed limit in KB/s (0: none). Failures end as an HTTP status code, a WinInet code or, when the file can't be
+    /// written, the engine's file error (K_CANNOT_DOWNLOAD_FILE_CONTENT) in Error.
     /// </summary>
     internal class HttpDownload
     {
@@ -138,8 +139,10 @@ namespace AlnoZa.MediaDownloaderEngine
                 return DownloadErrorCodes.NameNotResolved;
             if (web != null && web.Status == WebExceptionStatus.Timeout)
                 return DownloadErrorCodes.Timeout;
-            if (e is FileNotFoundException || e is DirectoryNotFoundException || (web != null && web.InnerException is FileNotFoundException))
+            if (web != null && web.InnerException is FileNotFoundException)
                 return 404;
+            if (e is FileNotFoundException || e is DirectoryNotFoundException || e is UnauthorizedAccessException)
+                return (int)TInternalErrorCode.K_CANNOT_DOWNLOAD_FILE_CONTENT;
             return DownloadErrorCodes.CannotConnect;
         }
     }

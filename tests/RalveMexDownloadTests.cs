@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -18,13 +19,14 @@ namespace Tests
         const string Clip = "-f lavfi -i testsrc=duration=2:size=160x120:rate=25 -f lavfi -i sine=duration=2 -shortest";
 
         /// <summary>A window on a machine with no settings and no stored list, saving into its own folder.</summary>
-        static RalveMexWindow Start(string outputFolder, bool subtitles = false)
+        static RalveMexWindow Start(string outputFolder, bool autoRetry = true, bool subtitles = false)
         {
             RalveMexWindow.ClearSettings();
             string store = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "AlnoZa", "RalveMex");
             if (Directory.Exists(store))
                 Directory.Delete(store, true);
             Regedit.WriteValue(false, RalveMexWindow.SettingsKey, "OutputFolder", outputFolder);
+            Regedit.WriteValue(false, RalveMexWindow.SettingsKey, "AutoRedownloadFailedVideos", autoRetry.ToString());
             Regedit.WriteValue(false, RalveMexWindow.SettingsKey, "DownloadSubtitles", subtitles.ToString());
             return new RalveMexWindow();
         }
@@ -56,6 +58,38 @@ namespace Tests
         {
             item.PerformClick();
             Application.DoEvents();
+        }
+
+        /// <summary>Right-click on the row (the menu selects it unless it is selected), then a click on the menu item.</summary>
+        static void ContextMenu(RalveMexWindow window, DliItem row, string item)
+        {
+            Dl2View list = List(window);
+            Cursor.Position = list.PointToScreen(new Point(20, list.Items.IndexOf(row) * 56 + 12));
+            ContextMenuStrip menu = window.Get<ContextMenuStrip>("listContextMenu");
+            menu.Show(Cursor.Position);
+            Application.DoEvents();
+            window.Get<ToolStripMenuItem>(item).PerformClick();
+            menu.Close();
+            Application.DoEvents();
+        }
+
+        /// <summary>Adds the row to the selection: a click with Ctrl held on the real keyboard of the display.</summary>
+        static void CtrlClickRow(RalveMexWindow window, DliItem row)
+        {
+            Dl2View list = List(window);
+            Cursor.Position = list.PointToScreen(new Point(20, list.Items.IndexOf(row) * 56 + 12));
+            list.Focus();
+            Xdotool("keydown Control_L");
+            DateTime end = DateTime.Now.AddSeconds(0.5);
+            RalveMexWindow.Pump(() => DateTime.Now > end, 5);
+            ClickRow(list, row);
+            Xdotool("keyup Control_L");
+        }
+
+        static void Xdotool(string arguments)
+        {
+            using (var xdotool = System.Diagnostics.Process.Start("xdotool", arguments))
+                xdotool.WaitForExit();
         }
 
         /// <summary>A click on a row as a user makes it (slot: the row's buttons from the right, -1 the row's title).</summary>
@@ -91,6 +125,139 @@ namespace Tests
                 string file = Path.Combine(server.Root + "-out", "s63588");
                 Assert.Equal(File.ReadAllBytes(Path.Combine(server.Root, "clip.mp4")), File.ReadAllBytes(file));
                 Assert.Equal(file, (row.UserData as DliItemInfo).OutputFileNameAfterDownloading);
+            }
+        }
+
+        [Fact]
+        public void StopDeletesThePartialFileAndTheRowStartsAgain()
+        {
+            using (var server = new LocalServer())
+            using (var window = Start(server.Root + "-out"))
+            {
+                DliItem row = Paste(window, server.Ffmpeg(Clip, "clip.mp4"));
+                server.DelayMs = 2000;
+                window.Get<Button>("sessionButton").PerformClick();
+                Wait("downloading", row, () => row.State == DliItem.ItemState.Downloading, 20);
+                string file = (row.UserData as DliItemInfo).OutputFileNameAfterDownloading;
+                Assert.True(File.Exists(file));
+
+                window.Get<IconButton>("actionButton").PerformClick();
+                Assert.False(File.Exists(file));
+                Assert.Equal(DliItem.ItemState.Ready, row.State);
+                Assert.True(window.Get<Button>("sessionButton").Visible && window.Get<Button>("sessionButton").Enabled, "download again");
+
+                server.DelayMs = 0;
+                ClickRow(List(window), row, 1);
+                Wait("completed", row, () => row.State == DliItem.ItemState.Completed, 30);
+                Assert.Equal(File.ReadAllBytes(Path.Combine(server.Root, "clip.mp4")), File.ReadAllBytes((row.UserData as DliItemInfo).OutputFileNameAfterDownloading));
+            }
+        }
+
+        [Fact]
+        public void PauseAllThenResumeAllCompletesEachRow()
+        {
+            using (var server = new LocalServer())
+            using (var window = Start(server.Root + "-out", false))
+            {
+                DliItem first = Paste(window, server.Ffmpeg(Clip, "a.mp4"));
+                DliItem second = Paste(window, server.Ffmpeg(Clip, "b.mp4"));
+                server.DelayMs = 1000;
+                window.Get<Button>("sessionButton").PerformClick();
+                DliItem running = null;
+                RalveMexWindow.Pump(() => (running = List(window).Items.FirstOrDefault(r => r.State == DliItem.ItemState.Downloading)) != null, 20);
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(List(window), new object[] { new KeyEventArgs(Keys.Control | Keys.A) });
+                Click(window.Get<ToolStripMenuItem>("startMenuItem"));
+                Wait("paused", running, () => running.State == DliItem.ItemState.Paused, 5);
+                // The other row takes the free slot.
+                DliItem other = running == first ? second : first;
+                Wait("other", other, () => other.State == DliItem.ItemState.Downloading, 20);
+                Click(window.Get<ToolStripMenuItem>("stopMenuItem"));
+                server.DelayMs = 0;
+                Wait("first", first, () => first.State == DliItem.ItemState.Completed, 30);
+                Wait("second", second, () => second.State == DliItem.ItemState.Completed, 30);
+                foreach (DliItem row in new[] { first, second })
+                    Assert.Equal(File.ReadAllBytes(Path.Combine(server.Root, Path.GetFileName(new Uri(row.Url).LocalPath))),
+                        File.ReadAllBytes((row.UserData as DliItemInfo).OutputFileNameAfterDownloading));
+            }
+        }
+
+        [Fact]
+        public void FailingLinkEndsFailedAndRetryFetchesItOnceServed()
+        {
+            using (var server = new LocalServer())
+            using (var window = Start(server.Root + "-out", false))
+            {
+                DliItem row = Paste(window, server.Url("late.mp4"));
+                Assert.Equal(DliItem.ItemState.Failed, row.State);
+                server.Ffmpeg(Clip, "late.mp4");
+
+                // Retry of the selection adds the link again, which is found now.
+                ContextMenu(window, row, "retryMenuItem");
+                RalveMexWindow.Pump(() => List(window).Items.Count == 2, 10);
+                DliItem again = List(window).Items[0];
+                Wait("detected", again, () => again.State == DliItem.ItemState.Ready, 20);
+                Assert.Equal(row.Url, again.Url);
+
+                // Retry of the failed rows downloads the row itself, with its progress and Stop.
+                server.DelayMs = 300;
+                float drawn = 0;
+                List(window).Paint += delegate { if (row.State == DliItem.ItemState.Downloading) drawn = row.Progress; };
+                ContextMenu(window, row, "startMenuItem3");
+                Wait("progress drawn", row, () => drawn > 0, 20);
+                Assert.True(window.Get<IconButton>("actionButton").Visible, "stop shown");
+                server.DelayMs = 0;
+                Wait("completed", row, () => row.State == DliItem.ItemState.Completed, 30);
+                Assert.Equal(File.ReadAllBytes(Path.Combine(server.Root, "late.mp4")), File.ReadAllBytes((row.UserData as DliItemInfo).OutputFileNameAfterDownloading));
+                Assert.Equal(DliItem.ItemState.Ready, again.State);
+            }
+        }
+
+        [Fact]
+        public void SubtitlesServedBesideTheVideoAreSavedAsSrt()
+        {
+            using (var server = new LocalServer())
+            using (var window = Start(server.Root + "-out", true, true))
+            {
+                string url = server.Ffmpeg(Clip, "clip.mp4");
+                File.WriteAllText(Path.Combine(server.Root, "clip.xml"),
+                    "<?xml version=\"1.0\" encoding=\"utf-8\"?><transcript><text start=\"0.5\" dur=\"1.25\">Hello &amp;amp; welcome</text></transcript>");
+                DliItem row = Paste(window, url);
+                window.Get<Button>("sessionButton").PerformClick();
+                Wait("completed", row, () => row.State == DliItem.ItemState.Completed, 30);
+                Assert.Equal("1\r\n00:00:00,500 --> 00:00:01,750\r\nHello & welcome\r\n\r\n",
+                    File.ReadAllText(Path.Combine(server.Root + "-out", "s63588s10954")));
+            }
+        }
+
+        [Fact]
+        public void AnOutputFolderThatCantBeWrittenFailsWithTheFileError()
+        {
+            using (var server = new LocalServer())
+            using (var window = Start(Path.Combine(server.Root, "clip.mp4", "out")))
+            {
+                DliItem row = Paste(window, server.Ffmpeg(Clip, "clip.mp4"));
+                window.Get<Button>("sessionButton").PerformClick();
+                Wait("failed", row, () => row.State == DliItem.ItemState.Failed, 30);
+                Assert.Equal((uint)AlnoZa.GarreVik.TInternalErrorCode.K_CANNOT_DOWNLOAD_FILE_CONTENT, (row.UserData as DliItemInfo).LastError);
+            }
+        }
+
+        [Fact]
+        public void RemovingTwoSelectedRowsFromTheContextMenuLeavesTheThird()
+        {
+            using (var server = new LocalServer())
+            using (var window = Start(server.Root + "-out"))
+            {
+                DliItem a = Paste(window, server.Ffmpeg(Clip, "a.mp4"));
+                DliItem b = Paste(window, server.Ffmpeg(Clip, "b.mp4"));
+                DliItem c = Paste(window, server.Ffmpeg(Clip, "c.mp4"));
+                ClickRow(List(window), a);
+                CtrlClickRow(window, c);
+                Assert.Equal(new[] { a, c }, List(window).SelectedItems);
+                ContextMenu(window, c, "removeItemMenuItem");
+                Assert.Equal(new[] { b }, List(window).Items);
+                Assert.False(window.Main.IsDisposed);
             }
         }
     }

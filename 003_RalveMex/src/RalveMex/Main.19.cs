@@ -27,6 +27,7 @@ namespace RalveMex
                     // subitems.
                     if (itemInfo.LastError == 4003)
                         continue;
+                    EnqueueSubItems(dliItem);
                     CreateDownloadHelper().AddTask(dliItem, mode, -1);
                 }
                 else
@@ -43,11 +44,14 @@ namespace RalveMex
                         // Queue the parent item once if any of its subitems failed; the break
                         // stops the same parent being queued again for each further failed
                         // subitem.
+                        EnqueueSubItems(dliItem);
                         CreateDownloadHelper().AddTask(dliItem, mode, -1);
                         break;
                     }
                 }
             }
+            // The queued rows show Stop, so their progress is taken.
+            UpdateDownloadButtons();
         }
 
         private void OnRetryClicked(object sender, EventArgs e)
