@@ -106,7 +106,7 @@ namespace Tests
         public void PastedLinkDownloadsTheServedBytesWithProgressDrawnAndEndsCompleted()
         {
             using (var server = new LocalServer())
-            using (var window = Start(server.Root + "-out"))
+            using (var window = Start(Path.Combine(server.Root, "out")))
             {
                 string url = server.Ffmpeg(Clip, "clip.mp4");
                 server.DelayMs = 300;
@@ -122,7 +122,7 @@ namespace Tests
 
                 server.DelayMs = 0;
                 Wait("completed", row, () => row.State == DliItem.ItemState.Completed, 30);
-                string file = Path.Combine(server.Root + "-out", "s63588");
+                string file = Path.Combine(server.Root, "out", "s63588");
                 Assert.Equal(File.ReadAllBytes(Path.Combine(server.Root, "clip.mp4")), File.ReadAllBytes(file));
                 Assert.Equal(file, (row.UserData as DliItemInfo).OutputFileNameAfterDownloading);
             }
@@ -132,7 +132,7 @@ namespace Tests
         public void StopDeletesThePartialFileAndTheRowStartsAgain()
         {
             using (var server = new LocalServer())
-            using (var window = Start(server.Root + "-out"))
+            using (var window = Start(Path.Combine(server.Root, "out")))
             {
                 DliItem row = Paste(window, server.Ffmpeg(Clip, "clip.mp4"));
                 server.DelayMs = 2000;
@@ -157,7 +157,7 @@ namespace Tests
         public void PauseAllThenResumeAllCompletesEachRow()
         {
             using (var server = new LocalServer())
-            using (var window = Start(server.Root + "-out", false))
+            using (var window = Start(Path.Combine(server.Root, "out"), false))
             {
                 DliItem first = Paste(window, server.Ffmpeg(Clip, "a.mp4"));
                 DliItem second = Paste(window, server.Ffmpeg(Clip, "b.mp4"));
@@ -186,7 +186,7 @@ namespace Tests
         public void FailingLinkEndsFailedAndRetryFetchesItOnceServed()
         {
             using (var server = new LocalServer())
-            using (var window = Start(server.Root + "-out", false))
+            using (var window = Start(Path.Combine(server.Root, "out"), false))
             {
                 DliItem row = Paste(window, server.Url("late.mp4"));
                 Assert.Equal(DliItem.ItemState.Failed, row.State);
@@ -217,7 +217,7 @@ namespace Tests
         public void SubtitlesServedBesideTheVideoAreSavedAsSrt()
         {
             using (var server = new LocalServer())
-            using (var window = Start(server.Root + "-out", true, true))
+            using (var window = Start(Path.Combine(server.Root, "out"), true, true))
             {
                 string url = server.Ffmpeg(Clip, "clip.mp4");
                 File.WriteAllText(Path.Combine(server.Root, "clip.xml"),
@@ -226,7 +226,7 @@ namespace Tests
                 window.Get<Button>("sessionButton").PerformClick();
                 Wait("completed", row, () => row.State == DliItem.ItemState.Completed, 30);
                 Assert.Equal("1\r\n00:00:00,500 --> 00:00:01,750\r\nHello & welcome\r\n\r\n",
-                    File.ReadAllText(Path.Combine(server.Root + "-out", "s63588s10954")));
+                    File.ReadAllText(Path.Combine(server.Root, "out", "s63588s10954")));
             }
         }
 
@@ -234,12 +234,16 @@ namespace Tests
         public void AnOutputFolderThatCantBeWrittenFailsWithTheFileError()
         {
             using (var server = new LocalServer())
-            using (var window = Start(Path.Combine(server.Root, "clip.mp4", "out")))
             {
-                DliItem row = Paste(window, server.Ffmpeg(Clip, "clip.mp4"));
-                window.Get<Button>("sessionButton").PerformClick();
-                Wait("failed", row, () => row.State == DliItem.ItemState.Failed, 30);
-                Assert.Equal((uint)AlnoZa.GarreVik.TInternalErrorCode.K_CANNOT_DOWNLOAD_FILE_CONTENT, (row.UserData as DliItemInfo).LastError);
+                string url = server.Ffmpeg(Clip, "clip.mp4");
+                // The output folder would be inside a file.
+                using (var window = Start(Path.Combine(server.Root, "clip.mp4", "out")))
+                {
+                    DliItem row = Paste(window, url);
+                    window.Get<Button>("sessionButton").PerformClick();
+                    Wait("failed", row, () => row.State == DliItem.ItemState.Failed, 30);
+                    Assert.Equal((uint)AlnoZa.GarreVik.TInternalErrorCode.K_CANNOT_DOWNLOAD_FILE_CONTENT, (row.UserData as DliItemInfo).LastError);
+                }
             }
         }
 
@@ -247,7 +251,7 @@ namespace Tests
         public void RemovingTwoSelectedRowsFromTheContextMenuLeavesTheThird()
         {
             using (var server = new LocalServer())
-            using (var window = Start(server.Root + "-out"))
+            using (var window = Start(Path.Combine(server.Root, "out")))
             {
                 DliItem a = Paste(window, server.Ffmpeg(Clip, "a.mp4"));
                 DliItem b = Paste(window, server.Ffmpeg(Clip, "b.mp4"));
