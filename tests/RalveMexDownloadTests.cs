@@ -14,21 +14,30 @@ namespace Tests
     /// Downloads in 003's window, driven as a user would: links pasted from the clipboard with the Paste button, the
     /// Download and Stop buttons, the row buttons and the list's context menu; the links are served from this machine.
     /// </summary>
-    public class RalveMexDownloadTests
+    public class RalveMexDownloadTests : IDisposable
     {
         const string Clip = "-f lavfi -i testsrc=duration=2:size=160x120:rate=25 -f lavfi -i sine=duration=2 -shortest";
+
+        static readonly string Store = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "AlnoZa", "RalveMex");
 
         /// <summary>A window on a machine with no settings and no stored list, saving into its own folder.</summary>
         static RalveMexWindow Start(string outputFolder, bool autoRetry = true, bool subtitles = false)
         {
             RalveMexWindow.ClearSettings();
-            string store = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "AlnoZa", "RalveMex");
-            if (Directory.Exists(store))
-                Directory.Delete(store, true);
+            if (Directory.Exists(Store))
+                Directory.Delete(Store, true);
             Regedit.WriteValue(false, RalveMexWindow.SettingsKey, "OutputFolder", outputFolder);
             Regedit.WriteValue(false, RalveMexWindow.SettingsKey, "AutoRedownloadFailedVideos", autoRetry.ToString());
             Regedit.WriteValue(false, RalveMexWindow.SettingsKey, "DownloadSubtitles", subtitles.ToString());
             return new RalveMexWindow();
+        }
+
+        /// <summary>The list and settings the windows stored on closing go, as they were not there before.</summary>
+        public void Dispose()
+        {
+            RalveMexWindow.ClearSettings();
+            if (Directory.Exists(Store))
+                Directory.Delete(Store, true);
         }
 
         static Dl2View List(RalveMexWindow window)
@@ -109,16 +118,24 @@ namespace Tests
             using (var window = Start(Path.Combine(server.Root, "out")))
             {
                 string url = server.Ffmpeg(Clip, "clip.mp4");
-                server.DelayMs = 300;
+                server.DelayMs = 600;
                 DliItem row = Paste(window, url);
                 Assert.Equal(DliItem.ItemState.Ready, row.State);
                 Assert.True(window.Get<Button>("sessionButton").Enabled, "download enabled");
 
                 float drawn = 0;
-                List(window).Paint += delegate { if (row.State == DliItem.ItemState.Downloading) drawn = row.Progress; };
+                bool stopShown = false;
+                List(window).Paint += delegate
+                {
+                    if (row.State == DliItem.ItemState.Downloading)
+                    {
+                        drawn = row.Progress;
+                        stopShown = window.Get<IconButton>("actionButton").Visible;
+                    }
+                };
                 window.Get<Button>("sessionButton").PerformClick();
                 Wait("progress drawn", row, () => drawn > 0, 20);
-                Assert.True(window.Get<IconButton>("actionButton").Visible, "stop shown");
+                Assert.True(stopShown, "stop shown");
 
                 server.DelayMs = 0;
                 Wait("completed", row, () => row.State == DliItem.ItemState.Completed, 30);
@@ -200,12 +217,20 @@ namespace Tests
                 Assert.Equal(row.Url, again.Url);
 
                 // Retry of the failed rows downloads the row itself, with its progress and Stop.
-                server.DelayMs = 300;
+                server.DelayMs = 600;
                 float drawn = 0;
-                List(window).Paint += delegate { if (row.State == DliItem.ItemState.Downloading) drawn = row.Progress; };
+                bool stopShown = false;
+                List(window).Paint += delegate
+                {
+                    if (row.State == DliItem.ItemState.Downloading)
+                    {
+                        drawn = row.Progress;
+                        stopShown = window.Get<IconButton>("actionButton").Visible;
+                    }
+                };
                 ContextMenu(window, row, "startMenuItem3");
                 Wait("progress drawn", row, () => drawn > 0, 20);
-                Assert.True(window.Get<IconButton>("actionButton").Visible, "stop shown");
+                Assert.True(stopShown, "stop shown");
                 server.DelayMs = 0;
                 Wait("completed", row, () => row.State == DliItem.ItemState.Completed, 30);
                 Assert.Equal(File.ReadAllBytes(Path.Combine(server.Root, "late.mp4")), File.ReadAllBytes((row.UserData as DliItemInfo).OutputFileNameAfterDownloading));
@@ -237,7 +262,7 @@ namespace Tests
             {
                 string url = server.Ffmpeg(Clip, "clip.mp4");
                 // The output folder would be inside a file.
-                using (var window = Start(Path.Combine(server.Root, "clip.mp4", "out")))
+                using (var window = Start(Path.Combine(server.Root, "clip.mp4", "out"), false))
                 {
                     DliItem row = Paste(window, url);
                     window.Get<Button>("sessionButton").PerformClick();
