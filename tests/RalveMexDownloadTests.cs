@@ -57,6 +57,25 @@ namespace Tests
             return row;
         }
 
+        /// <summary>What the list showed of a downloading row when it last drew it: its progress, and whether Stop was up.</summary>
+        sealed class DrawnProgress
+        {
+            public float Progress;
+            public bool StopShown;
+
+            public DrawnProgress(RalveMexWindow window, DliItem row)
+            {
+                List(window).Paint += delegate
+                {
+                    if (row.State == DliItem.ItemState.Downloading)
+                    {
+                        Progress = row.Progress;
+                        StopShown = window.Get<IconButton>("actionButton").Visible;
+                    }
+                };
+            }
+        }
+
         static void Wait(string what, DliItem row, Func<bool> until, int seconds)
         {
             try { RalveMexWindow.Pump(until, seconds); }
@@ -123,19 +142,10 @@ namespace Tests
                 Assert.Equal(DliItem.ItemState.Ready, row.State);
                 Assert.True(window.Get<Button>("sessionButton").Enabled, "download enabled");
 
-                float drawn = 0;
-                bool stopShown = false;
-                List(window).Paint += delegate
-                {
-                    if (row.State == DliItem.ItemState.Downloading)
-                    {
-                        drawn = row.Progress;
-                        stopShown = window.Get<IconButton>("actionButton").Visible;
-                    }
-                };
+                var drawn = new DrawnProgress(window, row);
                 window.Get<Button>("sessionButton").PerformClick();
-                Wait("progress drawn", row, () => drawn > 0, 20);
-                Assert.True(stopShown, "stop shown");
+                Wait("progress drawn", row, () => drawn.Progress > 0, 20);
+                Assert.True(drawn.StopShown, "stop shown");
 
                 server.DelayMs = 0;
                 Wait("completed", row, () => row.State == DliItem.ItemState.Completed, 30);
@@ -218,19 +228,10 @@ namespace Tests
 
                 // Retry of the failed rows downloads the row itself, with its progress and Stop.
                 server.DelayMs = 600;
-                float drawn = 0;
-                bool stopShown = false;
-                List(window).Paint += delegate
-                {
-                    if (row.State == DliItem.ItemState.Downloading)
-                    {
-                        drawn = row.Progress;
-                        stopShown = window.Get<IconButton>("actionButton").Visible;
-                    }
-                };
+                var drawn = new DrawnProgress(window, row);
                 ContextMenu(window, row, "startMenuItem3");
-                Wait("progress drawn", row, () => drawn > 0, 20);
-                Assert.True(stopShown, "stop shown");
+                Wait("progress drawn", row, () => drawn.Progress > 0, 20);
+                Assert.True(drawn.StopShown, "stop shown");
                 server.DelayMs = 0;
                 Wait("completed", row, () => row.State == DliItem.ItemState.Completed, 30);
                 Assert.Equal(File.ReadAllBytes(Path.Combine(server.Root, "late.mp4")), File.ReadAllBytes((row.UserData as DliItemInfo).OutputFileNameAfterDownloading));
