@@ -320,6 +320,7 @@ namespace RalveMex
                 return;
             }
             this.isBusy = true;
+            this.retryCountdown = 3;
             getBannerParamsAndShowBannerInThread(100);
             // Null is passed rather than a single row, unlike the per-row start button.
             this.ProcessDownloadItem(null);

@@ -123,14 +123,11 @@ namespace RalveMex
             if (GetProvider().getBool(PreferenceKeys.AutoRedownloadFailedVideos.ToString()))
             { // auto re-download failed items
                 // Post-decrement tests the old value. Starting from 3, three passes retry the
-                // failed items; the fourth finds 0, leaves -1 and resets the count to 3.
+                // failed items; later passes find 0 or less and retry nothing until the count is
+                // set to 3 again when the user starts downloading.
                 if (retryCountdown-- > 0)
                 {
                     ReDownloadFailed(true);
-                }
-                else
-                {
-                    retryCountdown = 3;
                 }
             }
 

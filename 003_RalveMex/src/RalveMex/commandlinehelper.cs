@@ -387,8 +387,9 @@ namespace RalveMex
 
                 // Words that are not switches are skipped, and so is a switch already in the map.
                 // The first occurrence wins, and Add never meets a duplicate key even if this
-                // method runs twice. Keys compare case-sensitively.
-                if (false == cmd.StartsWith(NativeInterop.GetResourceString(62592)) || CmdMap.ContainsKey(cmd))
+                // method runs twice. A switch is kept under its name without the prefix, the name
+                // the properties look up. Keys compare case-sensitively.
+                if (false == cmd.StartsWith(NativeInterop.GetResourceString(62592)) || CmdMap.ContainsKey(cmd = cmd.Substring(NativeInterop.GetResourceString(62592).Length)))
                 {
                     ++i;
                     continue;

@@ -113,6 +113,9 @@ namespace Startup
             {
                 main = new RalveMex.Main();
                 main.SetSplash(splash);
+                // The first real argument is the link to add, as Launcher.Startup hands it on.
+                if (args.Length > 1 && (args[1].IndexOf(App.Native.NativeInterop.GetResourceString(47842)) != 0 || args[1].IndexOf(App.Native.NativeInterop.GetResourceString(47868)) != 0))
+                    main.m_sUrlFromTheCommandLine = args[1];
             }
             catch (CaughtAndHandledException)
             {
