@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -101,6 +102,82 @@ namespace Tests
                 Paste(window, "no link here");
                 Assert.True(told());
                 Assert.Equal(2, Rows(window).Length);
+            }
+        }
+
+        /// <summary>File > Import reads a list of links from a file picked in the open-file dialog; each gets its row.</summary>
+        [Fact]
+        public void ImportedUrlListFileGivesARowPerLink()
+        {
+            using (var server = new LocalServer())
+            using (var window = new RalveMexWindow())
+            {
+                string a = server.Ffmpeg(Clip, "a.mp4"), b = server.Ffmpeg(Clip, "b.mp4");
+                string list = Path.Combine(server.Root, "list.txt");
+                File.WriteAllText(list, a + "\r\n" + b + "\r\n");
+                bool picked = false;
+                EventHandler pick = null;
+                pick = delegate
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                    if (dialog == null)
+                        return;
+                    Application.Idle -= pick;
+                    picked = true;
+                    All(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = list;
+                    All(dialog).OfType<Button>().First(c => c.Text == "Open").PerformClick();
+                };
+                Application.Idle += pick;
+                window.Get<ToolStripMenuItem>("importUrlListMenuItem").PerformClick();
+                Assert.True(picked);
+                RalveMexWindow.Pump(() => Rows(window).Count(r => r.State == DliItem.ItemState.Ready) == 2, 20);
+                Assert.Equal(new[] { a, b }, Rows(window).Select(r => r.Url).OrderBy(u => u));
+            }
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control d in All(c))
+                    yield return d;
+            }
+        }
+
+        /// <summary>
+        /// A link given on the command line (mono RalveMex.exe URL) gets its row in the window the start opens: with the
+        /// option to download at once, the clip lands in the output folder.
+        /// </summary>
+        [Fact]
+        public void CommandLineUrlIsAddedAndDownloaded()
+        {
+            string settings = RalveMexWindow.SettingsKey, manager = Programs.GetRegKey(Programs.ID.Manager);
+            string autoDownload = Regedit.ReadString(false, settings, "AutoDownload", null), folder = Regedit.ReadString(false, settings, "OutputFolder", null);
+            string check = Regedit.ReadString(false, manager, "ShowPrerequisiteForm", null);
+            using (var server = new LocalServer())
+            {
+                string url = server.Ffmpeg(Clip, "clip.mp4"), output = Path.Combine(server.Root, "out");
+                Directory.CreateDirectory(output);
+                Regedit.WriteValue(false, settings, "AutoDownload", "True");
+                Regedit.WriteValue(false, settings, "OutputFolder", output);
+                Regedit.WriteValue(false, manager, "ShowPrerequisiteForm", 1);
+                long size = new FileInfo(Path.Combine(server.Root, "clip.mp4")).Length;
+                using (Process program = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RalveMex.exe") + "\" " + url) { UseShellExecute = false }))
+                    try
+                    {
+                        RalveMexWindow.Pump(() => program.HasExited || Directory.GetFiles(output).Any(f => new FileInfo(f).Length == size), 30);
+                        Assert.False(program.HasExited);
+                    }
+                    finally
+                    {
+                        if (!program.HasExited)
+                            program.Kill();
+                        program.WaitForExit();
+                        Regedit.WriteValue(false, settings, "AutoDownload", autoDownload ?? "False");
+                        Regedit.WriteValue(false, settings, "OutputFolder", folder ?? "");
+                        Regedit.WriteValue(false, manager, "ShowPrerequisiteForm", int.Parse(check ?? "0"));
+                    }
             }
         }
     }
