@@ -28,6 +28,11 @@ namespace AlnoZa.Utils
         public const int ErrCantFindContent = 100014;
         /// <summary>A single video, and a page whose media links are read out (003's URLTYPE_PAGE_WITH_EMBEDDED_LINKS).</summary>
         public const int UrlTypeVideo = 0, UrlTypePageWithEmbeddedLinks = 8192;
+        /// <summary>
+        /// An M3U playlist (content starting "#EXTM3U"): one of the playlist kinds 003 hands to its playlist parser, which
+        /// normalises to the kind whose entries are full addresses (003 takes those as they are).
+        /// </summary>
+        public const int UrlTypePlaylist = (int)AlnoZa.dlhpr_extern.UrlType.k_YT_STACK_PLIST, UrlTypePlaylistOfAddresses = 7110;
 
         static readonly string[] MediaExtensions = { ".mp4", ".m4v", ".m4a", ".webm", ".flv", ".3gp", ".mkv", ".avi", ".mov", ".mp3", ".ogg", ".wav" };
         static readonly Regex LinkPattern = new Regex(@"(https?|file)://[^\s""'<>]+", RegexOptions.IgnoreCase);
@@ -71,7 +76,7 @@ namespace AlnoZa.Utils
             if (!Uri.TryCreate((url ?? "").Trim(), UriKind.Absolute, out uri) || (uri.Scheme != "http" && uri.Scheme != "https" && uri.Scheme != "file"))
                 return ErrCantFindContent;
             urlSubtype = 0;
-            urlType = IsMediaFile(uri) ? UrlTypeVideo : uri.IsFile ? -1 : UrlTypePageWithEmbeddedLinks;
+            urlType = IsMediaFile(uri) ? UrlTypeVideo : IsM3U(uri) ? UrlTypePlaylist : uri.IsFile ? -1 : UrlTypePageWithEmbeddedLinks;
             if (urlType < 0)
                 return ErrCantFindContent;
             info.Length = 0;
@@ -93,6 +98,19 @@ namespace AlnoZa.Utils
         static bool IsMediaFile(Uri uri)
         {
             return MediaExtensions.Contains(Path.GetExtension(uri.AbsolutePath).ToLowerInvariant());
+        }
+
+        /// <summary>Whether the document is an M3U playlist, by its content; one that can't be read is none.</summary>
+        static bool IsM3U(Uri uri)
+        {
+            try
+            {
+                return Fetch(uri).TrimStart('\uFEFF', ' ', '\r', '\n').StartsWith("#EXTM3U");
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
         /// <summary>Reads the page and puts its links to media files, one a line, into the buffer.</summary>
@@ -123,22 +141,55 @@ namespace AlnoZa.Utils
                     links.Append(entry).Append(App.Native.NativeInterop.GetResourceString(11890));
         }
 
-        /// <summary>Only links the stand-in takes as videos reach here, and none is a playlist: nothing to normalise.</summary>
+        /// <summary>An M3U playlist keeps its address and becomes the kind whose entries are full addresses; nothing else is normalised.</summary>
         public static int normalizePlaylistUrl(uint jobId, string url, ref int urlType, ref int urlSubtype, StringBuilder normalized, uint normalizedSize)
         {
-            return ErrCantFindContent;
+            if (urlType != UrlTypePlaylist)
+                return ErrCantFindContent;
+            urlType = UrlTypePlaylistOfAddresses;
+            normalized.Length = 0;
+            normalized.Append(url);
+            return 0;
         }
 
-        /// <summary>Reads the media links of a playlist page (at most videoCountLimitForPlaylists of them), one a line.</summary>
-        public static int parsePlaylist(string url, int urlType, int urlSubtype, StringBuilder urls, uint urlsSize, StringBuilder info, uint infoSize)
+        /// <summary>
+        /// Reads the entries of an M3U playlist (at most videoCountLimitForPlaylists of them) into the large buffer the caller
+        /// gives last: each its address (relative to the playlist's), title and seconds from its #EXTINF line (else the file
+        /// name and -1), joined and separated by the strings the caller splits on. The header lines the caller reads from the
+        /// first buffer need the program's hidden texts, so it stays empty.
+        /// </summary>
+        public static int parsePlaylist(string url, int urlType, int urlSubtype, StringBuilder info, uint infoSize, StringBuilder urls, uint urlsSize)
         {
             playlistStopped = false;
-            parsePageWithEmbeddedLinks(url, urls, urlsSize);
-            int limit = GetIntProperty(s_pszConfig_videoCountLimitForPlaylists);
-            string[] found = urls.ToString().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            info.Length = 0;
             urls.Length = 0;
-            urls.Append(string.Join("\n", limit > 0 ? found.Take(limit) : found));
-            return found.Length == 0 || playlistStopped ? ErrCantFindContent : 0;
+            var found = new List<string>();
+            try
+            {
+                Uri playlist = new Uri(url);
+                string extinf = null;
+                foreach (string line in Fetch(playlist).Split('\r', '\n').Select(l => l.Trim()).Where(l => l.Length > 0))
+                {
+                    if (line.StartsWith("#EXTINF:"))
+                        extinf = line.Substring(8);
+                    if (line.StartsWith("#"))
+                        continue;
+                    Uri entry = new Uri(playlist, line);
+                    int comma = extinf == null ? -1 : extinf.IndexOf(',');
+                    string separator = App.Native.NativeInterop.GetResourceString(12858);
+                    found.Add(entry.AbsoluteUri + separator + (comma >= 0 ? extinf.Substring(comma + 1).Trim() : Path.GetFileNameWithoutExtension(entry.LocalPath))
+                        + separator + (comma >= 0 ? extinf.Substring(0, comma).Trim() : "-1"));
+                    extinf = null;
+                }
+            }
+            catch (Exception)
+            {
+                return ErrCantFindContent;
+            }
+            int limit = GetIntProperty(s_pszConfig_videoCountLimitForPlaylists);
+            foreach (string entry in limit > 0 ? found.Take(limit) : found)
+                urls.Append(entry).Append(App.Native.NativeInterop.GetResourceString(11662));
+            return found.Count == 0 || playlistStopped ? ErrCantFindContent : 0;
         }
 
         /// <summary>Stops the playlist being parsed: its result is dropped.</summary>

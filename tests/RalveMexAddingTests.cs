@@ -180,5 +180,71 @@ namespace Tests
                     }
             }
         }
+
+        /// <summary>
+        /// A pasted M3U playlist gives one playlist row; its format button opens the playlist window, which lists the first
+        /// 20 entries (an unactivated copy's limit), sorts them by title both ways and searches them.
+        /// </summary>
+        [Fact]
+        public void M3UPlaylistGivesAPlaylistRowWhoseFormListsTwentyEntries()
+        {
+            using (var server = new LocalServer())
+            using (var window = new RalveMexWindow())
+            {
+                server.Ffmpeg(Clip, "v00.mp4");
+                var m3u = new System.Text.StringBuilder("#EXTM3U\n");
+                for (int i = 0; i < 25; i++)
+                {
+                    if (i > 0)
+                        File.Copy(Path.Combine(server.Root, "v00.mp4"), Path.Combine(server.Root, "v" + i.ToString("00") + ".mp4"));
+                    m3u.Append("#EXTINF:1,v" + i.ToString("00") + "\nv" + i.ToString("00") + ".mp4\n");
+                }
+                File.WriteAllText(Path.Combine(server.Root, "list.m3u"), m3u.ToString());
+                Paste(window, server.Url("list.m3u"));
+                RalveMexWindow.Pump(() => Rows(window).Length == 1 && Rows(window)[0].State == DliItem.ItemState.Ready, 30);
+                DliItem row = Rows(window)[0];
+                Assert.Equal(DliItem.ItemKind.Playlist, row.Kind);
+                Assert.Equal(server.Url("list.m3u"), row.Url);
+
+                string[] listed = null, byTitle = null, byTitleDown = null, found = null;
+                EventHandler look = null;
+                look = delegate
+                {
+                    RalveMex.PlaylistForm form = Application.OpenForms.OfType<RalveMex.PlaylistForm>().FirstOrDefault(f => f.Visible);
+                    if (form == null)
+                        return;
+                    Application.Idle -= look;
+                    Func<string[]> titles = () => ((Dl2View)Field(form, "downloadListView")).Items.Select(r => r.Title).ToArray();
+                    listed = titles();
+                    ((ToolStripMenuItem)Field(form, "menuItemSortByTitle")).PerformClick();
+                    byTitle = titles();
+                    ((ToolStripMenuItem)Field(form, "menuItemSortByTitle")).PerformClick();
+                    byTitleDown = titles();
+                    ((Control)Field(form, "searchBox")).Text = "v1";
+                    found = titles();
+                    ((Button)Field(form, "closeButton")).PerformClick();
+                };
+                Application.Idle += look;
+                Click(window.Get<Dl2View>("downloadView"), row);
+                Assert.NotNull(listed);
+                Assert.Equal(20, listed.Length);
+                Assert.Equal(Enumerable.Range(0, 20).Select(i => "v" + i.ToString("00")), byTitle);
+                Assert.Equal(Enumerable.Reverse(byTitle), byTitleDown);
+                Assert.Equal(Enumerable.Range(10, 10).Select(i => "v" + i.ToString("00")), found.OrderBy(t => t));
+            }
+        }
+
+        static object Field(object owner, string name)
+        {
+            return owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>A left click on the row's format text, as the mouse gives it.</summary>
+        static void Click(Dl2View list, DliItem row)
+        {
+            System.Drawing.Point at = list.PointToClient(list.GetRowSpecialPoint(row));
+            typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0) });
+        }
     }
 }

@@ -276,6 +276,7 @@ namespace RalveMex
 			ApplyLocalizedResources(resources, searchBox, NativeInterop.GetResourceString(47502));
 			SetControlBackColor(searchBox, GetWhiteColor());
 			SetControlName(searchBox, NativeInterop.GetResourceString(47524));
+			searchBox.TextChanged += OnSearchTextChanged;
 
 			ApplyLocalizedResources(resources, skinListView, NativeInterop.GetResourceString(47546));
 			SetListViewBorderStyle(skinListView, BorderStyle.None);
