@@ -209,11 +209,12 @@ namespace AlnoZa.Utils
             lock (sync)
                 if (!jobs.TryGetValue(jobId, out url))
                     return ErrCantFindContent;
-            info.Length = 0;
+            // The buffer is written only once the answer is ready: the caller takes an empty buffer as one nobody uses.
             long size;
             int error = HttpDownload.GetSize(new Uri(url), proxy, out size);
             if (error != 0)
             {
+                info.Length = 0;
                 info.Append("error_text:\"" + HttpDownload.Describe(error) + "\"");
                 return error;
             }
@@ -248,6 +249,7 @@ namespace AlnoZa.Utils
                     new JProperty("url", url),
                     new JProperty("extension", Path.GetExtension(uri.AbsolutePath).TrimStart('.').ToLowerInvariant()),
                     new JProperty("size", size)));
+            info.Length = 0;
             info.Append(new JObject(
                 new JProperty("title", Path.GetFileNameWithoutExtension(uri.LocalPath)),
                 new JProperty("duration", (int)Math.Round(duration)),

@@ -183,10 +183,11 @@ namespace Tests
 
         /// <summary>
         /// A pasted M3U playlist gives one playlist row; its format button opens the playlist window, which lists the first
-        /// 20 entries (an unactivated copy's limit), sorts them by title both ways and searches them.
+        /// 20 entries (an unactivated copy's limit), sorts them by title both ways and searches them; of the two videos left
+        /// checked after "uncheck all", Download fetches both into the output folder.
         /// </summary>
         [Fact]
-        public void M3UPlaylistGivesAPlaylistRowWhoseFormListsTwentyEntries()
+        public void M3UPlaylistGivesAPlaylistRowWhoseFormListsSortsAndDownloadsItsEntries()
         {
             using (var server = new LocalServer())
             using (var window = new RalveMexWindow())
@@ -200,6 +201,9 @@ namespace Tests
                     m3u.Append("#EXTINF:1,v" + i.ToString("00") + "\nv" + i.ToString("00") + ".mp4\n");
                 }
                 File.WriteAllText(Path.Combine(server.Root, "list.m3u"), m3u.ToString());
+                string output = Path.Combine(server.Root, "out"), folder = window.Main.GetProvider().getString("OutputFolder");
+                Directory.CreateDirectory(output);
+                window.Main.GetProvider().set("OutputFolder", output);
                 Paste(window, server.Url("list.m3u"));
                 RalveMexWindow.Pump(() => Rows(window).Length == 1 && Rows(window)[0].State == DliItem.ItemState.Ready, 30);
                 DliItem row = Rows(window)[0];
@@ -222,6 +226,11 @@ namespace Tests
                     byTitleDown = titles();
                     ((Control)Field(form, "searchBox")).Text = "v1";
                     found = titles();
+                    ((Control)Field(form, "searchBox")).Text = "";
+                    ((ToolStripMenuItem)Field(form, "menuItemProperties")).PerformClick();
+                    Dl2View list = (Dl2View)Field(form, "downloadListView");
+                    foreach (DliItem r in list.Items.Take(2).ToArray())
+                        Click(list, r, true);
                     ((Button)Field(form, "closeButton")).PerformClick();
                 };
                 Application.Idle += look;
@@ -231,6 +240,16 @@ namespace Tests
                 Assert.Equal(Enumerable.Range(0, 20).Select(i => "v" + i.ToString("00")), byTitle);
                 Assert.Equal(Enumerable.Reverse(byTitle), byTitleDown);
                 Assert.Equal(Enumerable.Range(10, 10).Select(i => "v" + i.ToString("00")), found.OrderBy(t => t));
+                Assert.Equal(2, row.CheckedVideoCount);
+                window.Get<Button>("sessionButton").PerformClick();
+                try
+                {
+                    RalveMexWindow.Pump(() => Directory.GetFiles(output).Length == 2 && row.State == DliItem.ItemState.Completed, 30);
+                }
+                finally
+                {
+                    window.Main.GetProvider().set("OutputFolder", folder);
+                }
             }
         }
 
@@ -239,12 +258,12 @@ namespace Tests
             return owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
         }
 
-        /// <summary>A left click on the row's format text, as the mouse gives it.</summary>
-        static void Click(Dl2View list, DliItem row)
+        /// <summary>A left click on the row's format text, or on its check box, as the mouse gives it.</summary>
+        static void Click(Dl2View list, DliItem row, bool checkBox = false)
         {
             System.Drawing.Point at = list.PointToClient(list.GetRowSpecialPoint(row));
             typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0) });
+                .Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 1, checkBox ? 10 : at.X, checkBox ? at.Y - 25 : at.Y, 0) });
         }
     }
 }
