@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
@@ -8,11 +9,12 @@ namespace AlnoZa.Utils
     /// <summary>
     /// Windows messages between windows and processes: the second instance hands its command line to the first
     /// (WM_COPYDATA), the main window joins the clipboard-viewer chain. Outside Windows (Mono) there are no such
-    /// messages: the calls find no window and return zero / false.
+    /// messages: the calls find no window and return zero / false, and a timer stands in for the clipboard-viewer chain.
     /// </summary>
     public static class WinApi
     {
         public const int WM_COPYDATA = 0x4A;
+        public const int WM_DRAWCLIPBOARD = 0x308;
 
         [StructLayout(LayoutKind.Sequential)]
         public struct COPYDATASTRUCT
@@ -60,10 +62,34 @@ namespace AlnoZa.Utils
             return IsWindows && hWnd != IntPtr.Zero && SetForegroundWindowNative(hWnd);
         }
 
-        /// <summary>Joins the window to the clipboard-viewer chain; returns the next viewer (zero: none).</summary>
+        /// <summary>
+        /// Joins the window to the clipboard-viewer chain; returns the next viewer (zero: none). Outside Windows there is no
+        /// chain: a timer on the window's thread watches the clipboard text and sends the window WM_DRAWCLIPBOARD when it
+        /// changes, as the chain would.
+        /// </summary>
         public static IntPtr SetClipboardViewer(IntPtr hWnd)
         {
-            return IsWindows ? SetClipboardViewerNative(hWnd) : IntPtr.Zero;
+            if (IsWindows)
+                return SetClipboardViewerNative(hWnd);
+            string seen = Clipboard.GetText();
+            var timer = new Timer { Interval = 500 };
+            timer.Tick += delegate
+            {
+                Control window = Control.FromHandle(hWnd);
+                if (window == null || window.IsDisposed)
+                {
+                    timer.Dispose();
+                    return;
+                }
+                string text = Clipboard.GetText();
+                if (text == seen)
+                    return;
+                seen = text;
+                object[] message = { Message.Create(hWnd, WM_DRAWCLIPBOARD, IntPtr.Zero, IntPtr.Zero) };
+                typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, message);
+            };
+            timer.Start();
+            return IntPtr.Zero;
         }
 
         public static IntPtr SetClipboardViewer(int hWnd)
