@@ -1,7 +1,8 @@
 // Stands in for the native download helper dlhpr.dll (URL detection, page and playlist parsing, media info, subtitles and
 // downloads) and for its download manager dlmgr.dll. Their parsers for the video sites can't be had here. This stand-in takes
-// a link to a media file (http, https or file, known media extension) as one video, reads the links to media files out of a
-// page or a text, and downloads over HTTP on a worker thread per download.
+// a link to a media file (http, https or file, known media extension) as one video and a document starting "#EXTM3U" as an M3U
+// playlist, reads the links to media files out of a page or a text, reads media info with Debian's ffprobe, and downloads
+// over HTTP on a worker thread per download. It is compiled into 003 (its callers split its output on the program's strings).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
