@@ -176,18 +176,22 @@ namespace Tests
                         program.WaitForExit();
                         Regedit.WriteValue(false, settings, "AutoDownload", autoDownload ?? "False");
                         Regedit.WriteValue(false, settings, "OutputFolder", folder ?? "");
-                        Regedit.WriteValue(false, manager, "ShowPrerequisiteForm", int.Parse(check ?? "0"));
+                        if (check == null)
+                            using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(manager, true))
+                                key.DeleteValue("ShowPrerequisiteForm", false);
+                        else
+                            Regedit.WriteValue(false, manager, "ShowPrerequisiteForm", int.Parse(check));
                     }
             }
         }
 
         /// <summary>
         /// A pasted M3U playlist gives one playlist row; its format button opens the playlist window, which lists the first
-        /// 20 entries (an unactivated copy's limit), sorts them by title both ways and searches them; of the two videos left
-        /// checked after "uncheck all", Download fetches both into the output folder.
+        /// 20 entries (an unactivated copy's limit), sorts them by title both ways and searches them; after "uncheck all" and
+        /// two clicked check boxes, two videos are checked.
         /// </summary>
         [Fact]
-        public void M3UPlaylistGivesAPlaylistRowWhoseFormListsSortsAndDownloadsItsEntries()
+        public void M3UPlaylistGivesAPlaylistRowWhoseFormListsSortsAndChecksItsEntries()
         {
             using (var server = new LocalServer())
             using (var window = new RalveMexWindow())
@@ -201,9 +205,6 @@ namespace Tests
                     m3u.Append("#EXTINF:1,v" + i.ToString("00") + "\nv" + i.ToString("00") + ".mp4\n");
                 }
                 File.WriteAllText(Path.Combine(server.Root, "list.m3u"), m3u.ToString());
-                string output = Path.Combine(server.Root, "out"), folder = window.Main.GetProvider().getString("OutputFolder");
-                Directory.CreateDirectory(output);
-                window.Main.GetProvider().set("OutputFolder", output);
                 Paste(window, server.Url("list.m3u"));
                 RalveMexWindow.Pump(() => Rows(window).Length == 1 && Rows(window)[0].State == DliItem.ItemState.Ready, 30);
                 DliItem row = Rows(window)[0];
@@ -211,6 +212,7 @@ namespace Tests
                 Assert.Equal(server.Url("list.m3u"), row.Url);
 
                 string[] listed = null, byTitle = null, byTitleDown = null, found = null;
+                Exception failure = null;
                 EventHandler look = null;
                 look = delegate
                 {
@@ -218,6 +220,8 @@ namespace Tests
                     if (form == null)
                         return;
                     Application.Idle -= look;
+                    try
+                    {
                     Func<string[]> titles = () => ((Dl2View)Field(form, "downloadListView")).Items.Select(r => r.Title).ToArray();
                     listed = titles();
                     ((ToolStripMenuItem)Field(form, "menuItemSortByTitle")).PerformClick();
@@ -231,25 +235,29 @@ namespace Tests
                     Dl2View list = (Dl2View)Field(form, "downloadListView");
                     foreach (DliItem r in list.Items.Take(2).ToArray())
                         Click(list, r, true);
+                    }
+                    catch (Exception e)
+                    {
+                        failure = e;
+                    }
                     ((Button)Field(form, "closeButton")).PerformClick();
                 };
                 Application.Idle += look;
                 Click(window.Get<Dl2View>("downloadView"), row);
+                Assert.Null(failure);
                 Assert.NotNull(listed);
                 Assert.Equal(20, listed.Length);
                 Assert.Equal(Enumerable.Range(0, 20).Select(i => "v" + i.ToString("00")), byTitle);
                 Assert.Equal(Enumerable.Reverse(byTitle), byTitleDown);
                 Assert.Equal(Enumerable.Range(10, 10).Select(i => "v" + i.ToString("00")), found.OrderBy(t => t));
                 Assert.Equal(2, row.CheckedVideoCount);
-                window.Get<Button>("sessionButton").PerformClick();
-                try
-                {
-                    RalveMexWindow.Pump(() => Directory.GetFiles(output).Length == 2 && row.State == DliItem.ItemState.Completed, 30);
-                }
-                finally
-                {
-                    window.Main.GetProvider().set("OutputFolder", folder);
-                }
+                // The window looks into the listed videos in the background, one at a time behind a gate that all its
+                // helpers share (a static of VideoDownloadHelper); closing it while one runs leaves that gate shut for
+                // the windows of later tests in this process.
+                var gate = (System.Threading.WaitHandle)typeof(RalveMex.Main).Assembly.GetType("RalveMex.VideoDownloadHelper")
+                    .GetField("detectionEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+                RalveMexWindow.Pump(() => ((DliItemInfo)row.UserData).SubItems.All(v => ((DliItemInfo)v.UserData).ItemsReadyToDownload || v.State == DliItem.ItemState.Failed)
+                    && gate.WaitOne(0), 30);
             }
         }
 

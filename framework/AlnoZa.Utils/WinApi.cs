@@ -72,6 +72,7 @@ namespace AlnoZa.Utils
             if (IsWindows)
                 return SetClipboardViewerNative(hWnd);
             string seen = Clipboard.GetText();
+            bool reading = false;
             var timer = new Timer { Interval = 500 };
             timer.Tick += delegate
             {
@@ -81,12 +82,23 @@ namespace AlnoZa.Utils
                     timer.Dispose();
                     return;
                 }
-                string text = Clipboard.GetText();
-                if (text == seen)
+                // Reading the clipboard runs the message loop, which can tick again: one reading at a time.
+                if (reading)
                     return;
-                seen = text;
-                object[] message = { Message.Create(hWnd, WM_DRAWCLIPBOARD, IntPtr.Zero, IntPtr.Zero) };
-                typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, message);
+                reading = true;
+                try
+                {
+                    string text = Clipboard.GetText();
+                    if (text == seen)
+                        return;
+                    seen = text;
+                    object[] message = { Message.Create(hWnd, WM_DRAWCLIPBOARD, IntPtr.Zero, IntPtr.Zero) };
+                    typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, message);
+                }
+                finally
+                {
+                    reading = false;
+                }
             };
             timer.Start();
             return IntPtr.Zero;
