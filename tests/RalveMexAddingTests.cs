@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -102,6 +103,175 @@ namespace Tests
                 Assert.True(told());
                 Assert.Equal(2, Rows(window).Length);
             }
+        }
+
+        /// <summary>File > Import reads a list of links from a file picked in the open-file dialog; each gets its row.</summary>
+        [Fact]
+        public void ImportedUrlListFileGivesARowPerLink()
+        {
+            using (var server = new LocalServer())
+            using (var window = new RalveMexWindow())
+            {
+                string a = server.Ffmpeg(Clip, "a.mp4"), b = server.Ffmpeg(Clip, "b.mp4");
+                string list = Path.Combine(server.Root, "list.txt");
+                File.WriteAllText(list, a + "\r\n" + b + "\r\n");
+                bool picked = false;
+                EventHandler pick = null;
+                pick = delegate
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                    if (dialog == null)
+                        return;
+                    Application.Idle -= pick;
+                    picked = true;
+                    All(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = list;
+                    All(dialog).OfType<Button>().First(c => c.Text == "Open").PerformClick();
+                };
+                Application.Idle += pick;
+                window.Get<ToolStripMenuItem>("importUrlListMenuItem").PerformClick();
+                Assert.True(picked);
+                RalveMexWindow.Pump(() => Rows(window).Count(r => r.State == DliItem.ItemState.Ready) == 2, 20);
+                Assert.Equal(new[] { a, b }, Rows(window).Select(r => r.Url).OrderBy(u => u));
+            }
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control d in All(c))
+                    yield return d;
+            }
+        }
+
+        /// <summary>
+        /// A link given on the command line (mono RalveMex.exe URL) gets its row in the window the start opens: with the
+        /// option to download at once, the clip lands in the output folder.
+        /// </summary>
+        [Fact]
+        public void CommandLineUrlIsAddedAndDownloaded()
+        {
+            string settings = RalveMexWindow.SettingsKey, manager = Programs.GetRegKey(Programs.ID.Manager);
+            string autoDownload = Regedit.ReadString(false, settings, "AutoDownload", null), folder = Regedit.ReadString(false, settings, "OutputFolder", null);
+            string check = Regedit.ReadString(false, manager, "ShowPrerequisiteForm", null);
+            using (var server = new LocalServer())
+            {
+                string url = server.Ffmpeg(Clip, "clip.mp4"), output = Path.Combine(server.Root, "out");
+                Directory.CreateDirectory(output);
+                Regedit.WriteValue(false, settings, "AutoDownload", "True");
+                Regedit.WriteValue(false, settings, "OutputFolder", output);
+                Regedit.WriteValue(false, manager, "ShowPrerequisiteForm", 1);
+                long size = new FileInfo(Path.Combine(server.Root, "clip.mp4")).Length;
+                using (Process program = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RalveMex.exe") + "\" " + url) { UseShellExecute = false }))
+                    try
+                    {
+                        RalveMexWindow.Pump(() => program.HasExited || Directory.GetFiles(output).Any(f => new FileInfo(f).Length == size), 30);
+                        Assert.False(program.HasExited);
+                    }
+                    finally
+                    {
+                        if (!program.HasExited)
+                            program.Kill();
+                        program.WaitForExit();
+                        Regedit.WriteValue(false, settings, "AutoDownload", autoDownload ?? "False");
+                        Regedit.WriteValue(false, settings, "OutputFolder", folder ?? "");
+                        if (check == null)
+                            using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(manager, true))
+                                key.DeleteValue("ShowPrerequisiteForm", false);
+                        else
+                            Regedit.WriteValue(false, manager, "ShowPrerequisiteForm", int.Parse(check));
+                    }
+            }
+        }
+
+        /// <summary>
+        /// A pasted M3U playlist gives one playlist row; its format button opens the playlist window, which lists the first
+        /// 20 entries (an unactivated copy's limit), sorts them by title both ways and searches them; after "uncheck all" and
+        /// two clicked check boxes, two videos are checked.
+        /// </summary>
+        [Fact]
+        public void M3UPlaylistGivesAPlaylistRowWhoseFormListsSortsAndChecksItsEntries()
+        {
+            using (var server = new LocalServer())
+            using (var window = new RalveMexWindow())
+            {
+                server.Ffmpeg(Clip, "v00.mp4");
+                var m3u = new System.Text.StringBuilder("#EXTM3U\n");
+                for (int i = 0; i < 25; i++)
+                {
+                    if (i > 0)
+                        File.Copy(Path.Combine(server.Root, "v00.mp4"), Path.Combine(server.Root, "v" + i.ToString("00") + ".mp4"));
+                    m3u.Append("#EXTINF:1,v" + i.ToString("00") + "\nv" + i.ToString("00") + ".mp4\n");
+                }
+                File.WriteAllText(Path.Combine(server.Root, "list.m3u"), m3u.ToString());
+                Paste(window, server.Url("list.m3u"));
+                RalveMexWindow.Pump(() => Rows(window).Length == 1 && Rows(window)[0].State == DliItem.ItemState.Ready, 30);
+                DliItem row = Rows(window)[0];
+                Assert.Equal(DliItem.ItemKind.Playlist, row.Kind);
+                Assert.Equal(server.Url("list.m3u"), row.Url);
+
+                string[] listed = null, byTitle = null, byTitleDown = null, found = null;
+                Exception failure = null;
+                EventHandler look = null;
+                look = delegate
+                {
+                    RalveMex.PlaylistForm form = Application.OpenForms.OfType<RalveMex.PlaylistForm>().FirstOrDefault(f => f.Visible);
+                    if (form == null)
+                        return;
+                    Application.Idle -= look;
+                    try
+                    {
+                    Func<string[]> titles = () => ((Dl2View)Field(form, "downloadListView")).Items.Select(r => r.Title).ToArray();
+                    listed = titles();
+                    ((ToolStripMenuItem)Field(form, "menuItemSortByTitle")).PerformClick();
+                    byTitle = titles();
+                    ((ToolStripMenuItem)Field(form, "menuItemSortByTitle")).PerformClick();
+                    byTitleDown = titles();
+                    ((Control)Field(form, "searchBox")).Text = "v1";
+                    found = titles();
+                    ((Control)Field(form, "searchBox")).Text = "";
+                    ((ToolStripMenuItem)Field(form, "menuItemProperties")).PerformClick();
+                    Dl2View list = (Dl2View)Field(form, "downloadListView");
+                    foreach (DliItem r in list.Items.Take(2).ToArray())
+                        Click(list, r, true);
+                    }
+                    catch (Exception e)
+                    {
+                        failure = e;
+                    }
+                    ((Button)Field(form, "closeButton")).PerformClick();
+                };
+                Application.Idle += look;
+                Click(window.Get<Dl2View>("downloadView"), row);
+                Assert.Null(failure);
+                Assert.NotNull(listed);
+                Assert.Equal(20, listed.Length);
+                Assert.Equal(Enumerable.Range(0, 20).Select(i => "v" + i.ToString("00")), byTitle);
+                Assert.Equal(Enumerable.Reverse(byTitle), byTitleDown);
+                Assert.Equal(Enumerable.Range(10, 10).Select(i => "v" + i.ToString("00")), found.OrderBy(t => t));
+                Assert.Equal(2, row.CheckedVideoCount);
+                // The window looks into the listed videos in the background, one at a time behind a gate that all its
+                // helpers share (a static of VideoDownloadHelper); closing it while one runs leaves that gate shut for
+                // the windows of later tests in this process.
+                var gate = (System.Threading.WaitHandle)typeof(RalveMex.Main).Assembly.GetType("RalveMex.VideoDownloadHelper")
+                    .GetField("detectionEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+                RalveMexWindow.Pump(() => ((DliItemInfo)row.UserData).SubItems.All(v => ((DliItemInfo)v.UserData).ItemsReadyToDownload || v.State == DliItem.ItemState.Failed)
+                    && gate.WaitOne(0), 30);
+            }
+        }
+
+        static object Field(object owner, string name)
+        {
+            return owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>A left click on the row's format text, or on its check box, as the mouse gives it.</summary>
+        static void Click(Dl2View list, DliItem row, bool checkBox = false)
+        {
+            System.Drawing.Point at = list.PointToClient(list.GetRowSpecialPoint(row));
+            typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 1, checkBox ? 10 : at.X, checkBox ? at.Y - 25 : at.Y, 0) });
         }
     }
 }
