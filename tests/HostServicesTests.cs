@@ -28,8 +28,7 @@ namespace Tests
             {
                 string url = server.Ffmpeg("-f lavfi -i testsrc=duration=1:size=160x120:rate=25 -f lavfi -i sine=duration=1 -shortest", "clip.mp4");
                 window.Get<ToolStripMenuItem>("optionMenuItem3").PerformClick();
-                Clipboard.SetText(url);
-                window.Get<Button>("browseButton").PerformClick();
+                window.Paste(url);
                 Button download = window.Get<Button>("sessionButton");
                 RalveMexWindow.Pump(() => download.Enabled, 20);
 

@@ -14,8 +14,6 @@ namespace Tests
     {
         const string Clip = "-f lavfi -i testsrc=duration=1:size=320x240:rate=25 -f lavfi -i sine=duration=1 -shortest";
 
-        static readonly string store = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "AlnoZa", "RalveMex");
-
         /// <summary>Each test starts with an empty list and leaves none behind (the window keeps its list between runs).</summary>
         public RalveMexAddingTests()
         {
@@ -24,20 +22,13 @@ namespace Tests
 
         public void Dispose()
         {
-            if (Directory.Exists(store))
-                Directory.Delete(store, true);
+            if (Directory.Exists(RalveMexWindow.ListStore))
+                Directory.Delete(RalveMexWindow.ListStore, true);
         }
 
         static DliItem[] Rows(RalveMexWindow window)
         {
             return window.Get<Dl2View>("downloadView").Items.Cast<DliItem>().ToArray();
-        }
-
-        /// <summary>Puts the text on the clipboard and clicks Paste.</summary>
-        static void Paste(RalveMexWindow window, string text)
-        {
-            Clipboard.SetText(text);
-            window.Get<Button>("browseButton").PerformClick();
         }
 
         /// <summary>Clicks the button with that text in the next other window that opens (a message box), as a user answers it.</summary>
@@ -67,7 +58,7 @@ namespace Tests
             using (var window = new RalveMexWindow())
             {
                 string url = server.Ffmpeg(Clip, "clip.mp4");
-                Paste(window, url);
+                window.Paste(url);
                 RalveMexWindow.Pump(() => Rows(window).Length == 1 && Rows(window)[0].State == DliItem.ItemState.Ready, 20);
                 DliItem row = Rows(window)[0];
                 Assert.Equal("clip", row.Title);
@@ -79,7 +70,7 @@ namespace Tests
                 Assert.Equal(new[] { "MP4 320x240", "Audio" }, ((DliItemInfo)row.UserData).StreamDefs.Select(d => d.ToLongString()));
 
                 Func<bool> asked = Answer("No");
-                Paste(window, url);
+                window.Paste(url);
                 Assert.True(asked());
                 RalveMexWindow.Pump(() => true, 1);
                 Assert.Single(Rows(window));
@@ -94,12 +85,12 @@ namespace Tests
             using (var window = new RalveMexWindow())
             {
                 string a = server.Ffmpeg(Clip, "a.mp4"), b = server.Ffmpeg(Clip, "b.mp4");
-                Paste(window, a + "\n" + b + "\n");
+                window.Paste(a + "\n" + b + "\n");
                 RalveMexWindow.Pump(() => Rows(window).Count(r => r.State == DliItem.ItemState.Ready) == 2, 20);
                 Assert.Equal(new[] { a, b }, Rows(window).Select(r => r.Url).OrderBy(u => u));
 
                 Func<bool> told = Answer("OK");
-                Paste(window, "no link here");
+                window.Paste("no link here");
                 Assert.True(told());
                 Assert.Equal(2, Rows(window).Length);
             }
@@ -205,7 +196,7 @@ namespace Tests
                     m3u.Append("#EXTINF:1,v" + i.ToString("00") + "\nv" + i.ToString("00") + ".mp4\n");
                 }
                 File.WriteAllText(Path.Combine(server.Root, "list.m3u"), m3u.ToString());
-                Paste(window, server.Url("list.m3u"));
+                window.Paste(server.Url("list.m3u"));
                 RalveMexWindow.Pump(() => Rows(window).Length == 1 && Rows(window)[0].State == DliItem.ItemState.Ready, 30);
                 DliItem row = Rows(window)[0];
                 Assert.Equal(DliItem.ItemKind.Playlist, row.Kind);

@@ -39,8 +39,7 @@ namespace Tests
             Dl2View list = window.Get<Dl2View>("downloadView");
             foreach (string url in urls)
             {
-                Clipboard.SetText(url);
-                window.Get<Button>("browseButton").PerformClick();
+                window.Paste(url);
                 RalveMexWindow.Pump(() => list.Items.Cast<DliItem>().Any(i => (i.UserData as DliItemInfo).OriginalUrl == url && i.State == DliItem.ItemState.Ready), 10);
             }
             ComboBox presets = window.Get<ComboBox>("presetComboBox");
@@ -145,8 +144,7 @@ namespace Tests
             {
                 string url = server.Ffmpeg("-f lavfi -i testsrc=duration=1:size=160x120:rate=10 -f lavfi -i testsrc=duration=1:size=320x240:rate=10 "
                     + "-f lavfi -i sine=duration=1 -map 0 -map 1 -map 2 -shortest", "two.mp4");
-                Clipboard.SetText(url);
-                window.Get<Button>("browseButton").PerformClick();
+                window.Paste(url);
                 Dl2View list = window.Get<Dl2View>("downloadView");
                 RalveMexWindow.Pump(() => list.Items.Count == 1 && list.Items[0].State == DliItem.ItemState.Ready, 10);
                 DliItem item = list.Items[0];

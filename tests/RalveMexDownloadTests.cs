@@ -44,9 +44,8 @@ namespace Tests
         /// <summary>Copies the link and clicks Paste; waits until its row is detected (or fails).</summary>
         static DliItem Paste(RalveMexWindow window, string url)
         {
-            Clipboard.SetText(url);
             int count = List(window).Items.Count;
-            window.Get<Button>("browseButton").PerformClick();
+            window.Paste(url);
             RalveMexWindow.Pump(() => List(window).Items.Count > count, 10);
             DliItem row = List(window).Items[0];
             RalveMexWindow.Pump(() => row.State == DliItem.ItemState.Ready || row.State == DliItem.ItemState.Failed, 20);

@@ -133,8 +133,7 @@ namespace Tests
         static DliItem Download(RalveMexWindow window, string url)
         {
             Dl2View list = window.Get<Dl2View>("downloadView");
-            Clipboard.SetText(url);
-            window.Get<Button>("browseButton").PerformClick();
+            window.Paste(url);
             DliItem item = null;
             RalveMexWindow.Pump(() => (item = list.Items.Cast<DliItem>().FirstOrDefault(row => row.Url == url)) != null && item.State == DliItem.ItemState.Ready, 20);
             window.Get<Button>("sessionButton").PerformClick();

@@ -40,7 +40,7 @@ namespace Tests
                 using (var window = new RalveMexWindow())
                 {
                     Dl2View list = window.Get<Dl2View>("downloadView");
-                    Paste(window, url);
+                    window.Paste(url);
                     RalveMexWindow.Pump(() => list.Items.Count == 1 && list.Items[0].State == DliItem.ItemState.Ready, 20);
                     Assert.Contains(File.ReadAllLines(StatMgr.LogPath).Skip(reports), line => line.Contains(" onMediaItemAdded "));
                 }
@@ -50,12 +50,6 @@ namespace Tests
                     RalveMexWindow.Pump(() => list.Items.Cast<DliItem>().Any(item => item.Url == url && item.State == DliItem.ItemState.Ready), 20);
                 }
             }
-        }
-
-        static void Paste(RalveMexWindow window, string url)
-        {
-            Clipboard.SetText(url);
-            window.Get<Button>("browseButton").PerformClick();
         }
 
         /// <summary>

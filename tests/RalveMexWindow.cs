@@ -49,6 +49,13 @@ namespace Tests
             }
         }
 
+        /// <summary>Puts the text on the clipboard and clicks Paste.</summary>
+        public void Paste(string text)
+        {
+            Clipboard.SetText(text);
+            Get<Button>("browseButton").PerformClick();
+        }
+
         public T Get<T>(string field)
         {
             return (T)typeof(RalveMex.Main).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Main);
