@@ -262,10 +262,10 @@ namespace RalveMex
 
 				// finishedCount is bumped here only for single items.
 				finishedCount++;
-				FinishItem(itm);
 				itm.State = DliItem.ItemState.Completed;
 				StampDownloadDate(itm);
 				ProcessConversionArtwork(itm);
+				FinishItem(itm);
 
 				if (!GetProvider().getBool(AppFxApi.Defs.PN.SaveOriginalFiles.ToString()))
 				{

@@ -41,6 +41,11 @@ namespace RalveMex
                 SecondaryHelper.Close();
             }
 
+            if (converter != null)
+            {
+                converter.removeAllTasks();
+            }
+
             #endregion
 
             StopTimer(refreshTimer);

@@ -106,6 +106,9 @@ namespace RalveMex
 
         internal static object InvokeOnControl(object control, Delegate method, object[] args)
         {
+            // A helper thread that reports after the window closed finds no handle: the report is dropped.
+            if (!((Control)control).IsHandleCreated)
+                return null;
             return ((Control)control).Invoke(method, args);
         }
         #endregion
@@ -145,8 +148,12 @@ namespace RalveMex
 
         private void UiInvoke(MethodInvoker action)
         {
+            // A thread that ends after the window closed finds no handle: what it had for the window is dropped.
             if (InvokeRequired)
-                Invoke(action);
+            {
+                if (IsHandleCreated)
+                    Invoke(action);
+            }
             else
                 action();
         }
