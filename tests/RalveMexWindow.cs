@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -77,8 +78,17 @@ namespace Tests
 
         public void Dispose()
         {
+            // A row still at work makes the window ask before closing: the test answers Yes, as a user leaving would.
+            EventHandler confirm = delegate
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+                    foreach (Button yes in box.Controls.OfType<Button>().Where(b => b.Text.Replace("&", "") == "Yes"))
+                        yes.PerformClick();
+            };
+            Application.Idle += confirm;
             if (!Main.IsDisposed)
                 Main.Close();
+            Application.Idle -= confirm;
             if (dontShowCheck == null)
                 using (RegistryKey key = Registry.CurrentUser.OpenSubKey(manager, true))
                     key.DeleteValue(check, false);
