@@ -72,6 +72,7 @@ namespace Tests
         public void OptionsCancelStoresNothingAndOkStoresEachTabForTheProgramAndTheNextStart()
         {
             RalveMexWindow.ClearSettings();
+            ClearProxyAndLogLevel();
             Regedit.WriteValue(false, Programs.DVS_REG_ROOT + "Logger", "LogLevel", 3);
             AlnoZa.AppFx.Logger.LogLevel level = AlnoZa.AppFx.Logger.Level;
             try
@@ -121,13 +122,19 @@ namespace Tests
             finally
             {
                 AlnoZa.AppFx.Logger.Level = level;
-                Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(Programs.DVS_REG_ROOT + "Logger", false);
                 RalveMexWindow.ClearSettings();
-                foreach (string name in new[] { "UseProxy", "ProxyAddress", "ProxyPort", "ProxyUserName", "ProxyPassword" })
-                    using (var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(Programs.GetRegKey(Programs.ID.FreeStudio), true))
-                        if (key != null)
-                            key.DeleteValue(name, false);
+                ClearProxyAndLogLevel();
             }
+        }
+
+        /// <summary>The proxy and log level this test stores in the suite's shared keys go, also those of a run that was cut off.</summary>
+        static void ClearProxyAndLogLevel()
+        {
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(Programs.DVS_REG_ROOT + "Logger", false);
+            foreach (string name in new[] { "UseProxy", "ProxyAddress", "ProxyPort", "ProxyUserName", "ProxyPassword" })
+                using (var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(Programs.GetRegKey(Programs.ID.FreeStudio), true))
+                    if (key != null)
+                        key.DeleteValue(name, false);
         }
             /// <summary>Pastes the served clip's address with the Paste button, downloads it with Download and waits for it to complete.</summary>
         static DliItem Download(RalveMexWindow window, string url)
