@@ -103,6 +103,9 @@ namespace Tests
                     Assert.Equal("http://127.0.0.1:8650/", window.Main.GetType().GetMethod("GetWebProxy", BindingFlags.NonPublic | BindingFlags.Instance)
                         .Invoke(window.Main, null) is System.Net.WebProxy proxy ? proxy.Address.ToString() : null);
                 }
+                // The next start pastes what the clipboard holds (auto-paste is on now): an earlier test's link would be added.
+                Clipboard.Clear();
+                Assert.False(Clipboard.ContainsText());
                 using (var window = new RalveMexWindow())
                 {
                     // The log level lives in the suite's Logger key, which the logger and the dialog read.

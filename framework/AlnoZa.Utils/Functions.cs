@@ -84,6 +84,9 @@ namespace AlnoZa.Utils
         /// <summary>Plays the system sound that tells a job ended well (Asterisk) or badly (Hand).</summary>
         public static void PlayFinishSound(FinishSound sound)
         {
+            // Off Windows Mono plays it through ALSA; with no sound card its player never ends and keeps a thread busy.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT && !System.IO.Directory.Exists("/dev/snd"))
+                return;
             (sound == FinishSound.FSND_SUCCESS ? SystemSounds.Asterisk : SystemSounds.Hand).Play();
         }
     }

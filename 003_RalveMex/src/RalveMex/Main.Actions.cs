@@ -21,7 +21,7 @@ namespace RalveMex
             if (InvokeRequired)
             {
                 VoidDelegate processDelegate = new VoidDelegate(ProcessCompletedDownloads);
-                Invoke(processDelegate);
+                InvokeOnControl(this, processDelegate, null);
                 return;
             }
 
