@@ -44,6 +44,7 @@ namespace Tests
             }
             ComboBox presets = window.Get<ComboBox>("presetComboBox");
             presets.SelectedIndex = presets.Items.Cast<ComboBoxItem<Preset>>().ToList().FindIndex(p => p.Value != null && p.Value.Extension == extension);
+            RalveMexWindow.Pump(() => window.Get<Button>("sessionButton").Enabled, 10);
             window.Get<Button>("sessionButton").PerformClick();
             RalveMexWindow.Pump(() => list.Items.Cast<DliItem>().All(i => i.State == DliItem.ItemState.Completed || i.State == DliItem.ItemState.Failed), 20);
             return urls.Select(url => list.Items.Cast<DliItem>().Single(i => (i.UserData as DliItemInfo).OriginalUrl == url)).ToArray();

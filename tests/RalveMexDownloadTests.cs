@@ -41,14 +41,15 @@ namespace Tests
             return window.Get<Dl2View>("downloadView");
         }
 
-        /// <summary>Copies the link and clicks Paste; waits until its row is detected (or fails).</summary>
+        /// <summary>Copies the link and clicks Paste; waits until its row is detected and can be downloaded (or fails).</summary>
         static DliItem Paste(RalveMexWindow window, string url)
         {
             int count = List(window).Items.Count;
             window.Paste(url);
             RalveMexWindow.Pump(() => List(window).Items.Count > count, 10);
             DliItem row = List(window).Items[0];
-            RalveMexWindow.Pump(() => row.State == DliItem.ItemState.Ready || row.State == DliItem.ItemState.Failed, 20);
+            // A Ready row is startable once the window has enabled Download, which it does just after.
+            RalveMexWindow.Pump(() => row.State == DliItem.ItemState.Failed || (row.State == DliItem.ItemState.Ready && window.Get<Button>("sessionButton").Enabled), 20);
             return row;
         }
 

@@ -145,7 +145,7 @@ namespace Tests
             Dl2View list = window.Get<Dl2View>("downloadView");
             window.Paste(url);
             DliItem item = null;
-            RalveMexWindow.Pump(() => (item = list.Items.Cast<DliItem>().FirstOrDefault(row => row.Url == url)) != null && item.State == DliItem.ItemState.Ready, 20);
+            RalveMexWindow.Pump(() => (item = list.Items.Cast<DliItem>().FirstOrDefault(row => row.Url == url)) != null && item.State == DliItem.ItemState.Ready && window.Get<Button>("sessionButton").Enabled, 20);
             window.Get<Button>("sessionButton").PerformClick();
             RalveMexWindow.Pump(() => item.State == DliItem.ItemState.Completed, 30);
             return item;
