@@ -211,7 +211,7 @@ namespace AlnoZa.Utils
             lock (sync)
                 if (!jobs.TryGetValue(jobId, out url))
                     return ErrCantFindContent;
-            // The buffer is written only once the answer is ready: the caller takes an empty buffer as one nobody uses.
+            // The buffer is written only once the answer is ready.
             long size;
             int error = HttpDownload.GetSize(new Uri(url), proxy, out size);
             if (error != 0)

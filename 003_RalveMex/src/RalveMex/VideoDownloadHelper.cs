@@ -471,7 +471,7 @@ namespace RalveMex
         /// </summary>
         private StringBuilder GetMediaInfoBuffer()
         {
-            if (VideoDownloadHelper.mediaInfoBuffer == null || VideoDownloadHelper.mediaInfoBuffer.Length == 0)
+            if (VideoDownloadHelper.mediaInfoBuffer == null)
                 VideoDownloadHelper.mediaInfoBuffer = new StringBuilder(MediaInfoBufferSize);
 
             return VideoDownloadHelper.mediaInfoBuffer;
