@@ -107,19 +107,12 @@ namespace Tests
                 string list = Path.Combine(server.Root, "list.txt");
                 File.WriteAllText(list, a + "\r\n" + b + "\r\n");
                 bool picked = false;
-                EventHandler pick = null;
-                pick = delegate
+                RalveMexWindow.OnDialog<Form>(() => window.Get<ToolStripMenuItem>("importUrlListMenuItem").PerformClick(), dialog =>
                 {
-                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
-                    if (dialog == null)
-                        return;
-                    Application.Idle -= pick;
                     picked = true;
                     All(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = list;
                     All(dialog).OfType<Button>().First(c => c.Text == "Open").PerformClick();
-                };
-                Application.Idle += pick;
-                window.Get<ToolStripMenuItem>("importUrlListMenuItem").PerformClick();
+                });
                 Assert.True(picked);
                 RalveMexWindow.Pump(() => Rows(window).Count(r => r.State == DliItem.ItemState.Ready) == 2, 20);
                 Assert.Equal(new[] { a, b }, Rows(window).Select(r => r.Url).OrderBy(u => u));
@@ -203,39 +196,23 @@ namespace Tests
                 Assert.Equal(server.Url("list.m3u"), row.Url);
 
                 string[] listed = null, byTitle = null, byTitleDown = null, found = null;
-                Exception failure = null;
-                EventHandler look = null;
-                look = delegate
+                RalveMexWindow.OnDialog<RalveMex.PlaylistForm>(() => Click(window.Get<Dl2View>("downloadView"), row), form =>
                 {
-                    RalveMex.PlaylistForm form = Application.OpenForms.OfType<RalveMex.PlaylistForm>().FirstOrDefault(f => f.Visible);
-                    if (form == null)
-                        return;
-                    Application.Idle -= look;
-                    try
-                    {
-                    Func<string[]> titles = () => ((Dl2View)Field(form, "downloadListView")).Items.Select(r => r.Title).ToArray();
+                    Func<string[]> titles = () => RalveMexWindow.Field<Dl2View>(form, "downloadListView").Items.Select(r => r.Title).ToArray();
                     listed = titles();
-                    ((ToolStripMenuItem)Field(form, "menuItemSortByTitle")).PerformClick();
+                    RalveMexWindow.Field<ToolStripMenuItem>(form, "menuItemSortByTitle").PerformClick();
                     byTitle = titles();
-                    ((ToolStripMenuItem)Field(form, "menuItemSortByTitle")).PerformClick();
+                    RalveMexWindow.Field<ToolStripMenuItem>(form, "menuItemSortByTitle").PerformClick();
                     byTitleDown = titles();
-                    ((Control)Field(form, "searchBox")).Text = "v1";
+                    RalveMexWindow.Field<Control>(form, "searchBox").Text = "v1";
                     found = titles();
-                    ((Control)Field(form, "searchBox")).Text = "";
-                    ((ToolStripMenuItem)Field(form, "menuItemProperties")).PerformClick();
-                    Dl2View list = (Dl2View)Field(form, "downloadListView");
+                    RalveMexWindow.Field<Control>(form, "searchBox").Text = "";
+                    RalveMexWindow.Field<ToolStripMenuItem>(form, "menuItemProperties").PerformClick();
+                    Dl2View list = RalveMexWindow.Field<Dl2View>(form, "downloadListView");
                     foreach (DliItem r in list.Items.Take(2).ToArray())
                         Click(list, r, true);
-                    }
-                    catch (Exception e)
-                    {
-                        failure = e;
-                    }
-                    ((Button)Field(form, "closeButton")).PerformClick();
-                };
-                Application.Idle += look;
-                Click(window.Get<Dl2View>("downloadView"), row);
-                Assert.Null(failure);
+                    RalveMexWindow.Field<Button>(form, "closeButton").PerformClick();
+                });
                 Assert.NotNull(listed);
                 Assert.Equal(20, listed.Length);
                 Assert.Equal(Enumerable.Range(0, 20).Select(i => "v" + i.ToString("00")), byTitle);
@@ -250,11 +227,6 @@ namespace Tests
                 RalveMexWindow.Pump(() => ((DliItemInfo)row.UserData).SubItems.All(v => ((DliItemInfo)v.UserData).ItemsReadyToDownload || v.State == DliItem.ItemState.Failed)
                     && gate.WaitOne(0), 30);
             }
-        }
-
-        static object Field(object owner, string name)
-        {
-            return owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
         }
 
         /// <summary>A left click on the row's format text, or on its check box, as the mouse gives it.</summary>

@@ -6,36 +6,17 @@ using System.Windows.Forms;
 using AlnoZa.Controls;
 using AlnoZa.Utils;
 using Xunit;
+using static Tests.RalveMexWindow;
 
 namespace Tests
 {
     /// <summary>The Options and History dialogs, opened through their menu items of the real window.</summary>
     public class RalveMexOptionsHistoryTests
     {
-        static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
-
         /// <summary>Clicks the menu item that opens the modal Options dialog and runs act on the dialog once it is up.</summary>
         static void InOptions(RalveMexWindow window, Action<RalveMex.OptionsForm> act)
         {
-            Exception error = null;
-            EventHandler idle = null;
-            idle = delegate
-            {
-                RalveMex.OptionsForm form = Application.OpenForms.OfType<RalveMex.OptionsForm>().FirstOrDefault(f => f.Visible);
-                if (form == null)
-                    return;
-                Application.Idle -= idle;
-                try { act(form); }
-                catch (Exception e) { error = e; form.Close(); }
-            };
-            Application.Idle += idle;
-            window.Get<ToolStripMenuItem>("applySettingsMenuItem").PerformClick();
-            Application.Idle -= idle;
-            if (error != null)
-                throw error;
+            RalveMexWindow.OnDialog(() => window.Get<ToolStripMenuItem>("applySettingsMenuItem").PerformClick(), act);
         }
 
         /// <summary>Changes one value on each tab the program reads (General, Output, Filename, Tags, Advanced, Proxy, Accounts).</summary>

@@ -59,7 +59,37 @@ namespace Tests
 
         public T Get<T>(string field)
         {
-            return (T)typeof(RalveMex.Main).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Main);
+            return Field<T>(Main, field);
+        }
+
+        /// <summary>A private field of a window or dialog.</summary>
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>
+        /// Runs open, which shows a modal dialog of type T, and act on the dialog once it is up; act closes it. When act fails,
+        /// the dialog is closed and the failure is thrown once open has returned.
+        /// </summary>
+        public static void OnDialog<T>(Action open, Action<T> act) where T : Form
+        {
+            Exception error = null;
+            EventHandler idle = null;
+            idle = delegate
+            {
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && f.Modal);
+                if (form == null)
+                    return;
+                Application.Idle -= idle;
+                try { act(form); }
+                catch (Exception e) { error = e; form.Close(); }
+            };
+            Application.Idle += idle;
+            open();
+            Application.Idle -= idle;
+            if (error != null)
+                throw error;
         }
 
         /// <summary>The program's settings key (HKCU), under the Id its constructor sets.</summary>

@@ -148,12 +148,8 @@ namespace RalveMex
 
         private void UiInvoke(MethodInvoker action)
         {
-            // A thread that ends after the window closed finds no handle: what it had for the window is dropped.
             if (InvokeRequired)
-            {
-                if (IsHandleCreated)
-                    Invoke(action);
-            }
+                InvokeOnControl(this, action, null);
             else
                 action();
         }
