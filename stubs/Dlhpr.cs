@@ -38,6 +38,7 @@ namespace AlnoZa.Utils
 
         static readonly string[] MediaExtensions = { ".mp4", ".m4v", ".m4a", ".webm", ".flv", ".3gp", ".mkv", ".avi", ".mov", ".mp3", ".ogg", ".wav" };
         static readonly Regex LinkPattern = new Regex(@"(https?|file)://[^\s""'<>]+", RegexOptions.IgnoreCase);
+        static readonly Regex LinkAttributePattern = new Regex(@"(?:href|src)\s*=\s*[""']?([^\s""'<>]+)", RegexOptions.IgnoreCase);
         static readonly object sync = new object();
         static readonly Dictionary<string, string> properties = new Dictionary<string, string>();
         static readonly Dictionary<uint, string> jobs = new Dictionary<uint, string>();
@@ -115,16 +116,19 @@ namespace AlnoZa.Utils
             }
         }
 
-        /// <summary>Reads the page and puts its links to media files, one a line, into the buffer.</summary>
+        /// <summary>Reads the page and puts its links to media files, one a line, into the buffer: the addresses in its text and
+        /// those of its link attributes, read against the page's own address.</summary>
         public static void parsePageWithEmbeddedLinks(string pageUrl, StringBuilder links, uint linksSize)
         {
             links.Length = 0;
             try
             {
-                Uri page = new Uri(pageUrl);
-                foreach (Match m in LinkPattern.Matches(Fetch(page)))
-                    if (IsMediaFile(new Uri(m.Value)))
-                        links.Append(m.Value).Append('\n');
+                Uri page = new Uri(pageUrl), link;
+                string html = Fetch(page);
+                IEnumerable<string> found = LinkPattern.Matches(html).Cast<Match>().Select(m => m.Value)
+                    .Concat(LinkAttributePattern.Matches(html).Cast<Match>().Select(m => Uri.TryCreate(page, m.Groups[1].Value, out link) ? link.AbsoluteUri : ""));
+                foreach (string address in found.Where(a => Uri.TryCreate(a, UriKind.Absolute, out link) && IsMediaFile(link)).Distinct())
+                    links.Append(address).Append('\n');
             }
             catch (Exception)
             {
@@ -133,12 +137,13 @@ namespace AlnoZa.Utils
 
         /// <summary>
         /// Puts the links of a text into the buffer, and each line that holds none as it is (the caller tells links from the
-        /// rest), separated by the string the caller splits on.
+        /// rest), separated by the string the caller splits on. Lines end at a line break or at the string the program's list
+        /// store joins its addresses with.
         /// </summary>
         public static void parseUrlsFromText(string text, StringBuilder links, uint linksSize)
         {
             links.Length = 0;
-            foreach (string line in (text ?? "").Split('\r', '\n').Where(l => l.Trim().Length > 0))
+            foreach (string line in (text ?? "").Split(new[] { "\r", "\n", App.Native.NativeInterop.GetResourceString(71262) }, StringSplitOptions.None).Where(l => l.Trim().Length > 0))
                 foreach (string entry in LinkPattern.IsMatch(line) ? LinkPattern.Matches(line).Cast<Match>().Select(m => m.Value) : new[] { line.Trim() })
                     links.Append(entry).Append(App.Native.NativeInterop.GetResourceString(11890));
         }

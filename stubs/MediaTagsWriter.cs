@@ -28,7 +28,7 @@ namespace AlnoZa.TagAdapter
             Initialized = true;
         }
 
-        /// <summary>Writes title, artist, album, genre, year, track and, when asked, the artwork file (if any) into the file.</summary>
+        /// <summary>Writes title, artist, album, genre, year, track, comment and, when asked, the artwork file (if any) into the file.</summary>
         public void Write(string filePath, ConversionInfo info)
         {
             using (TagLib.File file = MediaFile.Open(filePath))
@@ -41,6 +41,7 @@ namespace AlnoZa.TagAdapter
                 uint year;
                 tag.Year = uint.TryParse(info.Year, out year) ? year : 0;
                 tag.Track = info.Track > 0 ? (uint)info.Track : 0;
+                tag.Comment = info.Comment;
                 if (info.AttachPicture && !string.IsNullOrEmpty(info.ArtworkFileName) && File.Exists(info.ArtworkFileName))
                     tag.Pictures = new TagLib.IPicture[] { new TagLib.Picture(info.ArtworkFileName) };
                 file.Save();

@@ -2,7 +2,9 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using AlnoZa.Controls;
 using AlnoZa.DialogForms;
 using AlnoZa.GarreVik;
 using AlnoZa.Utils;
@@ -56,12 +58,12 @@ namespace Tests
         }
 
         /// <summary>
-        /// With no row selected the list's open-folder item opens the output folder, and the Help menu's website item its
-        /// page: both are handed to xdg-open (here a script on the PATH that writes down what it is given), and the
-        /// window stays up.
+        /// With no row selected the list's open-folder item opens the output folder, the Help menu's website item its page,
+        /// a completed row's Play its converted file, and 006's driver link its address: each is handed to xdg-open (here a
+        /// script on the PATH that writes down what it is given), and the windows stay up.
         /// </summary>
         [Fact]
-        public void OpenFolderAndHelpLinkAreHandedToXdgOpen()
+        public void OpenFolderHelpLinkPlayAndGpuDriverLinkAreHandedToXdgOpen()
         {
             string bin = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             string opened = Path.Combine(bin, "opened.txt");
@@ -74,18 +76,38 @@ namespace Tests
             {
                 RalveMexWindow.ClearSettings();
                 Regedit.WriteValue(false, RalveMexWindow.SettingsKey, "OutputFolder", bin);
+                using (var server = new LocalServer())
                 using (var window = new RalveMexWindow())
                 {
                     window.Get<ToolStripMenuItem>("openFolderListMenuItem").PerformClick();
                     window.Get<ToolStripMenuItem>("websiteMenuItem").PerformClick();
                     RalveMexWindow.Pump(() => File.Exists(opened) && File.ReadAllLines(opened).Length == 2, 10);
-
                     Assert.Equal(new[] { bin, App.Native.NativeInterop.GetResourceString(25636) }.OrderBy(line => line), File.ReadAllLines(opened).OrderBy(line => line));
+
+                    DliItem row = RalveMexConversionTests.Download(window, "mp3", server.Ffmpeg("-f lavfi -i sine=duration=1", "song.mp3"))[0];
+                    Assert.Equal(DliItem.ItemState.Completed, row.State);
+                    RalveMexDownloadTests.ClickRow(window.Get<Dl2View>("downloadView"), row, 2);
+                    RalveMexWindow.Pump(() => File.ReadAllLines(opened).Length == 3, 10);
+                    Assert.Equal((row.UserData as DliItemInfo).OutputFileNameAfterConversion, File.ReadAllLines(opened)[2]);
                     Assert.False(window.Main.IsDisposed);
+                }
+
+                SystemHelper.Probe = transcoder => SystemHelper.ETranscoderAvailability.kNoDriverFound;
+                using (var check = new PrerequisiteCheck.Main())
+                {
+                    check.Show();
+                    LinkLabel driver = RalveMexWindow.Field<LinkLabel>(check, "installDriverLink");
+                    RalveMexWindow.Pump(() => driver.Visible, 10);
+                    typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(driver, new object[] { new LinkLabelLinkClickedEventArgs(driver.Links[0]) });
+                    RalveMexWindow.Pump(() => File.ReadAllLines(opened).Length == 4, 10);
+                    Assert.Equal((string)driver.Links[0].LinkData, File.ReadAllLines(opened)[3]);
+                    Assert.False(check.IsDisposed);
                 }
             }
             finally
             {
+                SystemHelper.Probe = null;
                 Environment.SetEnvironmentVariable("PATH", path);
                 Directory.Delete(bin, true);
                 RalveMexWindow.ClearSettings();

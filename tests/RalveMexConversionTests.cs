@@ -34,7 +34,7 @@ namespace Tests
 
         /// <summary>Pastes the links one by one, waits for their rows, chooses the first preset making that kind of file,
         /// clicks Download and waits until every row has ended; the rows.</summary>
-        static DliItem[] Download(RalveMexWindow window, string extension, params string[] urls)
+        internal static DliItem[] Download(RalveMexWindow window, string extension, params string[] urls)
         {
             Dl2View list = window.Get<Dl2View>("downloadView");
             foreach (string url in urls)
@@ -98,6 +98,28 @@ namespace Tests
                 RalveMexWindow.Pump(() => ((item.UserData as DliItemInfo).ConvItem.Info as ConversionInfo).Artist == "Band", 5);
                 RalveMexWindow.Pump(() => Probe("format_tags=album", converted) == "Record" && Probe("format_tags=title", converted) == "song", 5);
                 Assert.Equal("Band", Probe("format_tags=artist", converted));
+            }
+        }
+
+        /// <summary>A pasted M3U playlist of two clips downloaded with an MP3 preset (converted after all downloads, so that
+        /// their files, all named from one hidden string, don't take each other's names): its files carry tracks 1 and 2 in
+        /// the playlist's order, and the default comment from the settings.</summary>
+        [Fact]
+        public void PlaylistsFilesAreNumberedInItsOrderAndCarryTheComment()
+        {
+            Regedit.WriteValue(false, RalveMexWindow.SettingsKey, "DefaultComment", "from the list");
+            Regedit.WriteValue(false, RalveMexWindow.SettingsKey, "ConversionAfterDownload", "True");
+            using (var server = new LocalServer())
+            using (var window = new RalveMexWindow())
+            {
+                server.Ffmpeg("-f lavfi -i sine=duration=1", "one.mp3");
+                server.Ffmpeg("-f lavfi -i sine=duration=1", "two.mp3");
+                File.WriteAllText(Path.Combine(server.Root, "list.m3u"), "#EXTM3U\none.mp3\ntwo.mp3\n");
+                DliItem playlist = Download(window, "mp3", server.Url("list.m3u"))[0];
+                Assert.Equal(DliItem.ItemState.Completed, playlist.State);
+                string[] converted = (playlist.UserData as DliItemInfo).SubItems.Select(v => (v.UserData as DliItemInfo).OutputFileNameAfterConversion).ToArray();
+                Assert.Equal(new[] { "01", "02" }, converted.Select(file => Probe("format_tags=track", file)));
+                Assert.All(converted, file => Assert.Equal("from the list", Probe("format_tags=comment", file)));
             }
         }
 

@@ -117,7 +117,7 @@ namespace Tests
         }
 
         /// <summary>A click on a row as a user makes it (slot: the row's buttons from the right, -1 the row's title).</summary>
-        static void ClickRow(Dl2View list, DliItem row, int slot = -1)
+        internal static void ClickRow(Dl2View list, DliItem row, int slot = -1)
         {
             int index = list.Items.IndexOf(row);
             int x = slot < 0 ? 20 : list.ClientSize.Width - list.ScrollerWidth - (slot + 1) * 66 + 31;
@@ -252,19 +252,23 @@ namespace Tests
             }
         }
 
+        /// <summary>The row fails with the engine's file error; once the automatic retries have failed too, Download is back in
+        /// place of Stop, as after a batch the user started.</summary>
         [Fact]
-        public void AnOutputFolderThatCantBeWrittenFailsWithTheFileError()
+        public void AnOutputFolderThatCantBeWrittenFailsWithTheFileErrorAndDownloadIsBackAfterTheRetries()
         {
             using (var server = new LocalServer())
             {
                 string url = server.Ffmpeg(Clip, "clip.mp4");
                 // The output folder would be inside a file.
-                using (var window = Start(Path.Combine(server.Root, "clip.mp4", "out"), false))
+                using (var window = Start(Path.Combine(server.Root, "clip.mp4", "out")))
                 {
                     DliItem row = Paste(window, url);
                     window.Get<Button>("sessionButton").PerformClick();
                     Wait("failed", row, () => row.State == DliItem.ItemState.Failed, 30);
                     Assert.Equal((uint)AlnoZa.GarreVik.TInternalErrorCode.K_CANNOT_DOWNLOAD_FILE_CONTENT, (row.UserData as DliItemInfo).LastError);
+                    Wait("download back", row, () => row.State == DliItem.ItemState.Failed && window.Get<Button>("sessionButton").Visible
+                        && !window.Get<IconButton>("actionButton").Visible && window.Get<int>("retryCountdown") <= 0, 30);
                 }
             }
         }

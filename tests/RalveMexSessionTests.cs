@@ -27,27 +27,29 @@ namespace Tests
         }
 
         /// <summary>
-        /// A video pasted in one window becomes a Ready row and is reported to the statistics stand-in; closing saves the
-        /// list, and the next window queues the row again.
+        /// Two videos pasted in one window become Ready rows and are reported to the statistics stand-in; closing saves the
+        /// list, and the next window queues both rows again, each with its own address and title.
         /// </summary>
         [Fact]
-        public void AVideoAddedInOneWindowIsRecordedAndBackInTheNext()
+        public void VideosAddedInOneWindowAreRecordedAndBackInTheNext()
         {
             using (var server = new LocalServer())
             {
-                string url = server.Ffmpeg("-f lavfi -i testsrc=duration=1:size=160x120:rate=10", "clip.mp4");
+                string[] urls = { server.Ffmpeg("-f lavfi -i testsrc=duration=1:size=160x120:rate=10", "clip.mp4"), server.Ffmpeg("-f lavfi -i testsrc=duration=1:size=160x120:rate=10", "clip2.mp4") };
                 int reports = File.Exists(StatMgr.LogPath) ? File.ReadAllLines(StatMgr.LogPath).Length : 0;
                 using (var window = new RalveMexWindow())
                 {
                     Dl2View list = window.Get<Dl2View>("downloadView");
-                    window.Paste(url);
-                    RalveMexWindow.Pump(() => list.Items.Count == 1 && list.Items[0].State == DliItem.ItemState.Ready, 20);
+                    window.Paste(string.Join("\n", urls));
+                    RalveMexWindow.Pump(() => list.Items.Count == 2 && list.Items.All(item => item.State == DliItem.ItemState.Ready), 20);
                     Assert.Contains(File.ReadAllLines(StatMgr.LogPath).Skip(reports), line => line.Contains(" onMediaItemAdded "));
                 }
                 using (var window = new RalveMexWindow())
                 {
                     Dl2View list = window.Get<Dl2View>("downloadView");
-                    RalveMexWindow.Pump(() => list.Items.Cast<DliItem>().Any(item => item.Url == url && item.State == DliItem.ItemState.Ready), 20);
+                    RalveMexWindow.Pump(() => list.Items.Count == 2 && list.Items.All(item => item.State == DliItem.ItemState.Ready), 20);
+                    Assert.Equal(urls, list.Items.Select(item => item.Url).OrderBy(url => url));
+                    Assert.Equal(new[] { "clip", "clip2" }, list.Items.Select(item => item.Title).OrderBy(title => title));
                 }
             }
         }

@@ -302,28 +302,28 @@ namespace PrerequisiteCheck
 		{
 			recheckTimer.Start();
 			string url = aArgs.Link.LinkData as string;
-			System.Diagnostics.Process.Start(url);
+			ProcUtils.ShellOpen(url);
 		}
 
 		private void OnFixPackLinkClicked(object aSender, LinkLabelLinkClickedEventArgs aArgs)
 		{
 			recheckTimer.Start();
 			string url = aArgs.Link.LinkData as string;
-			System.Diagnostics.Process.Start(url);
+			ProcUtils.ShellOpen(url);
 		}
 
 		private void OnInstallKLiteLinkClicked(object aSender, LinkLabelLinkClickedEventArgs aArgs)
 		{
 			// Unlike the other links, this one does not start the recheck timer.
 			string url = aArgs.Link.LinkData as string;
-			System.Diagnostics.Process.Start(url);
+			ProcUtils.ShellOpen(url);
 		}
 
 		private void OpenKLiteWebsiteLink_LinkClicked(object aSender, LinkLabelLinkClickedEventArgs aArgs)
 		{
 			recheckTimer.Start();
 			string url = aArgs.Link.LinkData as string;
-			System.Diagnostics.Process.Start(url);
+			ProcUtils.ShellOpen(url);
 		}
 
 		private void DontShowAgainCheckBox_CheckedChanged(object sender, EventArgs e)

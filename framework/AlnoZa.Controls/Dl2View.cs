@@ -449,7 +449,6 @@ namespace AlnoZa.Controls
                     break;
                 case DliItem.ItemState.Failed:
                     buttons.Add(ListItemActionType.LearnMoreButtonClicked);
-                    buttons.Add(ListItemActionType.StartButtonClicked);
                     break;
                 case DliItem.ItemState.Ready:
                 case DliItem.ItemState.Paused:

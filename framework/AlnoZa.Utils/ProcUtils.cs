@@ -37,5 +37,15 @@ namespace AlnoZa.Utils
             else
                 Process.Start(new ProcessStartInfo("xdg-open", "\"" + target + "\"") { UseShellExecute = false });
         }
+
+        /// <summary>The same for a start info that names the target: on Windows it is started as it is, elsewhere its file
+        /// name goes to xdg-open.</summary>
+        public static void ShellOpen(ProcessStartInfo startInfo)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                Process.Start(startInfo);
+            else
+                ShellOpen(startInfo.FileName);
+        }
     }
 }

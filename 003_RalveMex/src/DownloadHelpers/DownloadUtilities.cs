@@ -525,7 +525,7 @@ namespace DownloadHelpers {
         ProcessStartInfo psi = new ProcessStartInfo((string)fileOrDirectory);
         psi.WindowStyle = ProcessWindowStyle.Maximized;
         psi.ErrorDialog = true;
-        Process.Start(psi);
+        ProcUtils.ShellOpen(psi);
     }
 
     /// <summary>

@@ -422,7 +422,7 @@ namespace DownloadHelpers
             m.WindowStyle = ProcessWindowStyle.Maximized;
             m.ErrorDialog = true;
 
-            Process.Start(m);
+            ProcUtils.ShellOpen(m);
         }
 
         /// <summary>

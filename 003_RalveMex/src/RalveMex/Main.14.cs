@@ -49,6 +49,7 @@ namespace RalveMex
             {
                 ApplyItemTags();
             }
+            AssignTrackNumbers();
 
             if (itemToDownload != null)
             {

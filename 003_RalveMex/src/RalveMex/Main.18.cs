@@ -238,7 +238,7 @@ namespace RalveMex
                     ProcessStartInfo startInfo = new ProcessStartInfo(fileName);
                     startInfo.WindowStyle = ProcessWindowStyle.Maximized;
                     // A file name with no executable is opened through its shell association.
-                    Process.Start(startInfo);
+                    ProcUtils.ShellOpen(startInfo);
                 }
             }
             finally

@@ -29,6 +29,7 @@ namespace RalveMex
                         continue;
                     EnqueueSubItems(dliItem);
                     CreateDownloadHelper().AddTask(dliItem, mode, -1);
+                    buttonWasVisible = true;
                 }
                 else
                 {
@@ -46,11 +47,12 @@ namespace RalveMex
                         // subitem.
                         EnqueueSubItems(dliItem);
                         CreateDownloadHelper().AddTask(dliItem, mode, -1);
+                        buttonWasVisible = true;
                         break;
                     }
                 }
             }
-            // The queued rows show Stop, so their progress is taken.
+            // The queued rows show Stop, so their progress is taken; as after a started batch, its end gives Download back.
             UpdateDownloadButtons();
         }
 

@@ -266,6 +266,7 @@ namespace RalveMex
             }
 
             clearHistoryTimer.Interval = (int)interval;
+            clearHistoryTimer.Start();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -78,7 +78,7 @@ namespace RalveMex
 				DvsMain.ValidateOrCorrectDirectoryAccess(GetProvider().getString(Defs.PN.OutputFolder.ToString()));
 				if(Directory.Exists(GetProvider().getString(Defs.PN.OutputFolder.ToString()))){
 					ProcessStartInfo psi = new ProcessStartInfo(GetProvider().getString(Defs.PN.OutputFolder.ToString()));
-					StartProcess(psi);
+					ProcUtils.ShellOpen(psi);
 				}
 			}catch{
 			}
@@ -164,7 +164,7 @@ namespace RalveMex
 			{
 				ProcessStartInfo psi = new ProcessStartInfo(url);
 				psi.WindowStyle = ProcessWindowStyle.Maximized;
-				StartProcess(psi);
+				ProcUtils.ShellOpen(psi);
 				if (withTracking)
 				{
 					// The analytics event is sent only after the browser process started without
