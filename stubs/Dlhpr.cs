@@ -126,8 +126,8 @@ namespace AlnoZa.Utils
                 Uri page = new Uri(pageUrl), link;
                 string html = Fetch(page);
                 IEnumerable<string> found = LinkPattern.Matches(html).Cast<Match>().Select(m => m.Value)
-                    .Concat(LinkAttributePattern.Matches(html).Cast<Match>().Select(m => Uri.TryCreate(page, m.Groups[1].Value, out link) ? link.AbsoluteUri : ""));
-                foreach (string address in found.Where(a => Uri.TryCreate(a, UriKind.Absolute, out link) && IsMediaFile(link)).Distinct())
+                    .Concat(LinkAttributePattern.Matches(html).Cast<Match>().Select(m => m.Groups[1].Value));
+                foreach (string address in found.Select(a => Uri.TryCreate(page, a, out link) ? link : null).Where(u => u != null && IsMediaFile(u)).Select(u => u.AbsoluteUri).Distinct())
                     links.Append(address).Append('\n');
             }
             catch (Exception)
