@@ -245,6 +245,55 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// During a slow playlist download, the playlist window reopened with a double click on the row pauses the downloading
+        /// entry with its Pause (its file stops growing) and resumes it with its Start; the entry completes and the playlist goes on to the next.
+        /// </summary>
+        [Fact]
+        public void PlaylistWindowPausesADownloadingEntryAndItsStartResumesItAndThePlaylistGoesOn()
+        {
+            using (var server = new LocalServer())
+            {
+                RalveMexWindow.ClearSettings();
+                Regedit.WriteValue(false, RalveMexWindow.SettingsKey, "OutputFolder", Path.Combine(server.Root, "out"));
+                Regedit.WriteValue(false, RalveMexWindow.SettingsKey, "SaveOriginalFiles", "True");
+                using (var window = new RalveMexWindow())
+                {
+                    server.Ffmpeg("-f lavfi -i testsrc=duration=3:size=320x240:rate=25 -f lavfi -i sine=duration=3 -shortest", "v0.mp4");
+                    File.Copy(Path.Combine(server.Root, "v0.mp4"), Path.Combine(server.Root, "v1.mp4"));
+                    File.WriteAllText(Path.Combine(server.Root, "list.m3u"), "#EXTM3U\nv0.mp4\nv1.mp4\n");
+                    window.Paste(server.Url("list.m3u"));
+                    RalveMexWindow.Pump(() => Rows(window).Length == 1 && Rows(window)[0].State == DliItem.ItemState.Ready && window.Get<Button>("sessionButton").Enabled, 30);
+                    DliItem row = Rows(window)[0], entry = ((DliItemInfo)row.UserData).SubItems[0];
+                    server.DelayMs = 1000;
+                    window.Get<Button>("sessionButton").PerformClick();
+                    RalveMexWindow.Pump(() => entry.State == DliItem.ItemState.Downloading, 20);
+                    string file = ((DliItemInfo)entry.UserData).OutputFileNameAfterDownloading;
+                    long paused = -1, later = -2;
+                    RalveMexWindow.OnDialog<RalveMex.PlaylistForm>(() => typeof(Control).GetMethod("OnMouseDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(window.Get<Dl2View>("downloadView"), new object[] { new MouseEventArgs(MouseButtons.Left, 2, 20, 12, 0) }), form =>
+                    {
+                        Dl2View list = RalveMexWindow.Field<Dl2View>(form, "downloadListView");
+                        RalveMexDownloadTests.ClickRow(list, entry, 0);
+                        RalveMexWindow.Pump(() => entry.State == DliItem.ItemState.Paused, 5);
+                        DateTime settled = DateTime.Now.AddSeconds(2), end = settled.AddSeconds(3);
+                        RalveMexWindow.Pump(() => DateTime.Now > settled, 5);
+                        paused = new FileInfo(file).Length;
+                        RalveMexWindow.Pump(() => DateTime.Now > end, 5);
+                        later = new FileInfo(file).Length;
+                        server.DelayMs = 0;
+                        RalveMexDownloadTests.ClickRow(list, entry, 0);
+                        RalveMexWindow.Pump(() => row.State == DliItem.ItemState.Completed, 30);
+                        RalveMexWindow.Field<Button>(form, "closeButton").PerformClick();
+                    });
+                    Assert.Equal(paused, later);
+                    Assert.All(((DliItemInfo)row.UserData).SubItems, v => Assert.Equal(DliItem.ItemState.Completed, v.State));
+                    Assert.Equal(File.ReadAllBytes(Path.Combine(server.Root, "v0.mp4")), File.ReadAllBytes(file));
+                }
+                RalveMexWindow.ClearSettings();
+            }
+        }
+
         /// <summary>A left click on the row's format text, or on its check box, as the mouse gives it.</summary>
         static void Click(Dl2View list, DliItem row, bool checkBox = false)
         {

@@ -92,6 +92,9 @@ namespace Tests
                     // The log level lives in the suite's Logger key, which the logger and the dialog read.
                     Assert.Equal(new[] { "True", "True", "pre", "True", "2", null, "2", "127.0.0.1", "8650", "nico", "2" }, Stored(window.Main.GetProvider()));
                     Assert.Equal(2, Regedit.ReadInt(false, Programs.DVS_REG_ROOT + "Logger", "LogLevel", 0));
+                    // The kept clear-history choice (20 days) counts from the start.
+                    Assert.True(window.Get<Timer>("clearHistoryTimer").Enabled);
+                    Assert.Equal(1728000000, window.Get<Timer>("clearHistoryTimer").Interval);
                     InOptions(window, form =>
                     {
                         Assert.True(Field<CheckBox>(form, "checkBox12").Checked);

@@ -429,7 +429,9 @@ namespace AlnoZa.Controls
         private List<ListItemActionType> ButtonsOf(DliItem item)
         {
             List<ListItemActionType> buttons = new List<ListItemActionType>();
-            buttons.Add(ListItemActionType.RemoveButtonClicked);
+            // The playlist window (CheckingMode) runs no Remove or Stop of an entry, and Start only on a paused one.
+            if (!CheckingMode)
+                buttons.Add(ListItemActionType.RemoveButtonClicked);
             if (HistoryMode || item.State == DliItem.ItemState.Completed)
             {
                 buttons.Add(ListItemActionType.OutputFolderButtonClicked);
@@ -441,7 +443,8 @@ namespace AlnoZa.Controls
                 case DliItem.ItemState.Downloading:
                 case DliItem.ItemState.Converting:
                 case DliItem.ItemState.Processing:
-                    buttons.Add(ListItemActionType.StopButtonClicked);
+                    if (!CheckingMode)
+                        buttons.Add(ListItemActionType.StopButtonClicked);
                     buttons.Add(ListItemActionType.PauseButtonClicked);
                     break;
                 case DliItem.ItemState.Opening:
@@ -453,7 +456,8 @@ namespace AlnoZa.Controls
                 case DliItem.ItemState.Ready:
                 case DliItem.ItemState.Paused:
                 case DliItem.ItemState.Cancelled:
-                    buttons.Add(ListItemActionType.StartButtonClicked);
+                    if (!CheckingMode || item.State == DliItem.ItemState.Paused)
+                        buttons.Add(ListItemActionType.StartButtonClicked);
                     break;
             }
             return buttons;

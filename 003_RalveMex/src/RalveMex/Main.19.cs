@@ -112,6 +112,7 @@ namespace RalveMex
             minimizeToTray = GetProvider().getBool(PreferenceKeys.MinimizeToSystemTray.ToString());
             trayIcon.Icon = Icon;
             trayIcon.Visible = minimizeToTray;
+            ConfigureHistoryTimer();
         }
 
         private void HandleHelpRequest(object sender, HelpEventArgs e)

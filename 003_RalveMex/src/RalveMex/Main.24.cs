@@ -37,6 +37,8 @@ namespace RalveMex
                 playlistForm.RedownloadActionClick += OnRedownloadClick;
                 playlistForm.CancelActionClick += OnCancelActionClick;
                 playlistForm.LearnMoreActionClick += OnLearnMoreClick;
+                playlistForm.PauseActionClick += MarkPaused;
+                playlistForm.StartActionClick += StartDownload;
                 playlistForm.TagsButtonClick += EditTagsForItems;
                 playlistForm.showAllFormatsClick += OnShowAllFormatsClick;
                 playlistForm.setDefaultFormatClick += OnSetDefaultFormatClick;

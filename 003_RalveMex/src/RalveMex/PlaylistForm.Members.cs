@@ -50,6 +50,8 @@ namespace RalveMex
         public event VoidStringDelegate RedownloadActionClick { add { urlHandler += value; } remove { urlHandler -= value; } }
         public event TaskActionClickDelegate CancelActionClick { add { cancelAction += value; } remove { cancelAction -= value; } }
         public event TaskActionClickDelegate LearnMoreActionClick { add { removeAction += value; } remove { removeAction -= value; } }
+        public event TaskActionClickDelegate PauseActionClick { add { pauseAction += value; } remove { pauseAction -= value; } }
+        public event TaskActionClickDelegate StartActionClick { add { startAction += value; } remove { startAction -= value; } }
         public event ItemsActionDelegate TagsButtonClick { add { tagsHandler += value; } remove { tagsHandler -= value; } }
         public event VoidDelegate setDefaultFormatClick { add { setDefaultFormatHandler += value; } remove { setDefaultFormatHandler -= value; } }
 

@@ -450,6 +450,10 @@ namespace RalveMex
                 return rval;
             }
 
+            // A playlist's entry keeps the worker in its playlist: CheckProgress waits while the entry is paused.
+            if ((it.UserData as DliItemInfo).BelongsToPlaylist)
+                return rval;
+
             Thread o = new Thread(PauseHelper);
             o.Start(it);
 
@@ -457,11 +461,16 @@ namespace RalveMex
         }
 
         /// <summary>
-        /// Always returns 0; resume errors arrive later through errorEventHandler.
+        /// A playlist's entry is resumed in the core, where the waiting worker goes on with it, and the core's code is
+        /// returned; any other item is queued first and 0 returned, its resume errors arriving later through
+        /// errorEventHandler.
         /// </summary>
         public int ResumeItem(DliItem it)
         {
             int rval = 0;
+            DliItemInfo m = it.UserData as DliItemInfo;
+            if (m.BelongsToPlaylist)
+                return dlhpr.resumeDownload(m.DownloadAudioId > 0 ? m.DownloadAudioId : m.DownloadVideoId);
             AddTask(it, Mode.Resume, 0);
             return rval;
         }
