@@ -435,7 +435,9 @@ namespace AlnoZa.Controls
             if (HistoryMode || item.State == DliItem.ItemState.Completed)
             {
                 buttons.Add(ListItemActionType.OutputFolderButtonClicked);
-                buttons.Add(ListItemActionType.PlayButtonClicked);
+                // The main list plays no playlist row; its window plays the entries.
+                if (HistoryMode || CheckingMode || !item.IsMultiItem)
+                    buttons.Add(ListItemActionType.PlayButtonClicked);
                 return buttons;
             }
             switch (item.State)
