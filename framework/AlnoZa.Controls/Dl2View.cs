@@ -436,7 +436,7 @@ namespace AlnoZa.Controls
             {
                 buttons.Add(ListItemActionType.OutputFolderButtonClicked);
                 // The main list plays no playlist row; its window plays the entries.
-                if (HistoryMode || CheckingMode || !item.IsMultiItem)
+                if (HistoryMode || !item.IsMultiItem)
                     buttons.Add(ListItemActionType.PlayButtonClicked);
                 return buttons;
             }
