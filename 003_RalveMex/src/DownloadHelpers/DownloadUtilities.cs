@@ -907,12 +907,12 @@ namespace DownloadHelpers {
         {
             VssHelpers.StreamDef audioChr = info.GetBestAudioStream();
             ulong audioSz = audioChr == null ? 0 : audioChr.Size;
-            Preset sz = presets[selectedStyle];
+            Preset sz = (selectedStyle >= 0 && selectedStyle < presets.Count) ? presets[selectedStyle] : null;
 
             // Original format with a fixed frame size picks the largest stream: tallest first,
             // then widest, then largest file. Example: streams of 1280x720 and 1920x1080 select
             // the 1080 one.
-            if (sz.AdditionalParams.Equals((string)OriginalFormatParams) &&
+            if (sz != null && sz.AdditionalParams.Equals((string)OriginalFormatParams) &&
                     sz.VideoWidth != 0 &&
                     sz.VideoHeight != 0)
             {
@@ -941,9 +941,9 @@ namespace DownloadHelpers {
                 }
                 return;
             }
-            if (sz.AdditionalParams.Equals((string)OriginalFormatParams) ||
+            if (sz != null && (sz.AdditionalParams.Equals((string)OriginalFormatParams) ||
                        sz.VideoHeight == 0 ||
-                       sz.VideoWidth == 0)
+                       sz.VideoWidth == 0))
             {
                 // The search starts from the last stream, and an audio stream replaces it only
                 // when larger than the current pick. If the last stream is a video larger than
