@@ -467,7 +467,7 @@ namespace DownloadQueueStorage
 		{
 			// Ready entries only give back their URL, and for a playlist (type above 0) the nested
 			// entries are skipped. Only Completed entries become items. Failed and Cancelled
-			// entries are dropped.
+			// entries are dropped, with their nested entries.
 			DliItem.ItemState state = ParseState( reader.GetAttribute( StateAttributeName ) );
 			if ( state == DliItem.ItemState.Ready )
 			{
@@ -480,7 +480,11 @@ namespace DownloadQueueStorage
 				return;
 			}
 			if ( state != DliItem.ItemState.Completed )
+			{
+				if ( type > 0 )
+					SkipItem();
 				return;
+			}
 
 			// Reading a completed item marks the store as changed, so the history is written again
 			// on the next save.
@@ -1093,6 +1097,8 @@ namespace DownloadQueueStorage
 				writer.WriteAttributeString( DownloadDateAttributeName, info.DownloadDate.ToString( DateFormat ) );
 				writer.WriteAttributeString( CultureAttributeName, Thread.CurrentThread.CurrentUICulture.Name );
 			}
+			if ( item.IsMultiItem )
+				WriteSubItems( writer, item );
 			return true;
 		}
 	}
