@@ -887,11 +887,11 @@ namespace Downloader.Internal
                 return;
             }
 
-            // Without a valid preset the first listed file is chosen; unlike the branch above,
-            // ItemFiles is not checked for null here.
+            // Without a valid preset the first listed file is chosen; as in the branch above,
+            // ItemFiles is checked for null here.
             if (itemId < 0 || itemId >= presets.Count)
             {
-                if (diiInfo.ItemFiles.Count > 0)
+                if (diiInfo.ItemFiles != null && diiInfo.ItemFiles.Count > 0)
                 {
                     diiInfo.SelectedItemFileId = diiInfo.ItemFiles[0].Id;
                     ((DliItem)diItem).SelectedFormat = diiInfo.GetSelectedFormat().ToLongString();
