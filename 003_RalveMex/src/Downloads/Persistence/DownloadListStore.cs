@@ -347,9 +347,13 @@ namespace Downloads.Persistence
 			}
 
 			// Entries in any state other than Ready or Completed are dropped silently. Their
-			// children stay in the stream, and ReadDlItems then reads them as top-level elements.
+			// children are consumed here so ReadDlItems does not read them as top-level elements.
 			if (DliItem.ItemState.Completed != state)
+			{
+				if (itemType > 0)
+					SkipSubItems();
 				return;
+			}
 
 			// A single restored Completed entry is enough to make HasChanges and AllCompleted
 			// true, even if Items is empty.
@@ -839,7 +843,7 @@ namespace Downloads.Persistence
 					if (subItem.State == DliItem.ItemState.Completed)
 					{
 						writer.WriteAttributeString(DownloadDateAttributeName,
-							dliItemInfo.DownloadDate.ToString(_dateFormat));
+							dliItemInfo.DownloadDate.ToString(_dateFormat, CultureInfo.InvariantCulture));
 						writer.WriteAttributeString(CultureAttributeName,
 							System.Threading.Thread.CurrentThread.CurrentUICulture.Name);
 					}
@@ -935,7 +939,7 @@ namespace Downloads.Persistence
 			if (dliItem.State == DliItem.ItemState.Completed)
 			{
 				writer.WriteAttributeString(DownloadDateAttributeName,
-					dliItemInfo.DownloadDate.ToString(_dateFormat));
+					dliItemInfo.DownloadDate.ToString(_dateFormat, CultureInfo.InvariantCulture));
 				writer.WriteAttributeString(CultureAttributeName,
 					System.Threading.Thread.CurrentThread.CurrentUICulture.Name);
 			}
