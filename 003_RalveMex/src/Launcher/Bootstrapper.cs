@@ -120,9 +120,13 @@ namespace Launcher
 				shf.ProgramPageUrlSubstring = AlnoZa.Utils.Programs.GetProgramPageUrlSubstring(programname);
 				shf.Icon = RalveMex.Properties.Resources.FormIcon;
 				shf.ShowModal(null);
+				f = null;
 			}
 
-			Application.Run(f);
+			if (f != null)
+			{
+				Application.Run(f);
+			}
 		}
 	}
 }
