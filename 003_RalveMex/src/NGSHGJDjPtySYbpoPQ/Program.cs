@@ -127,7 +127,10 @@ namespace NGSHGJDjPtySYbpoPQ
                 ef.ShowModal(null);
             }
 
-            Application.Run(mainForm);
+            if (mainForm != null)
+            {
+                Application.Run(mainForm);
+            }
         }
     }
 }
