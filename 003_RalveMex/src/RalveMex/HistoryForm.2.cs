@@ -234,8 +234,7 @@ namespace RalveMex
 			}
 			// Re-sorting recomputes the date flags, because removing the first item of a day
 			// leaves the next one without a date header.
-			SortHistoryItems(HistoryItems_);
-			HistoryListCtrl.SetItems(HistoryItems_);
+			OnFilterChange();
 			HistoryListCtrl.ShowItems(true);
 			HistoryListCtrl.Refresh(true);
 
@@ -406,15 +405,17 @@ namespace RalveMex
 
 		private void OnFormClosing(object sender, FormClosingEventArgs e)
 		{
-			this.FormClosing -= new FormClosingEventHandler(OnFormClosing);
 			PropsProvider_.Set(Main.PrefNames.HistoryFormHeight.ToString(), this.Height);
 			string s = string.Format(StringTable.Strings2.jnyy4PdsTv(65232),
 				this.Left, this.Top);
 			PropsProvider_.Set(Main.PrefNames.HistoryFormLocation.ToString(), s);
-			// Closing is cancelled and the form hidden, so the same instance is shown again by
-			// ShowHistory. Height and position are saved on every close.
-			e.Cancel = true;
-			this.Hide();
+			// A user close is cancelled and the form hidden, so the same instance is shown again
+			// by ShowHistory. Height and position are saved on every close.
+			if (e.CloseReason == CloseReason.UserClosing)
+			{
+				e.Cancel = true;
+				this.Hide();
+			}
 		}
 
 		private void HistoryContextMenu_Opening(object sender, System.ComponentModel.CancelEventArgs e)
