@@ -194,6 +194,15 @@ namespace Tests
                 Assert.Equal(new[] { "second", "first" }, view.Items.Cast<DliItem>().Select(item => item.Title));
                 Assert.True(view.Height > 0 && view.Bottom <= history.ClientSize.Height);
 
+                // Each close only hides the window, so it opens again every time.
+                for (int i = 0; i < 2; i++)
+                {
+                    history.Close();
+                    RalveMexWindow.Pump(() => !history.Visible, 5);
+                    window.Get<ToolStripMenuItem>("historyMenuItem").PerformClick();
+                    RalveMexWindow.Pump(() => history.Visible, 5);
+                }
+
                 Field<SearchTextBox>(history, "textBoxSearch").Text = "FIR";
                 Assert.Equal(new[] { "first" }, view.Items.Cast<DliItem>().Select(item => item.Title));
 

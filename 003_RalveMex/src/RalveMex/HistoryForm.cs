@@ -236,7 +236,7 @@ namespace RalveMex {
       }
 
       MyStandardSortHistoryItems(_historyItems);
-      dl2View.SetItems(_historyItems);
+      SearchItems();
       dl2View.ShowItems(true);
       dl2View.Refresh(true);
 
@@ -369,8 +369,6 @@ namespace RalveMex {
       }
 
       dl2View.Refresh();
-      // Subscribed on each showing. The handler removes itself.
-      FormClosing += WhenFormClosing;
     }
 
     void linkLabel1_LinkClicked_1(object sender, LinkLabelLinkClickedEventArgs e) {
@@ -395,17 +393,17 @@ namespace RalveMex {
     }
 
     /// <summary>
-    /// Saves size and position, then cancels the close and hides the form, so the same instance can
-    /// be shown again.
+    /// Saves size and position. A user close is cancelled and the form hidden, so the same instance
+    /// can be shown again.
     /// </summary>
     void WhenFormClosing(object sender, FormClosingEventArgs e) {
-      FormClosing -= WhenFormClosing;
-
       _provider.set(Main.PreferenceKeys.HistoryFormHeight.ToString(), (object)Height);
       _provider.set(Main.PreferenceKeys.HistoryFormLocation.ToString(), string.Format(NativeInterop.GetResourceString(70156), Left, Top));
 
-      e.Cancel = true;
-      Hide();
+      if(e.CloseReason == CloseReason.UserClosing) {
+        e.Cancel = true;
+        Hide();
+      }
     }
 
     void ContextMenuStripOpening(object sender, CancelEventArgs e) {
