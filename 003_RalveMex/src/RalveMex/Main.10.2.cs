@@ -141,10 +141,10 @@ namespace RalveMex
 				itemInfo.LastErrorMessage = lastErrorMessage;
 				setStatus(playlistItem, itemInfo.LastError, cParsingPage.GetLastError());
 				playlistItem.State = DliItem.ItemState.Failed;
-				int index = itemInfo2.SubItems.IndexOf(playlistItem);
-				// Here the last sub-item is judged by position in SubItems against VideoCount,
-				// unlike the completion path, which uses CheckedSubItems.
-				if (index == videoItem.VideoCount - 1)
+				int index = itemInfo2.CheckedSubItems.IndexOf(playlistItem);
+				// Here the last sub-item is judged by position in CheckedSubItems, as in the
+				// completion path.
+				if (index == itemInfo2.CheckedSubItems.Count - 1)
 				{
 					QueueItem(videoItem);
 				}
