@@ -59,6 +59,7 @@ namespace RalveMex
 			{
 				RemoveItem(curItem, false);
 				QueueUrls(itemInfo.OriginalUrl, false, true, true, false);
+				return;
 			}
 
 			int i;
@@ -108,8 +109,8 @@ namespace RalveMex
 					}
 
 					// thumbUrl is still null if no thumbnail line held the separator, so
-					// StartsWith would throw here.
-					if (thumbUrl.StartsWith(StringTable.Strings2.Get(9996)))
+					// the prefix check is skipped then.
+					if (thumbUrl != null && thumbUrl.StartsWith(StringTable.Strings2.Get(9996)))
 					{
 						thumbUrl = StringTable.Strings2.Get(10004) + thumbUrl;
 					}
