@@ -55,6 +55,7 @@ namespace RalveMex
             {
                 RemoveItem(item, false);
                 QueueUrls(info.OriginalUrl, false, true, true, false, false);
+                return;
             }
 
             // Only the leading run of lines starting with '$' is read as header fields; the first
@@ -94,7 +95,7 @@ namespace RalveMex
                         thumbnailUrl = (string)SubstringFrom(line, position + 1);
                     }
                     // Thumbnail links starting with the 11732 prefix get the 11740 text prepended.
-                    if (StringStartsWith(thumbnailUrl, NativeInterop.GetResourceString(11732)))
+                    if (thumbnailUrl != null && StringStartsWith(thumbnailUrl, NativeInterop.GetResourceString(11732)))
                     {
                         thumbnailUrl = string.Concat(NativeInterop.GetResourceString(11740), thumbnailUrl);
                     }
