@@ -212,7 +212,9 @@ namespace RalveMex
                     for (int i = 0; i < infoItem.CheckedSubItems.Count; i++)
                     {
                         subItem = infoItem.CheckedSubItems[i];
-                        (subItem.UserData as DliItemInfo).IndexToAddToFileName = infoItem.CheckedSubItems.IndexOf(subItem);
+                        (subItem.UserData as DliItemInfo).IndexToAddToFileName = GetProvider().getBool(PreferenceKeys.ReverseEnumeration.ToString())
+                                ? infoItem.CheckedSubItems.Count - infoItem.CheckedSubItems.IndexOf(subItem) - 1
+                                : infoItem.CheckedSubItems.IndexOf(subItem);
                     }
                 }
                 else
