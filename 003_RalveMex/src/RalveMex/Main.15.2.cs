@@ -232,8 +232,12 @@ namespace RalveMex
 
 		void OnDownloadItemClick(object sender, EventArgs e)
 		{
-			// Reads the first row before the context check, so an empty view fails here even when
-			// the check would return.
+			// Returns when the view has no rows, then reads the first row before the context check.
+			if( downloadView.Items.Count == 0 )
+			{
+				return;
+			}
+
 			var item = downloadView.Items[0];
 
 			if( !_IsInMainDlgContext() )
