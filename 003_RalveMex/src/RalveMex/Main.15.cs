@@ -138,6 +138,7 @@ namespace RalveMex {
 		/// </summary>
 		private void RemoveItems(System.Collections.Generic.IList<DliItem> itemsToRemove) {
 			Log.Debug("Main::OnRemoveTaskFromQueue");
+			bool tasksCancelled = itemsToRemove == null;
 			if (itemsToRemove == null) {
 				LogItemDetails("Remove all items from queue", null);
 				// cancel all tasks
@@ -173,7 +174,7 @@ namespace RalveMex {
 			// The view is hidden for the whole batch and shown and refreshed once afterwards.
 			downloadView.ShowItems(false);
 			foreach (DliItem item in itemsToRemove) {
-				RemoveItem(item, true);
+				RemoveItem(item, tasksCancelled);
 			}
 			downloadView.ShowItems(true);
 			downloadView.Refresh(true);
