@@ -105,9 +105,9 @@ namespace RalveMex
 					m_SettingsForm_FormClosed(conversionInfos, stateData);
 
 					Thread t = new Thread(ConvertSelectedItems);
-					// The live SelectedItems collection is handed to the thread, not a copy, so it
+					// A copy of the SelectedItems collection is handed to the thread, since it
 					// is read after this handler returns.
-					t.Start(downloadView.SelectedItems);
+					t.Start(new List<DliItem>(downloadView.SelectedItems));
 				}
 			}
 			else
