@@ -76,14 +76,14 @@ namespace RalveMex
                 siteUrl = siteUrl + StringTable.Strings2.jnyy4PdsTv(14548);
             string faqUrl = siteUrl + BrareniaUrls.FaqErrDldPart;
 
-            // From here on itemInfo is read directly, even when TryGetItemInfo failed, so these
-            // checks see whatever the out parameter was given in that case.
-            if (itemInfo.LastError == 1001u)
+            // From here on errorCode is read, so when TryGetItemInfo failed these checks see its
+            // fallback value.
+            if (errorCode == 1001u)
             {
                 MessageBox.Show(this, Resources.CommonData.LoginRequired, Resources.CommonData.Error, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
             }
-            if (itemInfo.LastError == 3000u)
+            if (errorCode == 3000u)
             {
                 if (MessageBox.Show(this, errorMessage, Resources.CommonData.Error, MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
                 {
@@ -93,7 +93,7 @@ namespace RalveMex
                 }
                 return;
             }
-            if (itemInfo.LastError == 3001u)
+            if (errorCode == 3001u)
             {
                 if (O0UvZ5SCn())
                 {
@@ -134,7 +134,7 @@ namespace RalveMex
 
             // Error 2005 always opens the output options, but 10003 opens them only when the user
             // confirms with OK; ApplySettings then runs with a null event argument.
-            if (itemInfo.LastError == 2005u || (itemInfo.LastError == 10003u && result == DialogResult.OK))
+            if (errorCode == 2005u || (errorCode == 10003u && result == DialogResult.OK))
             {
                 gQtb3gGkf().SetNecessaryTab(OptionsForm.TabType.Output);
                 ApplySettings(this, null);
@@ -212,10 +212,10 @@ namespace RalveMex
         {
             AlnoZa.Utils.ConversionItem ci = null;
             {
-                // EnsurePlaylistForm always returns a PlaylistForm here, so the first branch is
-                // taken; both branches read element zero and so need a non-empty selection.
-                if (null != EnsurePlaylistForm() as PlaylistForm)
-                    ci = (((EnsurePlaylistForm() as PlaylistForm).GetSelectedVideoItems()[0].UserData) as DliItemInfo).ConvItem;
+                // The playlist form is used only when it already exists; both branches read
+                // element zero and so need a non-empty selection.
+                if (null != riehn9woLB as PlaylistForm)
+                    ci = (((riehn9woLB as PlaylistForm).GetSelectedVideoItems()[0].UserData) as DliItemInfo).ConvItem;
                 else
                     ci = ((downloadView.SelectedItems[0].UserData) as DliItemInfo).ConvItem;
             }
