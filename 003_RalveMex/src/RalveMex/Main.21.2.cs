@@ -131,10 +131,12 @@ namespace RalveMex
             string releaseDate = dict.FindEntry (AlnoZa.RockId_EXTERN.
                     RockIdEntryIds.ReleaseDate.ToString()).GetValue();
             if (!string.IsNullOrEmpty (releaseDate)) {
-                // DateTime.Parse throws on text it cannot read as a date, and nothing here catches
-                // that; only the year is kept, so a parsed "1999-05-01" becomes "1999".
-                System.DateTime date = System.DateTime.Parse (releaseDate);
-                tags.Year = date.Year.ToString();
+                // Text that cannot be read as a date leaves the current year in place; only the
+                // year is kept, so a parsed "1999-05-01" becomes "1999".
+                System.DateTime date;
+                if (System.DateTime.TryParse (releaseDate, out date)) {
+                    tags.Year = date.Year.ToString();
+                }
             }
             string trackNumber = dict.FindEntry (AlnoZa.RockId_EXTERN.
                     RockIdEntryIds.TrackNumber.ToString()).GetValue();
