@@ -263,13 +263,13 @@ namespace RalveMex
             }
             string faqUrl = siteUrl + DvsUrls.FaqErrDldPart;
 
-            if (ndi.LastError == 825)
+            if (errorCode == 825)
             {
                 ShowMessageBoxWithOwner(this, NativeInterop.GetResourceString(16422), GetInformationText(), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
             }
 
-            if (ndi.LastError == 3000)
+            if (errorCode == 3000)
             {
                 if (ShowMessageBoxWithOwner(this, errorMessage, GetInformationText(), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
                 {
@@ -282,7 +282,7 @@ namespace RalveMex
                 return;
             }
 
-            if (ndi.LastError == 3001)
+            if (errorCode == 3001)
             {
                 if (PromptOpenDownloadPage())
                 {
@@ -333,7 +333,7 @@ namespace RalveMex
 
             // Code 2005 always opens the output settings tab. Code 10003 opens it only when the
             // user confirms with OK.
-            if (ndi.LastError == 2005 || (ndi.LastError == 10003 && result == DialogResult.OK))
+            if (errorCode == 2005 || (errorCode == 10003 && result == DialogResult.OK))
             {
                 GetOptionsForm().SetNecessaryTab(OptionsForm.TabType.Output);
                 ApplySettings(this, null);
