@@ -342,7 +342,7 @@ namespace RalveMex
                 ReportMediaItemAddedWithSize(iOpId, lItems);
             try
             {
-                statManager.onMediaItemAdded(iOpId, lItems);
+                statManager.onMediaItemAdded(iOpId, szDt);
             }
             catch (StatMgrException x)
             {
