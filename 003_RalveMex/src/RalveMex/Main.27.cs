@@ -66,7 +66,7 @@ namespace RalveMex
 					}
 				}
 				
-				ii.State = newReconvert ? DliItem.ItemState.NewReconvert :  DliItem.ItemState.Completed;															
+				ii.State = newReconvert ? DliItem.ItemState.NewReconvert :  DliItem.ItemState.Cancelled;															
 			}
 			else
 			{
