@@ -145,10 +145,14 @@ namespace Tests
                 try
                 {
                     File.WriteAllText(Path.Combine(server.Root, "update", "update.txt"), (version.Major + 1) + ".0\nFaster downloads");
+                    // The version file the window reads at start holds no notice part.
+                    Directory.CreateDirectory(Path.Combine(server.Root, "update", "xpspecial", "youtube", "YouTube-Converter"));
+                    File.WriteAllText(Path.Combine(server.Root, "update", "xpspecial", "youtube", "YouTube-Converter", "update.txt"), "1.0");
                     List<string> shown = CheckForUpdates(window =>
                     {
                         Assert.True(window.Get<Panel>("bottomPanel").Visible);
                         Assert.True(window.Get<LinkLabel>("updateLink").Visible);
+                        Assert.True(window.Get<Thread>("workerThread").Join(10000));
                     });
                     Assert.Equal(new[] { "Update available" }, shown);
 

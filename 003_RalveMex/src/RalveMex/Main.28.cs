@@ -76,6 +76,7 @@ namespace RalveMex
                 }
             }
 
+            if (header == null) return;
             pos = header.IndexOf(NativeInterop.GetResourceString(18208));
             if (pos != -1) serverVersion = header.Substring(0, pos);
             if (pos < header.Length) appVersion = header.Substring(pos + 1);
