@@ -49,8 +49,8 @@ namespace RalveMex
                 try
                 {
                     // List refreshes stay off while items are inserted one by one. They are turned
-                    // back on once the loop finishes normally; the finally block is empty, so an
-                    // early return or an exception skips that step.
+                    // back on once the loop finishes, and the finally block turns them back on
+                    // as well when an exception occurs.
                     downloadView.RefreshUpdateOnItemCountChanged = false;
 
                     DliItem lastItem = null;
@@ -92,10 +92,11 @@ namespace RalveMex
                         }
                         catch (System.Exception x1)
                         {
-                            // If the insert throws, item may still be null. The addJob_raw call
-                            // after this block then reads item.Url.
+                            // If the insert throws, item may still be null, so this link is
+                            // skipped.
                             downloadView.Refresh();
                             yRuKh7LoMNrFwcrAkpd(xsNQkCyfDVefdGxFK0(x1));
+                            continue;
                         }
 
                         // The same 4000-character capacity goes to addJob_raw and to the buffers
@@ -132,8 +133,7 @@ namespace RalveMex
 
                         // Type 8192 means a page with embedded links. The placeholder item is
                         // removed and the links found on the page are queued recursively. The
-                        // return ends this call, so any links still left after this one in items
-                        // are not processed.
+                        // loop then goes on with any links still left after this one in items.
                         if (type1 == 8192)
                         {
                             Cursor = Cursors.WaitCursor;
@@ -150,11 +150,11 @@ namespace RalveMex
                             {
                                 if (!fromEmbeddedPage)
                                     ej3g151Ymu(line);
-                                return;
+                                continue;
                             }
 
                             QueueUrls(NewLink, true, false, true, false);
-                            return;
+                            continue;
                         }
 
                         item.Url = newUrl;
@@ -283,7 +283,7 @@ namespace RalveMex
                                     string _l_strUrlNorm = builder.ToString();
                                     // When type 300 normalizes to 130 or 131, the result is queued
                                     // again as new link text rather than stored. As above, the
-                                    // return skips any remaining links.
+                                    // loop then goes on with any remaining links.
                                     if (type1 == 300)
                                     {
                                         if ((pTypeIn == 130) ||
@@ -291,7 +291,7 @@ namespace RalveMex
                                         {
                                             RemoveItem(item, false);
                                             QueueUrls(_l_strUrlNorm, true, false, true, false);
-                                            return;
+                                            continue;
                                         }
                                     }
 
@@ -335,6 +335,7 @@ namespace RalveMex
                 }
                 finally
                 {
+                    downloadView.RefreshUpdateOnItemCountChanged = true;
                 }
             }
         }
