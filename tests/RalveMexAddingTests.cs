@@ -97,18 +97,18 @@ namespace Tests
         }
 
         /// <summary>A pasted web page adds a row for each media file it links, whether its address is written out or relative to
-        /// the page's.</summary>
+        /// the page's; a link pasted after the page gets its row too.</summary>
         [Fact]
         public void PastedPageAddsTheMediaFilesItLinks()
         {
             using (var server = new LocalServer())
             using (var window = new RalveMexWindow())
             {
-                string a = server.Ffmpeg(Clip, "a.mp4"), b = server.Ffmpeg(Clip, "b.mp4");
+                string a = server.Ffmpeg(Clip, "a.mp4"), b = server.Ffmpeg(Clip, "b.mp4"), c = server.Ffmpeg(Clip, "c.mp4");
                 File.WriteAllText(Path.Combine(server.Root, "page.html"), "<html><body><a href=\"" + a + "\">A</a> <a href='b.mp4'>B</a> <a href=\"page.html\">here</a></body></html>");
-                window.Paste(server.Url("page.html"));
-                RalveMexWindow.Pump(() => Rows(window).Count(r => r.State == DliItem.ItemState.Ready) == 2, 20);
-                Assert.Equal(new[] { a, b }, Rows(window).Select(r => r.Url).OrderBy(u => u));
+                window.Paste(server.Url("page.html") + "\n" + c);
+                RalveMexWindow.Pump(() => Rows(window).Count(r => r.State == DliItem.ItemState.Ready) == 3, 20);
+                Assert.Equal(new[] { a, b, c }, Rows(window).Select(r => r.Url).OrderBy(u => u));
             }
         }
 

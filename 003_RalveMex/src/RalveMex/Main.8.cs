@@ -178,6 +178,7 @@ namespace RalveMex
 						{
 							downloadView.Refresh();
 							ShowMessage(ex.Message);
+							continue;
 						}
 
 
@@ -232,6 +233,7 @@ namespace RalveMex
 									SetNativeProperty(Job, pItemInfo.LastError, GetDownloadingErrorMessage());
 									Job.State = DliItem.ItemState.Failed;
 
+									downloadView.RefreshUpdateOnItemCountChanged = true;
 									downloadView.Refresh(true);
 									UpdateControlsState();
 									// Returning here also skips the remaining URLs and the closing
@@ -264,10 +266,10 @@ namespace RalveMex
 							}
 
 							// The page URL is swapped for the playlist URL it yields, which is
-							// queued quietly and appended. The return then ends this call, so
-							// pasted URLs after this one are not processed here.
+							// queued quietly and appended. The loop then goes on with the pasted
+							// URLs after this one.
 							QueueUrls(strPlaylistUrl, true, false, true, false, true);
-							return;
+							continue;
 						}
 
 						Job.Url = strWithEmbeddedLinks;
@@ -445,6 +447,7 @@ namespace RalveMex
 				{
 					if (wasErrorThatShoudShortHand && !bQuiet)
 					{
+						downloadView.RefreshUpdateOnItemCountChanged = true;
 						ShowInfoMessage("");
 						return;
 					}
