@@ -266,7 +266,7 @@ namespace RalveMex
 			VideoDownloadHelper.OnPlaylistCompletedEventHandler onPlaylistCompletedEventHandler = null;
 			if (InvokeRequired)
 			{
-				onPlaylistCompletedEventHandler = OnPlaylistItemDone;
+				onPlaylistCompletedEventHandler = OnPlaylistCompleted;
 				InvokeOnControl(this, onPlaylistCompletedEventHandler, new object[1] { id });
 				return;
 			}
