@@ -192,8 +192,8 @@ namespace RalveMex
 						GetConverter().RemoveTask(subitem.UserData);
 					}
 
-					// Output files are deleted only for completed parts.
-					if (subitem.State == DliItem.ItemState.Completed)
+					// Output files are deleted only for completed parts, and only on a full removal.
+					if (updateStates && subitem.State == DliItem.ItemState.Completed)
 					{
 						// Delete failures are ignored so removal goes on for the remaining files.
 						try
