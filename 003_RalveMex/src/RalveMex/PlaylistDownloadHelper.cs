@@ -54,6 +54,8 @@ namespace RalveMex
         String m_sExtention;
         Thread m_tRunThread;
         bool m_bIsStopped;
+        bool m_bRestartRequested; // a task was queued while the worker was stopping
+        bool m_bWorkerExiting;    // the stopped worker has decided to exit
 
         UInt32 m_iLastIndex;
         UInt64 m_iLastID;
@@ -155,11 +157,12 @@ namespace RalveMex
                 m_tasks.Remove( data );
             }
 
-            // After a stop, this waits for the worker thread to exit so that Start below can
-            // create a new one. Start refuses while the old thread is alive.
+            // After a stop, this waits for the worker thread to exit, or to run again for tasks
+            // queued meanwhile, so that Start below can create a new one. Start refuses while the
+            // old thread is alive.
             if( m_bIsStopped && m_tRunThread != null )
             {
-                while( m_tRunThread.IsAlive )
+                while( m_tRunThread.IsAlive && m_bIsStopped )
                     Thread.Sleep( 100 );
             }
 
@@ -205,13 +208,28 @@ namespace RalveMex
 
         /// <summary>
         /// Only one worker thread runs at a time. If one is alive, the call returns false and the
-        /// existing thread picks up newly queued tasks.
+        /// existing thread picks up newly queued tasks, unless it is already exiting after a stop.
         /// </summary>
         public bool Start()
         {
             if( m_tRunThread != null && m_tRunThread.IsAlive )
-                return false;
+            {
+                if( !m_bIsStopped )
+                    return false;
 
+                // A stopping worker runs again to process tasks queued meanwhile. Once it has
+                // decided to exit, it is waited for and a new one is created.
+                if( !m_bWorkerExiting )
+                {
+                    m_bRestartRequested = true;
+                    return false;
+                }
+
+                m_tRunThread.Join();
+            }
+
+            m_bRestartRequested = false;
+            m_bWorkerExiting = false;
             m_bIsStopped = false;
             m_workThreadEvent.Reset();
 
@@ -274,9 +292,10 @@ namespace RalveMex
             m_bIsStopped = true;
             m_workThreadEvent.Set();
 
-            // This blocks the caller until the worker exits, then restarts the queue without the
-            // paused item. ResumeItem puts the item back at the front.
-            while( m_tRunThread.IsAlive )
+            // This blocks the caller until the worker exits or runs again for newly queued tasks,
+            // then restarts the queue without the paused item. ResumeItem puts the item back at
+            // the front.
+            while( m_tRunThread.IsAlive && m_bIsStopped )
                 Thread.Sleep( 100 );
             
             lock(m_queueMonitor)
@@ -375,12 +394,29 @@ namespace RalveMex
 
                 if( m_bIsStopped )
                 {
+                    lock( m_queueMonitor )
+                    {
+                        // Tasks queued while the worker was stopping are processed by a new pass.
+                        if( m_bRestartRequested )
+                        {
+                            m_bRestartRequested = false;
+                            m_bIsStopped = false;
+                            m_bIsFinished = false;
+                            m_workThreadEvent.Reset();
+                            continue;
+                        }
+
+                        m_bWorkerExiting = true;
+                    }
+
                     m_log.Debug( "Thread function finished" );
                     m_bIsFinished = true;
                     break;
                 }
 
                 m_lastItem = GetNextTask();
+                if( m_lastItem == null )
+                    continue;
                 m_iLastID = ( m_lastItem.UserData as DliItemInfo ).Id;
                 m_iLastIndex = 0;
 
@@ -398,9 +434,9 @@ namespace RalveMex
                     // which subitem events refer to.
                     foreach( DliItem item in data.SubItems )
                     {
-                        // This return skips the m_lastItem reset at the end of the method.
+                        // On a stop, the loop ends and the stop is handled at the top of the outer loop.
                         if( m_bIsStopped )
-                            return;
+                            break;
 
                         if( !item.Checked &&
                             !( item.State == DliItem.ItemState.Failed && mode == Mode.DownloadOnlyFailed ) )
@@ -698,6 +734,9 @@ namespace RalveMex
 
             data.StartDownloadTime = DateTime.Now;
             m_log.Debug( "Download resumed" );
+            // A resumed audio job is monitored as the audio part of the download.
+            if( data.DownloadAudioId > 0 )
+                state = State.DownloadVideoSuccessful;
             PMonitorTask( e );
 
             // If an audio job exists, the resumed job was the audio one and the video part was
@@ -705,6 +744,7 @@ namespace RalveMex
             if( data.DownloadAudioId <= 0 )
             {
                 VssHelpers.StreamDef stream = VssHelpers.GetStreamDefById( data.StreamDefs, data.SelectedItemFileId );
+                m_bMultiThreadedDownload = stream.VideoFormat == AlnoZa.dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_VIDEO_ONLY;
 
                 if( !m_bNeedConvertAudioToM4a &&
                     state == State.DownloadVideoSuccessful &&
