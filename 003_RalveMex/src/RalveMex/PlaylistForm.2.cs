@@ -196,19 +196,23 @@ namespace RalveMex
 			}
 			else
 			{
-				foreach ( DliItem selectedItem in GetSelectedVideoItems() )
+				foreach ( DliItem selectedItem in GetSelectedVideoItems().ToArray() )
 				{
-					for ( int i = 0; i < GetSelectedVideoItems().Count; ++i )
+					if ( IsSimplifiedView() )
 					{
-						if ( IsSimplifiedView() )
+						// The row is found by its item, since rows shift as others are removed.
+						foreach ( ListViewItem row in skinListView.Items )
 						{
-							int indexToRemove = playlistInfo.SubItems.IndexOf( GetSelectedVideoItems()[ i ] );
-							skinListView.Items.RemoveAt( indexToRemove );
+							if ( row.Tag == selectedItem )
+							{
+								skinListView.Items.Remove( row );
+								break;
+							}
 						}
-						else
-						{
-							downloadListView.Items.Remove( GetSelectedVideoItems()[ i ], false );
-						}
+					}
+					else
+					{
+						downloadListView.Items.Remove( selectedItem, false );
 					}
 				}
 			}
@@ -305,7 +309,7 @@ namespace RalveMex
 			menuItemPause.Enabled = false;
 			ljE908ACYK.Enabled = selectedCount > 0;
 			menuItemOpenFolder.Enabled = currentItem != null && HasFailedItems();
-			menuItemCancel.Enabled = currentItem.State == DliItem.ItemState.Processing;
+			menuItemCancel.Enabled = currentItem != null && currentItem.State == DliItem.ItemState.Processing;
 			menuItemSaveAs.Enabled = selectedCount > 0;
 			menuItemRetry.Enabled = selectedCount > 0;
 			menuItemCopyUrl.Enabled = selectedCount > 0;
@@ -314,7 +318,7 @@ namespace RalveMex
 			menuItemPlay.Enabled = IsSingleCompletedSelection();
 
 			menuItemProperties.Enabled = menuItemSelectAll.Enabled = menuItemSettings.Enabled =
-				currentItem.State == DliItem.ItemState.Ready && playlistInfo.SubItems.Count >= 0;
+				currentItem != null && currentItem.State == DliItem.ItemState.Ready && playlistInfo.SubItems.Count >= 0;
 
 			menuItemOpenSource.Enabled = currentItem != null;
 
