@@ -155,11 +155,21 @@ namespace RalveMex
 			stopRequested = false;
 			// The single worker drains the queue and exits once it is empty. Tasks added while it
 			// runs are picked up by this same loop.
-			while(lstTasks.Count > 0)
+			while(true)
 			{
+				PlaylistTask task;
 				// The task is taken off the queue before parsing, so RemoveTask finds it through
 				// currentTask instead.
-				currentTask = GetNextTask();
+				lock(lockObj)
+				{
+					currentTask = GetNextTask();
+					task = currentTask;
+					if(task == null)
+					{
+						thParser = null;
+						break;
+					}
+				}
 				// If stopped at this point, the dequeued task is dropped without a completion
 				// callback.
 				if(stopRequested)
@@ -168,24 +178,31 @@ namespace RalveMex
 				sbPlaylist.Length = 0;
 				sb.Length = 0;
 
-				nResult = dlhpr.parsePlaylist((string)currentTask.Url, currentTask.OriginalUrlType, currentTask.SubType, sb, dwBufferSize, sbPlaylist, MAX_PLAYLIST_LENGTH);
+				nResult = dlhpr.parsePlaylist((string)task.Url, task.OriginalUrlType, task.SubType, sb, dwBufferSize, sbPlaylist, MAX_PLAYLIST_LENGTH);
 				// The native job is removed whether parsing succeeded or failed.
-				dlhpr.dlhpr_removeJob(currentTask.TaskId);
+				dlhpr.dlhpr_removeJob(task.TaskId);
 
 				if(completedEventHandler != null)
-					completedEventHandler(currentTask.TaskId, nResult, Functions.Utf8ToUnicode(sb.ToString()), Functions.Utf8ToUnicode(sbPlaylist.ToString()));
+					completedEventHandler(task.TaskId, nResult, Functions.Utf8ToUnicode(sb.ToString()), Functions.Utf8ToUnicode(sbPlaylist.ToString()));
 			}
 
 			// Once the queue is empty, the large buffers are shrunk and released so their memory
 			// can be reclaimed.
-			sbPlaylist.Length = 0;
-			sb.Length = 0;
-			sbPlaylist.Capacity = 1;
-			sb.Capacity = 1;
+			lock(lockObj)
+			{
+				if((thParser == null || thParser == Thread.CurrentThread) && sbPlaylist != null)
+				{
+					sbPlaylist.Length = 0;
+					sb.Length = 0;
+					sbPlaylist.Capacity = 1;
+					sb.Capacity = 1;
 
-			sbPlaylist = null;
+					sbPlaylist = null;
 
-			sb = null;
+					sb = null;
+					thParser = null;
+				}
+			}
 			GC.Collect();
 		}
 
