@@ -150,13 +150,17 @@ namespace RalveMex
         {
             int nRetCode = 0;
 
-            m_log.Debug(@"parsing ends, deleting job ...");
+            if (m_log != null)
+                m_log.Debug(@"parsing ends, deleting job ...");
             // Clears any earlier Stop so it does not cancel this new run.
             stopCurrentTask = false;
 
             while (m_queueCommands.Count > 0)
             {
-                m_taskToProcess = GetNewTask();
+                PlaylistEntry task = GetNewTask();
+                m_taskToProcess = task;
+                if (task == null)
+                    break;
                 // A stop request drops the task just taken off the queue without parsing it.
                 if (stopCurrentTask)
                     break;
@@ -167,16 +171,16 @@ namespace RalveMex
 
                 // The helper writes into both builders and is given their sizes, so each size must
                 // match the capacity the builder was created with in Start.
-                nRetCode = (int)dlhpr.parsePlaylist((string)m_taskToProcess.Url,
-                    m_taskToProcess.OriginalUrlType, m_taskToProcess.SubType,
+                nRetCode = (int)dlhpr.parsePlaylist((string)task.Url,
+                    task.OriginalUrlType, task.SubType,
                     sbPlaylistUrls, m_nUrlBufLen, sbInfo, m_nInfoBufLen);
 
-                dlhpr.dlhpr_removeJob(m_taskToProcess.TaskId);
+                dlhpr.dlhpr_removeJob(task.TaskId);
 
                 // Runs on the worker thread, so Windows Forms handlers must marshal to the UI
                 // thread themselves.
                 if (this.completedEventHandler != null)
-                    completedEventHandler((uint)m_taskToProcess.TaskId, nRetCode,
+                    completedEventHandler((uint)task.TaskId, nRetCode,
                         AlnoZa.Utils.Functions.Utf8ToUnicode(sbPlaylistUrls.ToString()).ToString(),
                         AlnoZa.Utils.Functions.Utf8ToUnicode(sbInfo.ToString()));
             }
@@ -190,7 +194,16 @@ namespace RalveMex
             sbPlaylistUrls = null;
             GC.Collect();
 
-            m_log.Debug(@"parsing cycle ended");
+            lock (m_lockQueueCommands)
+            {
+                if (m_thread == Thread.CurrentThread)
+                    m_thread = null;
+                if (m_queueCommands.Count > 0 && !stopCurrentTask)
+                    Start();
+            }
+
+            if (m_log != null)
+                m_log.Debug(@"parsing cycle ended");
         }
         private List<PlaylistEntry> m_queueCommands;
         private object m_lockQueueCommands = new object();
