@@ -657,8 +657,9 @@ namespace RalveMex
 
         /// <summary>
         /// Worker loop: takes the queue head, sets taskId (parent id for playlist children) and
-        /// childId, and processes the item or each playlist entry. A stop inside a playlist returns
-        /// directly, so the end-of-run steps below are skipped.
+        /// childId, and processes the item or each playlist entry. A stop inside a playlist marks
+        /// the helper finished, clears the current task and returns directly, so the other
+        /// end-of-run steps below are skipped.
         /// </summary>
         private void ProcessTasks()
         {
@@ -704,6 +705,8 @@ namespace RalveMex
                             if (stopRequested)
                             {
                                 log.Debug(NativeInterop.GetResourceString(66134));
+                                this.finished = true;
+                                this.currentTask = null;
                                 return;
                             }
 
@@ -1203,6 +1206,7 @@ namespace RalveMex
             if (m.DownloadAudioId <= 0)
             {
                 VssHelpers.StreamDef streamDef = VssHelpers.GetStreamDefById(m.StreamDefs, m.SelectedItemFileId);
+                isVideoOnly = streamDef.VideoFormat == dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_VIDEO_ONLY;
                 bool conversionNeeded = this.props.@get<bool>(Main.PreferenceKeys.ConversionNeeded.ToString());
                 if (!conversionNeeded && state == State.DownloadVideoSuccessful && streamDef.VideoFormat == dlhpr_extern.WebMediaFormatType.MEDIA_FORMAT_TYPE_AUDIO)
                     rval = ConvertAudio(e);
