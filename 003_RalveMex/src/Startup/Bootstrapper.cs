@@ -127,6 +127,7 @@ namespace Startup
                 }
                 // The main window is dropped so it is not run after a failed construction.
                 main = null;
+                return;
             }
             catch (Exception ex)
             {
@@ -140,8 +141,9 @@ namespace Startup
                 form.ProgramPageUrlSubstring = AlnoZa.Utils.Programs.GetProgramPageUrlSubstring(fileName);
                 Bootstrapper.SetFormIcon(form, Resources.main_icon);
                 form.ShowModal((IWin32Window)null);
+                return;
             }
-            // main is null here whenever construction threw.
+            // main is built here, since a failed construction returns above.
             Bootstrapper.RunApplication(main);
         }
         #endregion
