@@ -63,8 +63,9 @@ namespace Startup
 					retCodeForm.ShowModal((IWin32Window)null);
 				}
 
-				// If construction failed, m is null and Application.Run gets no form to show.
-				Application.Run(m);
+				// If construction failed, m is null and the message loop is not started.
+				if (m != null)
+					Application.Run(m);
 				return;
 			}
 
