@@ -59,8 +59,9 @@ namespace RalveMex
                 y.State = DliItem.ItemState.Failed;
                 WriteTestLog(y, TestResult.ConversionFailed, true);
 
-                // Only the sub-item at position VideoCount - 1 refreshes the parent playlist row.
-                if (z.SubItems.IndexOf(y) == x.VideoCount - 1)
+                // Only the last checked sub-item refreshes the parent playlist row, as in the
+                // completion path.
+                if (z.CheckedSubItems.IndexOf(y) == z.CheckedSubItems.Count - 1)
                     UpdateParentItem(x);
             }
             else
