@@ -32,6 +32,8 @@ namespace Tests
                 Assert.Equal(5, menu.Items.Cast<ToolStripItem>().Count(item => item.Visible && item.Owner == menu && item.Text.Length > 0));
                 Dl2View list = window.Get<Dl2View>("downloadView");
                 Assert.Empty(list.Items);
+                window.Get<ToolStripMenuItem>("downloadNowMenuItem").PerformClick();
+                Assert.Empty(list.Items);
                 Assert.True(list.Visible && window.Get<Panel>("contentPanel").Visible);
                 Assert.True(list.Top >= menu.Bottom && list.Bottom <= window.Get<Label>("bottomLabel").Top);
                 Button download = window.Get<Button>("sessionButton");

@@ -340,6 +340,9 @@ namespace RalveMex
         {
             // The first listed item is read before the prompt; it is removed and its URL stored in
             // the status timer's Tag only when PromptOpenDownloadPage returns true.
+            if (downloadView.Items.Count == 0)
+                return;
+
             DliItem it = downloadView.Items[0];
 
             if (!PromptOpenDownloadPage())
