@@ -207,9 +207,11 @@ namespace RalveMex
             string releaseDate = e.FindEntry(AlnoZa.RockId_EXTERN.RockIdEntryIds.ReleaseDate.ToString()).GetValue();
             if (!string.IsNullOrEmpty(releaseDate))
             {
-                // Only the year of the release date is kept.
-                DateTime timestamp = ParseDateTime(releaseDate);
-                m.Year = timestamp.Year.ToString();
+                // Only the year of the release date is kept; text that cannot be read as a date
+                // leaves the year as it is.
+                DateTime timestamp;
+                if (DateTime.TryParse(releaseDate, out timestamp))
+                    m.Year = timestamp.Year.ToString();
             }
 
             string s = e.FindEntry(AlnoZa.RockId_EXTERN.RockIdEntryIds.TrackNumber.ToString()).GetValue();
