@@ -1,6 +1,6 @@
 namespace DownloadResources
 {
-    // The B-line window (Main.16.2.cs) imports this namespace; nothing in it is called.
+    // The B-line window (Main.FormLayout.cs) imports this namespace; nothing in it is called.
     internal static class NamespaceMarker
     {
     }

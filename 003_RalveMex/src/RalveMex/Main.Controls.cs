@@ -6,7 +6,7 @@ namespace RalveMex
 {
     public partial class Main
     {
-        #region Controls built by InitializeComponent (Main.36.cs) and BuildMainLayout (Main.28.2.cs)
+        #region Controls built by InitializeComponent (Main.Designer.cs) and BuildMainLayout (Main.MainLayout.cs)
         private ToolStripMenuItem aboutMenuItem;
         private ToolStripMenuItem action1MenuItem;
         private ToolStripMenuItem action2MenuItem;

@@ -14,7 +14,7 @@ namespace RalveMex
     public partial class Main
     {
         /// <summary>
-        /// Builds the window (Main.36.cs), the preset list and the download list store, then the
+        /// Builds the window (Main.Designer.cs), the preset list and the download list store, then the
         /// settings, the extender and the window setup that read them, then the preset combo and
         /// the bottom row (InitializeInterface).
         /// </summary>

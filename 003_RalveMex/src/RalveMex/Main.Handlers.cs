@@ -7,7 +7,7 @@ using Defs = AlnoZa.AppFxApi.Defs;
 namespace RalveMex
 {
     /// <summary>
-    /// Menu, button and timer handlers the designers (Main.36.cs, Main.28.2.cs) wire but no file
+    /// Menu, button and timer handlers the designers (Main.Designer.cs, Main.MainLayout.cs) wire but no file
     /// holds. Where the other window version fills the same menu slot, the handler does what
     /// that slot does there.
     /// </summary>

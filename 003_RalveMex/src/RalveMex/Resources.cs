@@ -27,7 +27,7 @@ namespace RalveMex
         internal static string AllCategoriesItemText = "All categories";
 
         /// <summary>
-        /// The shared texts, under the name Main.20.2.cs reaches them by (its alias
+        /// The shared texts, under the name Main.ErrorDialogAndRowMenu.cs reaches them by (its alias
         /// Resources = AlnoZa.Resources meets this class first).
         /// </summary>
         internal static class CommonData
