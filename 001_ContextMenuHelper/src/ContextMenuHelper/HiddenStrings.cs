@@ -1,15 +1,15 @@
-// The obfuscated program's start-up hook and hidden-string accessor: the hook does nothing here, and a
+// The program's start-up hook and hidden-string accessor: the hook does nothing here, and a
 // hidden string is its key with "s" in front ("s8"); nothing is decoded.
-namespace pql9m0QjwZLFGcxdPO {
-    internal static class BfYM97lGYstyhEExpw {
-        internal static void QX2hgJrzIfjlZ() {
+namespace StartupHooks {
+    internal static class StartupHook {
+        internal static void Run() {
         }
     }
 }
 
-namespace avb6JenocwXNkc8KXS {
-    internal static class JU8sgoaIQNFKfFSWQC {
-        internal static string JF3svsjAl(int key) {
+namespace HiddenText {
+    internal static class HiddenStrings {
+        internal static string Get(int key) {
             return "s" + key;
         }
     }

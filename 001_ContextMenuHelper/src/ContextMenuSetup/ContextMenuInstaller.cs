@@ -37,14 +37,14 @@ namespace ContextMenuSetup {
             // taken as typed.
             for (int i = 1; i < args.Length; i++) {
                 string arg = (string)ToLowerString(args[i]);
-                if (StringEquals(arg, avb6JenocwXNkc8KXS.JU8sgoaIQNFKfFSWQC.JF3svsjAl(0))
-                    || StringEquals(arg, avb6JenocwXNkc8KXS.JU8sgoaIQNFKfFSWQC.JF3svsjAl(8))) {
+                if (StringEquals(arg, HiddenText.HiddenStrings.Get(0))
+                    || StringEquals(arg, HiddenText.HiddenStrings.Get(8))) {
                     install = true;
-                } else if (StringEquals(arg, avb6JenocwXNkc8KXS.JU8sgoaIQNFKfFSWQC.JF3svsjAl(16))
-                    || StringEquals(arg, avb6JenocwXNkc8KXS.JU8sgoaIQNFKfFSWQC.JF3svsjAl(24))) {
+                } else if (StringEquals(arg, HiddenText.HiddenStrings.Get(16))
+                    || StringEquals(arg, HiddenText.HiddenStrings.Get(24))) {
                     uninstall = true;
-                } else if (StringEquals(arg, avb6JenocwXNkc8KXS.JU8sgoaIQNFKfFSWQC.JF3svsjAl(32))
-                    || StringEquals(arg, avb6JenocwXNkc8KXS.JU8sgoaIQNFKfFSWQC.JF3svsjAl(44))) {
+                } else if (StringEquals(arg, HiddenText.HiddenStrings.Get(32))
+                    || StringEquals(arg, HiddenText.HiddenStrings.Get(44))) {
                     // A number switch given as the last argument is ignored, which leaves the text
                     // empty and yields MissingProgramIdError.
                     if (i < args.Length - 1) {
@@ -123,7 +123,7 @@ namespace ContextMenuSetup {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void InvokeStartupHook() {
-            pql9m0QjwZLFGcxdPO.BfYM97lGYstyhEExpw.QX2hgJrzIfjlZ();
+            StartupHooks.StartupHook.Run();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

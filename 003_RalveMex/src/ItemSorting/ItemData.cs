@@ -10,7 +10,7 @@ namespace ItemSorting
         internal static class ItemInfoLookup
         {
             /// <summary>False when the entry carries no details.</summary>
-            internal static bool ctlbsLyEpH(DliItem item, out DliItemInfo info)
+            internal static bool TryGetItemInfo(DliItem item, out DliItemInfo info)
             {
                 info = item == null ? null : item.UserData as DliItemInfo;
                 return info != null;

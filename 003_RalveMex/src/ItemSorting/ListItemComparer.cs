@@ -45,7 +45,7 @@ namespace ItemSorting
                 case 0:
                     // Both entries need details from the lookup; if either has none, result stays
                     // 0, so items without details count as equal to everything in this column.
-                    if (!ItemData.ItemInfoLookup.ctlbsLyEpH(x, out first) || !ItemData.ItemInfoLookup.ctlbsLyEpH(y, out second))
+                    if (!ItemData.ItemInfoLookup.TryGetItemInfo(x, out first) || !ItemData.ItemInfoLookup.TryGetItemInfo(y, out second))
                     {
                         break;
                     }
@@ -110,7 +110,7 @@ namespace ItemSorting
                     break;
 
                 case 3:
-                    if (!ItemData.ItemInfoLookup.ctlbsLyEpH(x, out first) || !ItemData.ItemInfoLookup.ctlbsLyEpH(y, out second))
+                    if (!ItemData.ItemInfoLookup.TryGetItemInfo(x, out first) || !ItemData.ItemInfoLookup.TryGetItemInfo(y, out second))
                     {
                         break;
                     }
@@ -142,7 +142,7 @@ namespace ItemSorting
                     break;
 
                 case 4:
-                    if (!ItemData.ItemInfoLookup.ctlbsLyEpH(x, out first) || !ItemData.ItemInfoLookup.ctlbsLyEpH(y, out second))
+                    if (!ItemData.ItemInfoLookup.TryGetItemInfo(x, out first) || !ItemData.ItemInfoLookup.TryGetItemInfo(y, out second))
                     {
                         break;
                     }

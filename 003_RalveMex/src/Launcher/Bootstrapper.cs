@@ -30,7 +30,7 @@ namespace Launcher
 			string[] programargs = Environment.GetCommandLineArgs();
 			string programname = Assembly.GetExecutingAssembly().GetName().Name;
 
-			string appRegName = programname + By4e6dQA4av572p7PG.tSxpC7Y6pdQytPe4h8.uKvZnHqWOD(40298);
+			string appRegName = programname + Launcher.LauncherStrings.Get(40298);
 			bool firstapprun;
 			// Owned named mutex; firstapprun is false when another process already holds this
 			// name. Kept in a static field so it stays referenced while the application runs.
@@ -68,7 +68,7 @@ namespace Launcher
 						for (int i = 0; i < programargs.Length; ++i)
 						{
 							string arg = programargs[i];
-							commandLine += arg + By4e6dQA4av572p7PG.tSxpC7Y6pdQytPe4h8.uKvZnHqWOD(40402);
+							commandLine += arg + Launcher.LauncherStrings.Get(40402);
 						}
 						byte[] bytes = Encoding.Default.GetBytes(commandLine);
 						int len = bytes.Length;
@@ -89,7 +89,7 @@ namespace Launcher
 			// A splash failure is ignored; startup continues with splash left null.
 			try
 			{
-				splash = Splash.ShowSplash(programname, new Bitmap(typeof(CommonData).Assembly.GetManifestResourceStream(By4e6dQA4av572p7PG.tSxpC7Y6pdQytPe4h8.uKvZnHqWOD(40312))));
+				splash = Splash.ShowSplash(programname, new Bitmap(typeof(CommonData).Assembly.GetManifestResourceStream(Launcher.LauncherStrings.Get(40312))));
 			}
 			catch { }
 

@@ -7,7 +7,7 @@ using AlnoZa.AppFx;
 using AlnoZa.Controls;
 using AlnoZa.Presets;
 using AlnoZa.Utils;
-using WWcaABA87circ51RAp;
+using DownloadListStorage;
 
 namespace RalveMex
 {

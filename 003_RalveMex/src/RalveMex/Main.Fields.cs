@@ -14,7 +14,7 @@ using AlnoZa.TagAdapter;
 using AlnoZa.Updates;
 using AlnoZa.Utils;
 using AlnoZa.VideoUtils;
-using WWcaABA87circ51RAp;
+using DownloadListStorage;
 
 namespace RalveMex
 {

@@ -253,9 +253,9 @@ namespace RalveMex
         private void a68h1tIxf1(uint code, string url) { ShowProxyErrorDialog(code, url); }
 
         private static bool IsStateReady(object path) { return File.Exists((string)path); }
-        private static void ResetQueueState(WWcaABA87circ51RAp.DownloadListStore store) { store.Stop(); }
-        private static void UpdateQueueState(WWcaABA87circ51RAp.DownloadListStore store) { store.Cancel(); }
-        private static void SetBusyState(WWcaABA87circ51RAp.DownloadListStore store, bool busy) { store.SetNeedsSaveFlag(busy); }
+        private static void ResetQueueState(DownloadListStorage.DownloadListStore store) { store.Stop(); }
+        private static void UpdateQueueState(DownloadListStorage.DownloadListStore store) { store.Cancel(); }
+        private static void SetBusyState(DownloadListStorage.DownloadListStore store, bool busy) { store.SetNeedsSaveFlag(busy); }
 
         private void ReloadItems()
         {

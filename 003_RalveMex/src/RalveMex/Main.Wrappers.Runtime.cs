@@ -79,16 +79,16 @@ namespace RalveMex
         internal static void SetThreadUICulture(object thread, object culture) => ((Thread)thread).CurrentUICulture = (System.Globalization.CultureInfo)culture;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void RunPendingTask(object store) => ((WWcaABA87circ51RAp.DownloadListStore)store).Load();
+        internal static void RunPendingTask(object store) => ((DownloadListStorage.DownloadListStore)store).Load();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ReadTargetState(object store) => ((WWcaABA87circ51RAp.DownloadListStore)store).GetPlaylistPath();
+        internal static object ReadTargetState(object store) => ((DownloadListStorage.DownloadListStore)store).GetPlaylistPath();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ForwardToRelay(object first, object second) => DownloadHelpers.DownloadUtilities.ShowActivationResult(first, second);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void ResetWorker(object store) => ((WWcaABA87circ51RAp.DownloadListStore)store).DeleteBackupFile();
+        internal static void ResetWorker(object store) => ((DownloadListStorage.DownloadListStore)store).DeleteBackupFile();
 
         /// <summary>
         /// Element 0 is the program itself; user arguments start at index 1.
@@ -164,10 +164,10 @@ namespace RalveMex
         internal static object GetInternetExplorerClosedMessage() => CommonData.InternetExplorerHasToBeClosed;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetTaskResult(object store) => ((WWcaABA87circ51RAp.DownloadListStore)store).JoinItemNames();
+        internal static object GetTaskResult(object store) => ((DownloadListStorage.DownloadListStore)store).JoinItemNames();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void ClearPendingTasks(object store) => ((WWcaABA87circ51RAp.DownloadListStore)store).ClearDownloadFolder();
+        internal static void ClearPendingTasks(object store) => ((DownloadListStorage.DownloadListStore)store).ClearDownloadFolder();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetComboItemsEnumerator(object items) => ((ComboBox.ObjectCollection)items).GetEnumerator();
@@ -201,10 +201,10 @@ namespace RalveMex
         internal static object RemoveStringRange(object text, int startIndex, int count) => ((string)text).Remove(startIndex, count);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool HasPendingWork(object store) => ((WWcaABA87circ51RAp.DownloadListStore)store).NeedsSave;
+        internal static bool HasPendingWork(object store) => ((DownloadListStorage.DownloadListStore)store).NeedsSave;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool CanStartTask(object store) => ((WWcaABA87circ51RAp.DownloadListStore)store).HasCompletedItem();
+        internal static bool CanStartTask(object store) => ((DownloadListStorage.DownloadListStore)store).HasCompletedItem();
 
         /// <summary>
         /// Each call adds another subscription, so wiring the same handler twice runs it twice.
@@ -240,7 +240,7 @@ namespace RalveMex
         internal static int GetToolStripItemIndex(object items, object item) => ((ToolStripItemCollection)items).IndexOf((ToolStripItem)item);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void ReloadTaskState(object store) => ((WWcaABA87circ51RAp.DownloadListStore)store).SavePopularList();
+        internal static void ReloadTaskState(object store) => ((DownloadListStorage.DownloadListStore)store).SavePopularList();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetDragData(object args) => ((DragEventArgs)args).Data;

@@ -18,7 +18,7 @@ using AlnoZa.VideoUtils;
 using AlnoZa.YouTubeResources;
 using AlnoZa.dlhpr_extern;
 using DownloadHelpers;
-using WWcaABA87circ51RAp;
+using DownloadListStorage;
 using System.Runtime.CompilerServices;
 
 namespace RalveMex

@@ -27,7 +27,7 @@ namespace ContextMenuHelper.Properties {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void InitializeStartup() {
-            pql9m0QjwZLFGcxdPO.BfYM97lGYstyhEExpw.QX2hgJrzIfjlZ();
+            StartupHooks.StartupHook.Run();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -1126,7 +1126,7 @@ namespace YoutubeDownloader.Persistence
             DliItemInfo info;
             // Items whose info cannot be fetched are left out entirely; returning false tells the
             // caller not to write a closing tag, since no element was opened.
-            if (!x2LSmmGjJVDy1lIGiL.y1G2v049FjIWBV7Bpa.NQYbJFDuGl(item, out info))
+            if (!QueueItemData.ItemInfoLookup.TryGetItemInfo(item, out info))
             {
                 return false;
             }

@@ -5,12 +5,12 @@ namespace YoutubeDownloader.Persistence
     /// <summary>
     /// Looks up a queue item's details.
     /// </summary>
-    internal static class x2LSmmGjJVDy1lIGiL
+    internal static class QueueItemData
     {
-        internal static class y1G2v049FjIWBV7Bpa
+        internal static class ItemInfoLookup
         {
             /// <summary>False when the item carries no details.</summary>
-            internal static bool NQYbJFDuGl(DliItem item, out DliItemInfo info)
+            internal static bool TryGetItemInfo(DliItem item, out DliItemInfo info)
             {
                 info = item == null ? null : item.UserData as DliItemInfo;
                 return info != null;

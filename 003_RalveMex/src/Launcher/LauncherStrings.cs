@@ -1,11 +1,11 @@
-namespace By4e6dQA4av572p7PG
+namespace Launcher
 {
     /// <summary>
     /// Hidden string table of the launcher: each string is handed back as "s" + key.
     /// </summary>
-    internal static class tSxpC7Y6pdQytPe4h8
+    internal static class LauncherStrings
     {
-        internal static string uKvZnHqWOD(int key)
+        internal static string Get(int key)
         {
             return "s" + key;
         }

@@ -17,7 +17,7 @@ using AlnoZa.Presets;
 using AlnoZa.RockIdHelper;
 using AlnoZa.Utils;
 
-namespace NGSHGJDjPtySYbpoPQ
+namespace Launcher
 {
     /// <summary>
     /// Single-instance entry point: the first launch owns the named mutex and runs the UI; a later

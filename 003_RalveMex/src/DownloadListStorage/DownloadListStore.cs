@@ -13,7 +13,7 @@ using AlnoZa.YouTubeResources;
 using App.Native;
 using DownloadHelpers;
 
-namespace WWcaABA87circ51RAp
+namespace DownloadListStorage
 {
 	/// <summary>
 	/// Stores the download list and the list of popular videos in XML files.

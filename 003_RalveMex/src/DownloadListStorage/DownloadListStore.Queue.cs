@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using AlnoZa.Utils;
 
-namespace WWcaABA87circ51RAp
+namespace DownloadListStorage
 {
     /// <summary>
     /// The names under which the window calls the store's loading and saving.
