@@ -31,7 +31,7 @@ namespace Tests
             dontShowCheck = Regedit.ReadString(false, manager, check, null);
             Regedit.WriteValue(false, manager, check, 1);
             Splash splash = Splash.ShowSplash("RalveMex", new Bitmap((Stream)global::Startup.Bootstrapper.OpenManifestResource(
-                typeof(CommonData).Assembly, StringLiterals.LiteralTable.jU3GbpYnRM(67574))));
+                typeof(CommonData).Assembly, StringLiterals.LiteralTable.Get(67574))));
             Main = new RalveMex.Main();
             Main.SetSplash(splash);
             Main.Show();

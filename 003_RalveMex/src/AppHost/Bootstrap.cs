@@ -6,7 +6,7 @@ namespace AppHost
     /// </summary>
     internal static class Bootstrap
     {
-        internal static void r1ohv0gzPGZSI()
+        internal static void BeforeFirstWindow()
         {
         }
 

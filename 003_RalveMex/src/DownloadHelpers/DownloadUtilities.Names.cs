@@ -11,7 +11,7 @@ namespace DownloadHelpers
     partial class DownloadUtilities
     {
         /// <summary>Picks the item's stream from the presets and the desired quality.</summary>
-        internal static void rUsycaQqwH(IList<Preset> presets, int selectedStyle, object dliItem, bool preferMp4)
+        internal static void ApplyDesiredVideoQuality(IList<Preset> presets, int selectedStyle, object dliItem, bool preferMp4)
         {
             ApplyPresetToItem(presets, selectedStyle, dliItem, preferMp4);
         }
@@ -35,7 +35,7 @@ namespace DownloadHelpers
             }
         }
 
-        internal static int HrtoJ9ySd3(string path, bool recursive)
+        internal static int CreateOutputDirectory(string path, bool recursive)
         {
             return CreateDirectory(path, recursive);
         }

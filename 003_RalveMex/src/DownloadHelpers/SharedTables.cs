@@ -34,8 +34,8 @@ namespace DownloadHelpers
             drmSupportedVideoProviders.Add("ESPORTS.BE");
 
             KnownUrlPrefixes = drmSupportedVideoProviders;
-            FileSuffix = Strings2.jnyy4PdsTv(65020);
-            BestStreamParams = Strings2.jnyy4PdsTv(65058);
+            FileSuffix = Strings2.Get(65020);
+            BestStreamParams = Strings2.Get(65058);
         }
 
         /// <summary>
@@ -138,7 +138,7 @@ namespace DownloadHelpers
                     o = Path.GetTempPath();
 
                 y = Path.ChangeExtension(FileUtils.GetTempFileName(((DliItem)e).Title, o, "YT.jpg"),
-                    Strings2.jnyy4PdsTv(63920));
+                    Strings2.Get(63920));
                 m.DownloadFile(x, y);
                 ((DliItem)e).YTArtworkPath = y;
 
@@ -356,7 +356,7 @@ namespace DownloadHelpers
             if (string.IsNullOrEmpty(ad))
                 ad = z;
 
-            if (ad.EndsWith(Strings2.jnyy4PdsTv(63952)))
+            if (ad.EndsWith(Strings2.Get(63952)))
                 ad = ad.Remove(ad.Length - 1);
 
             // When conversion is on, the suffix marks the downloaded intermediate. With y set it
@@ -406,10 +406,10 @@ namespace DownloadHelpers
 
             // The extension is given a leading dot if it lacks one before it is joined to the
             // name.
-            if (!ab.StartsWith(Strings2.jnyy4PdsTv(63958)))
-                ab = Strings2.jnyy4PdsTv(63964) + ab;
+            if (!ab.StartsWith(Strings2.Get(63958)))
+                ab = Strings2.Get(63964) + ab;
 
-            return FileUtils.MakeSafeName(string.Format(Strings2.jnyy4PdsTv(63970), ad, ab));
+            return FileUtils.MakeSafeName(string.Format(Strings2.Get(63970), ad, ab));
         }
 
         internal static void OpenFileInShell(object e)
@@ -517,15 +517,15 @@ namespace DownloadHelpers
             if (e >= VssErrCodes.WinInetErrorCodeBase)
             {
                 if (e == 12002)
-                    return Strings2.jnyy4PdsTv(63986);
+                    return Strings2.Get(63986);
                 if (e == 103006)
-                    return Strings2.jnyy4PdsTv(64034);
+                    return Strings2.Get(64034);
                 if (e == 103007)
-                    return Strings2.jnyy4PdsTv(64102);
+                    return Strings2.Get(64102);
                 if (e == 12015)
-                    return Strings2.jnyy4PdsTv(64164);
+                    return Strings2.Get(64164);
                 if (e == 12030)
-                    return Strings2.jnyy4PdsTv(64224);
+                    return Strings2.Get(64224);
             }
 
             // Codes up to 1008 that are not listed return null here without reaching the switch
@@ -535,13 +535,13 @@ namespace DownloadHelpers
                 switch (e)
                 {
                     case 1001:
-                        return string.Format(Strings2.jnyy4PdsTv(64352),
+                        return string.Format(Strings2.Get(64352),
                             YouTubeStrings.VideoRequiresVerification,
                             YouTubeStrings.SignInTouTubeAndPasteLinkAgain);
                     case 1005:
                         return YouTubeStrings.URLNotSupported;
                     case 1006:
-                        return string.Format(Strings2.jnyy4PdsTv(64370),
+                        return string.Format(Strings2.Get(64370),
                             YouTubeStrings.TryProxyFromOtherCountries,
                             YouTubeStrings.ConfigureProxyServer);
                     case 1008:
@@ -556,7 +556,7 @@ namespace DownloadHelpers
                     return YouTubeStrings.VerificationCodeShallBeEnteredInTheBrowser;
                 case 3000:
                     return YouTubeStrings.VerifyAgeAndRedownloadLink
-                        .Replace(Strings2.jnyy4PdsTv(64388), Strings2.jnyy4PdsTv(64396));
+                        .Replace(Strings2.Get(64388), Strings2.Get(64396));
                 case 4001:
                     return YouTubeStrings.RTMPNotSupported;
             }
@@ -579,7 +579,7 @@ namespace DownloadHelpers
                 // Only 404 is rewritten among HTTP codes. Other HTTP codes keep the caller's text
                 // and are not fatal.
                 if (m == 404)
-                    x = Strings2.jnyy4PdsTv(64402);
+                    x = Strings2.Get(64402);
             }
             else if (m >= VssErrCodes.WinInetErrorCodeBase)
             {
@@ -659,13 +659,13 @@ namespace DownloadHelpers
 
             // The decimal count is 0 when the MB value is whole and 1 otherwise. The extra prefix
             // appears only when m is set and the size is above zero.
-            z = string.Format(Strings2.jnyy4PdsTv(64478),
-                ((m && e > 0) ? Strings2.jnyy4PdsTv(64520) : ""),
+            z = string.Format(Strings2.Get(64478),
+                ((m && e > 0) ? Strings2.Get(64520) : ""),
                 (o - (int)o) == 0 ? 0 : 1);
 
             return string.Format(z,
-                (y ? x : o), (y ? Strings2.jnyy4PdsTv(64536) :
-                Strings2.jnyy4PdsTv(64528)));
+                (y ? x : o), (y ? Strings2.Get(64536) :
+                Strings2.Get(64528)));
         }
 
         /// <summary>
@@ -694,7 +694,7 @@ namespace DownloadHelpers
             List<string> o;
 
             // Search words are joined by the separator, with none after the last word.
-            m = DvsUrls.CompanyRootUrl + DvsUrls.ForumsUrlPart + Strings2.jnyy4PdsTv(64544);
+            m = DvsUrls.CompanyRootUrl + DvsUrls.ForumsUrlPart + Strings2.Get(64544);
             o = SplitSearchWords(e);
 
             foreach (string x in o)
@@ -703,7 +703,7 @@ namespace DownloadHelpers
                 if (o.IndexOf(x) >= o.Count - 1)
                     continue;
 
-                m += Strings2.jnyy4PdsTv(64574);
+                m += Strings2.Get(64574);
             }
 
             NetUtils.OpenUrlInBrowser(m);
@@ -711,7 +711,7 @@ namespace DownloadHelpers
 
         private static List<string> SplitSearchWords(object e)
         {
-            string s = Strings2.jnyy4PdsTv(64580);
+            string s = Strings2.Get(64580);
             List<string> m = new List<string>(((string)e).Split(s.ToCharArray(),
                 StringSplitOptions.RemoveEmptyEntries));
             return m;
@@ -798,7 +798,7 @@ namespace DownloadHelpers
 
             // Categories are matched case-insensitively. A first-matching category with an
             // unlisted height returns 43 and never reaches later categories.
-            if (((Preset)e).Category.ToLower().Contains(Strings2.jnyy4PdsTv(64612)))
+            if (((Preset)e).Category.ToLower().Contains(Strings2.Get(64612)))
             {
                 m = ((Preset)e).VideoHeight;
                 if (m == 1080)
@@ -811,7 +811,7 @@ namespace DownloadHelpers
                     return 136;
                 return 43;
             }
-            if (((Preset)e).Category.ToLower().Contains(Strings2.jnyy4PdsTv(64622)))
+            if (((Preset)e).Category.ToLower().Contains(Strings2.Get(64622)))
             {
                 o = ((Preset)e).VideoHeight;
                 if (o == 240)
@@ -820,7 +820,7 @@ namespace DownloadHelpers
                     return 35;
                 return 43;
             }
-            if (((Preset)e).Category.ToLower().Contains(Strings2.jnyy4PdsTv(64632)))
+            if (((Preset)e).Category.ToLower().Contains(Strings2.Get(64632)))
             {
                 x = ((Preset)e).VideoHeight;
                 if (x == 720)

@@ -75,7 +75,7 @@ namespace DownloadQueueStorage
 
 		private static string Res( int id )
 		{
-			return StringTable.Strings2.jnyy4PdsTv( id );
+			return StringTable.Strings2.Get( id );
 		}
 
 		public DliItem CurrentItem

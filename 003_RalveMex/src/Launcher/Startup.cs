@@ -34,7 +34,7 @@ namespace Launcher
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
-            AppHost.Bootstrap.r1ohv0gzPGZSI();
+            AppHost.Bootstrap.BeforeFirstWindow();
 
             string[] args = Environment.GetCommandLineArgs();
             string programName = Assembly.GetExecutingAssembly().GetName().Name;

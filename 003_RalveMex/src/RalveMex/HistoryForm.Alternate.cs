@@ -406,7 +406,7 @@ namespace RalveMex
 		private void OnFormClosing(object sender, FormClosingEventArgs e)
 		{
 			PropsProvider_.Set(Main.PrefNames.HistoryFormHeight.ToString(), this.Height);
-			string s = string.Format(StringTable.Strings2.jnyy4PdsTv(65232),
+			string s = string.Format(StringTable.Strings2.Get(65232),
 				this.Left, this.Top);
 			PropsProvider_.Set(Main.PrefNames.HistoryFormLocation.ToString(), s);
 			// A user close is cancelled and the form hidden, so the same instance is shown again
@@ -474,7 +474,7 @@ namespace RalveMex
 			// 
 			// HistoryContextMenu
 			// 
-			resources.ApplyResources(this.HistoryContextMenu, StringTable.Strings2.jnyy4PdsTv(65250));
+			resources.ApplyResources(this.HistoryContextMenu, StringTable.Strings2.Get(65250));
 			this.HistoryContextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.RedownloadMenuItem,
             this.toolStripSeparator1,
@@ -482,74 +482,74 @@ namespace RalveMex
             this.ClearHistoryMenuItem,
             this.toolStripSeparator3,
             this.ExportMenuItem});
-			this.HistoryContextMenu.Name = StringTable.Strings2.jnyy4PdsTv(65268);
+			this.HistoryContextMenu.Name = StringTable.Strings2.Get(65268);
 			this.HistoryContextMenu.Opening += new System.ComponentModel.CancelEventHandler(this.HistoryContextMenu_Opening);
 			// 
 			// RedownloadMenuItem
 			// 
-			resources.ApplyResources(this.RedownloadMenuItem, StringTable.Strings2.jnyy4PdsTv(65286));
-			this.RedownloadMenuItem.Name = StringTable.Strings2.jnyy4PdsTv(65316);
+			resources.ApplyResources(this.RedownloadMenuItem, StringTable.Strings2.Get(65286));
+			this.RedownloadMenuItem.Name = StringTable.Strings2.Get(65316);
 			this.RedownloadMenuItem.Click += new System.EventHandler(this.RedownloadMenuItem_Click);
 			// 
 			// toolStripSeparator1
 			// 
-			resources.ApplyResources(this.toolStripSeparator1, StringTable.Strings2.jnyy4PdsTv(65346));
-			this.toolStripSeparator1.Name = StringTable.Strings2.jnyy4PdsTv(65388);
+			resources.ApplyResources(this.toolStripSeparator1, StringTable.Strings2.Get(65346));
+			this.toolStripSeparator1.Name = StringTable.Strings2.Get(65388);
 			// 
 			// RemoveMenuItem
 			// 
-			resources.ApplyResources(this.RemoveMenuItem, StringTable.Strings2.jnyy4PdsTv(65430));
-			this.RemoveMenuItem.Name = StringTable.Strings2.jnyy4PdsTv(65452);
+			resources.ApplyResources(this.RemoveMenuItem, StringTable.Strings2.Get(65430));
+			this.RemoveMenuItem.Name = StringTable.Strings2.Get(65452);
 			this.RemoveMenuItem.Click += new System.EventHandler(this.RemoveMenuItem_Click);
 			// 
 			// ClearHistoryMenuItem
 			// 
-			resources.ApplyResources(this.ClearHistoryMenuItem, StringTable.Strings2.jnyy4PdsTv(65474));
-			this.ClearHistoryMenuItem.Name = StringTable.Strings2.jnyy4PdsTv(65502);
+			resources.ApplyResources(this.ClearHistoryMenuItem, StringTable.Strings2.Get(65474));
+			this.ClearHistoryMenuItem.Name = StringTable.Strings2.Get(65502);
 			this.ClearHistoryMenuItem.Click += new System.EventHandler(this.ClearHistoryMenuItem_Click);
 			// 
 			// toolStripSeparator3
 			// 
-			resources.ApplyResources(this.toolStripSeparator3, StringTable.Strings2.jnyy4PdsTv(65530));
-			this.toolStripSeparator3.Name = StringTable.Strings2.jnyy4PdsTv(65572);
+			resources.ApplyResources(this.toolStripSeparator3, StringTable.Strings2.Get(65530));
+			this.toolStripSeparator3.Name = StringTable.Strings2.Get(65572);
 			// 
 			// ExportMenuItem
 			// 
-			resources.ApplyResources(this.ExportMenuItem, StringTable.Strings2.jnyy4PdsTv(65614));
-			this.ExportMenuItem.Name = StringTable.Strings2.jnyy4PdsTv(65650);
+			resources.ApplyResources(this.ExportMenuItem, StringTable.Strings2.Get(65614));
+			this.ExportMenuItem.Name = StringTable.Strings2.Get(65650);
 			this.ExportMenuItem.Click += new System.EventHandler(this.ExportMenuItem_Click);
 			// 
 			// BorderLabel
 			// 
-			resources.ApplyResources(this.BorderLabel, StringTable.Strings2.jnyy4PdsTv(65686));
+			resources.ApplyResources(this.BorderLabel, StringTable.Strings2.Get(65686));
 			this.BorderLabel.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(156)))), ((int)(((byte)(194)))), ((int)(((byte)(239)))));
-			this.BorderLabel.Name = StringTable.Strings2.jnyy4PdsTv(65714);
+			this.BorderLabel.Name = StringTable.Strings2.Get(65714);
 			// 
 			// HeaderPanel
 			// 
-			resources.ApplyResources(this.HeaderPanel, StringTable.Strings2.jnyy4PdsTv(65742));
+			resources.ApplyResources(this.HeaderPanel, StringTable.Strings2.Get(65742));
 			this.HeaderPanel.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(235)))), ((int)(((byte)(239)))), ((int)(((byte)(249)))));
 			this.HeaderPanel.Controls.Add(this.TitleLabel);
-			this.HeaderPanel.Name = StringTable.Strings2.jnyy4PdsTv(65758);
+			this.HeaderPanel.Name = StringTable.Strings2.Get(65758);
 			// 
 			// TitleLabel
 			// 
-			resources.ApplyResources(this.TitleLabel, StringTable.Strings2.jnyy4PdsTv(65774));
-			this.TitleLabel.Name = StringTable.Strings2.jnyy4PdsTv(65802);
+			resources.ApplyResources(this.TitleLabel, StringTable.Strings2.Get(65774));
+			this.TitleLabel.Name = StringTable.Strings2.Get(65802);
 			// 
 			// ClearHistoryLink
 			// 
-			resources.ApplyResources(this.ClearHistoryLink, StringTable.Strings2.jnyy4PdsTv(65830));
+			resources.ApplyResources(this.ClearHistoryLink, StringTable.Strings2.Get(65830));
 			this.ClearHistoryLink.ActiveLinkColor = System.Drawing.Color.FromArgb(((int)(((byte)(17)))), ((int)(((byte)(88)))), ((int)(((byte)(206)))));
 			this.ClearHistoryLink.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))));
 			this.ClearHistoryLink.LinkColor = System.Drawing.Color.FromArgb(((int)(((byte)(17)))), ((int)(((byte)(88)))), ((int)(((byte)(206)))));
-			this.ClearHistoryLink.Name = StringTable.Strings2.jnyy4PdsTv(65872);
+			this.ClearHistoryLink.Name = StringTable.Strings2.Get(65872);
 			this.ClearHistoryLink.TabStop = true;
 			this.ClearHistoryLink.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.ClearHistoryLink_LinkClicked);
 			// 
 			// HistoryListCtrl
 			// 
-			resources.ApplyResources(this.HistoryListCtrl, StringTable.Strings2.jnyy4PdsTv(65914));
+			resources.ApplyResources(this.HistoryListCtrl, StringTable.Strings2.Get(65914));
 			this.HistoryListCtrl.BackColor = System.Drawing.SystemColors.Window;
 			this.HistoryListCtrl.Blind = false;
 			this.HistoryListCtrl.CheckingMode = false;
@@ -557,7 +557,7 @@ namespace RalveMex
 			this.HistoryListCtrl.DisplayProgressInStatus = true;
 			this.HistoryListCtrl.HistoryMode = false;
 			this.HistoryListCtrl.ItemBackgroundImage = null;
-			this.HistoryListCtrl.Name = StringTable.Strings2.jnyy4PdsTv(65940);
+			this.HistoryListCtrl.Name = StringTable.Strings2.Get(65940);
 			this.HistoryListCtrl.Position = 0F;
 			this.HistoryListCtrl.RefreshUpdateOnItemCountChanged = true;
 			this.HistoryListCtrl.TabStop = false;
@@ -565,13 +565,13 @@ namespace RalveMex
 			// 
 			// SearchTextBox
 			// 
-			resources.ApplyResources(this.SearchTextBox, StringTable.Strings2.jnyy4PdsTv(65966));
+			resources.ApplyResources(this.SearchTextBox, StringTable.Strings2.Get(65966));
 			this.SearchTextBox.BackColor = System.Drawing.Color.White;
-			this.SearchTextBox.Name = StringTable.Strings2.jnyy4PdsTv(65988);
+			this.SearchTextBox.Name = StringTable.Strings2.Get(65988);
 			// 
 			// HistoryForm
 			// 
-			resources.ApplyResources(this, StringTable.Strings2.jnyy4PdsTv(66010));
+			resources.ApplyResources(this, StringTable.Strings2.Get(66010));
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
 			this.BackColor = System.Drawing.Color.White;
 			this.Controls.Add(this.ClearHistoryLink);
@@ -580,7 +580,7 @@ namespace RalveMex
 			this.Controls.Add(this.HistoryListCtrl);
 			this.Controls.Add(this.SearchTextBox);
 			this.KeyPreview = true;
-			this.Name = StringTable.Strings2.jnyy4PdsTv(66024);
+			this.Name = StringTable.Strings2.Get(66024);
 			this.ShowInTaskbar = false;
 			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.OnFormClosing);
 			this.Shown += new System.EventHandler(this.HistoryForm_Shown);

@@ -53,7 +53,7 @@ namespace RalveMex
                 presetComboBox.Items.Add(new ComboBoxItem<Preset>(null, noPresetMsg));
             }
 
-            SetActionComboItems(rM6VabdO13.Presets);
+            SetActionComboItems(presetCollection.Presets);
 
             // Fall back to the stored index only when nothing was selected before the refresh.
             if (selIndex == -1)
@@ -157,25 +157,25 @@ namespace RalveMex
                 // && binds tighter than ||, so this reads running || (opening && isBusy): an
                 // opening item alone shows the action button only while isBusy is set.
                 bool showAction = running || opening && isBusy;
-                // Exactly one of actionButton and Bodj55LWob is visible afterwards.
+                // Exactly one of actionButton and sessionButton is visible afterwards.
                 if (showAction)
                 {
                     actionButton.Visible = true;
-                    Bodj55LWob.Visible = false;
+                    sessionButton.Visible = false;
                 }
                 else
                 {
-                    Bodj55LWob.Visible = true;
+                    sessionButton.Visible = true;
                     actionButton.Visible = false;
                 }
 
-                Bodj55LWob.Enabled = canStart;
+                sessionButton.Enabled = canStart;
 
-                // Showing Bodj55LWob means nothing is running, so the busy flag and pending items
+                // Showing sessionButton means nothing is running, so the busy flag and pending items
                 // are dropped.
-                if (Bodj55LWob.Visible)
+                if (sessionButton.Visible)
                     isBusy = false;
-                if (Bodj55LWob.Visible)
+                if (sessionButton.Visible)
                     pendingItems2.Clear();
 
                 SetPresetComboEnabled(!actionButton.Visible);
@@ -197,8 +197,8 @@ namespace RalveMex
             if (DvsMain.Log != null && DvsMain.Log.IsTraceEnabled)
                 DvsMain.Log.Trace(NativeInterop.GetResourceString(3590));
 
-            // Enabled is left as is while Bodj55LWob is hidden.
-            if (!Bodj55LWob.Visible)
+            // Enabled is left as is while sessionButton is hidden.
+            if (!sessionButton.Visible)
                 return;
 
             foreach (DliItem item in downloadView.Items)
@@ -208,12 +208,12 @@ namespace RalveMex
                 if (CanStartItem(item, false)
                     || (item.State == DliItem.ItemState.Opening && !string.IsNullOrEmpty(item.Title)))
                 {
-                    Bodj55LWob.Enabled = true;
+                    sessionButton.Enabled = true;
                     return;
                 }
             }
 
-            Bodj55LWob.Enabled = false;
+            sessionButton.Enabled = false;
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
@@ -281,9 +281,9 @@ namespace RalveMex
             if (downloadView.Items.Count != 0)
                 startupControl.Visible = false;
 
-            // A null D1tVqbIowg counts as hidden.
+            // A null webBanner counts as hidden.
             contentPanel.Visible = downloadView.Items.Count == 0 && IsHandleCreated && !startupControl.Visible
-                && (D1tVqbIowg == null || !D1tVqbIowg.Visible);
+                && (webBanner == null || !webBanner.Visible);
             RefreshProgramUi();
             LayoutControls();
             emptyListLabel.Visible = downloadView.Items.Count == 0 && IsHandleCreated;

@@ -31,11 +31,11 @@ namespace RalveMex
         {
             IList<string> items;
             if (Log.IsDebugEnabled)
-                Log.Debug(StringTable.Strings2.jnyy4PdsTv(8608));
+                Log.Debug(StringTable.Strings2.Get(8608));
             if (string.IsNullOrEmpty(text))
                 return;
 
-            string maxCountProperty = StringTable.Strings2.jnyy4PdsTv(8638);
+            string maxCountProperty = StringTable.Strings2.Get(8638);
             int tvmtOutLim = GetProvider().GetInt(PrefNames.MaxVideoCountForPlaylist.ToString());
             dlhpr.setProperty(maxCountProperty, tvmtOutLim.ToString());
             items = ExtractUrls(text);
@@ -59,19 +59,19 @@ namespace RalveMex
                         string line = items[i];
                         Log.Info(GetFileNameFromUrl(line));
 
-                        if (!qM1wl5LLjbPoGLPwIyy(line))
+                        if (!CheckNativeState(line))
                         {
                             string shortLine = line.Substring(0, Math.Min(line.Length, 70));
                             if (shortLine.Length != line.Length)
-                                shortLine = shortLine + StringTable.Strings2.jnyy4PdsTv(8702);
-                            MessageBox.Show(string.Format(StringTable.Strings2.jnyy4PdsTv(8712), shortLine, w9SBq4LvuRKrWBuAjZV(), mB0CDNL41s76opgkoMG()), (string)xg9bG1g1dMObIcmnR5p(), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                                shortLine = shortLine + StringTable.Strings2.Get(8702);
+                            MessageBox.Show(string.Format(StringTable.Strings2.Get(8712), shortLine, GetTooManyVideosMessage(), GetChooseVideosPrompt()), (string)GetInformationText(), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                             continue;
                         }
 
                         if (!IsLikelyUrl(line))
                         {
                             if (!fromEmbeddedPage)
-                                ej3g151Ymu(line);
+                                ShowMessage(line);
                             continue;
                         }
 
@@ -95,7 +95,7 @@ namespace RalveMex
                             // If the insert throws, item may still be null, so this link is
                             // skipped.
                             downloadView.Refresh();
-                            yRuKh7LoMNrFwcrAkpd(xsNQkCyfDVefdGxFK0(x1));
+                            ShowLinkProblem(GetExceptionMessage(x1));
                             continue;
                         }
 
@@ -116,15 +116,15 @@ namespace RalveMex
                             int TYPE_ERR_URL_INVALID = 100014;
                             if (res1 == TYPE_ERR_URL_INVALID)
                             {
-                                Log.Debug(StringTable.Strings2.jnyy4PdsTv(8742));
-                                yRuKh7LoMNrFwcrAkpd(StringTable.Strings2.jnyy4PdsTv(8838));
+                                Log.Debug(StringTable.Strings2.Get(8742));
+                                ShowLinkProblem(StringTable.Strings2.Get(8838));
 
                                 res1 = dlhpr.addJob_raw(item.Url, builder, sizeMax, ref type1, ref subtype1, ref id1);
                                 if (res1 != 0)
-                                    Log.Error(string.Format(StringTable.Strings2.jnyy4PdsTv(8934), res1));
+                                    Log.Error(string.Format(StringTable.Strings2.Get(8934), res1));
                             }
                             else if (Log != null)
-                                Log.Error(string.Format(StringTable.Strings2.jnyy4PdsTv(8992), res1));
+                                Log.Error(string.Format(StringTable.Strings2.Get(8992), res1));
                         }
                         string newUrl = builder.ToString();
                         // The builder is replaced so that the page parse writes into an empty
@@ -149,7 +149,7 @@ namespace RalveMex
                             if (string.IsNullOrEmpty(NewLink))
                             {
                                 if (!fromEmbeddedPage)
-                                    ej3g151Ymu(line);
+                                    ShowMessage(line);
                                 continue;
                             }
 
@@ -175,7 +175,7 @@ namespace RalveMex
                             if (Regedit.ReadInt(false, Programs.GetRegKey(Programs.ID.Manager), Defs.CommonPN.UseCookies.ToString(), 1) != 0)
                                 break;
 
-                            DialogResult dr = MessageBox.Show((string)fnDfGhVp55RHYE50bd(da702rLCPlZSexEUvc6(), StringTable.Strings2.jnyy4PdsTv(9048), StringTable.Strings2.jnyy4PdsTv(9056)), (string)xg9bG1g1dMObIcmnR5p(), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
+                            DialogResult dr = MessageBox.Show((string)ReplaceInText(GetUseCookiesNotice(), StringTable.Strings2.Get(9048), StringTable.Strings2.Get(9056)), (string)GetInformationText(), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
                             if (dr != DialogResult.Yes)
                                 break;
 
@@ -196,7 +196,7 @@ namespace RalveMex
                         if (!string.IsNullOrEmpty(newUrl) && newUrl != item.Url)
                         {
                             item.Url = newUrl;
-                            Log.Info(StringTable.Strings2.jnyy4PdsTv(9062) + item.Url);
+                            Log.Info(StringTable.Strings2.Get(9062) + item.Url);
                         }
 
                         // Types -1, -2 and -3 mark the item Failed with error code 1000. Any
@@ -207,13 +207,13 @@ namespace RalveMex
                             currentPlst.LastError = 1000u;
                             if (string.IsNullOrEmpty(currentPlst.LastErrorMessage))
                             {
-                                string s = (string)nhjCnegyXFJIXymc5ty(currentPlst.LastError);
+                                string s = (string)DownloadUtilities.GetErrorMessage(currentPlst.LastError);
                                 if (string.IsNullOrEmpty(s))
-                                    s = (string)o0apTgg7olaNyi8DlJi();
+                                    s = (string)GetNoVideoToDownloadMessage();
 
                                 currentPlst.LastErrorMessage = s;
                             }
-                            yuliCvgAjAHuEp8raYu(item, currentPlst.LastError, fBr5OoLkLc4BwpEeiSJ());
+                            DownloadUtilities.SetItemErrorStatus(item, currentPlst.LastError, GetUrlNotSupportedMessage());
 
                             item.State = DliItem.ItemState.Failed;
                         }
@@ -222,7 +222,7 @@ namespace RalveMex
                             bool asVideo = forceVideo;
                             if (!asVideo)
                             {
-                                bool isPlaylist = X2nQFSL6hx4nqF1coYq((dlhpr_extern.UrlType)currentPlst.UrlType);
+                                bool isPlaylist = IsUrlSupported((dlhpr_extern.UrlType)currentPlst.UrlType);
                                 // A link that is a playlist with subtype 1 is a video inside a
                                 // playlist. The user may be asked first, and then the
                                 // PasteVideoAsPlaylist preference decides. Any other link counts
@@ -230,7 +230,7 @@ namespace RalveMex
                                 if (isPlaylist && subtype1 == 1u)
                                 {
                                     bool askToPastePlaylist = GetProvider().GetBool(PrefNames.AskToPastePlaylist.ToString());
-                                    Log.Debug(string.Format(StringTable.Strings2.jnyy4PdsTv(9112), askToPastePlaylist));
+                                    Log.Debug(string.Format(StringTable.Strings2.Get(9112), askToPastePlaylist));
 
                                     if (GetProvider().GetBool(PrefNames.AskToPastePlaylist.ToString()))
                                         AskPasteVideoAsPlaylist(item.Url);
@@ -255,10 +255,10 @@ namespace RalveMex
                                         -2
                                         :
                                         -3);
-                                dlhpr.setProperty(StringTable.Strings2.jnyy4PdsTv(9158), detectionMode.ToString());
+                                dlhpr.setProperty(StringTable.Strings2.Get(9158), detectionMode.ToString());
 
-                                AcdgWkZY4J().mode = PlaylistDownloadHelper.Mode.Detect;
-                                AcdgWkZY4J().AddTask(item, -1);
+                                GetPlaylistDetectHelper().mode = PlaylistDownloadHelper.Mode.Detect;
+                                GetPlaylistDetectHelper().AddTask(item, -1);
                             }
                             else
                             {
@@ -306,7 +306,7 @@ namespace RalveMex
                                 item.Kind = DliItem.ItemKind.Playlist;
                                 item.State = DliItem.ItemState.Opening;
 
-                                LBJguPtR2m().AddTask(currentPlst.Id, item.Url, currentPlst.UrlType, pTypesubtypeIn);
+                                GetPlaylistParser().AddTask(currentPlst.Id, item.Url, currentPlst.UrlType, pTypesubtypeIn);
                             }
                         }
 
@@ -316,9 +316,9 @@ namespace RalveMex
                         builder.Capacity = 0;
                         builder = null;
 
-                        if (Log != null) { UvLRYp975(); MTANWG6UVC(); } else MGWm4vLVyJKQv5uxUes(this);
+                        if (Log != null) { UpdateEmptyState(); StartQueueWorker(); } else CloseWindow(this);
                     }
-                    l2RYMiLRKQIbgXlEITI();
+                    GC.Collect();
 
                     downloadView.RefreshUpdateOnItemCountChanged = true;
                     downloadView.Position = 0;
@@ -331,7 +331,7 @@ namespace RalveMex
                     }
 
                     if (Log != null)
-                        Log.Debug(StringTable.Strings2.jnyy4PdsTv(9206));
+                        Log.Debug(StringTable.Strings2.Get(9206));
                 }
                 finally
                 {
@@ -347,7 +347,7 @@ namespace RalveMex
         /// <returns></returns>
         private String GetFileNameFromUrl(String line)
         {
-            return StringTable.Strings2.jnyy4PdsTv(9236) + line.Substring(line.LastIndexOf('/') + 1);
+            return StringTable.Strings2.Get(9236) + line.Substring(line.LastIndexOf('/') + 1);
         }
 
         /// <summary>
@@ -357,7 +357,7 @@ namespace RalveMex
         /// <returns></returns>
         private bool IsLikelyUrl(string line)
         {
-            int marker = line.IndexOf(StringTable.Strings2.jnyy4PdsTv(9284));
+            int marker = line.IndexOf(StringTable.Strings2.Get(9284));
             if (line.Length < 5 || marker < 3 || line.Length - marker < 2)
                 return false;
             return true;
@@ -371,7 +371,7 @@ namespace RalveMex
         private bool IsUrlAlreadyQueued(string line)
         {
             if (Log.IsDebugEnabled)
-                Log.Debug(StringTable.Strings2.jnyy4PdsTv(9290));
+                Log.Debug(StringTable.Strings2.Get(9290));
 
             // Search if item allready in list.
             foreach (DliItem item in downloadView.Items)
@@ -450,7 +450,7 @@ namespace RalveMex
                 info.OutputFolder = GetProvider().GetString(pai.OutputFolder.ToString());
                 item.State = DliItem.ItemState.Ready;
                 poNdDhtOu();
-                UvLRYp975();
+                UpdateEmptyState();
                 GetBannerParamsAndShowBannerInThread(3000);
 
                 if (GetProvider().GetBool(PrefNames.AutoDownload.ToString()) || autoDownloadRequested)
@@ -467,7 +467,7 @@ namespace RalveMex
                 if (IsClosing)
                     ReportMediaItemAddedWithName(info.UrlType, info.OriginalUrl);
                 else
-                    awWhsicKDs(info.UrlType);
+                    ReportMediaItemAdded(info.UrlType);
             }
 
             if (!(appExtender is DummyExtender))

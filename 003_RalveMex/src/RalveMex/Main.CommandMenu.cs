@@ -23,87 +23,87 @@ namespace RalveMex
 
 		private void OnCommand01Click(object sender, EventArgs e)
 		{
-			QueueUrls(StringTable.Strings2.jnyy4PdsTv(25394), false, false, false, false);
+			QueueUrls(StringTable.Strings2.Get(25394), false, false, false, false);
 		}
 
 		private void OnCommand02Click(object sender, EventArgs e)
 		{
-			QueueUrls(StringTable.Strings2.jnyy4PdsTv(25492), false, false, false, false);
+			QueueUrls(StringTable.Strings2.Get(25492), false, false, false, false);
 		}
 
 		private void OnCommand03Click(object sender, EventArgs e)
 		{
-			QueueUrls(StringTable.Strings2.jnyy4PdsTv(25600), false, false, false, false);
+			QueueUrls(StringTable.Strings2.Get(25600), false, false, false, false);
 		}
 
 		private void OnCommand04Click(object sender, EventArgs e)
 		{
-			QueueUrls(StringTable.Strings2.jnyy4PdsTv(25690), false, false, false, false);
+			QueueUrls(StringTable.Strings2.Get(25690), false, false, false, false);
 		}
 
 		private void OnCommand05Click(object sender, EventArgs e)
 		{
-			QueueUrls(StringTable.Strings2.jnyy4PdsTv(25772), false, false, false, false);
+			QueueUrls(StringTable.Strings2.Get(25772), false, false, false, false);
 		}
 
 		private void OnCommand06Click(object sender, EventArgs e)
 		{
-			QueueUrls(StringTable.Strings2.jnyy4PdsTv(25864), false, false, false, false);
+			QueueUrls(StringTable.Strings2.Get(25864), false, false, false, false);
 		}
 
 		private void OnCommand07Click(object sender, EventArgs e)
 		{
-			QueueUrls(StringTable.Strings2.jnyy4PdsTv(25964), false, false, false, false);
+			QueueUrls(StringTable.Strings2.Get(25964), false, false, false, false);
 		}
 
 		private void OnCommand08Click(object sender, EventArgs e)
 		{
-			QueueUrls(StringTable.Strings2.jnyy4PdsTv(26054), false, false, false, false);
+			QueueUrls(StringTable.Strings2.Get(26054), false, false, false, false);
 		}
 
 		private void OnCommand09Click(object sender, EventArgs e)
 		{
-			QueueUrls(StringTable.Strings2.jnyy4PdsTv(26148), false, false, false, false);
+			QueueUrls(StringTable.Strings2.Get(26148), false, false, false, false);
 		}
 
 		private void OnCommand10Click(object sender, EventArgs e)
 		{
-			QueueUrls(StringTable.Strings2.jnyy4PdsTv(26252), false, false, false, false);
+			QueueUrls(StringTable.Strings2.Get(26252), false, false, false, false);
 		}
 
 		private void OnCommand11Click(object sender, EventArgs e)
 		{
-			QueueUrls(StringTable.Strings2.jnyy4PdsTv(26398), false, false, false, false);
+			QueueUrls(StringTable.Strings2.Get(26398), false, false, false, false);
 		}
 
 		private void OnCommand12Click(object sender, EventArgs e)
 		{
-			QueueUrls(StringTable.Strings2.jnyy4PdsTv(26446), false, false, false, false);
+			QueueUrls(StringTable.Strings2.Get(26446), false, false, false, false);
 		}
 
 		private void OnCommand13Click(object sender, EventArgs e)
 		{
-			QueueUrls(StringTable.Strings2.jnyy4PdsTv(26506), false, false, false, false);
+			QueueUrls(StringTable.Strings2.Get(26506), false, false, false, false);
 		}
 
 		private void OnCommand14Click(object sender, EventArgs e)
 		{
-			QueueUrls(StringTable.Strings2.jnyy4PdsTv(26568), false, false, false, false);
+			QueueUrls(StringTable.Strings2.Get(26568), false, false, false, false);
 		}
 
 		private void OnCommand15Click(object sender, EventArgs e)
 		{
-			QueueUrls(StringTable.Strings2.jnyy4PdsTv(26626), false, false, false, false);
+			QueueUrls(StringTable.Strings2.Get(26626), false, false, false, false);
 		}
 
 		private void OnCommand16Click(object sender, EventArgs e)
 		{
-			QueueUrls(StringTable.Strings2.jnyy4PdsTv(26688), false, false, false, false);
+			QueueUrls(StringTable.Strings2.Get(26688), false, false, false, false);
 		}
 
 		private void OnCommand17Click(object sender, EventArgs e)
 		{
-			QueueUrls(StringTable.Strings2.jnyy4PdsTv(26750), false, false, false, false);
+			QueueUrls(StringTable.Strings2.Get(26750), false, false, false, false);
 		}
 
 		private void ExportDownloadUrls()
@@ -153,7 +153,7 @@ namespace RalveMex
 
 		private void RefreshPresetChecks(object sender, EventArgs e)
 		{
-			foreach (ToolStripItem item in Gecc1Hh2Xj.DropDownItems)
+			foreach (ToolStripItem item in menuPresets.DropDownItems)
 			{
 				(item as ToolStripMenuItem).Checked = false;
 				//presets from ytv download do not have video height value
@@ -165,9 +165,9 @@ namespace RalveMex
 			// or beyond the item count leaves nothing checked.
 			int desiredVideoQuality = GetProvider().GetInt(Defs.PN.DesiredVideoQuality.ToString());
 
-			if (Gecc1Hh2Xj.DropDownItems.Count > desiredVideoQuality)
+			if (menuPresets.DropDownItems.Count > desiredVideoQuality)
 			{
-				(Gecc1Hh2Xj.DropDownItems[desiredVideoQuality] as ToolStripMenuItem).Checked = true;
+				(menuPresets.DropDownItems[desiredVideoQuality] as ToolStripMenuItem).Checked = true;
 			}
 		}
 
@@ -182,7 +182,7 @@ namespace RalveMex
 
 			// The item's position is saved before UpdateDesiredFormat and QueueItemsForDownload
 			// run, which reads the new choice.
-			GetProvider().Set(Defs.PN.DesiredVideoQuality.ToString(), Gecc1Hh2Xj.DropDownItems.IndexOf(e.ClickedItem));
+			GetProvider().Set(Defs.PN.DesiredVideoQuality.ToString(), menuPresets.DropDownItems.IndexOf(e.ClickedItem));
 
 			UpdateDesiredFormat();
 			QueueItemsForDownload();
@@ -191,7 +191,7 @@ namespace RalveMex
 		private void OpenLinkInBrowser(Object sender, EventArgs e)
 		{
 			string bugTrackerURL;
-			bugTrackerURL = StringTable.Strings2.jnyy4PdsTv(26936);
+			bugTrackerURL = StringTable.Strings2.Get(26936);
 			if (NetUtils.OpenUrlInBrowser(bugTrackerURL) != 0)
 			{
 				Log.Error("Can't open URL " + bugTrackerURL + " in browser");
@@ -209,7 +209,7 @@ namespace RalveMex
 			// so the menu is redrawn first.
 			Update();
 			Application.DoEvents();
-			Functions.LaunchTool(Programs.ToolID.DVSSysReport, StringTable.Strings2.jnyy4PdsTv(27082), false);
+			Functions.LaunchTool(Programs.ToolID.DVSSysReport, StringTable.Strings2.Get(27082), false);
 		}
 
 		private void ConfigurePopularList(object sender, EventArgs e)

@@ -177,8 +177,8 @@ namespace RalveMex
 			actionButton2.Size = actionButton3.Size;
 
 			feedbackLink.Left = ClientSize.Width - feedbackLink.Width - 17;
-			WWc0ipexR9.Left = feedbackLink.Left - WWc0ipexR9.Width - 17;
-			removeButton.Left = WWc0ipexR9.Left - removeButton.Width - 6;
+			googlePlusButton.Left = feedbackLink.Left - googlePlusButton.Width - 17;
+			removeButton.Left = googlePlusButton.Left - removeButton.Width - 6;
 			clearButton.Left = removeButton.Left - clearButton.Width - 6;
 
 			copyrightLink.Top = supportLinkLabel.Top;

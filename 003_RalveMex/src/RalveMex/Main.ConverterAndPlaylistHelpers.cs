@@ -30,16 +30,16 @@ namespace RalveMex {
         {
             // The converter is created once and reused; the handlers are bound only at creation,
             // so every later call shares the same callbacks.
-            if (dj3h95Sy4F == null)
+            if (conversionHelper == null)
             {
-                dj3h95Sy4F = new AlnoZa.VideoUtils.MediaConverter(DvsMain.Log);
-                dj3h95Sy4F.completedEventHandler= new MediaConverter.OnCompletedEventHandler(HandleConvertCompleted);
-                dj3h95Sy4F.progressEventHandler = new MediaConverter.OnProgressEventHandler(OnConversionProgress);
-                dj3h95Sy4F.errorEventHandler = new MediaConverter.OnErrorEventHandler(HandleConvertFailed);
-                dj3h95Sy4F.conversionStartEventHandler = new MediaConverter.OnConversionStartEventHandler(OnConversionStart);                
+                conversionHelper = new AlnoZa.VideoUtils.MediaConverter(DvsMain.Log);
+                conversionHelper.completedEventHandler= new MediaConverter.OnCompletedEventHandler(HandleConvertCompleted);
+                conversionHelper.progressEventHandler = new MediaConverter.OnProgressEventHandler(OnConversionProgress);
+                conversionHelper.errorEventHandler = new MediaConverter.OnErrorEventHandler(HandleConvertFailed);
+                conversionHelper.conversionStartEventHandler = new MediaConverter.OnConversionStartEventHandler(OnConversionStart);                
             }
 
-            return dj3h95Sy4F;
+            return conversionHelper;
         }
 
         void OnConversionStart(UInt64 id, object userData)
@@ -65,17 +65,17 @@ namespace RalveMex {
         /// <returns></returns>
         PlaylistDownloadHelper GetPlaylistDetectHelper()
         {
-            if (null == mh5hEGlswg)
+            if (null == playlistDetectHelper)
             {
                 // Unlike the download helper, the detect helper always passes false as the last
                 // constructor argument and only wires detect and error handlers.
-                mh5hEGlswg = new PlaylistDownloadHelper((uint)BxvPU550O(), GetProvider(), null != GetSelectedPreset() ? GetSelectedPreset().Extension:"", DvsMain.Log, false);
-                mh5hEGlswg.detectCompletedEventHandler = new PlaylistDownloadHelper.OnDetectCompletedEventHandler(OnDetectCompleted);
-                mh5hEGlswg.errorEventHandler = new PlaylistDownloadHelper.OnErrorEventHandler(HandleDownloadFailed);
-                mh5hEGlswg.mode = PlaylistDownloadHelper.Mode.Detect;
+                playlistDetectHelper = new PlaylistDownloadHelper((uint)GetConnectionCount(), GetProvider(), null != GetSelectedPreset() ? GetSelectedPreset().Extension:"", DvsMain.Log, false);
+                playlistDetectHelper.detectCompletedEventHandler = new PlaylistDownloadHelper.OnDetectCompletedEventHandler(OnDetectCompleted);
+                playlistDetectHelper.errorEventHandler = new PlaylistDownloadHelper.OnErrorEventHandler(HandleDownloadFailed);
+                playlistDetectHelper.mode = PlaylistDownloadHelper.Mode.Detect;
             }
 
-            return mh5hEGlswg;
+            return playlistDetectHelper;
         }
 
         /// <summary>
@@ -84,19 +84,19 @@ namespace RalveMex {
         /// <returns></returns>
         PlaylistDownloadHelper GetPlaylistDownloadHelper()
         {
-            if (null == Nj6h28CF4c)
+            if (null == playlistDownloadHelper)
             {
                 //create instance and assign handlers
-                Nj6h28CF4c = new PlaylistDownloadHelper((uint)BxvPU550O(), GetProvider(), null!=GetSelectedPreset()?GetSelectedPreset().Extension:"", DvsMain.Log, dARgdHXCDT());
-                Nj6h28CF4c.downloadCompletedEventHandler = new PlaylistDownloadHelper.OnCompletedEventHandler(OnPlaylistDownloadHelperCompleted);
-                Nj6h28CF4c.progressEventHandler = new PlaylistDownloadHelper.OnProgressEventHandler(OnDownloadProgress);
-                Nj6h28CF4c.errorEventHandler = new PlaylistDownloadHelper.OnErrorEventHandler(HandleDownloadFailed);
-                Nj6h28CF4c.playlistCompletedEventHandler = new PlaylistDownloadHelper.OnPlaylistCompletedEventHandler(OnPlaylistCompleted);
-                Nj6h28CF4c.fullCompleteEventHandler = new PlaylistDownloadHelper.OnFullCompleteEventHandler(ProcessCompletedDownloads);
-                Nj6h28CF4c.detectCompletedEventHandler = new PlaylistDownloadHelper.OnDetectCompletedEventHandler(OnDetectCompleted);
+                playlistDownloadHelper = new PlaylistDownloadHelper((uint)GetConnectionCount(), GetProvider(), null!=GetSelectedPreset()?GetSelectedPreset().Extension:"", DvsMain.Log, IsProgramSupported());
+                playlistDownloadHelper.downloadCompletedEventHandler = new PlaylistDownloadHelper.OnCompletedEventHandler(OnPlaylistDownloadHelperCompleted);
+                playlistDownloadHelper.progressEventHandler = new PlaylistDownloadHelper.OnProgressEventHandler(OnDownloadProgress);
+                playlistDownloadHelper.errorEventHandler = new PlaylistDownloadHelper.OnErrorEventHandler(HandleDownloadFailed);
+                playlistDownloadHelper.playlistCompletedEventHandler = new PlaylistDownloadHelper.OnPlaylistCompletedEventHandler(OnPlaylistCompleted);
+                playlistDownloadHelper.fullCompleteEventHandler = new PlaylistDownloadHelper.OnFullCompleteEventHandler(ProcessCompletedDownloads);
+                playlistDownloadHelper.detectCompletedEventHandler = new PlaylistDownloadHelper.OnDetectCompletedEventHandler(OnDetectCompleted);
             }
 
-            return Nj6h28CF4c;
+            return playlistDownloadHelper;
         }
 
 
@@ -204,12 +204,12 @@ namespace RalveMex {
                 if (GetProvider().GetBool(PrefNames.SkipDownloading.ToString()) && File.Exists(subItem.OutputFileNameAfterConversion))
                 {
                     child.State = DliItem.ItemState.Completed;
-                    PLNgJjiqoJ(child);
+                    StampDownloadDate(child);
                     m_bShowOfferScreen = true;
                     return;
                 }
 
-                if (dARgdHXCDT())
+                if (IsProgramSupported())
                 {
                     string outputFileName = DownloadHelpers.SharedTables.BuildOutputFileName(GetProvider(), child, GetSelectedPreset() != null ? GetSelectedPreset().Extension : "", item.IndexToAddToFileName, true);
                     string folder = string.IsNullOrEmpty(item.OutputFolder) ? GetProvider().GetString(AlnoZa.AppFxApi.Defs.PN.OutputFolder.ToString()) : item.OutputFolder;
@@ -232,8 +232,8 @@ namespace RalveMex {
                         DownloadCaptions(child);
 
                     child.State = DliItem.ItemState.Completed;
-                    PLNgJjiqoJ(child);
-                    ixj6PjmXi(child);
+                    StampDownloadDate(child);
+                    ApplyConversionArtwork(child);
                     m_bShowOfferScreen = true;
                 }
             }
@@ -248,13 +248,13 @@ namespace RalveMex {
                     // converted item is not counted in this method.
                     processedItemCount++;
                     parent.State = DliItem.ItemState.Completed;
-                    PLNgJjiqoJ(parent);
+                    StampDownloadDate(parent);
                     QueueItem(parent);
                     return;
                 }
 
                 //convert-and-complete or just complete
-                if (dARgdHXCDT() && item.UrlType != 7601 && item.UrlType != 7600)
+                if (IsProgramSupported() && item.UrlType != 7601 && item.UrlType != 7600)
                 {
                     string outputFileName = DownloadHelpers.SharedTables.BuildOutputFileName(GetProvider(), parent, GetSelectedPreset() != null ? GetSelectedPreset().Extension : "", -1, true);
                     string folder = string.IsNullOrEmpty(item.OutputFolder) ? GetProvider().GetString(AlnoZa.AppFxApi.Defs.PN.OutputFolder.ToString()) : item.OutputFolder;
@@ -277,8 +277,8 @@ namespace RalveMex {
                     m_bShowOfferScreen = true;
                     processedItemCount++;
                     parent.State = DliItem.ItemState.Completed;
-                    PLNgJjiqoJ(parent);
-                    ixj6PjmXi(parent);
+                    StampDownloadDate(parent);
+                    ApplyConversionArtwork(parent);
                     QueueItem(parent);
                 }
             }

@@ -50,17 +50,7 @@ namespace RalveMex
         private DpiLayoutAdjuster valueStore { get { return preferences; } }
         private PresetCollection presets { get { return presetCollection; } }
         private PresetCollection pcAll { get { return presetCollection; } }
-        private PresetCollection rM6VabdO13 { get { return presetCollection; } }
         private PresetCollection categoryPresets { get { return presetCollection; } }
-        private PlaylistForm riehn9woLB { get { return playlistForm; } set { playlistForm = value; } }
-        private Button Bodj55LWob { get { return sessionButton; } }
-        private Label dogrCOqvNC { get { return footerLabel; } }
-        private WebBanner D1tVqbIowg { get { return webBanner; } }
-        private IconButton WWc0ipexR9 { get { return googlePlusButton; } }
-        private Label X5u0yhSfat { get { return infoLabel; } }
-        private ToolStripMenuItem i1SJEblunJ { get { return processSelectedMenuItem; } }
-        private ToolStripMenuItem Gecc1Hh2Xj { get { return menuPresets; } }
-        private Timer Tosa0nR0Jk { get { return startupTimer; } }
         private Timer BannerTimer { get { return bannerTimer; } }
         #endregion
 

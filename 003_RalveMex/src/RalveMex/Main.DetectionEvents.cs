@@ -61,7 +61,7 @@ namespace RalveMex
 					dliItem2.Title = dliItem3.Title;
 					dliItem2.User = dliItem3.User;
 					dliItem2.State = DliItem.ItemState.Ready;
-					DownloadUtilities.rUsycaQqwH(presetCollection.Presets, dliItemInfo.DefaultFormatForPlaylist, dliItem2, GetProvider().getBool(PreferenceKeys.PreferMP4.ToString()));
+					DownloadUtilities.ApplyDesiredVideoQuality(presetCollection.Presets, dliItemInfo.DefaultFormatForPlaylist, dliItem2, GetProvider().getBool(PreferenceKeys.PreferMP4.ToString()));
 					// The playlist's duration is reset to the total of the selected videos after
 					// each sub item.
 					dliItem.Duration = (int)dliItemInfo.SelectedVideosDuration;
@@ -94,7 +94,7 @@ namespace RalveMex
 					dliItem.YTArtworkPath = dliItem3.YTArtworkPath;
 				}
 				dliItemInfo.InfoDetectedSuccessfully = true;
-				DownloadUtilities.rUsycaQqwH(presetCollection.Presets, GetProvider().getInt(PN.DesiredVideoQuality.ToString()), dliItem, GetProvider().getBool(PreferenceKeys.PreferMP4.ToString()));
+				DownloadUtilities.ApplyDesiredVideoQuality(presetCollection.Presets, GetProvider().getInt(PN.DesiredVideoQuality.ToString()), dliItem, GetProvider().getBool(PreferenceKeys.PreferMP4.ToString()));
 				dliItemInfo.StreamDefs = (dliItem3.UserData as DliItemInfo).StreamDefs;
 				dliItemInfo.StreamDefs.Sort(streamDefComparer);
 				dliItemInfo.OutputFolder = GetProvider().getString(PN.OutputFolder.ToString());
@@ -195,7 +195,7 @@ namespace RalveMex
 			{
 				return;
 			}
-			if (spIvSB0RnvngdmJQYu(Bodj55LWob))
+			if (IsControlVisible(sessionButton))
 			{
 				return;
 			}
@@ -310,11 +310,11 @@ namespace RalveMex
 			dliItem.Duration = (int)obj.SelectedVideosDuration;
 			obj.ItemsReadyToDownload = true;
 			DownloadUtilities.UpdateEstimatedSize(dliItem, true);
-			if (lYPPABgyts(dliItem))
+			if (HasUnfinishedSubItems(dliItem))
 			{
 				return;
 			}
-			uWwPaGEhUt(dliItem);
+			AddNewCheckedItemToDl2View(dliItem);
 			if (!StatsReady)
 			{
 				return;

@@ -48,7 +48,7 @@ namespace RalveMex
             // dialog, so none of the site-specific handling below applies to them.
             if (errorCode >= VssErrCodes.WinInetErrorCodeBase)
             {
-                a68h1tIxf1(errorCode, item.Url);
+                ShowProxyErrorDialog(errorCode, item.Url);
                 return;
             }
             // errorCode falls back to 1 when no item info exists, so this branch is reached only
@@ -65,15 +65,15 @@ namespace RalveMex
             // A small set of UI cultures is mapped onto a single culture name for the site URL;
             // every other culture is used as it is.
             if (null != uiCultureName
-                && (uiCultureName == StringTable.Strings2.jnyy4PdsTv(14486)
-                    || uiCultureName == StringTable.Strings2.jnyy4PdsTv(14500)
-                    || uiCultureName == StringTable.Strings2.jnyy4PdsTv(14514)))
-                cultureName = StringTable.Strings2.jnyy4PdsTv(14528);
+                && (uiCultureName == StringTable.Strings2.Get(14486)
+                    || uiCultureName == StringTable.Strings2.Get(14500)
+                    || uiCultureName == StringTable.Strings2.Get(14514)))
+                cultureName = StringTable.Strings2.Get(14528);
             string siteUrl = LocaleUtils.FormatBrareniaStringWithCultureName(BrareniaUrls.CompanyWwwRootUrlLangTemplate, cultureName, false, 0);
             // The site root must end with a separator before the FAQ path is appended, or the two
             // parts would run together.
-            if (!siteUrl.EndsWith(StringTable.Strings2.jnyy4PdsTv(14542)))
-                siteUrl = siteUrl + StringTable.Strings2.jnyy4PdsTv(14548);
+            if (!siteUrl.EndsWith(StringTable.Strings2.Get(14542)))
+                siteUrl = siteUrl + StringTable.Strings2.Get(14548);
             string faqUrl = siteUrl + BrareniaUrls.FaqErrDldPart;
 
             // From here on errorCode is read, so when TryGetItemInfo failed these checks see its
@@ -89,13 +89,13 @@ namespace RalveMex
                 {
                     string url = item.Url;
                     if (NetUtils.OpenUrlInBrowser(url) != 0)
-                        Log.Error(StringTable.Strings2.jnyy4PdsTv(14554) + url + StringTable.Strings2.jnyy4PdsTv(14596));
+                        Log.Error(StringTable.Strings2.Get(14554) + url + StringTable.Strings2.Get(14596));
                 }
                 return;
             }
             if (errorCode == 3001u)
             {
-                if (O0UvZ5SCn())
+                if (PromptAndOpenBrowser())
                 {
                     pollTimer.Tag = item.Url;
                     // Starting the poll timer before removing the row keeps the URL in the timer's
@@ -136,7 +136,7 @@ namespace RalveMex
             // confirms with OK; ApplySettings then runs with a null event argument.
             if (errorCode == 2005u || (errorCode == 10003u && result == DialogResult.OK))
             {
-                gQtb3gGkf().SetNecessaryTab(OptionsForm.TabType.Output);
+                GetOptionsForm().SetNecessaryTab(OptionsForm.TabType.Output);
                 ApplySettings(this, null);
             }
         }
@@ -165,12 +165,12 @@ namespace RalveMex
                 }
                 item.VideoCount = subItems.Count;
                 item.CheckedVideoCount = numSelected;
-                tEVrBZGOi();
+                UpdateButtonStates();
             }
             // The form is disposed whatever the dialog returned, including the early returns
             // above, which exit before this line and so leave it alive.
-            riehn9woLB.Dispose();
-            riehn9woLB = null;
+            playlistForm.Dispose();
+            playlistForm = null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -191,7 +191,7 @@ namespace RalveMex
         void OnCancelClick(DliItem item, ulong error)
         {
             if (Log.IsDebugEnabled)
-                Log.Debug(StringTable.Strings2.jnyy4PdsTv(14624) + error);
+                Log.Debug(StringTable.Strings2.Get(14624) + error);
             CancelItem(item, false);
         }
 
@@ -214,8 +214,8 @@ namespace RalveMex
             {
                 // The playlist form is used only when it already exists; both branches read
                 // element zero and so need a non-empty selection.
-                if (null != riehn9woLB as PlaylistForm)
-                    ci = (((riehn9woLB as PlaylistForm).GetSelectedVideoItems()[0].UserData) as DliItemInfo).ConvItem;
+                if (null != playlistForm as PlaylistForm)
+                    ci = (((playlistForm as PlaylistForm).GetSelectedVideoItems()[0].UserData) as DliItemInfo).ConvItem;
                 else
                     ci = ((downloadView.SelectedItems[0].UserData) as DliItemInfo).ConvItem;
             }
@@ -232,7 +232,7 @@ namespace RalveMex
         void ApplyLanguage(string menuString)
         {
             if (Log.IsTraceEnabled)
-                Log.Trace(StringTable.Strings2.jnyy4PdsTv(14820) + menuString);
+                Log.Trace(StringTable.Strings2.Get(14820) + menuString);
             string currentCulture = Thread.CurrentThread.CurrentUICulture.Name;
             // Picking the culture already in use does nothing, which also avoids rewriting the
             // stored culture.
@@ -267,7 +267,7 @@ namespace RalveMex
                     continue;
                 // The category picks the format string, and the item's title fills its
                 // placeholder.
-                item.Text = string.Format(listItem.Category == MediaFormatHelper.PopularListCategory.LatestFunny ? Resources.CommonData.LatestFunnyVideos : listItem.Category == MediaFormatHelper.PopularListCategory.Latest ? Resources.CommonData.LatestVideos : StringTable.Strings2.jnyy4PdsTv(14878), listItem.Title);
+                item.Text = string.Format(listItem.Category == MediaFormatHelper.PopularListCategory.LatestFunny ? Resources.CommonData.LatestFunnyVideos : listItem.Category == MediaFormatHelper.PopularListCategory.Latest ? Resources.CommonData.LatestVideos : StringTable.Strings2.Get(14878), listItem.Title);
             }
         }
     }

@@ -42,7 +42,7 @@ namespace RalveMex
             // the extender sees the values already in effect.
             ApplyConversionSettings();
             appExtender.Init(Log, this, locMgr, GetProvider(), propman, appRegKey);
-            appExtender.DoAction(Defs.ACT.ModifyForm, this, rM6VabdO13, null, null);
+            appExtender.DoAction(Defs.ACT.ModifyForm, this, presetCollection, null, null);
             if (Log.IsDebugEnabled)
                 Log.Debug(NativeInterop.GetResourceString(5016));
         }

@@ -84,11 +84,11 @@ namespace RalveMex
         private readonly Comparison<VssHelpers.StreamDef> streamDefComparer = new StreamSorting.StreamDefComparer().Compare;
         private VideoDownloadHelper PrimaryHelper;
         private VideoDownloadHelper SecondaryHelper;
-        private PlaylistDownloadHelper mh5hEGlswg;
-        private PlaylistDownloadHelper Nj6h28CF4c;
+        private PlaylistDownloadHelper playlistDetectHelper;
+        private PlaylistDownloadHelper playlistDownloadHelper;
         private PlaylistParser playlistParser;
         private MediaConverter converter;
-        private MediaConverter dj3h95Sy4F;
+        private MediaConverter conversionHelper;
         private IAppExtender appExtender;
         private StatMgr statManager;
         private WebBanner webBanner;
@@ -151,7 +151,7 @@ namespace RalveMex
         private readonly object savedState2 = new object();
         private readonly object artworkSource = new object();
         private readonly object PlaylistLock = new object();
-        private readonly object y3scoj36lH = new object();
+        private readonly object subItemViewLock = new object();
         #endregion
 
         #region State
@@ -186,7 +186,7 @@ namespace RalveMex
         private int nextOutputFileIndex = 1;
         private int fileNameIndex = 1;
         private static int logSequence;
-        private int NLMcist9E4;
+        private int extraLogRecordNumber;
         private SettingsMode StoredSettings;
         private ProcessingMode processingMode;
         private BrowserType currentBrowserType;

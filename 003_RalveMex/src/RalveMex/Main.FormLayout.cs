@@ -35,7 +35,7 @@ namespace RalveMex
 
             backgroundThread = new Thread(new ParameterizedThreadStart (CheckForUpdates));
             backgroundThread.IsBackground = true;
-            Tosa0nR0Jk.Start();
+            startupTimer.Start();
 
             AlnoZa.Utils.BrowserHelper.SetLogger(Log);
 
@@ -51,7 +51,7 @@ namespace RalveMex
                 CheckedMessageBox w = new CheckedMessageBox(this);
 
                 w.Show(Properties.Resources.MsgVideo3rdPartyWarning,
-                        Properties.Resources.UpdateWarning.Replace(StringTable.Strings2.jnyy4PdsTv(11884), StringTable.Strings2.jnyy4PdsTv(11892)),
+                        Properties.Resources.UpdateWarning.Replace(StringTable.Strings2.Get(11884), StringTable.Strings2.Get(11892)),
                         Properties.Resources.DontShowThisMessageAgain, ref bDontShow3rdPartyWarning,
                         CheckedMessageBox.BtnsMode.SingleBtn);
 
@@ -77,7 +77,7 @@ namespace RalveMex
                 }
 
                 ((IPropsSaveToHelper)this.GetProvider()).AddStorableValue(PrefNames.HistoryFormLocation.ToString(),
-                    String.Format(StringTable.Strings2.jnyy4PdsTv(11898), this.Left + 50, this.Top + 120));
+                    String.Format(StringTable.Strings2.Get(11898), this.Left + 50, this.Top + 120));
             }
             catch
             {
@@ -102,7 +102,7 @@ namespace RalveMex
 
             if (isFnvd)
             {
-                copyrightLink.Text = StringTable.Strings2.jnyy4PdsTv(11916);
+                copyrightLink.Text = StringTable.Strings2.Get(11916);
             }
             copyrightLink.Visible = !isDefault && !isFig;
             supportLinkLabel.Visible = isDefault;
@@ -114,9 +114,9 @@ namespace RalveMex
                 contentPanel.Height = copyrightLink.Top + copyrightLink.Height + 20;
             }
 
-            if (isFig && locMgr.CurrentCulture == StringTable.Strings2.jnyy4PdsTv(11950))
+            if (isFig && locMgr.CurrentCulture == StringTable.Strings2.Get(11950))
             {
-                statusLabel.Text = statusLabel.Text.Replace(StringTable.Strings2.jnyy4PdsTv(11964), StringTable.Strings2.jnyy4PdsTv(11974));
+                statusLabel.Text = statusLabel.Text.Replace(StringTable.Strings2.Get(11964), StringTable.Strings2.Get(11974));
             }
         }
 
@@ -124,14 +124,14 @@ namespace RalveMex
         {
             if (Log.IsTraceEnabled)
             {
-                Log.Trace(StringTable.Strings2.jnyy4PdsTv(11986));
+                Log.Trace(StringTable.Strings2.Get(11986));
             }
 
             downloadView.NotifyParentEvent(Dl2View.ParentEvent.Activated);
 
             appExtender.DoAction(Defs.ACT.OnShown, this, null, null, null);
 
-            lF1N0SOi5e();
+            InitializeFromCommandLine();
 
             // The account prompt appears only on the first run after installation, and only when
             // the preference asks for it.

@@ -164,7 +164,7 @@ namespace RalveMex
 				return;
 			}
 
-			if (CheckControlState(Bodj55LWob))
+			if (CheckControlState(sessionButton))
 				return;
 
 			// Values outside (0, 100] are dropped, so zero or negative progress never resets a

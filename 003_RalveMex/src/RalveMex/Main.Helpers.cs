@@ -44,21 +44,11 @@ namespace RalveMex
         private string GetItunesWarningMessage() { return (string)GetUnsupportedFilesMessage(); }
         private string GetItunesWarningCheckText() { return (string)GetDontAskAgainEnableText(); }
         private static string Str(string key) { return key; }
-        private object C8axxFQIYbUfHrZnM3I() { return GetConnectionErrorText(); }
-        private object Yjv8FuQ5XhN594D2o4P() { return GetCantFindTagsText(); }
-        private string xg9bG1g1dMObIcmnR5p() { return GetInformationText(); }
-        private object w9SBq4LvuRKrWBuAjZV() { return GetTooManyVideosMessage(); }
-        private object mB0CDNL41s76opgkoMG() { return GetChooseVideosPrompt(); }
-        private object da702rLCPlZSexEUvc6() { return GetUseCookiesNotice(); }
-        private object o0apTgg7olaNyi8DlJi() { return GetNoVideoToDownloadMessage(); }
-        private object fBr5OoLkLc4BwpEeiSJ() { return GetUrlNotSupportedMessage(); }
-        private object zmg4eDLuT5yYU1lLQR1() { return GetNotEnoughSpaceMessage(); }
 
         /// <summary>The text of an error code, empty when the code has none.</summary>
         private static string ConvertNativeUInt(uint code) { return DownloadUtilities.GetErrorMessage(code); }
         private static string GetErrorStringMessage(uint code) { return DownloadUtilities.GetErrorMessage(code); }
         private static string GetErrorMessage(uint code) { return DownloadUtilities.GetErrorMessage(code); }
-        private static object nhjCnegyXFJIXymc5ty(uint code) { return DownloadUtilities.GetErrorMessage(code); }
         #endregion
 
         #region String and formatting helpers
@@ -70,20 +60,16 @@ namespace RalveMex
         private static object ConcatTwoStrings(object first, object second) { return (string)first + (string)second; }
         private static object ConcatThreeStrings(object first, object second, object third) { return (string)first + (string)second + (string)third; }
         private static string ComposeText(object text, string oldValue, string newValue) { return ((string)text).Replace(oldValue, newValue); }
-        private static object fnDfGhVp55RHYE50bd(object text, string oldValue, string newValue) { return ((string)text).Replace(oldValue, newValue); }
-        private static string NRMA52gpCKtCpfkCWYH(object format, object first, object second) { return string.Format((string)format, first, second); }
+        private static object ReplaceInText(object text, string oldValue, string newValue) { return ((string)text).Replace(oldValue, newValue); }
         private static bool ContainsText(object text, object value) { return ((string)text).Contains((string)value); }
         private static bool IsNullOrEmptyText(object text) { return string.IsNullOrEmpty((string)text); }
-        private static bool WYqIYgtbYxaT6EnwW9H(object first, object second) { return string.Equals((string)first, (string)second, StringComparison.OrdinalIgnoreCase); }
-        private static object xsNQkCyfDVefdGxFK0(Exception e) { return e.Message; }
+        private static bool EqualsIgnoringCase(object first, object second) { return string.Equals((string)first, (string)second, StringComparison.OrdinalIgnoreCase); }
         private static void AppendFormattedText(StringBuilder sb, string format, object arg) { sb.AppendFormat(format, arg); }
         private static void SetStringBuilderLength(StringBuilder sb, int length) { sb.Length = length; }
         private static void SetStringBuilderCapacity(StringBuilder sb, int capacity) { sb.Capacity = capacity; }
         private static int GetItemCount<T>(ICollection<T> items) { return items.Count; }
         private static int GetDliCollectionCount(ICollection<DliItem> items) { return items.Count; }
-        private static object aX2v1KLciuCVLBYE1A6(ulong size, bool isEstimate) { return SysUtils.GetSizeString(size, isEstimate); }
-        private static object wPNLyJLPTRJL2svwV0J(string folder) { return Path.GetPathRoot(folder); }
-        private static object lKmmYhg4r5svgx4bKcB(string fileName, string folder) { return Path.Combine(folder, fileName); }
+        private static object CombineFileAndFolder(string fileName, string folder) { return Path.Combine(folder, fileName); }
         private static TimeSpan CalcTime(DateTime now, DateTime start) { return now - start; }
         private static object GetCurrentAssembly() { return Assembly.GetExecutingAssembly(); }
         private static object GetAssemblyName(object assembly) { return ((Assembly)assembly).GetName(); }
@@ -120,17 +106,15 @@ namespace RalveMex
         private static bool IsFormReady(Form form) { return !form.IsDisposed && form.Visible; }
         private static bool IsControlActive(Control control) { return control.Visible && control.Enabled; }
         private static bool CheckControlState(Control control) { return control.Visible; }
-        private static bool spIvSB0RnvngdmJQYu(Control control) { return control.Visible; }
-        private static bool LDl0ejtAjXNyoxcQKxa(Form form) { return form.Visible; }
+        private static bool IsFormVisible(Form form) { return form.Visible; }
         private static void SetLabelFlag(Label label, bool value) { label.AutoSize = value; }
         private static void SetToolStripItemEnabled(ToolStripItem item, bool enabled) { item.Enabled = enabled; }
         private static void AddClickHandler(ToolStripItem item, EventHandler handler) { item.Click += handler; }
         private static ToolStripItemCollection GetMenuItems(ToolStrip menu) { return menu.Items; }
         private static void SetMenuItemTag(ToolStripItem item, object tag) { item.Tag = tag; }
         private static object GetMenuItemTag(ToolStripItem item) { return item.Tag; }
-        private static void JxuYabTw3B75PhPCdjq(PictureBox pictureBox, string url) { pictureBox.Load(url); }
-        private static void MGWm4vLVyJKQv5uxUes(Form form) { form.Close(); }
-        private static void l2RYMiLRKQIbgXlEITI() { GC.Collect(); }
+        private static void LoadPictureFromUrl(PictureBox pictureBox, string url) { pictureBox.Load(url); }
+        private static void CloseWindow(Form form) { form.Close(); }
         private static void UpdateTimerState(System.Windows.Forms.Timer timer) { timer.Start(); }
         private static bool IsUserActionUpdateCheck(Main main) { return main.updateChecker.UserRequested; }
 
@@ -140,9 +124,6 @@ namespace RalveMex
             control.Dock = DockStyle.Fill;
         }
 
-        private DialogResult B5JdmsQjaPCsvmfASJt(object owner, object text, object caption) { return ShowMessageBoxWithOwner(owner, text, caption); }
-        private TagsFormAdvanced qG2kj0O49() { return GetAdvancedTagsForm(); }
-        private OptionsForm gQtb3gGkf() { return GetOptionsForm(); }
 
         private HistoryForm GetHistoryForm() { return EnsureHistory(); }
 
@@ -155,15 +136,11 @@ namespace RalveMex
         }
 
         /// <summary>Tells the user about a problem with a link.</summary>
-        private void yRuKh7LoMNrFwcrAkpd(object text)
+        private void ShowLinkProblem(object text)
         {
             MessageBox.Show(this, (string)text, (string)GetInformationText(), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
 
-        private void ej3g151Ymu(string line)
-        {
-            ShowMessage(line);
-        }
 
         private void ShowUpdateAccessDenied()
         {
@@ -193,7 +170,6 @@ namespace RalveMex
         private static void SetItemError(DliItem item, uint code, object message) { DownloadUtilities.SetItemErrorStatus(item, code, message); }
         private static void setStatus(DliItem item, uint code, object message) { DownloadUtilities.SetItemErrorStatus(item, code, message); }
         private static void ShowItemError(DliItem item, uint code, object message) { DownloadUtilities.SetItemErrorStatus(item, code, message); }
-        private static void yuliCvgAjAHuEp8raYu(DliItem item, uint code, object message) { DownloadUtilities.SetItemErrorStatus(item, code, message); }
         private static bool IsNativeFlagSet(DliItem item) { return DownloadUtilities.IsItemActive(item); }
 
         private void UpdateItem(DliItem item) { UpdateItemState(item); }
@@ -202,13 +178,8 @@ namespace RalveMex
         private void RefreshItem(DliItem item) { downloadView.Refresh(); }
         private void UpdateParentItem(DliItem item) { UpdateItemState(item); }
         private void FinalizeConvertedItem(DliItem item) { StampDownloadDate(item); }
-        private void PLNgJjiqoJ(DliItem item) { StampDownloadDate(item); }
-        private void ixj6PjmXi(DliItem item) { ApplyConversionArtwork(item); }
         private void FinishItem(DliItem item) { AddNewCheckedItemToDl2View(item); }
         private void ProcessDownloadedItem(DliItem item) { AddNewCheckedItemToDl2View(item); }
-        private void uWwPaGEhUt(DliItem item) { AddNewCheckedItemToDl2View(item); }
-        private bool lYPPABgyts(DliItem item) { return HasUnfinishedSubItems(item); }
-        private void cAQNp2Rjgw(DliItem item) { AddItemToQueue(item); }
         private void ProcessSubtitles(DliItem item) { Download(item); }
         private void ReleaseItem(DliItem item) { ResetHelperState(item); }
         private void _ItemRemovedHandler(DliItem item) { DisposeNativeResource(item); }
@@ -238,19 +209,12 @@ namespace RalveMex
         #endregion
 
         #region Helpers, queues and the list store
-        private PlaylistDownloadHelper AcdgWkZY4J() { return GetPlaylistDetectHelper(); }
         private PlaylistDownloadHelper GetDownloadHelper() { return GetPlaylistDownloadHelper(); }
         private PlaylistDownloadHelper GetDownloader() { return GetPlaylistDownloadHelper(); }
         private AlnoZa.VideoUtils.MediaConverter GetConversionHelper() { return GetConverter(); }
-        private PlaylistParser LBJguPtR2m() { return GetPlaylistParser(); }
-        private int BxvPU550O() { return GetConnectionCount(); }
-        private bool dARgdHXCDT() { return IsProgramSupported(); }
-        private bool X2nQFSL6hx4nqF1coYq(AlnoZa.dlhpr_extern.UrlType urlType) { return IsUrlSupported(urlType); }
-        private void MTANWG6UVC() { StartQueueWorker(); }
         private void ReDownloadFailed(bool autoRetry) { RetryFailedDownloads(autoRetry); }
         private void ResetDownloadState() { ResetWorker(downloadQueue); }
-        private void CancelExtract(ulong id) { AcdgWkZY4J().RemoveAllTasks(); }
-        private void a68h1tIxf1(uint code, string url) { ShowProxyErrorDialog(code, url); }
+        private void CancelExtract(ulong id) { GetPlaylistDetectHelper().RemoveAllTasks(); }
 
         private static bool IsStateReady(object path) { return File.Exists((string)path); }
         private static void ResetQueueState(DownloadListStorage.DownloadListStore store) { store.Stop(); }
@@ -288,7 +252,6 @@ namespace RalveMex
 
         /// <summary>Whether the native helper takes the link (it takes links up to 2048 characters).</summary>
         private static bool CheckNativeState(string url) { return url.Length <= 2048; }
-        private static bool qM1wl5LLjbPoGLPwIyy(string url) { return CheckNativeState(url); }
 
         private void SavePopularList(IList<MediaFormatHelper.PopularListItem> list)
         {
@@ -300,9 +263,7 @@ namespace RalveMex
         #region Window state and layout
         private void UpdateControlsState() { UpdateEmptyListView(); }
         private void gaYyRnith() { UpdateEmptyListView(); }
-        private void UvLRYp975() { UpdateEmptyState(); }
         private void poNdDhtOu() { UpdateStartEnabled(); }
-        private void tEVrBZGOi() { UpdateButtonStates(); }
         private void RefreshView() { UpdateButtonStates(); }
         private void UpdateButtons() { UpdateButtonStates(); }
         private void UpdateItemList() { UpdateEmptyState(); }
@@ -355,10 +316,6 @@ namespace RalveMex
             RefreshPresetChecks(this, EventArgs.Empty);
         }
 
-        private void lF1N0SOi5e()
-        {
-            InitializeFromCommandLine();
-        }
 
         /// <summary>The folder the downloads go to.</summary>
         private string getOutputFolder() { return GetProvider().getString(Defs.PN.OutputFolder.ToString()); }
@@ -378,7 +335,6 @@ namespace RalveMex
         private void RefreshTroubleshooter() { ApplyProxySettings(); }
         private void LaunchTroubleshooter() { RunTroubleshooter(this, EventArgs.Empty); }
         private bool IsCaptchaSupported() { return PromptAndOpenBrowser(); }
-        private bool O0UvZ5SCn() { return PromptAndOpenBrowser(); }
 
         /// <summary>Puts a conversion of the second window version in the converter's queue.</summary>
         private void ConvertItem(ConversionItem item)
@@ -476,11 +432,8 @@ namespace RalveMex
             return ActivateOnServer(data);
         }
 
-        private void ws3grxeObj() { ApplySelectedPresetToConverter(); }
-        private void awWhsicKDs(int urlType) { ReportMediaItemAdded(urlType); }
         private void PrepareForExit() { StopDownloading(); }
         private void PrepareShutdown() { StopDownloading(); }
-        private void RlwNrhA6dW() { StopDownloading(); }
         private void ApplyItemTags() { ApplyTagsToItems(); }
         private void PrepareTagsEditing() { ApplyTagsToItems(); }
 

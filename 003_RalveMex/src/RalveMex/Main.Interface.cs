@@ -232,7 +232,7 @@ namespace RalveMex
 
             // Combo entry i shows preset i + 1, so preset 0 never appears in the list. For
             // example, index 0 draws Presets[1].
-            st = String.Format("{0}/{1}", rM6VabdO13.Presets[e.Index + 1].Category, rM6VabdO13.Presets[e.Index + 1].Name);
+            st = String.Format("{0}/{1}", presetCollection.Presets[e.Index + 1].Category, presetCollection.Presets[e.Index + 1].Name);
             e.Graphics.FillRectangle(new SolidBrush(e.BackColor), e.Bounds);
             e.Graphics.DrawString(st, this.Font, new SolidBrush(Color.Black), e.Bounds);
             e.DrawFocusRectangle();
@@ -369,10 +369,10 @@ namespace RalveMex
             }
             else
             {
-                appExtender.DoAction(ACT.OnPresetChanged, this, rM6VabdO13, null, null);
+                appExtender.DoAction(ACT.OnPresetChanged, this, presetCollection, null, null);
             }
 
-            actionButton.Location = Bodj55LWob.Location;
+            actionButton.Location = sessionButton.Location;
 
             ResourceManager res = new ResourceManager("AppFrameworkResources.Resources",
                 typeof(CommonData).Assembly);

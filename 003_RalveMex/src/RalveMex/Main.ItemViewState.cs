@@ -24,7 +24,7 @@ namespace RalveMex
         {
             // The lock object is named only by an opaque field; any other code touching SubItems
             // or the view should take the same lock or removal can interleave with it.
-            object syncRoot = y3scoj36lH;
+            object syncRoot = subItemViewLock;
             Monitor.Enter(syncRoot);
             try
             {

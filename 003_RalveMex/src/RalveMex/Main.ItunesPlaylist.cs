@@ -38,15 +38,15 @@ using System.Windows.Forms;
                     int duration = item.Duration;
                     // The record counter is only advanced when a record is formatted, so numbering
                     // skips items that have no info.
-                    string record = string.Format(StringTable.Strings2.jnyy4PdsTv(4190),
-                        ++NLMcist9E4,
+                    string record = string.Format(StringTable.Strings2.Get(4190),
+                        ++extraLogRecordNumber,
                         info.StartDownloadTime,
                         (int)seconds,
                         duration,
                         info.GetSelectedFormat().Size / 1024ul,
                         memoryKb,
-                        StringTable.Strings2.jnyy4PdsTv(4276) + item.Title + StringTable.Strings2.jnyy4PdsTv(4282),
-                        StringTable.Strings2.jnyy4PdsTv(4288) + item.Url + StringTable.Strings2.jnyy4PdsTv(4294));
+                        StringTable.Strings2.Get(4276) + item.Title + StringTable.Strings2.Get(4282),
+                        StringTable.Strings2.Get(4288) + item.Url + StringTable.Strings2.Get(4294));
                     // Any failure while writing to the log is swallowed, so extra logging can
                     // never break the completion flow.
                     File.AppendAllText(LogFilePath, record);
@@ -60,20 +60,20 @@ using System.Windows.Forms;
         /// <summary>Queues the item and, once all items are finished, passes completed files to iTunes</summary>
         private void ExportToItunes(ulong itemId)
         {
-            Log.Debug(StringTable.Strings2.jnyy4PdsTv(4300));
+            Log.Debug(StringTable.Strings2.Get(4300));
             m_bShowOfferScreen = true;
             if (Log.IsDebugEnabled)
-                Log.Debug(StringTable.Strings2.jnyy4PdsTv(4350) + itemId);
+                Log.Debug(StringTable.Strings2.Get(4350) + itemId);
 
             DliItem item;
             if (!TryFindItemById(itemId, out item))
                 return;
 
             QueueItem(item);
-            Log.Debug(StringTable.Strings2.jnyy4PdsTv(4416) + iTunesHelper.IsITtunesInstalled.ToString());
-            Log.Debug(StringTable.Strings2.jnyy4PdsTv(4458) + GetProvider().GetBool(FEF.PN.CreateITunesPlaylist.ToString()));
+            Log.Debug(StringTable.Strings2.Get(4416) + iTunesHelper.IsITtunesInstalled.ToString());
+            Log.Debug(StringTable.Strings2.Get(4458) + GetProvider().GetBool(FEF.PN.CreateITunesPlaylist.ToString()));
             bool allFinished = AreAllItemsFinished();
-            Log.Debug(StringTable.Strings2.jnyy4PdsTv(4538) + allFinished.ToString());
+            Log.Debug(StringTable.Strings2.Get(4538) + allFinished.ToString());
 
             // The warning and iTunes export run only once the last item has finished; an earlier
             // call only queues the item.
@@ -97,7 +97,7 @@ using System.Windows.Forms;
         private void SavePlaylist()
         {
             if (Log.IsDebugEnabled)
-                Log.Debug(StringTable.Strings2.jnyy4PdsTv(4572));
+                Log.Debug(StringTable.Strings2.Get(4572));
 
             Playlist = new M3U();
             foreach (DliItem item in downloadView.Items)
@@ -148,7 +148,7 @@ using System.Windows.Forms;
         private void ShowItunesWarning()
         {
             if (Log.IsDebugEnabled)
-                Log.Debug(StringTable.Strings2.jnyy4PdsTv(4622));
+                Log.Debug(StringTable.Strings2.Get(4622));
 
             IList<string> fileNames = new List<string>();
             bool hasUnsupportedFiles = CollectItunesFiles(fileNames);
@@ -169,7 +169,7 @@ using System.Windows.Forms;
             CheckedMessageBox messageBox = new CheckedMessageBox(this);
             bool doNotAskAgain = false;
             messageBox.Show(GetItunesWarningTitle(),
-                GetItunesWarningMessage().Replace(StringTable.Strings2.jnyy4PdsTv(4712), StringTable.Strings2.jnyy4PdsTv(4720)),
+                GetItunesWarningMessage().Replace(StringTable.Strings2.Get(4712), StringTable.Strings2.Get(4720)),
                 GetItunesWarningCheckText(),
                 ref doNotAskAgain,
                 CheckedMessageBox.BtnsMode.SingleBtn);
@@ -184,8 +184,8 @@ using System.Windows.Forms;
             try
             {
                 IList<string> fileNames = state as IList<string>;
-                StringBuilder playlistName = new StringBuilder(StringTable.Strings2.jnyy4PdsTv(4726));
-                playlistName.AppendFormat(StringTable.Strings2.jnyy4PdsTv(4748), DateTime.Now.ToShortDateString());
+                StringBuilder playlistName = new StringBuilder(StringTable.Strings2.Get(4726));
+                playlistName.AppendFormat(StringTable.Strings2.Get(4748), DateTime.Now.ToShortDateString());
                 // An empty or missing list creates no iTunes playlist.
                 if (fileNames != null && fileNames.Count > 0)
                 {
@@ -199,7 +199,7 @@ using System.Windows.Forms;
             }
             catch (Exception ex)
             {
-                Log.Debug(StringTable.Strings2.jnyy4PdsTv(4760) + ex.ToString());
+                Log.Debug(StringTable.Strings2.Get(4760) + ex.ToString());
             }
         }
 
@@ -247,10 +247,10 @@ using System.Windows.Forms;
             if (result != DialogResult.OK)
                 return;
 
-            Log.Debug(StringTable.Strings2.jnyy4PdsTv(4908));
+            Log.Debug(StringTable.Strings2.Get(4908));
             // This runs before the shutdown request and the application exit, so it completes
             // while the application is still running.
-            RlwNrhA6dW();
+            StopDownloading();
             // Application.Exit follows so the process closes its windows instead of waiting for
             // the system to end it.
             Functions.Shutdown(false, true);

@@ -89,7 +89,7 @@ namespace RalveMex
             // The selection is refreshed first, so the enabled flags below reflect the selection
             // as it is now.
             RefreshSelection();
-            i1SJEblunJ.Enabled = AnyItemFinished();
+            processSelectedMenuItem.Enabled = AnyItemFinished();
             editMenuItem.Enabled = (downloadView.SelectedItems.Count > 0);
             queueMenuItem2.Enabled = downloadQueue.HasQueuedItems;
             historyMenuItem.Enabled = downloadQueue.HasHistory;

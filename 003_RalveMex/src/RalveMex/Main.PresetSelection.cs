@@ -279,7 +279,7 @@ namespace RalveMex
             contentPanel.Visible = downloadView.Items.Count == 0 && IsFreeAppIndication(this) && !premiumSubscription.Visible;
             UpdateProgramUi();
             LayoutControls2();
-            X5u0yhSfat.Visible = downloadView.Items.Count == 0 && IsFreeAppIndication(this);
+            infoLabel.Visible = downloadView.Items.Count == 0 && IsFreeAppIndication(this);
         }
 
         private IMediaTagsWriter CreateMediaTagsWriter()

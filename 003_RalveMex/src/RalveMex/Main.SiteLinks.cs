@@ -30,7 +30,7 @@ namespace RalveMex
 			string url = LocaleUtils.FormatDvsStringWithCultureName(DvsUrls.TwitterRedirectUrlTemplate, true, 0);
 			if (NetUtils.OpenUrlInBrowser(url) != 0)
 			{
-				Log.Error(String.Format(StringTable.Strings2.jnyy4PdsTv(12784), url, StringTable.Strings2.jnyy4PdsTv(12826)));
+				Log.Error(String.Format(StringTable.Strings2.Get(12784), url, StringTable.Strings2.Get(12826)));
 			}
 		}
 
@@ -40,7 +40,7 @@ namespace RalveMex
 			string url = LocaleUtils.FormatDvsStringWithCultureName(DvsUrls.FacebookRedirectUrlTemplate, true, 0);
 			if (NetUtils.OpenUrlInBrowser(url) != 0)
 			{
-				Log.Error(String.Format(StringTable.Strings2.jnyy4PdsTv(12854), url, StringTable.Strings2.jnyy4PdsTv(12896)));
+				Log.Error(String.Format(StringTable.Strings2.Get(12854), url, StringTable.Strings2.Get(12896)));
 			}
 		}
 
@@ -50,7 +50,7 @@ namespace RalveMex
 			string url = LocaleUtils.FormatDvsStringWithCultureName(DvsUrls.GooglePlusRedirectUrlTemplate, true, 0);
 			if (NetUtils.OpenUrlInBrowser(url) != 0)
 			{
-				Log.Error(String.Format(StringTable.Strings2.jnyy4PdsTv(12924), url, StringTable.Strings2.jnyy4PdsTv(12966)));
+				Log.Error(String.Format(StringTable.Strings2.Get(12924), url, StringTable.Strings2.Get(12966)));
 			}
 		}
 
@@ -60,7 +60,7 @@ namespace RalveMex
 			string url = DvsUrls.DonateUrl;
 			if (NetUtils.OpenUrlInBrowser(url) != 0)
 			{
-				Log.Error(String.Format(StringTable.Strings2.jnyy4PdsTv(12994), url, StringTable.Strings2.jnyy4PdsTv(13036)));
+				Log.Error(String.Format(StringTable.Strings2.Get(12994), url, StringTable.Strings2.Get(13036)));
 			}
 		}
 
@@ -82,7 +82,7 @@ namespace RalveMex
 			string url = (string) SharedTables.PrimaryHost;
 			if (NetUtils.OpenUrlInBrowser(url) != 0)
 			{
-				Log.Error(String.Format(StringTable.Strings2.jnyy4PdsTv(13064), url, StringTable.Strings2.jnyy4PdsTv(13106)));
+				Log.Error(String.Format(StringTable.Strings2.Get(13064), url, StringTable.Strings2.Get(13106)));
 			}
 		}
 
@@ -92,7 +92,7 @@ namespace RalveMex
 			string url = (string) SharedTables.SecondaryHost;
 			if (NetUtils.OpenUrlInBrowser(url) != 0)
 			{
-				Log.Error(String.Format(StringTable.Strings2.jnyy4PdsTv(13134), url, StringTable.Strings2.jnyy4PdsTv(13176)));
+				Log.Error(String.Format(StringTable.Strings2.Get(13134), url, StringTable.Strings2.Get(13176)));
 			}
 		}
 
@@ -104,7 +104,7 @@ namespace RalveMex
 				return;
 
 			if (Log.IsDebugEnabled)
-				Log.Debug(StringTable.Strings2.jnyy4PdsTv(13204));
+				Log.Debug(StringTable.Strings2.Get(13204));
 
 			// With no selection (-1) the first preset is used.
 			int prefered = presetComboBox.SelectedIndex > -1 ? presetComboBox.SelectedIndex : 0;
@@ -120,12 +120,12 @@ namespace RalveMex
 				}
 			}
 
-			ws3grxeObj();
+			ApplySelectedPresetToConverter();
 
 			// The chosen index is stored and the conversion flag is recomputed, then the estimated
 			// output size is pushed to the extender.
 			GetProvider().Set(PN.LastPresetIndex.ToString(), prefered);
-			GetProvider().Set(PrefNames.ConversionNeeded.ToString(), dARgdHXCDT());
+			GetProvider().Set(PrefNames.ConversionNeeded.ToString(), IsProgramSupported());
 
 			appExtender.DoAction(ACT.UpdateSize, this, EstimateOutputSizeMb(), null, null);
 		}
@@ -135,10 +135,10 @@ namespace RalveMex
 		{
 			// The item is built from fixed tag strings with an empty path and no track set; the
 			// object is not kept.
-			ConversionInfo info = new ConversionInfo(new TagsInfo(StringTable.Strings2.jnyy4PdsTv(13280), "", 1, StringTable.Strings2.jnyy4PdsTv(13292), "", "", ""));
-			info.Artist = StringTable.Strings2.jnyy4PdsTv(13306);
+			ConversionInfo info = new ConversionInfo(new TagsInfo(StringTable.Strings2.Get(13280), "", 1, StringTable.Strings2.Get(13292), "", "", ""));
+			info.Artist = StringTable.Strings2.Get(13306);
 
-			new ConversionItem("", StringTable.Strings2.jnyy4PdsTv(13326), info, (TrackSet) null);
+			new ConversionItem("", StringTable.Strings2.Get(13326), info, (TrackSet) null);
 		}
 
 		#endregion event handlers

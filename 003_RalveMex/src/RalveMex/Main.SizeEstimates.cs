@@ -23,7 +23,7 @@ namespace RalveMex
     out DliItem item)
     {
      if (Log.IsDebugEnabled)
-      Log.Debug(jnyy4PdsTv(7694));
+      Log.Debug(Get(7694));
      item = null;
      foreach (DliItem dliItem in (IEnumerable) downloadView.Items)
      {
@@ -135,7 +135,7 @@ namespace RalveMex
      if (itemInfo.CheckedSubItems.Count != 0)
       return true;
      if (useAdvancedItemInfo)
-      MessageBoxEx.Show((IWin32Window) this, string.Format(jnyy4PdsTv(7842), Application.ProductName, Application.ProductVersion), MessageText, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+      MessageBoxEx.Show((IWin32Window) this, string.Format(Get(7842), Application.ProductName, Application.ProductVersion), MessageText, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
      return false;
     }
     

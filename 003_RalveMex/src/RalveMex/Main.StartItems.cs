@@ -26,7 +26,7 @@ namespace RalveMex
         /// </summary>
         private void ProcessItems(DliItem e)
         {
-            Log.Info(StringTable.Strings2.jnyy4PdsTv(10358));
+            Log.Info(StringTable.Strings2.Get(10358));
 
             if (bAuthRequired)
             {
@@ -38,7 +38,7 @@ namespace RalveMex
                 UpdateProxySettings();
             }
 
-            LogItemDetails(StringTable.Strings2.jnyy4PdsTv(10396), e);
+            LogItemDetails(StringTable.Strings2.Get(10396), e);
             LogCurrentPreset();
 
             List<DliItem> itemsToQueue = new List<DliItem>();
@@ -87,8 +87,8 @@ namespace RalveMex
                         MessageBox.Show(
                             string.Format(
                                 AlnoZa.YouTubeResources.Strings.NotEnoughDiskSpace.Replace(
-                                    StringTable.Strings2.jnyy4PdsTv(10416),
-                                    StringTable.Strings2.jnyy4PdsTv(10424)),
+                                    StringTable.Strings2.Get(10416),
+                                    StringTable.Strings2.Get(10424)),
                                 SysUtils.GetSizeString(requiredSpace, false),
                                 Path.GetPathRoot(GetOutputFolder())),
                             Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -117,20 +117,20 @@ namespace RalveMex
             if (!buttonWasVisible)
             {
                 int result = SysUtils.DeactivateSystemSleep();
-                Log.Debug(StringTable.Strings2.jnyy4PdsTv(10430) + result);
+                Log.Debug(StringTable.Strings2.Get(10430) + result);
             }
 
             buttonWasVisible = true;
             UpdateControls();
             RefreshView();
-            Log.Debug(StringTable.Strings2.jnyy4PdsTv(10498));
+            Log.Debug(StringTable.Strings2.Get(10498));
         }
 
         private void QueueItem(DliItem e, bool startNow = false)
         {
             if (e.IsMultiItem)
             {
-                dlhpr.setProperty(StringTable.Strings2.jnyy4PdsTv(10536),
+                dlhpr.setProperty(StringTable.Strings2.Get(10536),
                     presets.Presets[GetProvider().GetInt(AlnoZa.AppFxApi.Defs.PN.DesiredVideoQuality.ToString())].Quality.ToString());
             }
 
@@ -252,10 +252,10 @@ namespace RalveMex
         {
             if (Log.IsDebugEnabled)
             {
-                Log.Debug(StringTable.Strings2.jnyy4PdsTv(10584));
+                Log.Debug(StringTable.Strings2.Get(10584));
             }
 
-            LogItemDetails(StringTable.Strings2.jnyy4PdsTv(10614), e);
+            LogItemDetails(StringTable.Strings2.Get(10614), e);
 
             if (e != null)
             {
@@ -342,12 +342,12 @@ namespace RalveMex
             if (!buttonWasVisible)
             {
                 int result = SysUtils.ActivateSystemSleep();
-                Log.Debug(StringTable.Strings2.jnyy4PdsTv(10626) + result);
+                Log.Debug(StringTable.Strings2.Get(10626) + result);
             }
 
             if (Log.IsDebugEnabled)
             {
-                Log.Debug(StringTable.Strings2.jnyy4PdsTv(10690));
+                Log.Debug(StringTable.Strings2.Get(10690));
             }
         }
 
@@ -355,7 +355,7 @@ namespace RalveMex
         {
             if (Log.IsDebugEnabled)
             {
-                Log.Debug(StringTable.Strings2.jnyy4PdsTv(10720));
+                Log.Debug(StringTable.Strings2.Get(10720));
             }
 
             IList<DliItem> activeItems = new List<DliItem>();
@@ -383,7 +383,7 @@ namespace RalveMex
 
             if (Log.IsDebugEnabled)
             {
-                Log.Debug(StringTable.Strings2.jnyy4PdsTv(10754));
+                Log.Debug(StringTable.Strings2.Get(10754));
             }
         }
     }

@@ -53,7 +53,7 @@ namespace RalveMex
 		private void OnPollTimerTick(object sender, EventArgs e)
 		{
 			bottomPanel.Visible = false;
-			dogrCOqvNC.Visible = false;
+			footerLabel.Visible = false;
 			downloadProgress.Visible = false;
 			LayoutControls();
 			// GetInstallHelper creates the helper here if none exists yet, then stops it after the
@@ -73,10 +73,10 @@ namespace RalveMex
 				// This width is 2 wider than in the other branch. For example, a view width of 500
 				// with a scroller of 17 gives 485 here and 483 there.
 				bottomPanel.Width = downloadView.Width - downloadView.ScrollerWidth + 2;
-				// dogrCOqvNC sits one pixel above the panel here, directly below it in the other
+				// footerLabel sits one pixel above the panel here, directly below it in the other
 				// branch, and always takes the panel's width.
-				dogrCOqvNC.Top = bottomPanel.Top - 1;
-				dogrCOqvNC.Width = bottomPanel.Width;
+				footerLabel.Top = bottomPanel.Top - 1;
+				footerLabel.Width = bottomPanel.Width;
 				// Resets the bar from any earlier run before the first progress event arrives.
 				downloadProgress.Position = 1;
 				downloadProgress.Visible = true;
@@ -84,7 +84,7 @@ namespace RalveMex
 				statusLabel.Text = NativeInterop.GetResourceString(30592);
 				updateLink.Visible = false;
 				bottomPanel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-				dogrCOqvNC.Anchor = bottomPanel.Anchor;
+				footerLabel.Anchor = bottomPanel.Anchor;
 			}
 			else
 			{
@@ -96,17 +96,17 @@ namespace RalveMex
 				updateLink.Text = GetDownloadItNowText();
 				bottomPanel.Top = downloadView.Top;
 				bottomPanel.Width = downloadView.Width - downloadView.ScrollerWidth;
-				dogrCOqvNC.Width = bottomPanel.Width;
+				footerLabel.Width = bottomPanel.Width;
 				iconPicture.Visible = true;
-				dogrCOqvNC.Top = bottomPanel.Top + bottomPanel.Height;
+				footerLabel.Top = bottomPanel.Top + bottomPanel.Height;
 				// With no checker, the panel keeps its current visibility.
 				if( updateChecker != null )
 				{
 					bottomPanel.Visible = updateChecker.Result == UpdateCheckResult.UpdateIsAvailable;
-					dogrCOqvNC.Visible = updateChecker.Result == UpdateCheckResult.UpdateIsAvailable;
+					footerLabel.Visible = updateChecker.Result == UpdateCheckResult.UpdateIsAvailable;
 				}
 				bottomPanel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-				dogrCOqvNC.Anchor = bottomPanel.Anchor;
+				footerLabel.Anchor = bottomPanel.Anchor;
 			}
 			// Runs after every size and visibility change in both branches, so the layout reflects
 			// the final state.
@@ -151,7 +151,7 @@ namespace RalveMex
 					// Forced visible because UpdateLayout sets this visibility only when
 					// updateChecker is not null.
 					bottomPanel.Visible = true;
-					dogrCOqvNC.Visible = true;
+					footerLabel.Visible = true;
 					break;
 				}
 				break;

@@ -62,21 +62,21 @@ namespace RalveMex
             // 1287 gets its own message, and that path returns before the log write, so this code
             // is never logged.
             if (result == 1287) {
-                B5JdmsQjaPCsvmfASJt (qG2kj0O49(), C8axxFQIYbUfHrZnM3I(),
-                        xg9bG1g1dMObIcmnR5p());
+                ShowMessageBoxWithOwner (GetAdvancedTagsForm(), GetConnectionErrorText(),
+                        GetInformationText());
                 return;
             }
             // 1288 and 1289 show no message box but still reach the error log below; every other
             // nonzero code does both.
             if (result != 1288 && result != 1289) {
-                B5JdmsQjaPCsvmfASJt (qG2kj0O49(), Yjv8FuQ5XhN594D2o4P(),
-                        xg9bG1g1dMObIcmnR5p());
+                ShowMessageBoxWithOwner (GetAdvancedTagsForm(), GetCantFindTagsText(),
+                        GetInformationText());
             }
             AlnoZa.AppFx.DvsMain.Log.Error (string.Concat (
                         new object[] {
-                            StringTable.Strings2.jnyy4PdsTv (14888),
+                            StringTable.Strings2.Get (14888),
                             tags.Title,
-                            StringTable.Strings2.jnyy4PdsTv (14934),
+                            StringTable.Strings2.Get (14934),
                             result }));
         }
         /// <summary>
@@ -91,7 +91,7 @@ namespace RalveMex
             }
             // When this condition holds, the copy step writes into a fresh TagsInfo built from the
             // item's tags, and that copy is handed to Update at the end of CopyEntriesToTags.
-            if (LDl0ejtAjXNyoxcQKxa (qG2kj0O49())) {
+            if (IsFormVisible (GetAdvancedTagsForm())) {
                 tags = new AlnoZa.Utils.TagsInfo (tags);
             }
             CopyEntriesToTags (dict, tags);
@@ -151,7 +151,7 @@ namespace RalveMex
             if (!string.IsNullOrEmpty (artworkUrl)) {
                 System.Windows.Forms.PictureBox pictureBox =
                     new System.Windows.Forms.PictureBox();
-                JxuYabTw3B75PhPCdjq (pictureBox, artworkUrl);
+                LoadPictureFromUrl (pictureBox, artworkUrl);
                 // SaveArtworkToFile returns null when there is no image or the save fails;
                 // File.Exists on null gives false, so in that case no artwork is added.
                 string artworkFile = SaveArtworkToFile (pictureBox.Image);
@@ -165,8 +165,8 @@ namespace RalveMex
             }
             // This is the same condition as in PrepareTagsCopy, so Update only ever receives the
             // TagsInfo that was created there.
-            if (LDl0ejtAjXNyoxcQKxa (qG2kj0O49())) {
-                qG2kj0O49().Update (tags);
+            if (IsFormVisible (GetAdvancedTagsForm())) {
+                GetAdvancedTagsForm().Update (tags);
             }
         }
         /// <summary>
@@ -184,7 +184,7 @@ namespace RalveMex
                     foreach (AlnoZa.Utils.DliItem subItem in info.SubItems) {
                         AlnoZa.Utils.DliItemInfo subInfo = subItem.UserData as
                             AlnoZa.Utils.DliItemInfo;
-                        if (subInfo.ConvItem != null && WYqIYgtbYxaT6EnwW9H (
+                        if (subInfo.ConvItem != null && EqualsIgnoringCase (
                                     subInfo.ConvItem.OutFileName, fileName)) {
                             return subInfo.ConvItem.Info as
                                 AlnoZa.Utils.TagsInfo;
@@ -192,7 +192,7 @@ namespace RalveMex
                     }
                     continue;
                 }
-                if (info.ConvItem != null && WYqIYgtbYxaT6EnwW9H (
+                if (info.ConvItem != null && EqualsIgnoringCase (
                             info.ConvItem.OutFileName, fileName)) {
                     return info.ConvItem.Info as AlnoZa.Utils.TagsInfo;
                 }
@@ -225,8 +225,8 @@ namespace RalveMex
             if (!System.IO.Directory.Exists (folder)) {
                 return null;
             }
-            string fileName = (string) lKmmYhg4r5svgx4bKcB (
-                    StringTable.Strings2.jnyy4PdsTv (14956), folder);
+            string fileName = (string) CombineFileAndFolder (
+                    StringTable.Strings2.Get (14956), folder);
             // The index is added so that a new artwork file does not overwrite one already saved
             // in the same folder.
             fileName = AlnoZa.Utils.FileUtils.AppendIndexToFileName (fileName);
@@ -256,19 +256,19 @@ namespace RalveMex
         {
             if (AlnoZa.AppFx.DvsMain.Log.IsDebugEnabled) {
                 AlnoZa.AppFx.DvsMain.Log.Debug (
-                        StringTable.Strings2.jnyy4PdsTv (14992));
+                        StringTable.Strings2.Get (14992));
             }
             ulong requiredSize;
             // When space runs short, the user is shown the required size and the output folder,
             // then the downloads are cleared and this item is not queued.
             if (!HasEnoughDiskSpace (item, out requiredSize)) {
-                System.Windows.Forms.MessageBox.Show (NRMA52gpCKtCpfkCWYH (
-                            fnDfGhVp55RHYE50bd (zmg4eDLuT5yYU1lLQR1(),
-                                StringTable.Strings2.jnyy4PdsTv (15026),
-                                StringTable.Strings2.jnyy4PdsTv (15034)),
-                            aX2v1KLciuCVLBYE1A6 (requiredSize, false),
-                            wPNLyJLPTRJL2svwV0J (GetOutputFolder())),
-                        xg9bG1g1dMObIcmnR5p(),
+                System.Windows.Forms.MessageBox.Show ((string)FormatTextWithTwoArgs (
+                            ReplaceInText (GetNotEnoughSpaceMessage(),
+                                StringTable.Strings2.Get (15026),
+                                StringTable.Strings2.Get (15034)),
+                            AlnoZa.Utils.SysUtils.GetSizeString (requiredSize, false),
+                            System.IO.Path.GetPathRoot (GetOutputFolder())),
+                        GetInformationText(),
                         System.Windows.Forms.MessageBoxButtons.OK,
                         System.Windows.Forms.MessageBoxIcon.Asterisk);
                 ClearDownloads (null);

@@ -80,7 +80,7 @@ namespace RalveMex
 
 				// Everything before the last '.' becomes the major part; "1.2.3" gives major 0
 				// when "1.2" fails to parse, and minor 3.
-				string part = version.Substring(0, separatorIndex).Replace(StringTable.Strings2.jnyy4PdsTv(43542), "");
+				string part = version.Substring(0, separatorIndex).Replace(StringTable.Strings2.Get(43542), "");
 				if (string.IsNullOrEmpty(part))
 					return;
 
@@ -99,10 +99,10 @@ namespace RalveMex
 			/// </summary>
 			public bool IsNewerVersion(string version)
 			{
-				int separatorIndex = version.IndexOf(StringTable.Strings2.jnyy4PdsTv(43548));
+				int separatorIndex = version.IndexOf(StringTable.Strings2.Get(43548));
 				if (separatorIndex == -1)
 					return false;
-				if (version.IndexOf(StringTable.Strings2.jnyy4PdsTv(43554), separatorIndex + 1) != -1)
+				if (version.IndexOf(StringTable.Strings2.Get(43554), separatorIndex + 1) != -1)
 					return false;
 				if (separatorIndex == version.Length - 1)
 					return false;
@@ -134,7 +134,7 @@ namespace RalveMex
 				// The message is shown only when the download list has items and the update was
 				// not silent.
 				if (owner.downloadView.Items.Count > 0 && !silent)
-					MessageBox.Show(owner, Strings.DynUpdateApplied, StringTable.Strings2.jnyy4PdsTv(70590));
+					MessageBox.Show(owner, Strings.DynUpdateApplied, StringTable.Strings2.Get(70590));
 			}
 		}
 
@@ -147,7 +147,7 @@ namespace RalveMex
 			{
 				// A return code of 2 exits without a message; any other code shows it first.
 				if (retCode != 2)
-					ShowMessage(notifier.owner, StringTable.Strings2.jnyy4PdsTv(70624), StringTable.Strings2.jnyy4PdsTv(70746));
+					ShowMessage(notifier.owner, StringTable.Strings2.Get(70624), StringTable.Strings2.Get(70746));
 				ExitApplication();
 			}
 		}

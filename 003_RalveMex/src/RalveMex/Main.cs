@@ -129,9 +129,9 @@ namespace RalveMex
       pHelper.addStorableValue(Defs.CommonPN.CookiePolicy.ToString(), 0);
 
       // IndexOf returns -1 when the default category is not in the list; that case is stored as 0.
-      int nCategoryIndex = rM6VabdO13.Categories.IndexOf(rM6VabdO13.DefaultCategory);
+      int nCategoryIndex = presetCollection.Categories.IndexOf(presetCollection.DefaultCategory);
       pHelper.addStorableValue(Defs.PN.LastCategoryIndex.ToString(), nCategoryIndex < 0 ? 0 : nCategoryIndex);
-      pHelper.addStorableValue(Defs.PN.LastPresetIndex.ToString(), rM6VabdO13.DefaultPreset);
+      pHelper.addStorableValue(Defs.PN.LastPresetIndex.ToString(), presetCollection.DefaultPreset);
       pHelper.addStorableValue(Defs.PN.DesiredVideoQuality.ToString(), presetCollection.DefaultPreset);
 
       // A negative stored quality, for example -1, is replaced with the collection's default

@@ -55,7 +55,7 @@ namespace RalveMex
                 dliItem.Progress = (float) progressValue;
                 float progress = DliItem.CalculateProgress(arpValue, DvsMain.this_.GetProvider().GetBool(PrefNames.ConversionNeeded.ToString()));
                 arpValue.Progress = progress;
-                arpValue.Status = string.Format(StringTable.Strings2.jnyy4PdsTv(9338), progress);
+                arpValue.Status = string.Format(StringTable.Strings2.Get(9338), progress);
                 arpValue.State = DliItem.ItemState.Processing;
             }
             this.UpdateProgress(false);
@@ -89,11 +89,11 @@ namespace RalveMex
         private void QueueItem(DliItem item)
         {
             this.UpdateItemState(item);
-            this.cAQNp2Rjgw(item);
-            this.tEVrBZGOi();
-            if (null != this.riehn9woLB)
+            this.AddItemToQueue(item);
+            this.UpdateButtonStates();
+            if (null != this.playlistForm)
             {
-                this.riehn9woLB.DisableControls((item.UserData as DliItemInfo).Id);
+                this.playlistForm.DisableControls((item.UserData as DliItemInfo).Id);
             }
             // Only completed items are added to downloadItems. Other states are still refreshed in
             // the view.
@@ -102,8 +102,8 @@ namespace RalveMex
                 this.downloadItems.Add(item);
             }
             this.downloadView.Refresh(true);
-            this.UvLRYp975();
-            this.MTANWG6UVC();
+            this.UpdateEmptyState();
+            this.StartQueueWorker();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -122,7 +122,7 @@ namespace RalveMex
             // downloaded file. Each track first goes to one shared temporary file beside the
             // video, which is reused for every URL.
             string ccFileName = File.Exists(userData.OutputFileNameAfterConversion) ? userData.OutputFileNameAfterConversion : userData.OutputFileNameAfterDownloading;
-            ccFileName = Path.ChangeExtension(ccFileName, StringTable.Strings2.jnyy4PdsTv(9356));
+            ccFileName = Path.ChangeExtension(ccFileName, StringTable.Strings2.Get(9356));
             string[] ccUrls = userData.CcUrls;
             for (int num = 0; num < ccUrls.Length; num++)
             {
@@ -135,23 +135,23 @@ namespace RalveMex
                     // marker is missing, IndexOf returns -1 and the start lands at 4, so the
                     // substring is taken from a wrong spot or throws. A throw is caught and the
                     // track is saved without a suffix.
-                    int num2 = url.IndexOf(StringTable.Strings2.jnyy4PdsTv(9366)) + 5;
-                    int end = url.IndexOf(StringTable.Strings2.jnyy4PdsTv(9380), num2);
+                    int num2 = url.IndexOf(StringTable.Strings2.Get(9366)) + 5;
+                    int end = url.IndexOf(StringTable.Strings2.Get(9380), num2);
                     fileToSaveWith = url.Substring(num2, end - num2);
                 }
                 catch (Exception exception)
                 {
-                    DvsMain.Log.Debug(StringTable.Strings2.jnyy4PdsTv(9386) + url + StringTable.Strings2.jnyy4PdsTv(9490) + exception.ToString());
+                    DvsMain.Log.Debug(StringTable.Strings2.Get(9386) + url + StringTable.Strings2.Get(9490) + exception.ToString());
                 }
                 if (fileToSaveWith != "")
                 {
-                    fileToSaveWith = StringTable.Strings2.jnyy4PdsTv(9496) + fileToSaveWith;
+                    fileToSaveWith = StringTable.Strings2.Get(9496) + fileToSaveWith;
                 }
                 // The file name is the video name, then the suffix from the URL if there is one,
                 // then the subtitle extension. With no suffix, several tracks would share one
                 // name, and the index below keeps them apart.
                 string srtFileName = Path.GetFileNameWithoutExtension(ccFileName) + fileToSaveWith;
-                srtFileName = srtFileName + StringTable.Strings2.jnyy4PdsTv(9502);
+                srtFileName = srtFileName + StringTable.Strings2.Get(9502);
                 srtFileName = Path.Combine(Path.GetDirectoryName(ccFileName), srtFileName);
                 // This gives a free name, so an existing subtitle file is never overwritten.
                 if (File.Exists(srtFileName))
@@ -167,7 +167,7 @@ namespace RalveMex
                 }
                 catch (Exception exception2)
                 {
-                    DvsMain.Log.Debug(StringTable.Strings2.jnyy4PdsTv(9514) + exception2.ToString());
+                    DvsMain.Log.Debug(StringTable.Strings2.Get(9514) + exception2.ToString());
                 }
             }
         }

@@ -42,8 +42,8 @@ namespace RalveMex
             inputFolderBox.Enabled = false;
             activateButton.Enabled = false;
 
-            string productId = StringTable.Strings2.jnyy4PdsTv(52514);
-            string productVersion = StringTable.Strings2.jnyy4PdsTv(52522);
+            string productId = StringTable.Strings2.Get(52514);
+            string productVersion = StringTable.Strings2.Get(52522);
             // The machine id is the serial number of the disk that holds the system folder, so the
             // same key gives a different id on another machine.
             ulong diskSerial = SysUtils.GetDiskSerialNumber(Environment.GetFolderPath(Environment.SpecialFolder.System));
@@ -86,7 +86,7 @@ namespace RalveMex
             // A nonzero result from opening the browser counts as a failure and is logged together
             // with the address.
             if (NetUtils.OpenUrlInBrowser(url) != 0)
-                Log.Error(StringTable.Strings2.jnyy4PdsTv(52530) + url + StringTable.Strings2.jnyy4PdsTv(52572));
+                Log.Error(StringTable.Strings2.Get(52530) + url + StringTable.Strings2.Get(52572));
         }
 
         /// <summary>
@@ -101,13 +101,13 @@ namespace RalveMex
             if (linkType == LinkType.Store)
             {
                 if (NetUtils.OpenStoreUrl() != 0)
-                    Log.Error(StringTable.Strings2.jnyy4PdsTv(52600));
+                    Log.Error(StringTable.Strings2.Get(52600));
             }
             else if (linkType == LinkType.InstallToolbar)
             {
                 // The handler is called only when one has been attached.
-                if (yWDl7iTIJR != null)
-                    yWDl7iTIJR.Invoke();
+                if (installToolbarCallback != null)
+                    installToolbarCallback.Invoke();
             }
         }
 
@@ -240,20 +240,20 @@ namespace RalveMex
             switch (formatType)
             {
                 case WebMediaFormatType.MEDIA_FORMAT_TYPE_WEBM:
-                    formatName = StringTable.Strings2.jnyy4PdsTv(52682);
+                    formatName = StringTable.Strings2.Get(52682);
                     break;
                 case WebMediaFormatType.MEDIA_FORMAT_TYPE_3GP:
-                    formatName = StringTable.Strings2.jnyy4PdsTv(52704);
+                    formatName = StringTable.Strings2.Get(52704);
                     break;
                 case WebMediaFormatType.MEDIA_FORMAT_TYPE_FLV:
-                    formatName = StringTable.Strings2.jnyy4PdsTv(52694);
+                    formatName = StringTable.Strings2.Get(52694);
                     break;
                 case WebMediaFormatType.MEDIA_FORMAT_TYPE_MP4:
-                    formatName = StringTable.Strings2.jnyy4PdsTv(52672);
+                    formatName = StringTable.Strings2.Get(52672);
                     break;
                 // Any extension that does not map to one of the formats above gets a general name.
                 default:
-                    formatName = StringTable.Strings2.jnyy4PdsTv(52714);
+                    formatName = StringTable.Strings2.Get(52714);
                     break;
             }
 

@@ -169,16 +169,16 @@ namespace RalveMex
 
 		private void UpdateSubOptionsEnabled(object sender, System.EventArgs e)
 		{
-			UpdateCheckBoxState(audioCheckBox, IsCheckBoxChecked(s0BkcFftiW));
-			UpdateCheckBoxState(videoCheckBox, IsCheckBoxChecked(s0BkcFftiW));
+			UpdateCheckBoxState(audioCheckBox, IsCheckBoxChecked(audioAndVideoCheckBox));
+			UpdateCheckBoxState(videoCheckBox, IsCheckBoxChecked(audioAndVideoCheckBox));
 		}
 
 		/// <summary>
-		/// s0BkcFftiW stays checked while either audioCheckBox or videoCheckBox is checked.
+		/// audioAndVideoCheckBox stays checked while either audioCheckBox or videoCheckBox is checked.
 		/// </summary>
 		private void UpdateCombinedCheck(object sender, System.EventArgs e)
 		{
-			UpdateCheckBoxState(s0BkcFftiW, IsCheckBoxChecked(audioCheckBox) || IsCheckBoxChecked(videoCheckBox));
+			UpdateCheckBoxState(audioAndVideoCheckBox, IsCheckBoxChecked(audioCheckBox) || IsCheckBoxChecked(videoCheckBox));
 		}
 
 		private void BrowseOutputFolder(object sender, System.EventArgs e)

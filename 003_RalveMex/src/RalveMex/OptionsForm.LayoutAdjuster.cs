@@ -32,12 +32,12 @@ namespace RalveMex
             {
                 base.Init(form);
                 listViewHeight = GetControlHeight(((OptionsForm)OwnerForm).itemList);
-                lowerPanelHeight = GetControlHeight(((OptionsForm)OwnerForm).iYQGuwyXQJ);
-                rowHeight = GetControlHeight(((OptionsForm)OwnerForm).eCyG9us21y);
-                anchorLocation = GetControlLocation(((OptionsForm)OwnerForm).gRWG26pbim);
+                lowerPanelHeight = GetControlHeight(((OptionsForm)OwnerForm).lowerPanel);
+                rowHeight = GetControlHeight(((OptionsForm)OwnerForm).rowPanel);
+                anchorLocation = GetControlLocation(((OptionsForm)OwnerForm).lowerAnchorControl);
                 topLocation = GetControlLocation(((OptionsForm)OwnerForm).activateButton);
-                middleLocation = GetControlLocation(((OptionsForm)OwnerForm).Po1rCxSpvf);
-                originalMaximumSize = GetControlMaximumSize(((OptionsForm)OwnerForm).foTGe6iOYk);
+                middleLocation = GetControlLocation(((OptionsForm)OwnerForm).middleControl);
+                originalMaximumSize = GetControlMaximumSize(((OptionsForm)OwnerForm).heightCappedLabel);
             }
 
             public override void AdjustOnDpiChange()
@@ -61,22 +61,22 @@ namespace RalveMex
                 SetControlHeight(((OptionsForm)OwnerForm).itemList, this.listViewHeight + 9);
                 // The list, the lower panel and the row each grow by the same 9 pixels, so their
                 // heights stay in step.
-                SetControlHeight(((OptionsForm)OwnerForm).iYQGuwyXQJ, this.lowerPanelHeight + 9);
-                SetControlHeight(((OptionsForm)OwnerForm).eCyG9us21y, this.rowHeight + 9);
+                SetControlHeight(((OptionsForm)OwnerForm).lowerPanel, this.lowerPanelHeight + 9);
+                SetControlHeight(((OptionsForm)OwnerForm).rowPanel, this.rowHeight + 9);
                 // Only Y is shifted, by the same 9 pixels the panels above grew; X stays as
                 // recorded.
-                SetControlLocation(((OptionsForm)OwnerForm).gRWG26pbim, new
+                SetControlLocation(((OptionsForm)OwnerForm).lowerAnchorControl, new
                     Point(this.anchorLocation.X, this.anchorLocation.Y + 9));
                 // Small vertical nudges of 1 and 2 pixels; the horizontal positions are untouched.
                 SetControlLocation(((OptionsForm)OwnerForm).activateButton, new
                     Point(this.topLocation.X,
                         this.topLocation.Y + 1));
-                SetControlLocation(((OptionsForm)OwnerForm).Po1rCxSpvf, new
+                SetControlLocation(((OptionsForm)OwnerForm).middleControl, new
                     Point(this.middleLocation.X,
                         this.middleLocation.Y + 2));
                 // Only the height cap is raised, by 4 pixels. If the recorded maximum height is 0
                 // (no limit), the cap becomes 4 pixels.
-                SetControlMaximumSize(((OptionsForm)OwnerForm).foTGe6iOYk,
+                SetControlMaximumSize(((OptionsForm)OwnerForm).heightCappedLabel,
                     new Size(this.originalMaximumSize.Width,
                         this.originalMaximumSize.Height + 4));
             }

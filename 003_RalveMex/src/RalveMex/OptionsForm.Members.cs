@@ -303,7 +303,7 @@ namespace RalveMex
         #endregion
 
         #region Names the other window version uses
-        private CheckBox s0BkcFftiW { get { return checkBox38; } }
+        private CheckBox audioAndVideoCheckBox { get { return checkBox38; } }
         private PictureBox gpuLogoBox { get { return GpuLogoPictureBox; } }
         private PictureBox gpuIconBox { get { return StatusIconPictureBox; } }
         private CheckBox accelerateEncodingCheckBox { get { return AccelerateEncodingCheckBox; } }
@@ -317,7 +317,6 @@ namespace RalveMex
         private ComboBox formatCombo { get { return presetComboBox; } }
         private CheckBox outputCheck { get { return formatCheckBox; } }
         private ListView itemList { get { return itemsListView; } }
-        private VoidDelegate yWDl7iTIJR { get { return installToolbarCallback; } }
         #endregion
 
         #region Controls the code uses that the designer does not add to the window
@@ -325,9 +324,9 @@ namespace RalveMex
             shortcutCheck = new CheckBox(), keepOpenCheck = new CheckBox(), autoStartCheck = new CheckBox();
         private readonly ListViewItem videoItem = new ListViewItem(), audioItem = new ListViewItem(), extraItem = new ListViewItem(),
             otherItem = new ListViewItem(), odalOP5NAU = new ListViewItem(), thirdPartyItem = new ListViewItem();
-        private readonly Panel infoPanel = new Panel(), itemsPanel = new Panel(), iYQGuwyXQJ = new Panel(), eCyG9us21y = new Panel();
-        private readonly Control headerControl = new Control(), linkControl = new Control(), gRWG26pbim = new Control(), Po1rCxSpvf = new Control();
-        private readonly Label statusLabel = new Label(), foTGe6iOYk = new Label();
+        private readonly Panel infoPanel = new Panel(), itemsPanel = new Panel(), lowerPanel = new Panel(), rowPanel = new Panel();
+        private readonly Control headerControl = new Control(), linkControl = new Control(), lowerAnchorControl = new Control(), middleControl = new Control();
+        private readonly Label statusLabel = new Label(), heightCappedLabel = new Label();
         #endregion
 
         private partial class OptionsFormLayoutAdjuster

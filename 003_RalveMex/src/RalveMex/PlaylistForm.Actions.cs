@@ -23,7 +23,7 @@ namespace RalveMex
 
 		private void OnSimplifiedCheckChanged( object sender, System.EventArgs e )
 		{
-			SetItemsChecked( T1y9isPyef.Checked, false );
+			SetItemsChecked( simplifiedCheckBox.Checked, false );
 		}
 
 		private void CloseWithOk( object sender, System.EventArgs e )
@@ -307,7 +307,7 @@ namespace RalveMex
 
 			menuItemRemove.Enabled = false;
 			menuItemPause.Enabled = false;
-			ljE908ACYK.Enabled = selectedCount > 0;
+			menuItemCopyTitle.Enabled = selectedCount > 0;
 			menuItemOpenFolder.Enabled = currentItem != null && HasFailedItems();
 			menuItemCancel.Enabled = currentItem != null && currentItem.State == DliItem.ItemState.Processing;
 			menuItemSaveAs.Enabled = selectedCount > 0;

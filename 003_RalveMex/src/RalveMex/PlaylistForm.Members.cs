@@ -108,8 +108,6 @@ namespace RalveMex
         private Dl2View downloadView { get { return downloadListView; } }
         private SkinListView playlistView { get { return skinListView; } }
         private SaveFileDialog saveFileDialog { get { return saveDialog; } }
-        private CheckBox T1y9isPyef { get { return simplifiedCheckBox; } }
-        private ToolStripMenuItem ljE908ACYK { get { return menuItemCopyTitle; } }
         #endregion
 
         private bool IsSimplifiedView()

@@ -740,7 +740,7 @@ namespace RalveMex
                 if (!IsDetecting())
                 {
                     log.Debug(NativeInterop.GetResourceString(66222) + info.OutputFolder);
-                    if (DownloadUtilities.HrtoJ9ySd3(info.OutputFolder, true) != 0)
+                    if (DownloadUtilities.CreateOutputDirectory(info.OutputFolder, true) != 0)
                         log.Debug(NativeInterop.GetResourceString(66298));
                 }
             }

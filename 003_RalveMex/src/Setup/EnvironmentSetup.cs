@@ -5,7 +5,7 @@ namespace Setup
     /// </summary>
     internal static class EnvironmentSetup
     {
-        internal static void wm4sc4LzjH6vI()
+        internal static void Prepare()
         {
         }
     }

@@ -42,7 +42,7 @@ namespace Startup
             var fileName = (string)(Bootstrapper.GetSimpleName(Bootstrapper.GetAssemblyName(Bootstrapper.GetExecutingAssembly())));
             RalveMex.Main main = null;
             Splash splash = null;
-            var myMutexName = (string)(Bootstrapper.ConcatStrings(fileName, StringLiterals.LiteralTable.jU3GbpYnRM(67560)));
+            var myMutexName = (string)(Bootstrapper.ConcatStrings(fileName, StringLiterals.LiteralTable.Get(67560)));
             bool bCreatedNew;
             // Passing true makes this process own the mutex at once, and bCreatedNew comes back
             // false when another process already created a mutex with this name. The mutex is kept
@@ -76,7 +76,7 @@ namespace Startup
                         // Every argument, including element 0 (the executable path from
                         // Environment.GetCommandLineArgs), gets the separator appended, so the
                         // text always ends with one.
-                        var param = (string)(Bootstrapper.ConcatThreeStrings(str, args[k], StringLiterals.LiteralTable.jU3GbpYnRM(67664)));
+                        var param = (string)(Bootstrapper.ConcatThreeStrings(str, args[k], StringLiterals.LiteralTable.Get(67664)));
                         str = param;
                     }
                     var byteArray = (byte[])(Bootstrapper.EncodeToBytes(Bootstrapper.GetDefaultEncoding(), str));
@@ -103,7 +103,7 @@ namespace Startup
             {
                 // The splash image is an embedded resource in the assembly that holds CommonData.
                 // Any failure here is swallowed and startup goes on with splash left null.
-                splash = Splash.ShowSplash(fileName, new Bitmap((Stream)Bootstrapper.OpenManifestResource(Bootstrapper.ToType(typeof(AlnoZa.Resources.CommonData).TypeHandle).Assembly, StringLiterals.LiteralTable.jU3GbpYnRM(67574))));
+                splash = Splash.ShowSplash(fileName, new Bitmap((Stream)Bootstrapper.OpenManifestResource(Bootstrapper.ToType(typeof(AlnoZa.Resources.CommonData).TypeHandle).Assembly, StringLiterals.LiteralTable.Get(67574))));
             }
             // ReSharper disable once EmptyGeneralCatchClause
             catch
@@ -163,7 +163,7 @@ namespace Startup
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void PrepareEnvironment()
         {
-            Setup.EnvironmentSetup.wm4sc4LzjH6vI();
+            Setup.EnvironmentSetup.Prepare();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -5,7 +5,7 @@ namespace StringLiterals
     /// </summary>
     internal static class LiteralTable
     {
-        internal static string jU3GbpYnRM(int key)
+        internal static string Get(int key)
         {
             return "s" + key;
         }

@@ -14,11 +14,6 @@ namespace StringTable
         {
             return Get(key);
         }
-
-        public static string jnyy4PdsTv(int key)
-        {
-            return Get(key);
-        }
     }
 
     /// <summary>

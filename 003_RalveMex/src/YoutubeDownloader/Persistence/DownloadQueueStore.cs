@@ -664,7 +664,7 @@ namespace YoutubeDownloader.Persistence
         /// </summary>
         private static string Literal(int id)
         {
-            return StringLiterals.LiteralTable.jU3GbpYnRM(id);
+            return StringLiterals.LiteralTable.Get(id);
         }
 
         private static XmlTextReader CreateReader(string fileName)
