@@ -9,7 +9,7 @@ using System; using AlnoZa.Utils;using AlnoZa.VideoUtils;using System.Xml; using
 				bool bUseCookies = Regedit.ReadInt(false, Programs.GetRegKey(Programs.ID.Manager), Defs.CommonPN.UseCookies.ToString(), 1) != 0;
 				// These error codes lead to a retry with cookies enabled, but only after the user
 				// agrees. Code 3001 turns cookies on without asking.
-				if (diinf.LastError == 3000u || diinf.LastError == 1001u) {
+				if (diinf.LastError == VssErrCodes.AgeRestrictedContent || diinf.LastError == VssErrCodes.MustBeLoggedInToGetVideo) {
 					if (!bUseCookies) {
 						DialogResult r = DvsMessageBox.Show(this, YouTubeData.GetRalveMexIsUnableToDownload() + StringTable.Strings2.GetString(5208) + StringTable.Strings2.GetString(5216), DownloadMgrData.g_sCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
 						if (r == DialogResult.Yes) {
@@ -23,7 +23,7 @@ using System; using AlnoZa.Utils;using AlnoZa.VideoUtils;using System.Xml; using
 							return;
 						}
 					}
-				} else if (diinf.LastError == 3001u) {
+				} else if (diinf.LastError == VssErrCodes.EnterVerificationCode) {
 					if (!bUseCookies) {
 						SetUseCookies(true);
 						System.Threading.Thread.Sleep(1500);

@@ -159,7 +159,7 @@ namespace RalveMex
 
                 // The cookie branches requeue the URL, remove the item and return early, so that
                 // item is never marked Failed.
-                if (dii.LastError == 3000u || dii.LastError == 1001u)
+                if (dii.LastError == VssErrCodes.AgeRestrictedContent || dii.LastError == VssErrCodes.MustBeLoggedInToGetVideo)
                 {
                     if (!bUseCookies)
                     {
@@ -175,7 +175,7 @@ namespace RalveMex
                         }
                     }
                 }
-                else if (dii.LastError == 3001u)
+                else if (dii.LastError == VssErrCodes.EnterVerificationCode)
                 {
                     if (!bUseCookies)
                     {

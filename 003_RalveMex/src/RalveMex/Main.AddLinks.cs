@@ -449,7 +449,7 @@ namespace RalveMex
                 info.StreamDefs.Sort(streamDefComparer);
                 info.OutputFolder = GetProvider().GetString(pai.OutputFolder.ToString());
                 item.State = DliItem.ItemState.Ready;
-                poNdDhtOu();
+                UpdateStartEnabled();
                 UpdateEmptyState();
                 GetBannerParamsAndShowBannerInThread(3000);
 

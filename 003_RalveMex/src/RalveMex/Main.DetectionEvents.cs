@@ -100,7 +100,7 @@ namespace RalveMex
 				dliItemInfo.OutputFolder = GetProvider().getString(PN.OutputFolder.ToString());
 				dliItem.State = DliItem.ItemState.Ready;
 				UpdateStartButtonState();
-				gaYyRnith();
+				UpdateEmptyListView();
 				getBannerParamsAndShowBannerInThread(3000);
 				bool hasCommandLineUrls = !string.IsNullOrEmpty(CommandLineHelper.Urls) || !string.IsNullOrEmpty(CommandLineHelper.UrlsFilePath);
 				// Download starts at once when auto-download is on in preferences, when

@@ -42,7 +42,7 @@ namespace RalveMex
                 errorCode = itemInfo.LastError;
                 // For 1006 and 3000 the stored message already explains the failure, so the FAQ
                 // link is left out both in the browser shortcut and in the dialog.
-                skipFaqLink = itemInfo.LastError == 1006u || itemInfo.LastError == 3000u;
+                skipFaqLink = itemInfo.LastError == VssErrCodes.NotAvailableInYourCountry || itemInfo.LastError == VssErrCodes.AgeRestrictedContent;
             }
             // Codes at or above the WinInet base are network-layer errors and get their own
             // dialog, so none of the site-specific handling below applies to them.
@@ -53,7 +53,7 @@ namespace RalveMex
             }
             // errorCode falls back to 1 when no item info exists, so this branch is reached only
             // with a real stored 1001.
-            if (errorCode == 1001u)
+            if (errorCode == VssErrCodes.MustBeLoggedInToGetVideo)
             {
                 BuildLinkedMsgBox();
                 return;
@@ -78,12 +78,12 @@ namespace RalveMex
 
             // From here on errorCode is read, so when TryGetItemInfo failed these checks see its
             // fallback value.
-            if (errorCode == 1001u)
+            if (errorCode == VssErrCodes.MustBeLoggedInToGetVideo)
             {
                 MessageBox.Show(this, Resources.CommonData.LoginRequired, Resources.CommonData.Error, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
             }
-            if (errorCode == 3000u)
+            if (errorCode == VssErrCodes.AgeRestrictedContent)
             {
                 if (MessageBox.Show(this, errorMessage, Resources.CommonData.Error, MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
                 {
@@ -93,7 +93,7 @@ namespace RalveMex
                 }
                 return;
             }
-            if (errorCode == 3001u)
+            if (errorCode == VssErrCodes.EnterVerificationCode)
             {
                 if (PromptAndOpenBrowser())
                 {

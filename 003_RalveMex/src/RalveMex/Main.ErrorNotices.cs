@@ -66,14 +66,14 @@ namespace RalveMex
             // For codes not listed here, mstring stays empty and the first label shows nothing.
             switch (errCode)
             {
-                case 12015:
-                case 12030:
+                case VssErrCodes.ERROR_INTERNET_LOGIN_FAILURE:
+                case VssErrCodes.ERROR_INTERNET_CONNECTION_ABORTED:
                 case 103006:
                     {
                         mstring = GetNetworkConnectionRefusedText() + NativeInterop.GetResourceString(42810);
                     }
                     break;
-                case 12002:
+                case VssErrCodes.ERROR_INTERNET_TIMEOUT:
                 case 103007:
                     {
                         mstring = GetInternetConnectionErrorText() + NativeInterop.GetResourceString(42804);

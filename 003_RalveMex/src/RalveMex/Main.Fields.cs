@@ -34,7 +34,6 @@ namespace RalveMex
         private const int maxConnectionsPerFile = 4;
         private const int LongDurationThreshold = 600;
         private const long oneDayMilliseconds = 86400000L;
-        private const long XRovmUSoIa = 86400000L;
         private const string DownloadListFileName = "DownloadList.txt";
         private const string updateFileName = "\\update.txt";
         private const string updateSubPath = "ftupdate.xml";

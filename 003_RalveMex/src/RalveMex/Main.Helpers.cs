@@ -262,8 +262,6 @@ namespace RalveMex
 
         #region Window state and layout
         private void UpdateControlsState() { UpdateEmptyListView(); }
-        private void gaYyRnith() { UpdateEmptyListView(); }
-        private void poNdDhtOu() { UpdateStartEnabled(); }
         private void RefreshView() { UpdateButtonStates(); }
         private void UpdateButtons() { UpdateButtonStates(); }
         private void UpdateItemList() { UpdateEmptyState(); }

@@ -249,19 +249,17 @@ namespace RalveMex
             switch(index)
             {
                 case 0:
-                    // Index 0 takes its interval from this field; the other choices are fixed in
-                    // milliseconds.
-                    interval = XRovmUSoIa;
+                    interval = oneDayMilliseconds;
                     break;
                 case 1:
                     // 604800000 ms is 7 days (7 × 24 × 3600 × 1000); this is also the choice when
                     // no preference is stored, since the default index is 1.
-                    interval = 604800000L;
+                    interval = DefaultClearHistoryInterval;
                     break;
                 default:
                     // 1728000000 ms is 20 days. It still fits in the int that Timer.Interval
                     // takes, whose maximum is 2147483647.
-                    interval = 1728000000L;
+                    interval = V20DaysClearHistoryInterval;
                     break;
             }
 

@@ -206,10 +206,10 @@ namespace RalveMex
                 errorCode = ndi.LastError;
                 // Codes 1006 and 3000 get the short dialog without the support link. They also
                 // never take the FAQ-only shortcut below.
-                showShortDialog = ndi.LastError == 1006 || ndi.LastError == 3000;
+                showShortDialog = ndi.LastError == VssErrCodes.NotAvailableInYourCountry || ndi.LastError == VssErrCodes.AgeRestrictedContent;
             }
 
-            if (errorCode == 4002)
+            if (errorCode == VssErrCodes.AdobePluginMissed)
             {
                 string flashText = (string)GetInstallFlashPlayerText();
                 if (ShowMessageBox(flashText, GetInformationText(), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == DialogResult.OK)
@@ -234,13 +234,13 @@ namespace RalveMex
                 return;
             }
 
-            if (errorCode == 1001)
+            if (errorCode == VssErrCodes.MustBeLoggedInToGetVideo)
             {
                 ShowLinkedInfoDialog();
                 return;
             }
 
-            if (errorCode == 4001)
+            if (errorCode == VssErrCodes.RtmpNotSupported)
             {
                 SetTimerTag(resizeTimer, 1);
                 resizeTimer.Start();
@@ -263,13 +263,13 @@ namespace RalveMex
             }
             string faqUrl = siteUrl + DvsUrls.FaqErrDldPart;
 
-            if (errorCode == 825)
+            if (errorCode == VssErrCodes.ProbablyMustBeLoggedInToGetRtmpVideo)
             {
                 ShowMessageBoxWithOwner(this, NativeInterop.GetResourceString(16422), GetInformationText(), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
             }
 
-            if (errorCode == 3000)
+            if (errorCode == VssErrCodes.AgeRestrictedContent)
             {
                 if (ShowMessageBoxWithOwner(this, errorMessage, GetInformationText(), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
                 {
@@ -282,7 +282,7 @@ namespace RalveMex
                 return;
             }
 
-            if (errorCode == 3001)
+            if (errorCode == VssErrCodes.EnterVerificationCode)
             {
                 if (PromptOpenDownloadPage())
                 {

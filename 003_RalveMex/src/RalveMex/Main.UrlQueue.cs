@@ -328,7 +328,7 @@ namespace RalveMex
 						    -2 == nType ||
 						    -1 == nType)
 						{
-							pItemInfo.LastError = 1000u;
+							pItemInfo.LastError = VssErrCodes.GetVideoInfoFailed;
 							// An error message that is already set is kept. Only an empty one is
 							// filled, falling back to the no-video text.
 							if (string.IsNullOrEmpty(pItemInfo.LastErrorMessage))

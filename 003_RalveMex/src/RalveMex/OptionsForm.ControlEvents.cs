@@ -65,7 +65,7 @@ namespace RalveMex
 
         private void ReloadSettings(object sender, EventArgs e)
         {
-            RpDY3kQtha();
+            UpdateControlValues();
         }
 
         /// <summary>
@@ -175,7 +175,7 @@ namespace RalveMex
 
             itemList.EndUpdate();
 
-            wcnYFlkyxl(sender, e);
+            OnItemsReordered(sender, e);
         }
 
         /// <summary>
@@ -218,7 +218,7 @@ namespace RalveMex
 
             itemList.EndUpdate();
 
-            wcnYFlkyxl(sender, e);
+            OnItemsReordered(sender, e);
         }
 
         /// <summary>
@@ -287,7 +287,7 @@ namespace RalveMex
                     otherItem.Checked = e.Item.Checked;
                     break;
                 case 4:
-                    odalOP5NAU.Checked = e.Item.Checked;
+                    fifthItem.Checked = e.Item.Checked;
                     break;
                 case 5:
                     thirdPartyItem.Checked = e.Item.Checked;
@@ -296,12 +296,12 @@ namespace RalveMex
 
             // This runs for every checked entry, including entries whose index is not handled
             // above.
-            wcnYFlkyxl(sender, e);
+            OnItemsReordered(sender, e);
         }
 
         private void ResetSettings(object sender, EventArgs e)
         {
-            RpDY3kQtha();
+            UpdateControlValues();
         }
 
         #endregion

@@ -260,17 +260,6 @@ namespace RalveMex
             OnSettingChanged(sender, e);
         }
 
-        private void wcnYFlkyxl(object sender, EventArgs e)
-        {
-            OnItemsReordered(sender, e);
-        }
-
-        /// <summary>Reads the stored values into the controls again.</summary>
-        private void RpDY3kQtha()
-        {
-            UpdateControlValues();
-        }
-
         #region Texts and small helpers
         private static object[] GetLogginLevels() { return new object[] { "Errors", "Warnings", "Information", "Debug", "Trace" }; }
         private static int GetComboIndexByLogLevel(int level) { return Math.Max(0, Math.Min(4, level - 1)); }
@@ -323,7 +312,7 @@ namespace RalveMex
         private readonly CheckBox parentCheck = new CheckBox(), notifyCheck = new CheckBox(), autoUpdateCheck = new CheckBox(),
             shortcutCheck = new CheckBox(), keepOpenCheck = new CheckBox(), autoStartCheck = new CheckBox();
         private readonly ListViewItem videoItem = new ListViewItem(), audioItem = new ListViewItem(), extraItem = new ListViewItem(),
-            otherItem = new ListViewItem(), odalOP5NAU = new ListViewItem(), thirdPartyItem = new ListViewItem();
+            otherItem = new ListViewItem(), fifthItem = new ListViewItem(), thirdPartyItem = new ListViewItem();
         private readonly Panel infoPanel = new Panel(), itemsPanel = new Panel(), lowerPanel = new Panel(), rowPanel = new Panel();
         private readonly Control headerControl = new Control(), linkControl = new Control(), lowerAnchorControl = new Control(), middleControl = new Control();
         private readonly Label statusLabel = new Label(), heightCappedLabel = new Label();
