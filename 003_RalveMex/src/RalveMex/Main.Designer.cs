@@ -308,13 +308,13 @@ namespace RalveMex
             // 
             this.listMenuItem1.Name = NativeInterop.GetResourceString(31808);
             resources.ApplyResources(this.listMenuItem1, NativeInterop.GetResourceString(31830));
-            this.listMenuItem1.Click += new System.EventHandler(this.OnListMenuItem1Click);
+            this.listMenuItem1.Click += new System.EventHandler(this.OnRemoveClick);
             // 
             // listMenuItem2
             // 
             this.listMenuItem2.Name = NativeInterop.GetResourceString(31852);
             resources.ApplyResources(this.listMenuItem2, NativeInterop.GetResourceString(31878));
-            this.listMenuItem2.Click += new System.EventHandler(this.OnListMenuItem2Click);
+            this.listMenuItem2.Click += new System.EventHandler(this.OnClearSelectionClick);
             // 
             // listMenuSeparator4
             // 
@@ -381,13 +381,13 @@ namespace RalveMex
             // 
             this.listMenuItem4.Name = NativeInterop.GetResourceString(32560);
             resources.ApplyResources(this.listMenuItem4, NativeInterop.GetResourceString(32606));
-            this.listMenuItem4.Click += new System.EventHandler(this.OnListMenuItem4Click);
+            this.listMenuItem4.Click += new System.EventHandler(this.OnImportUrlListClick);
             // 
             // listMenuItem5
             // 
             this.listMenuItem5.Name = NativeInterop.GetResourceString(32652);
             resources.ApplyResources(this.listMenuItem5, NativeInterop.GetResourceString(32688));
-            this.listMenuItem5.Click += new System.EventHandler(this.OnListMenuItem5Click);
+            this.listMenuItem5.Click += new System.EventHandler(this.OnSelectAllClick);
             // 
             // listMenuSeparator8
             // 
@@ -662,7 +662,7 @@ namespace RalveMex
             // 
             this.fileMenuItem2.Name = NativeInterop.GetResourceString(34998);
             resources.ApplyResources(this.fileMenuItem2, NativeInterop.GetResourceString(35038));
-            this.fileMenuItem2.Click += new System.EventHandler(this.OnFileMenuItem2Click);
+            this.fileMenuItem2.Click += new System.EventHandler(this.OnOpenHelpPage);
             // 
             // fileMenuSeparator1
             // 
@@ -673,7 +673,7 @@ namespace RalveMex
             // 
             this.fileMenuItem3.Name = NativeInterop.GetResourceString(35162);
             resources.ApplyResources(this.fileMenuItem3, NativeInterop.GetResourceString(35204));
-            this.fileMenuItem3.Click += new System.EventHandler(this.OnFileMenuItem3Click);
+            this.fileMenuItem3.Click += new System.EventHandler(this.OnOpenOutputFolderClick);
             // 
             // fileMenuSeparator2
             // 
@@ -701,13 +701,13 @@ namespace RalveMex
             // 
             this.fileMenuItem4.Name = NativeInterop.GetResourceString(35530);
             resources.ApplyResources(this.fileMenuItem4, NativeInterop.GetResourceString(35568));
-            this.fileMenuItem4.Click += new System.EventHandler(this.OnFileMenuItem4Click);
+            this.fileMenuItem4.Click += new System.EventHandler(this.OnStoreClick);
             // 
             // fileMenuItem5
             // 
             this.fileMenuItem5.Name = NativeInterop.GetResourceString(35606);
             resources.ApplyResources(this.fileMenuItem5, NativeInterop.GetResourceString(35632));
-            this.fileMenuItem5.Click += new System.EventHandler(this.OnFileMenuItem5Click);
+            this.fileMenuItem5.Click += new System.EventHandler(this.OnPremiumOfferClick);
             // 
             // fileMenuSeparator4
             // 
@@ -718,7 +718,7 @@ namespace RalveMex
             // 
             this.fileMenuItem6.Name = NativeInterop.GetResourceString(35742);
             resources.ApplyResources(this.fileMenuItem6, NativeInterop.GetResourceString(35760));
-            this.fileMenuItem6.Click += new System.EventHandler(this.OnFileMenuItem6Click);
+            this.fileMenuItem6.Click += new System.EventHandler(this.OnExitClick);
             // 
             // downloadsMenu
             // 
@@ -1115,41 +1115,41 @@ namespace RalveMex
             this.optionMenuItem1.CheckOnClick = true;
             this.optionMenuItem1.Name = NativeInterop.GetResourceString(39982);
             resources.ApplyResources(this.optionMenuItem1, NativeInterop.GetResourceString(40016));
-            this.optionMenuItem1.CheckedChanged += new System.EventHandler(this.OnOptionMenuItem1CheckedChanged);
+            this.optionMenuItem1.CheckedChanged += new System.EventHandler(this.OnAutoDownloadOptionCheckedChanged);
             // 
             // optionMenuItem2
             // 
             this.optionMenuItem2.CheckOnClick = true;
             this.optionMenuItem2.Name = NativeInterop.GetResourceString(40050);
             resources.ApplyResources(this.optionMenuItem2, NativeInterop.GetResourceString(40090));
-            this.optionMenuItem2.Click += new System.EventHandler(this.OnOptionMenuItem2Click);
+            this.optionMenuItem2.Click += new System.EventHandler(this.OnCheckUpdateClick);
             // 
             // optionMenuItem3
             // 
             this.optionMenuItem3.CheckOnClick = true;
             this.optionMenuItem3.Name = NativeInterop.GetResourceString(40130);
             resources.ApplyResources(this.optionMenuItem3, NativeInterop.GetResourceString(40170));
-            this.optionMenuItem3.CheckedChanged += new System.EventHandler(this.OnOptionMenuItem3CheckedChanged);
+            this.optionMenuItem3.CheckedChanged += new System.EventHandler(this.OnShutdownOptionCheckedChanged);
             // 
             // optionMenuItem4
             // 
             this.optionMenuItem4.CheckOnClick = true;
             this.optionMenuItem4.Name = NativeInterop.GetResourceString(40210);
             resources.ApplyResources(this.optionMenuItem4, NativeInterop.GetResourceString(40254));
-            this.optionMenuItem4.CheckedChanged += new System.EventHandler(this.OnOptionMenuItem4CheckedChanged);
+            this.optionMenuItem4.CheckedChanged += new System.EventHandler(this.OnAutoPasteOptionCheckedChanged);
             // 
             // optionMenuItem5
             // 
             this.optionMenuItem5.CheckOnClick = true;
             this.optionMenuItem5.Name = NativeInterop.GetResourceString(40298);
             resources.ApplyResources(this.optionMenuItem5, NativeInterop.GetResourceString(40338));
-            this.optionMenuItem5.CheckedChanged += new System.EventHandler(this.OnOptionMenuItem5CheckedChanged);
+            this.optionMenuItem5.CheckedChanged += new System.EventHandler(this.OnMinimizeToTrayOptionCheckedChanged);
             // 
             // optionMenuItem6
             // 
             this.optionMenuItem6.Name = NativeInterop.GetResourceString(40378);
             resources.ApplyResources(this.optionMenuItem6, NativeInterop.GetResourceString(40424));
-            this.optionMenuItem6.Click += new System.EventHandler(this.OnOptionMenuItem6Click);
+            this.optionMenuItem6.Click += new System.EventHandler(this.OnPremiumMembershipClick);
             // 
             // optionsSeparator2
             // 
@@ -1198,7 +1198,7 @@ namespace RalveMex
             // 
             this.helpMenuItem1.Name = NativeInterop.GetResourceString(40826);
             resources.ApplyResources(this.helpMenuItem1, NativeInterop.GetResourceString(40866));
-            this.helpMenuItem1.Click += new System.EventHandler(this.OnHelpMenuItem1Click);
+            this.helpMenuItem1.Click += new System.EventHandler(this.OpenProductWebsiteInBrowser);
             // 
             // companyWebsiteMenuItem
             // 
@@ -1243,7 +1243,7 @@ namespace RalveMex
             // 
             this.helpMenuItem2.Name = NativeInterop.GetResourceString(41550);
             resources.ApplyResources(this.helpMenuItem2, NativeInterop.GetResourceString(41584));
-            this.helpMenuItem2.Click += new System.EventHandler(this.OnHelpMenuItem2Click);
+            this.helpMenuItem2.Click += new System.EventHandler(this.OpenSupportWebsiteInBrowser);
             // 
             // helpSeparator5
             // 

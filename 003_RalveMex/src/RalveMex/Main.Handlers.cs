@@ -24,26 +24,6 @@ namespace RalveMex
             OnCopyTitlesClick(sender, e);
         }
 
-        private void OnListMenuItem1Click(object sender, EventArgs e)
-        {
-            OnRemoveClick(sender, e);
-        }
-
-        private void OnListMenuItem2Click(object sender, EventArgs e)
-        {
-            OnClearSelectionClick(sender, e);
-        }
-
-        private void OnListMenuItem4Click(object sender, EventArgs e)
-        {
-            OnImportUrlListClick(sender, e);
-        }
-
-        private void OnListMenuItem5Click(object sender, EventArgs e)
-        {
-            OnSelectAllClick(sender, e);
-        }
-
         /// <summary>Stops every download and deletes its partial files.</summary>
         private void OnDeleteAllClick(object sender, EventArgs e)
         {
@@ -114,17 +94,7 @@ namespace RalveMex
             UpdateItemMenuStates(sender, e);
         }
 
-        private void OnMenuAction1Click(object sender, EventArgs e)
-        {
-            OnResetSelectionClick(sender, e);
-        }
-
-        private void OnMenuAction2Click(object sender, EventArgs e)
-        {
-            _LoadLinksFromListFileHandler(sender, e);
-        }
-
-        private void OnMenuAction3Click(object sender, EventArgs e)
+        private void OnClearDownloadsClick(object sender, EventArgs e)
         {
             ClearDownloads(null);
         }
@@ -136,28 +106,23 @@ namespace RalveMex
             exportUrlListMenuItem.Enabled = downloadView.Items.Count > 0;
         }
 
-        private void OnFileMenuItem2Click(object sender, EventArgs e)
-        {
-            OnOpenHelpPage(sender, e);
-        }
-
-        private void OnFileMenuItem3Click(object sender, EventArgs e)
+        private void OnOpenOutputFolderClick(object sender, EventArgs e)
         {
             OpenOutputFolder();
         }
 
-        private void OnFileMenuItem4Click(object sender, EventArgs e)
+        private void OnStoreClick(object sender, EventArgs e)
         {
             if (NetUtils.OpenStoreUrl() != 0)
                 Log.Error("Failed to open product site");
         }
 
-        private void OnFileMenuItem5Click(object sender, EventArgs e)
+        private void OnPremiumOfferClick(object sender, EventArgs e)
         {
             ShowPremiumOffer();
         }
 
-        private void OnFileMenuItem6Click(object sender, EventArgs e)
+        private void OnExitClick(object sender, EventArgs e)
         {
             Close();
         }
@@ -165,11 +130,6 @@ namespace RalveMex
         private void OnPopularMenuItem2Click(object sender, EventArgs e)
         {
             OnOpenMainPage(sender, e);
-        }
-
-        private void OnMenuAction4Click(object sender, EventArgs e)
-        {
-            OnCommand04Click(sender, e);
         }
 
         private void OnOptionsMenuDropDownOpening(object sender, EventArgs e)
@@ -180,34 +140,29 @@ namespace RalveMex
             optionMenuItem5.Checked = GetProvider().getBool(PreferenceKeys.MinimizeToSystemTray.ToString());
         }
 
-        private void OnOptionMenuItem1CheckedChanged(object sender, EventArgs e)
+        private void OnAutoDownloadOptionCheckedChanged(object sender, EventArgs e)
         {
             GetProvider().set(PreferenceKeys.AutoDownload.ToString(), optionMenuItem1.Checked);
         }
 
-        private void OnOptionMenuItem3CheckedChanged(object sender, EventArgs e)
+        private void OnShutdownOptionCheckedChanged(object sender, EventArgs e)
         {
             GetProvider().set(Defs.PN.ShutDown.ToString(), optionMenuItem3.Checked);
         }
 
-        private void OnOptionMenuItem4CheckedChanged(object sender, EventArgs e)
+        private void OnAutoPasteOptionCheckedChanged(object sender, EventArgs e)
         {
             GetProvider().set(Defs.PN.AutoPasteUrl.ToString(), optionMenuItem4.Checked);
         }
 
-        private void OnOptionMenuItem5CheckedChanged(object sender, EventArgs e)
+        private void OnMinimizeToTrayOptionCheckedChanged(object sender, EventArgs e)
         {
             minimizeToTray = optionMenuItem5.Checked;
             trayIcon.Visible = minimizeToTray;
             GetProvider().set(PreferenceKeys.MinimizeToSystemTray.ToString(), minimizeToTray);
         }
 
-        private void OnOptionMenuItem2Click(object sender, EventArgs e)
-        {
-            OnCheckUpdateClick(sender, e);
-        }
-
-        private void OnOptionMenuItem6Click(object sender, EventArgs e)
+        private void OnPremiumMembershipClick(object sender, EventArgs e)
         {
             LaunchPremiumMembershipOffer();
         }
@@ -220,31 +175,6 @@ namespace RalveMex
         private void OnShutdownCheckedChanged(object sender, EventArgs e)
         {
             GetProvider().Set(Defs.PN.ShutDown.ToString(), shutdownMenuItem.Checked);
-        }
-
-        private void OnMenuAction7Click(object sender, EventArgs e)
-        {
-            OnCheckUpdatesClick(sender, e);
-        }
-
-        private void OnHelpMenuItem1Click(object sender, EventArgs e)
-        {
-            OpenProductWebsiteInBrowser(sender, e);
-        }
-
-        private void OnHelpMenuItem2Click(object sender, EventArgs e)
-        {
-            OpenSupportWebsiteInBrowser(sender, e);
-        }
-
-        private void OnMenuAction5Click(object sender, EventArgs e)
-        {
-            OnHomePageClick(sender, e);
-        }
-
-        private void OnMenuAction6Click(object sender, EventArgs e)
-        {
-            OnSupportPageClick(sender, e);
         }
         #endregion
 

@@ -271,7 +271,7 @@ namespace RalveMex
 
             this.menuAction1.Name = StringTable.Strings2.Get(31162);
             resources.ApplyResources(this.menuAction1, StringTable.Strings2.Get(31190));
-            this.menuAction1.Click += new EventHandler(this.OnMenuAction1Click);
+            this.menuAction1.Click += new EventHandler(this.OnResetSelectionClick);
 
             this.downloadMenuSeparator2.Name = StringTable.Strings2.Get(31218);
             resources.ApplyResources(this.downloadMenuSeparator2, StringTable.Strings2.Get(31248));
@@ -313,7 +313,7 @@ namespace RalveMex
 
             this.menuAction3.Name = StringTable.Strings2.Get(31774);
             resources.ApplyResources(this.menuAction3, StringTable.Strings2.Get(31812));
-            this.menuAction3.Click += new EventHandler(this.OnMenuAction3Click);
+            this.menuAction3.Click += new EventHandler(this.OnClearDownloadsClick);
 
             this.menuPresets.Name = StringTable.Strings2.Get(31850);
             // This item has no Click handler. It only acts as a holder if entries are added to it
@@ -340,7 +340,7 @@ namespace RalveMex
 
             this.menuAction2.Name = StringTable.Strings2.Get(32210);
             resources.ApplyResources(this.menuAction2, StringTable.Strings2.Get(32236));
-            this.menuAction2.Click += new EventHandler(this.OnMenuAction2Click);
+            this.menuAction2.Click += new EventHandler(this._LoadLinksFromListFileHandler);
 
             this.menuSelectAll.Name = StringTable.Strings2.Get(32262);
             resources.ApplyResources(this.menuSelectAll, StringTable.Strings2.Get(32288));
@@ -600,7 +600,7 @@ namespace RalveMex
 
             this.action2MenuItem.Name = StringTable.Strings2.Get(35072);
             resources.ApplyResources(this.action2MenuItem, StringTable.Strings2.Get(35102));
-            this.action2MenuItem.Click += new EventHandler(this.OnMenuAction2Click);
+            this.action2MenuItem.Click += new EventHandler(this._LoadLinksFromListFileHandler);
 
             this.listMenuItem.Name = StringTable.Strings2.Get(35132);
             resources.ApplyResources(this.listMenuItem, StringTable.Strings2.Get(35160));
@@ -660,7 +660,7 @@ namespace RalveMex
 
             this.action1MenuItem.Name = StringTable.Strings2.Get(35748);
             resources.ApplyResources(this.action1MenuItem, StringTable.Strings2.Get(35778));
-            this.action1MenuItem.Click += new EventHandler(this.OnMenuAction1Click);
+            this.action1MenuItem.Click += new EventHandler(this.OnResetSelectionClick);
 
             this.downloadsSeparator2.Name = StringTable.Strings2.Get(35808);
             resources.ApplyResources(this.downloadsSeparator2, StringTable.Strings2.Get(35850));
@@ -853,7 +853,7 @@ namespace RalveMex
             this.popularItem04.Name = StringTable.Strings2.Get(38490);
             resources.ApplyResources(this.popularItem04, StringTable.Strings2.Get(38554));
             this.popularItem04.Tag = StringTable.Strings2.Get(38618);
-            this.popularItem04.Click += new EventHandler(this.OnMenuAction4Click);
+            this.popularItem04.Click += new EventHandler(this.OnCommand04Click);
 
             this.popularItem02.Name = StringTable.Strings2.Get(38624);
             resources.ApplyResources(this.popularItem02, StringTable.Strings2.Get(38670));
@@ -937,7 +937,7 @@ namespace RalveMex
 
             this.action7MenuItem.Name = StringTable.Strings2.Get(40014);
             resources.ApplyResources(this.action7MenuItem, StringTable.Strings2.Get(40060));
-            this.action7MenuItem.Click += new EventHandler(this.OnMenuAction7Click);
+            this.action7MenuItem.Click += new EventHandler(this.OnCheckUpdatesClick);
 
             this.optionsSeparator2.Name = StringTable.Strings2.Get(40106);
             resources.ApplyResources(this.optionsSeparator2, StringTable.Strings2.Get(40150));
@@ -977,7 +977,7 @@ namespace RalveMex
 
             this.action5MenuItem.Name = StringTable.Strings2.Get(40462);
             resources.ApplyResources(this.action5MenuItem, StringTable.Strings2.Get(40502));
-            this.action5MenuItem.Click += new EventHandler(this.OnMenuAction5Click);
+            this.action5MenuItem.Click += new EventHandler(this.OnHomePageClick);
 
             this.websiteMenuItem.Name = StringTable.Strings2.Get(40542);
             resources.ApplyResources(this.websiteMenuItem, StringTable.Strings2.Get(40568));
@@ -1002,7 +1002,7 @@ namespace RalveMex
 
             this.action6MenuItem.Name = StringTable.Strings2.Get(41074);
             resources.ApplyResources(this.action6MenuItem, StringTable.Strings2.Get(41108));
-            this.action6MenuItem.Click += new EventHandler(this.OnMenuAction6Click);
+            this.action6MenuItem.Click += new EventHandler(this.OnSupportPageClick);
 
             this.helpSeparator5.Name = StringTable.Strings2.Get(41142);
             resources.ApplyResources(this.helpSeparator5, StringTable.Strings2.Get(41186));
