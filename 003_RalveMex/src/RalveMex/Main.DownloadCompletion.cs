@@ -96,7 +96,7 @@ namespace RalveMex
 					WriteExtraDebugLog(CurDliItem);
 
 					if(GetProvider().getBool(PreferenceKeys.DownloadSubtitles.ToString()))
-						Download(CurDliItem);
+						FetchSubtitles(CurDliItem);
 
 					CurDliItem.State = DliItem.ItemState.Completed;
 					StampDownloadDate(CurDliItem);
@@ -154,7 +154,7 @@ namespace RalveMex
 					WriteExtraDebugLog(OriginalDliItem);
 
 					if(GetProvider().getBool(PreferenceKeys.DownloadSubtitles.ToString()))
-						Download(OriginalDliItem);
+						FetchSubtitles(OriginalDliItem);
 
 					m_bShowOfferScreen = true;
 					finishedCount++;
@@ -271,7 +271,7 @@ namespace RalveMex
 		/// later captions are skipped.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void Download(DliItem CurDliItem)
+		private void FetchSubtitles(DliItem CurDliItem)
 		{
 			WebClient wc;
 			string[] arrSubtitles;

@@ -45,7 +45,7 @@ namespace RalveMex
         private void OnCancelSelectedClick(object sender, EventArgs e)
         {
             foreach (DliItem item in downloadView.SelectedItems)
-                CancelDownloadingItem(item);
+                PauseDownloadingItem(item);
         }
 
         /// <summary>Resumes the selected downloads.</summary>

@@ -224,7 +224,7 @@ namespace RalveMex
 				WriteExtraDebugLog(subItem);
 
 				if (GetProvider().getBool(PreferenceKeys.DownloadSubtitles.ToString()))
-					ProcessSubtitles(subItem);
+					FetchSubtitles(subItem);
 
 				subItem.State = DliItem.ItemState.Completed;
 				StampDownloadDate(subItem);
@@ -258,7 +258,7 @@ namespace RalveMex
 				WriteExtraDebugLog(itm);
 
 				if (GetProvider().getBool(PreferenceKeys.DownloadSubtitles.ToString()))
-					ProcessSubtitles(itm);
+					FetchSubtitles(itm);
 
 				// finishedCount is bumped here only for single items.
 				finishedCount++;

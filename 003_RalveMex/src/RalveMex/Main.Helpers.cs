@@ -180,10 +180,8 @@ namespace RalveMex
         private void FinalizeConvertedItem(DliItem item) { StampDownloadDate(item); }
         private void FinishItem(DliItem item) { AddNewCheckedItemToDl2View(item); }
         private void ProcessDownloadedItem(DliItem item) { AddNewCheckedItemToDl2View(item); }
-        private void ProcessSubtitles(DliItem item) { Download(item); }
         private void ReleaseItem(DliItem item) { ResetHelperState(item); }
         private void _ItemRemovedHandler(DliItem item) { DisposeNativeResource(item); }
-        private void PauseItem2(DliItem item) { CancelDownloadingItem(item); }
         private void CancelDownloading(DliItem item) { ClearDownloads(item); }
         private void PrepareConversion(DliItem item) { ApplyConversionArtwork(item); }
 

@@ -44,7 +44,7 @@ namespace RalveMex {
 			}
 		}
 
-		private void CancelDownloadingItem( DliItem e ) {
+		private void PauseDownloadingItem( DliItem e ) {
 			if( Log.IsDebugEnabled ) {
 				Log.Debug( "Main::OnResetProgress" );
 			}

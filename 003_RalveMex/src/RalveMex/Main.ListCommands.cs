@@ -281,7 +281,7 @@ namespace RalveMex
             // started; otherwise the selection is cancelled.
             if (downloadView.SelectedItems.Count == 0)
             {
-                CancelDownloadingItem(null);
+                PauseDownloadingItem(null);
                 StartQueuedItems();
             }
             else

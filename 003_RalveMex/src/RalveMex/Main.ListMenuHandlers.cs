@@ -180,7 +180,7 @@ namespace RalveMex
 
 		private void _PauseButtonClicked( object sender, EventArgs e )
 		{
-			PauseItem2( null );
+			PauseDownloadingItem( null );
 		}
 
 		private void _SaveLinksToListFileHandler( object sender, EventArgs e )

@@ -71,7 +71,7 @@ namespace RalveMex
         {
             foreach (DliItem item in downloadView.SelectedItems)
             {
-                PauseItem2(item);
+                PauseDownloadingItem(item);
             }
         }
 

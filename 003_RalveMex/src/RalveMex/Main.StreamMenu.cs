@@ -50,7 +50,7 @@ namespace RalveMex
                 }
                 case ListItemActionType.PauseButtonClicked:
                 {
-                    this.CancelDownloadingItem(m.Item);
+                    this.PauseDownloadingItem(m.Item);
                     break;
                 }
                 case ListItemActionType.FormatButtonClicked:

@@ -281,7 +281,7 @@ namespace RalveMex
                 EnqueueItem (item);
                 QueueItem (item, false);
             } else if (item.State == AlnoZa.Utils.DliItem.ItemState.Paused) {
-                PauseItem2 (item);
+                PauseDownloadingItem (item);
             }
             pendingItems.Add (item);
             UpdateConversionProgress (item);
