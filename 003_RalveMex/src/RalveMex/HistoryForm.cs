@@ -236,9 +236,8 @@ namespace RalveMex {
       }
 
       MyStandardSortHistoryItems(_historyItems);
+      // The search refills, shows and redraws the view.
       SearchItems();
-      dl2View.ShowItems(true);
-      dl2View.Refresh(true);
 
       if (dl2View.Focused && dl2View.FocusedIndex >= 0) {
         dl2View.SelectItem(dl2View.Items[dl2View.FocusedIndex]);

@@ -175,7 +175,7 @@ namespace RalveMex
                             if (Regedit.ReadInt(false, Programs.GetRegKey(Programs.ID.Manager), Defs.CommonPN.UseCookies.ToString(), 1) != 0)
                                 break;
 
-                            DialogResult dr = MessageBox.Show((string)ReplaceInText(GetUseCookiesNotice(), StringTable.Strings2.Get(9048), StringTable.Strings2.Get(9056)), (string)GetInformationText(), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
+                            DialogResult dr = MessageBox.Show((string)ComposeText(GetUseCookiesNotice(), StringTable.Strings2.Get(9048), StringTable.Strings2.Get(9056)), (string)GetInformationText(), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
                             if (dr != DialogResult.Yes)
                                 break;
 
@@ -316,7 +316,7 @@ namespace RalveMex
                         builder.Capacity = 0;
                         builder = null;
 
-                        if (Log != null) { UpdateEmptyState(); StartQueueWorker(); } else CloseWindow(this);
+                        if (Log != null) { UpdateEmptyState(); StartQueueWorker(); } else CloseForm(this);
                     }
                     GC.Collect();
 

@@ -60,7 +60,6 @@ namespace RalveMex
         private static object ConcatTwoStrings(object first, object second) { return (string)first + (string)second; }
         private static object ConcatThreeStrings(object first, object second, object third) { return (string)first + (string)second + (string)third; }
         private static string ComposeText(object text, string oldValue, string newValue) { return ((string)text).Replace(oldValue, newValue); }
-        private static object ReplaceInText(object text, string oldValue, string newValue) { return ((string)text).Replace(oldValue, newValue); }
         private static bool ContainsText(object text, object value) { return ((string)text).Contains((string)value); }
         private static bool IsNullOrEmptyText(object text) { return string.IsNullOrEmpty((string)text); }
         private static bool EqualsIgnoringCase(object first, object second) { return string.Equals((string)first, (string)second, StringComparison.OrdinalIgnoreCase); }
@@ -106,15 +105,12 @@ namespace RalveMex
         private static bool IsFormReady(Form form) { return !form.IsDisposed && form.Visible; }
         private static bool IsControlActive(Control control) { return control.Visible && control.Enabled; }
         private static bool CheckControlState(Control control) { return control.Visible; }
-        private static bool IsFormVisible(Form form) { return form.Visible; }
         private static void SetLabelFlag(Label label, bool value) { label.AutoSize = value; }
         private static void SetToolStripItemEnabled(ToolStripItem item, bool enabled) { item.Enabled = enabled; }
         private static void AddClickHandler(ToolStripItem item, EventHandler handler) { item.Click += handler; }
         private static ToolStripItemCollection GetMenuItems(ToolStrip menu) { return menu.Items; }
         private static void SetMenuItemTag(ToolStripItem item, object tag) { item.Tag = tag; }
         private static object GetMenuItemTag(ToolStripItem item) { return item.Tag; }
-        private static void LoadPictureFromUrl(PictureBox pictureBox, string url) { pictureBox.Load(url); }
-        private static void CloseWindow(Form form) { form.Close(); }
         private static void UpdateTimerState(System.Windows.Forms.Timer timer) { timer.Start(); }
         private static bool IsUserActionUpdateCheck(Main main) { return main.updateChecker.UserRequested; }
 
@@ -123,7 +119,6 @@ namespace RalveMex
             control.Parent = view;
             control.Dock = DockStyle.Fill;
         }
-
 
         private HistoryForm GetHistoryForm() { return EnsureHistory(); }
 
@@ -140,7 +135,6 @@ namespace RalveMex
         {
             MessageBox.Show(this, (string)text, (string)GetInformationText(), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
-
 
         private void ShowUpdateAccessDenied()
         {
@@ -311,7 +305,6 @@ namespace RalveMex
         {
             RefreshPresetChecks(this, EventArgs.Empty);
         }
-
 
         /// <summary>The folder the downloads go to.</summary>
         private string getOutputFolder() { return GetProvider().getString(Defs.PN.OutputFolder.ToString()); }

@@ -91,7 +91,7 @@ namespace RalveMex
             }
             // When this condition holds, the copy step writes into a fresh TagsInfo built from the
             // item's tags, and that copy is handed to Update at the end of CopyEntriesToTags.
-            if (IsFormVisible (GetAdvancedTagsForm())) {
+            if (IsControlVisible (GetAdvancedTagsForm())) {
                 tags = new AlnoZa.Utils.TagsInfo (tags);
             }
             CopyEntriesToTags (dict, tags);
@@ -151,7 +151,7 @@ namespace RalveMex
             if (!string.IsNullOrEmpty (artworkUrl)) {
                 System.Windows.Forms.PictureBox pictureBox =
                     new System.Windows.Forms.PictureBox();
-                LoadPictureFromUrl (pictureBox, artworkUrl);
+                LoadPictureBox (pictureBox, artworkUrl);
                 // SaveArtworkToFile returns null when there is no image or the save fails;
                 // File.Exists on null gives false, so in that case no artwork is added.
                 string artworkFile = SaveArtworkToFile (pictureBox.Image);
@@ -165,7 +165,7 @@ namespace RalveMex
             }
             // This is the same condition as in PrepareTagsCopy, so Update only ever receives the
             // TagsInfo that was created there.
-            if (IsFormVisible (GetAdvancedTagsForm())) {
+            if (IsControlVisible (GetAdvancedTagsForm())) {
                 GetAdvancedTagsForm().Update (tags);
             }
         }
@@ -263,7 +263,7 @@ namespace RalveMex
             // then the downloads are cleared and this item is not queued.
             if (!HasEnoughDiskSpace (item, out requiredSize)) {
                 System.Windows.Forms.MessageBox.Show ((string)FormatTextWithTwoArgs (
-                            ReplaceInText (GetNotEnoughSpaceMessage(),
+                            ComposeText (GetNotEnoughSpaceMessage(),
                                 StringTable.Strings2.Get (15026),
                                 StringTable.Strings2.Get (15034)),
                             AlnoZa.Utils.SysUtils.GetSizeString (requiredSize, false),

@@ -163,14 +163,6 @@ namespace RalveMex
             return AlnoZa.Resources.CommonData.CantFindTags;
         }
 
-        internal static DateTime ParseDateTime(object text)
-        {
-            // Parsing uses the current culture, so the same text can give a different date or a
-            // FormatException on another system. A null string gives DateTime.MinValue rather than
-            // an exception.
-            return Convert.ToDateTime((string)text);
-        }
-
         /// <summary>
         /// Loads the image synchronously, so the UI thread is blocked while the path or URL is
         /// read.
