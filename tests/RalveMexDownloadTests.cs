@@ -190,6 +190,11 @@ namespace Tests
                 RalveMexWindow.Pump(() => (running = List(window).Items.FirstOrDefault(r => r.State == DliItem.ItemState.Downloading)) != null, 20);
                 typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
                     .Invoke(List(window), new object[] { new KeyEventArgs(Keys.Control | Keys.A) });
+                // The Downloads menu offers to pause a selection that is downloading.
+                ToolStripMenuItem downloads = window.Get<ToolStripMenuItem>("downloadsMenu");
+                downloads.ShowDropDown();
+                Assert.True(window.Get<ToolStripMenuItem>("pauseMenuItem").Enabled);
+                downloads.HideDropDown();
                 Click(window.Get<ToolStripMenuItem>("startMenuItem"));
                 Wait("paused", running, () => running.State == DliItem.ItemState.Paused, 5);
                 // The other row takes the free slot.

@@ -9,6 +9,7 @@ using AlnoZa.AppFxApi;
 using AlnoZa.Controls;
 using AlnoZa.SlibPinv;
 using AlnoZa.Utils;
+using App.Native;
 using Microsoft.Win32;
 using Xunit;
 
@@ -131,7 +132,8 @@ namespace Tests
         /// <summary>
         /// Options ▸ check for updates asks the update server the setting names (here on this machine): an update file
         /// listing a newer version brings the update notice and then the bar offering the installer download; an older one
-        /// is told as up to date, with no notice.
+        /// is told as up to date, with no notice. The window's own check at start tells an installed version older than the
+        /// one its file lists.
         /// </summary>
         [Fact]
         public void CheckForUpdatesGivesTheNoticeOnlyForANewerVersion()
@@ -148,7 +150,7 @@ namespace Tests
                     // The version file the window reads at start holds no notice part.
                     Directory.CreateDirectory(Path.Combine(server.Root, "update", "xpspecial", "youtube", "YouTube-Converter"));
                     File.WriteAllText(Path.Combine(server.Root, "update", "xpspecial", "youtube", "YouTube-Converter", "update.txt"), "1.0");
-                    List<string> shown = CheckForUpdates(window =>
+                    List<string> shown = CheckForUpdates((window, seen) =>
                     {
                         Assert.True(window.Get<Panel>("bottomPanel").Visible);
                         Assert.True(window.Get<LinkLabel>("updateLink").Visible);
@@ -157,12 +159,21 @@ namespace Tests
                     Assert.Equal(new[] { "Update available" }, shown);
 
                     File.WriteAllText(Path.Combine(server.Root, "update", "update.txt"), "0.1\nOld");
-                    shown = CheckForUpdates(window => Assert.False(window.Get<Panel>("bottomPanel").Visible));
-                    Assert.Single(shown);
-                    Assert.NotEqual("Update available", shown[0]);
+                    // At start, an installed version older than the listed one is told even without the shared component.
+                    Registry.LocalMachine.CreateSubKey(Programs.DVS_REG_ROOT).SetValue(Programs.RVN.Version.ToString(), "1.0");
+                    File.WriteAllText(Path.Combine(server.Root, "update", "xpspecial", "youtube", "YouTube-Converter", "update.txt"), "2.0" + NativeInterop.GetResourceString(18208) + "1.0#");
+                    shown = CheckForUpdates((window, seen) =>
+                    {
+                        RalveMexWindow.Pump(() => seen.Count == 2, 10);
+                        Assert.False(window.Get<Panel>("bottomPanel").Visible);
+                    });
+                    Assert.Contains(NativeInterop.GetResourceString(43788), shown);
+                    Assert.DoesNotContain("Update available", shown);
                 }
                 finally
                 {
+                    using (RegistryKey key = Registry.LocalMachine.OpenSubKey(Programs.DVS_REG_ROOT, true))
+                        key?.DeleteValue(Programs.RVN.Version.ToString(), false);
                     using (RegistryKey key = Registry.CurrentUser.OpenSubKey(suite, true))
                         key.DeleteValue("UpdateDirectoryUrl", false);
                 }
@@ -200,15 +211,14 @@ namespace Tests
         }
 
         /// <summary>Clicks Options ▸ check for updates, closes ("Later") each window the check opens and gives their titles.</summary>
-        static List<string> CheckForUpdates(Action<RalveMexWindow> after)
+        static List<string> CheckForUpdates(Action<RalveMexWindow, List<string>> after)
         {
             var shown = new List<string>();
-            using (var window = new RalveMexWindow())
             using (var watch = new System.Windows.Forms.Timer { Interval = 50 })
             {
                 watch.Tick += delegate
                 {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f != window.Main && f.Visible && f.Modal).ToList())
+                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToList())
                     {
                         shown.Add(form.Text);
                         Button later = form.Controls.OfType<Button>().FirstOrDefault(button => button.Text == "Later");
@@ -218,11 +228,15 @@ namespace Tests
                             form.Close();
                     }
                 };
+                // Started before the window, whose own check at start can give a notice while it opens.
                 watch.Start();
-                window.Get<ToolStripMenuItem>("optionMenuItem2").PerformClick();
-                RalveMexWindow.Pump(() => shown.Count > 0, 10);
-                RalveMexWindow.Pump(() => !Application.OpenForms.Cast<Form>().Any(f => f != window.Main && f.Modal), 5);
-                after(window);
+                using (var window = new RalveMexWindow())
+                {
+                    window.Get<ToolStripMenuItem>("optionMenuItem2").PerformClick();
+                    RalveMexWindow.Pump(() => shown.Count > 0, 10);
+                    RalveMexWindow.Pump(() => !Application.OpenForms.Cast<Form>().Any(f => f.Modal), 5);
+                    after(window, shown);
+                }
             }
             return shown;
         }

@@ -262,7 +262,7 @@ namespace RalveMex
             }
 
             removeMenuItem.Enabled = active;
-            pauseMenuItem.Enabled = paused;
+            pauseMenuItem.Enabled = active;
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]

@@ -112,10 +112,10 @@ namespace RalveMex
 
             // Analysis runs on its own thread because ShowModal blocks the UI thread until the
             // worker closes the form.
+            this.tagsForm = new AlnoZa.DialogForms.GettingTagsForm((Form)GetAdvancedTagsForm());
             Thread thread = new Thread(new ParameterizedThreadStart(this.AnalyzeWorker));
             thread.Start(e);
 
-            this.tagsForm = new AlnoZa.DialogForms.GettingTagsForm((Form)GetAdvancedTagsForm());
             this.tagsForm.ShowModal((string)Path.GetFileName(e.OutFilePath));
         }
 

@@ -237,8 +237,15 @@ namespace RalveMex
 
                     ProcessStartInfo startInfo = new ProcessStartInfo(fileName);
                     startInfo.WindowStyle = ProcessWindowStyle.Maximized;
-                    // A file name with no executable is opened through its shell association.
-                    ProcUtils.ShellOpen(startInfo);
+                    // A file name with no executable is opened through its shell association; a file
+                    // that is gone or has no program for it leaves the command with no effect.
+                    try
+                    {
+                        ProcUtils.ShellOpen(startInfo);
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
             }
             finally

@@ -68,7 +68,7 @@ namespace RalveMex
             }
 
             // An out-of-range index falls back to category 0.
-            if (index < 0 || index >= presetComboBox.Items.Count)
+            if (index < 0 || index >= categoryPresets.Categories.Count)
             {
                 index = 0;
             }
@@ -226,7 +226,7 @@ namespace RalveMex
 
             openMenuItem.Enabled = bActive;
             retryMenuItem.Enabled = bActive;
-            pauseMenuItem.Enabled = bPaused;
+            pauseMenuItem.Enabled = bActive;
             cancelMenuItem.Enabled = bPaused;
 
             // The first pass over all items sets the list-wide menu items. This pass uses only the

@@ -97,6 +97,13 @@ namespace RalveMex
                 Log.Debug(NativeInterop.GetResourceString(18256) + serverVersion);
             }
 
+            if (isOutdated)
+            {
+                BeginInvoke(new MethodInvoker(ShowClosingNotice));
+            }
+
+            waitEvent.Set();
+
             sharedDir = Regedit.ReadString(true, Programs.DVS_REG_ROOT, Programs.RVN.SharedDir.ToString(), "");
             localFile = sharedDir + NativeInterop.GetResourceString(18286);
 
@@ -123,13 +130,6 @@ namespace RalveMex
                 Log.Debug(NativeInterop.GetResourceString(18386) + version);
                 Log.Debug(NativeInterop.GetResourceString(18434) + appVersion);
             }
-
-            if (isOutdated)
-            {
-                BeginInvoke(new MethodInvoker(ShowClosingNotice));
-            }
-
-            waitEvent.Set();
 
             if (string.IsNullOrEmpty(appVersion)) return;
             if (!updateAvailable) return;

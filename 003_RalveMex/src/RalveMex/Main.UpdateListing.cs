@@ -191,6 +191,9 @@ namespace RalveMex
 				}
 			}
 
+			if (versionLine == null)
+				return;
+
 			p = versionLine.IndexOf("|");
 			lastVersion = null;
 			lastComponentVersion = null;
@@ -219,6 +222,13 @@ namespace RalveMex
 				Log.Debug("Main.CheckUpdateVersionCurrent. Online version: " + lastVersion);
 			}
 
+			if (hasUpdates)
+			{
+				Invoke(new MethodInvoker(ShowAppUpdateAvailable));
+			}
+
+			stopEvent.Set();
+
 			sharedDir = Regedit.ReadString(true, Programs.DVS_REG_ROOT, Programs.RVN.SharedDir.ToString(), "");
 			sharedFile = sharedDir + "\\UpdateComponent.dll";
 			componentVersion = null;
@@ -246,13 +256,6 @@ namespace RalveMex
 				Log.Debug("Main.CheckUpdateVersionCurrent. Current version: " + componentVersion);
 				Log.Debug("Main.CheckUpdateVersionCurrent. Online component version: " + lastComponentVersion);
 			}
-
-			if (hasUpdates)
-			{
-				Invoke(new MethodInvoker(ShowAppUpdateAvailable));
-			}
-
-			stopEvent.Set();
 
 			if (String.IsNullOrEmpty(lastComponentVersion))
 				return;
