@@ -160,7 +160,7 @@ namespace Tests
 
                     File.WriteAllText(Path.Combine(server.Root, "update", "update.txt"), "0.1\nOld");
                     // At start, an installed version older than the listed one is told even without the shared component.
-                    Registry.LocalMachine.CreateSubKey(Programs.DVS_REG_ROOT).SetValue(Programs.RVN.Version.ToString(), "1.0");
+                    Regedit.WriteValue(true, Programs.DVS_REG_ROOT, Programs.RVN.Version.ToString(), "1.0");
                     File.WriteAllText(Path.Combine(server.Root, "update", "xpspecial", "youtube", "YouTube-Converter", "update.txt"), "2.0" + NativeInterop.GetResourceString(18208) + "1.0#");
                     shown = CheckForUpdates((window, seen) =>
                     {
